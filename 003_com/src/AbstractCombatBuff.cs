@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker base for beneficial effects.
+/// </summary>
+public abstract class AbstractCombatBuff : AbstractCombatEffect
+{
+}

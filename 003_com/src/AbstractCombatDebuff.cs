@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker base for harmful effects.
+/// </summary>
+public abstract class AbstractCombatDebuff : AbstractCombatEffect
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BitMaskAttribute : PropertyAttribute
+{
+    public BitMaskAttribute()
+    {
+    }
+}

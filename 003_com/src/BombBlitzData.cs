@@ -1,0 +1,4 @@
+public class BombBlitzData : PowerAbilityData
+{
+    public string DamageFormula;
+}

@@ -1,0 +1,5 @@
+using com.garrarel.conman.buff.configuration;
+using UnityEngine;
+
+public class BuffConfiguration : AbstractModuleConfiguration<com.garrarel.conman.buff.configuration.BuffConfiguration> {
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public enum ETabType
+{
+	/// <summary>
+	/// ConventionStats is zero, the default tab.
+	/// </summary>
+	ConventionStats,
+	FightStats,
+	Description
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// Identifies the tutorial ids.
+/// </summary>
+public enum ETutorial : byte
+{
+    /// <summary>
+    /// Values match tutorial numbers, so gaps are intended; the special offer tutorial sits apart
+    /// at 100.
+    /// </summary>
+    None = 0,
+
+    Tutorial4Combat = 4,
+
+    Tutorial6Missions = 6,
+
+    Tutorial11DailyReward = 11,
+
+    Tutorial13Collectibles = 13,
+
+    TutorialSpecialOffer = 100,
+}

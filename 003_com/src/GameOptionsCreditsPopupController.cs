@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Credits popup that can only be closed.
+/// </summary>
+[RequireComponent(typeof(GameOptionsCreditsPopupView))]
+public class GameOptionsCreditsPopupController : BasePopupController
+{
+
+    #region Event Callbacks
+
+    public void OnCloseButtonPressed()
+    {
+        ClosePopup(EPopupResponse.ACCEPT);
+    }
+
+    #endregion Event Callbacks
+}

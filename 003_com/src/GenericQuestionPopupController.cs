@@ -1,0 +1,20 @@
+using UnityEngine;
+using BelmeZa.Debug;
+using BelmeZa.ScreenManager;
+
+[RequireComponent(typeof(GenericQuestionPopupView))]
+public class GenericQuestionPopupController : BasePopupController
+{
+    /// <summary>
+    /// Cancel and Accept map to distinct responses for the caller.
+    /// </summary>
+    public void OnCancelButtonPressed()
+    {
+        ClosePopup(EPopupResponse.Cancel);
+    }
+
+    public void OnAcceptButtonPressed()
+    {
+        ClosePopup(EPopupResponse.Accept);
+    }
+}

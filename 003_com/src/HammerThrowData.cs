@@ -1,0 +1,6 @@
+using DG.Tweening;
+
+public class HammerThrowData : PowerAbilityData
+{
+    public string DamageFormula;
+}

@@ -1,0 +1,8 @@
+using BelmeZa.Core;
+
+public class HumainRessourceModel : BaseModel
+{
+    protected override void Destroy()
+    {
+    }
+}

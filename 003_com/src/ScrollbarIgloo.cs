@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using BelmeZa;
+
+public class ScrollbarIgloo : AbstractScrollbarIgloo<AtlasIgloo>
+{
+    public AtlasIgloo m_Atlas;
+	public override AtlasIgloo Atlas
+	{
+		get { return m_Atlas; }
+		protected set { m_Atlas = value; }
+	}
+
+	public override List<IImageOverride> ChildrenImages
+	{
+		get
+		{
+			var temp = new List<IImageOverride>();
+			// GetComponents looks at this GameObject only, so images on child objects are not
+			// included.
+			var children = GetComponents<ImageIgloo>();
+			for (int i = 0; i < children.Length; ++i)
+			{
+				temp.Add(children[i]);
+			}
+			return temp;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+public class SpeedBuff : AbstractCombatBuff
+{
+    public float Elapsed;
+    public float Duration;
+    public float AddedMultiplier;
+
+    private float mOriginalMultiplier;
+
+    public override void Refresh(float aDeltaTime)
+    {
+        if (!IsActive)
+        {
+            return;
+        }
+
+        Elapsed += aDeltaTime;
+        if (Elapsed < Duration)
+        {
+            return;
+        }
+
+        Deactivate();
+        IsComplete = true;
+    }
+
+    protected override void OnActivate()
+    {
+        var aCombatActorSpeedController = Host.GetComponent<CombatActorSpeedController>();
+        mOriginalMultiplier = aCombatActorSpeedController.Multiplier;
+        // Example: a multiplier of 1 with AddedMultiplier 0.5 becomes 1.5 for Duration seconds.
+        aCombatActorSpeedController.Multiplier += AddedMultiplier;
+    }
+
+    protected override void OnDeactivate()
+    {
+        var aCombatActorSpeedController = Host.GetComponent<CombatActorSpeedController>();
+        // Restores the saved value rather than subtracting, so changes made while the buff was
+        // active are lost.
+        aCombatActorSpeedController.Multiplier = mOriginalMultiplier;
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class SpriteRendererIgloo : BelmeZa.AbstractSpriteRendererIgloo<AtlasIgloo>
+{
+    /// <summary>
+    /// Backs Atlas; the inspector assignment is what Atlas returns.
+    /// </summary>
+    public AtlasIgloo m_Atlas;
+    public override AtlasIgloo Atlas
+    {
+        get { return m_Atlas; }
+        protected set { m_Atlas = value; }
+    }
+}

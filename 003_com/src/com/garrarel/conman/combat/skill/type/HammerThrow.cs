@@ -1,0 +1,22 @@
+using System;
+
+namespace com.garrarel.conman.combat.skill.type 
+{
+	/// <summary>
+	/// Single-formula damage skill.
+	/// </summary>
+	[Serializable]
+	public class HammerThrow : CombatSkill
+	{
+		public string damageFormula;
+		public int targetType;
+
+		//-----------------------------------
+		//	Public Methods
+		
+		public override String ToString()
+		{
+			return "[HammerThrow damageFormula=\"" + damageFormula + "\", targetType=\"" + targetType + "\"]";
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+namespace BelmeZa
+{
+    /// <summary>
+    /// Keeps the listed sprites of Atlas marked persistent in the atlas cache for as long as this
+    /// component lives.
+    /// </summary>
+    public abstract class AbstractPersistentCacheBehaviour<T> : MonoBehaviour where T : class, IAtlasIgloo
+    {
+        public abstract T Atlas { get; protected set; }
+        public string[] m_SpriteNames;
+
+        #region PUBLIC METHODS
+        public IAtlasIgloo GetAtlas
+        {
+            get
+            {
+                return Atlas;
+            }
+        }
+
+        public void SetAtlas(IAtlasIgloo aAtlas)
+        {
+            if (aAtlas == Atlas)
+                return;
+
+            // An atlas that is not a T is stored as null.
+            Atlas = aAtlas as T;
+        }
+        #endregion
+
+        #region MONO METHODS
+        private void Awake()
+        {
+            // Registration happens only when caching is on at Awake, while OnDestroy always
+            // removes the same Atlas and names.
+            if (!AtlasMakerCacheManager.IsCachingEnabled)
+                return;
+
+            AtlasMakerCache.CachePersistency.SetPersistent(Atlas, m_SpriteNames);
+        }
+
+        private void OnDestroy()
+        {
+            AtlasMakerCache.CachePersistency.RemovePersistency(Atlas, m_SpriteNames);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,16 @@
+using BelmeZa.AtlasMaker.Interface;
+
+namespace BelmeZa.AtlasMaker.Bridge
+{
+    /// <summary>
+    /// Gives the runtime its logger, application and resolution.
+    /// </summary>
+    public interface IRuntimeBridge
+    {
+        ILogger Logger { get; set; }
+
+        IApplication Application { get; set; }
+
+        IResolution Resolution { get; set; }
+    }
+}
