@@ -16,7 +16,7 @@ public class IglooCoreInit
 
     private static void InitRuntimeLogging()
     {
-        ILogger unityLogger = UnityEngine.Debug.logger;
+        UnityEngine.ILogger unityLogger = UnityEngine.Debug.logger;
         unityLogger.Log("IglooCoreInit", $"BEGIN: Runtime iGloo Dependencies Initializations.");
         try
         {

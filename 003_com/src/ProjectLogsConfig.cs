@@ -7,6 +7,7 @@ using log4net.Repository.Hierarchy;
 using BelmeZa;
 using BelmeZa.Extension.Dotnet;
 
+[LogsConfig]
 public class ProjectLogsConfig : ILogsConfig
 {
     void ILogsConfig.Initialize()
@@ -65,7 +66,7 @@ public class ProjectLogsConfig : ILogsConfig
             };
             fileAppender.ActivateOptions();     // Set the PlatformFilePath internal
 
-            BasicConfigurator.Configure(typeof(Debug).GetAssemblyExt(), unityDebugAppender, consolePlusAppender, fileAppender);
+            BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(Debug).GetAssemblyExt()), unityDebugAppender, consolePlusAppender, fileAppender);
 
             // Another way to programatically configure your loggers, ignoring the values in the config file
             repository.Threshold = Level.All;
@@ -91,14 +92,14 @@ public class ProjectLogsConfig : ILogsConfig
     {
         // The cast throws if the repository is not the default hierarchy type.
         Hierarchy hierarchy = (Hierarchy)aLoggerRepository;
-        Logger rootLogger = hierarchy.Root;
+        log4net.Repository.Hierarchy.Logger rootLogger = hierarchy.Root;
         rootLogger.Level = aLogLevel;
     }
 
     private static void SetLoggerLevel(string aLoggerName, Level aLogLevel)
     {
         log4net.ILog log4netLogger = log4net.LogManager.GetLogger(aLoggerName);
-        Logger loggerCore = (Logger)log4netLogger.Logger;
+        log4net.Repository.Hierarchy.Logger loggerCore = (log4net.Repository.Hierarchy.Logger)log4netLogger.Logger;
         loggerCore.Level = aLogLevel;
     }
 }

@@ -70,7 +70,7 @@ namespace BelmeZa
             Log4NetListener.SubscribeToLoggingEvents(OnNewLoggingEvent);
 
             // Replay the LoggingEvents we might have already received:
-            List<ConsolePlusEvent> history = Log4NetListener.GetHistory();
+            List<ConsolePlusEvent> history = new List<ConsolePlusEvent>(Log4NetListener.GetHistory());
             foreach (ConsolePlusEvent loggingEvent in history)
             {
                 // Fatal and Error entries from the history are queued in their original order;

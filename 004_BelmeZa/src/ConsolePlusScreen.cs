@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using BelmeZa.Extension.Unity;
-using BelmeZa.Serialization;
 using UnityEngine;
 
 using Screen = UnityEngine.Screen;
@@ -97,11 +96,11 @@ namespace BelmeZa{
 		/// </summary>
 		private static readonly string[] m_LevelLabels =
 		{
-			"DEBUG\n<b>" + m_PictoByLevelMap[(int)LevelIndices.kDebug] + "</b>",
-			"INFO\n<b>" + m_PictoByLevelMap[(int)LevelIndices.kInfo] + "</b>",
-			"WARN\n<b>" + m_PictoByLevelMap[(int)LevelIndices.kWarn] + "</b>",
-			"ERROR\n<b>" + m_PictoByLevelMap[(int)LevelIndices.kError] + "</b>",
-			"FATAL\n<b>" + m_PictoByLevelMap[(int)LevelIndices.kFatal] + "</b>"
+			"DEBUG\n<b>" + m_PictoByLevelMap[(int)LevelIndices.Debug] + "</b>",
+			"INFO\n<b>" + m_PictoByLevelMap[(int)LevelIndices.Info] + "</b>",
+			"WARN\n<b>" + m_PictoByLevelMap[(int)LevelIndices.Warn] + "</b>",
+			"ERROR\n<b>" + m_PictoByLevelMap[(int)LevelIndices.Error] + "</b>",
+			"FATAL\n<b>" + m_PictoByLevelMap[(int)LevelIndices.Fatal] + "</b>"
 		};
 
         #endregion

@@ -16,7 +16,7 @@ using UDebug = UnityEngine.Debug;
 public sealed class Debug
 {
     #region PRIVATE STATIC VARIABLES
-    static ILogger s_Logger;
+    static log4net.Core.ILogger s_Logger;
     /// <summary>
     /// Passed as the caller boundary type on every Log call so log4net reports the location of the
     /// code that called this facade, not a frame inside it.
@@ -159,7 +159,7 @@ public sealed class Debug
             consolePlusAppender.FixLocationInfo = true;
             consolePlusAppender.ActivateOptions();
 
-            BasicConfigurator.Configure(typeof(Debug).GetAssemblyExt(), debugAppender, consolePlusAppender);
+            BasicConfigurator.Configure(LogManager.GetRepository(typeof(Debug).GetAssemblyExt()), debugAppender, consolePlusAppender);
             s_Logger.Log(DECLARING_TYPE, Level.Info, "Using default log4net configuration.", null);
         }
     }

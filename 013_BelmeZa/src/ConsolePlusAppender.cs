@@ -6,21 +6,19 @@ namespace BelmeZa
     using System.Collections.Generic;
     using System.Linq;
 
-    using AllalorTools.Diagnostics;
     
     using UnityEngine;
 
     using log4net;
+    using log4net.Appender;
     using log4net.Core;
     using log4net.Repository;
     using log4net.Repository.Hierarchy;
     
     using BelmeZa.Extension.Dotnet;
     
-    using ILogWrapper = BelmeZa.Console.ILogWrapper;
 
     using InternalLog = System.Diagnostics.Debug;
-    using LogMessageWithContext = BelmeZa.Console.LogMessageWithContext;
 
     /// <summary>
     /// Copies each log4net event into a ConsolePlusEvent and publishes the copy through
@@ -237,7 +235,7 @@ namespace BelmeZa
                 if (loggingEvent.LocationInformation.StackFrames != null)
                 {
                     int tI = 0;
-                    foreach (AllalorTools.Diagnostics.StackFrameItem tFrame in loggingEvent.LocationInformation.StackFrames)
+                    foreach (log4net.Core.StackFrameItem tFrame in loggingEvent.LocationInformation.StackFrames)
                     {
                         // MethodName becomes the name followed by the joined parameters. For
                         // example, Update with no parameters gives "Update()".

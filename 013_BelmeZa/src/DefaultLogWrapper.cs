@@ -2,15 +2,12 @@ namespace BelmeZa
 {
     using System;
 
-    using AllalorTools.Diagnostics;
 
     using log4net;
     using log4net.Core;
     
     using UnityEngine;
 
-    using ILogWrapper = BelmeZa.Console.ILogWrapper;
-    using LogMessageWithContext = BelmeZa.Console.LogMessageWithContext;
 
     /// <summary>
     /// Routes every severity straight to log4net's ILogger.Log. This way each call carries a fixed

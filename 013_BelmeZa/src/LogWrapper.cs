@@ -28,7 +28,7 @@ namespace BelmeZa
     /// Logging goes through ILogger directly so the caller stack boundary type can be passed, which
     /// ILog's own methods do not allow.
     /// </summary>
-    private readonly ILogger mLogger;
+    private readonly log4net.Core.ILogger mLogger;
     /// <summary>
     /// log4net treats the frame just above this type as the caller, so location info points at the
     /// code that called the wrapper.
@@ -60,7 +60,7 @@ namespace BelmeZa
     }
 
     internal ILog Log { get { return mLog; } }
-    internal ILogger Logger { get { return mLogger; } }
+    internal log4net.Core.ILogger Logger { get { return mLogger; } }
 
     #region Debug
 

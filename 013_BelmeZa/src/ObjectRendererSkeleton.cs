@@ -44,7 +44,7 @@ namespace BelmeZa
                 // renderer refused which type.
                 aWriter.WriteLine("{0} can't render an object of type {1}. Using default renderer instead:",
                     GetType(), aObj.GetType());
-                aRendererMap.DefaultRenderer.RenderObject(aRendererMap, aObj, aWriter);
+                RendererMap.DefaultRenderer.RenderObject(aRendererMap, aObj, aWriter);
                 return;
             }
 

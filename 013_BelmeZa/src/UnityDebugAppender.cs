@@ -11,7 +11,7 @@ namespace BelmeZa
     /// Captured once when the class is initialised, so a handler swapped in later on Unity's logger
     /// is not used.
     /// </summary>
-    [NotNull] private static ILogHandler m_UnityLogHandler = Debug.logger.logHandler;
+    [NotNull] private static ILogHandler m_UnityLogHandler = UnityEngine.Debug.logger.logHandler;
 
     /// <summary>
     /// True makes log4net require a layout, so RenderLoggingEvent can format the message.

@@ -306,7 +306,7 @@ namespace BelmeZa.Logging
         {
             if (!aCondition)
             {
-                ALLALOR_LOGGER.Log(UnityEngine.LogType.Assert, "Assertion failed", aContext);
+                ALLALOR_LOGGER.Log(UnityEngine.LogType.Assert, (object)"Assertion failed", aContext);
             }
         }
 

@@ -11,5 +11,17 @@ namespace BelmeZa.Logging
         public DefaultLoggerFactoryAdapter()
         {
         }
+
+        /// <summary>A logger tagged with the type's name.</summary>
+        public ILog GetLogger(System.Type type)
+        {
+            return new TaggedLogger(type.Name);
+        }
+
+        /// <summary>A logger tagged with the given name.</summary>
+        public ILog GetLogger(string name)
+        {
+            return new TaggedLogger(name);
+        }
     }
 }

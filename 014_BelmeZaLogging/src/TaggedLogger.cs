@@ -7,7 +7,7 @@ namespace BelmeZa.Logging
     /// </summary>
     public class TaggedLogger : ILog
     {
-        private ILogger m_Logger;
+        private UnityEngine.ILogger m_Logger;
         private string m_Tag;
 
         public TaggedLogger(string aTag)

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using BelmeZa.CommonInterface.GameAsset;
 using UnityEngine;
+using IInternalAssetHandle = BelmeZa.CommonInterface.GameAsset.IInternalHandle;
+using IInternalSceneHandle = BelmeZa.CommonInterface.GameAsset.IInternalHandle;
 
 namespace BelmeZa.CommonInterface.AssetBundleService
 {

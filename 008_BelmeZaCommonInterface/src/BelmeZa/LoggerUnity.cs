@@ -1,9 +1,9 @@
 using System;
 using System.Diagnostics;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 namespace BelmeZa {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Sends every level to the Unity console. Info maps to Debug.Log like Log, and Fatal maps to
     /// LogError like Error.

@@ -4,12 +4,13 @@ using log4net;
 using log4net.Core;
 using BelmeZa.Logging;
 using UnityEngine;
-using ILogger = log4net.Core.ILogger;
+using LogManager = log4net.LogManager;
 using LogType = BelmeZa.Logging.LogType;
 using Object = UnityEngine.Object;
 using UnityLogType = UnityEngine.LogType;
 
 namespace BelmeZa.Log4Net.L4N.Core {
+    using ILogger = log4net.Core.ILogger;
     public class Log4NetLogHandler : LogHandlerBase {
         private readonly ILogger m_DefaultLogger;
         /// <summary>

@@ -1,0 +1,159 @@
+// Stand-in for the Unity engine (UnityEngine): not the engine's code; written from what the game's scripts call.
+// Colliders as shapes and queries by plain geometry against them (boxes axis-aligned, spheres); no simulation. Navigation agents hold their settings and do not move.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        /// <summary>World-space axis-aligned box around the shape.</summary>
+        internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        internal virtual bool IntersectRay(Ray ray, out float distance) { return RayBox(ray, WorldBounds, out distance); }
+        internal virtual bool OverlapsSphere(Vector3 center, float radius)
+        {
+            Bounds b = WorldBounds;
+            Vector3 min = b.min, max = b.max;
+            float dx = Math.Max(min.x - center.x, Math.Max(0f, center.x - max.x));
+            float dy = Math.Max(min.y - center.y, Math.Max(0f, center.y - max.y));
+            float dz = Math.Max(min.z - center.z, Math.Max(0f, center.z - max.z));
+            return dx * dx + dy * dy + dz * dz <= radius * radius;
+        }
+
+        private static bool RayBox(Ray ray, Bounds b, out float distance)
+        {
+            distance = 0f;
+            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
+            Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float oa = axis == 0 ? o.x : axis == 1 ? o.y : o.z, da = axis == 0 ? d.x : axis == 1 ? d.y : d.z;
+                float lo = axis == 0 ? min.x : axis == 1 ? min.y : min.z, hi = axis == 0 ? max.x : axis == 1 ? max.y : max.z;
+                if (Math.Abs(da) < 1e-8f) { if (oa < lo || oa > hi) return false; continue; }
+                float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
+                tMin = Math.Max(tMin, Math.Min(t1, t2));
+                tMax = Math.Min(tMax, Math.Max(t1, t2));
+                if (tMin > tMax) return false;
+            }
+            if (tMax < 0f) return false;
+            distance = Math.Max(0f, tMin);
+            return true;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override Bounds WorldBounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)));
+            }
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        private float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+        internal override Bounds WorldBounds { get { float r = WorldRadius * 2f; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r)); } }
+        internal override bool OverlapsSphere(Vector3 c, float r) { float sum = r + WorldRadius; return (transform.TransformPoint(center) - c).sqrMagnitude <= sum * sum; }
+        internal override bool IntersectRay(Ray ray, out float distance)
+        {
+            distance = 0f;
+            Vector3 oc = ray.origin - transform.TransformPoint(center);
+            float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
+            if (disc < 0f) return false;
+            float t = -b - (float)Math.Sqrt(disc);
+            if (t < 0f) t = -b + (float)Math.Sqrt(disc);
+            if (t < 0f) return false;
+            distance = q <= 0f ? 0f : t;
+            return true;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+    }
+
+    /// <summary>Queries test the enabled colliders of active objects on the layers of the mask (triggers included, the engine's default).</summary>
+    public static class Physics
+    {
+        private const int DefaultRaycastLayers = -5, AllLayers = -1;
+
+        private static IEnumerable<Collider> Candidates(int layerMask)
+        {
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = default(RaycastHit);
+            bool found = false;
+            foreach (Collider c in Candidates(layerMask))
+                if (c.IntersectRay(ray, out float d) && d <= maxDistance && (!found || d < hitInfo.distance))
+                {
+                    hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c };
+                    found = true;
+                }
+            return found;
+        }
+
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers)
+        {
+            int n = 0;
+            foreach (Collider c in Candidates(layerMask))
+                if (n < results.Length && c.OverlapsSphere(position, radius)) results[n++] = c;
+            return n;
+        }
+    }
+
+    public enum ObstacleAvoidanceType { NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2, GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4 }
+    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+
+    public static class NavMesh
+    {
+        public static int pathfindingIterationsPerFrame { get; set; } = 100;
+    }
+
+    /// <summary>No navigation mesh: SetDestination gives a straight, complete path at once, and the agent does not move by itself.</summary>
+    public sealed class NavMeshAgent : Behaviour
+    {
+        private Vector3 m_Destination;
+        private bool m_HasPath;
+        public float speed { get; set; } = 3.5f;
+        public bool updateRotation { get; set; } = true;
+        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+        public Vector3 velocity { get; set; }
+        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
+        public bool pathPending { get { return false; } }
+        public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
+        public Vector3 steeringTarget { get { return m_HasPath ? m_Destination : transform.position; } }
+        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
+        /// <summary>True between Stop and Resume (a test reads it).</summary>
+        public bool IsStopped { get; private set; }
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isOnNavMesh) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
+            m_Destination = target; m_HasPath = true;
+            return true;
+        }
+        public void Stop() { IsStopped = true; }
+        public void Resume() { IsStopped = false; }
+    }
+
+    public sealed class NavMeshObstacle : Behaviour
+    {
+        public bool carving { get; set; }
+    }
+}
