@@ -186,7 +186,7 @@ public abstract class AbstractStaffController : MonoBehaviour, IStaffScrollItem 
       TaskSystem.AssignedTask != null,
       TaskSystem.SimpleTimerContainer.transform, TaskSystem.SimpleTimer
     );
-    MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HUDTaskTargetInteraction, OnInteractionScreenLoaded);
+    MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudStaffInteraction, OnInteractionScreenLoaded);
   }
 
   public void DisplayStaffInformationHUD() {
@@ -430,7 +430,7 @@ public abstract class AbstractStaffController : MonoBehaviour, IStaffScrollItem 
   }
 
   void OpenHRStaffDetailScreen() {
-    ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceStaffDetail, OnHRStaffDetailScreenLoaded);
+    ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceStaffDetails, OnHRStaffDetailScreenLoaded);
   }
 
   void OnHRStaffDetailScreenLoaded(BelmeZa.UIScreen aScreen) {

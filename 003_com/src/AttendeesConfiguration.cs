@@ -1,4 +1,3 @@
-using com.garrarel.conman.aquired.type;
 using com.garrarel.conman.convention.attendee.configuration;
 using com.garrarel.conman.reward;
 using com.garrarel.conman.reward.type;

@@ -8,7 +8,7 @@ using BelmeZa;
 /// Every started button joins a static list used by lock and unlock; non-negative ids also go in a
 /// lookup map.
 /// </summary>
-public class ButtonIgloo : AbstractButtonIgloo<AtlasIgloo>
+public partial class ButtonIgloo : AbstractButtonIgloo<AtlasIgloo>
 {
 	#region Read-only class members
 	/// <summary>

@@ -870,7 +870,7 @@ public class CheatModule : AbstractModule<CheatModule>, IUpdatable
 
     private void OnDisplayTweeterFeedRequested()
     {
-        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.TweeterFeedPopup);
+        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupTweeterFeed);
         HideCheatConsole();
     }
 

@@ -112,7 +112,7 @@ public class CollectibleOfficeController : BaseController<CollectibleOfficeModel
         // Opening a collection clears the chosen task.
         Model.SelectedTask = null;
 
-        ConManScreenManager.Instance.ShowScreen<CollectibleCollectionController>(EScreen.CollectibleNormalCollection,
+        ConManScreenManager.Instance.ShowScreen<CollectibleCollectionController>(EScreen.CollectibleCollection,
             screen => { OnNormalCollectibleCollectionLoaded(screen, aCollectible); });
     }
 
@@ -135,7 +135,7 @@ public class CollectibleOfficeController : BaseController<CollectibleOfficeModel
         mIsOpeningCollection = true;
         Model.SelectedTask = null;
 
-        ConManScreenManager.Instance.ShowScreen<CollectibleCollectionController>(EScreen.CollectibleNormalCollection,
+        ConManScreenManager.Instance.ShowScreen<CollectibleCollectionController>(EScreen.CollectibleCollection,
             screen => { OnSeriesCollectibleCollectionLoaded(screen, aSeries, aCollectible); });
     }
 

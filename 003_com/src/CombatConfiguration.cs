@@ -1,4 +1,3 @@
-using Snowstorm.Template;
 using com.garrarel.conman.combat.configuration;
 
 /// <summary>

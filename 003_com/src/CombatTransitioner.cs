@@ -15,7 +15,7 @@ public class CombatTransitioner : MonoBehaviour {
 	}
 
 	public void StartTransition () {
-		ConManScreenManager.Instance.ShowScreen(EScreen.CombatTransition, OnTransitionLoaded);
+		ConManScreenManager.Instance.ShowScreen(EScreen.TransitionCombatView, OnTransitionLoaded);
 	}
 
 	/// <summary>
@@ -36,7 +36,7 @@ public class CombatTransitioner : MonoBehaviour {
 
 	private void OnOutTransitionDone (AbstractTransition aTransition) {
 		// The screen is hidden only after the out animation completes.
-		ConManScreenManager.Instance.HideScreen(EScreen.CombatTransition);
+		ConManScreenManager.Instance.HideScreen(EScreen.TransitionCombatView);
 		TransitionOutCompleted?.Invoke();
 	}
 }

@@ -62,7 +62,7 @@ using UnityEngine;
 			}
 
 			m_ShowdownHUDComponent.DisplayHUD();
-			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.ShowDown);
+			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudShowdown);
 			mConventionEditorModule.DisplayHUD();
 			componentList.ForEachExt((AbstractConventionComponent component) => component.OnConventionReady());
 

@@ -194,7 +194,7 @@ public class ConventionModule : ConfigurableModule<ConventionModule, ConventionC
         
         MonoSingleton<HUDManager>.Instance.RemoveAllHuds();
 
-        ConManScreenManager.Instance.ChangeLevelWithTransition(EScene.MainMenu);
+        ConManScreenManager.Instance.ChangeLevelWithTransition(EScene.GameMenu);
     }
 
     public void ShowConventionCamera()

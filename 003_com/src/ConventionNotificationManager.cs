@@ -246,7 +246,7 @@ public class ConventionNotificationManager : MonoSingleton<ConventionNotificatio
 
     public void ShowNotificationConsole()
     {
-        HUDManager.Instance.DisplayHud(EScreen.HudNotificationConsole, screen =>
+        HUDManager.Instance.DisplayHud(EScreen.ConventionNotification, screen =>
         {
             NotificationScreen = screen as ConventionNotificationScreenController;
         });

@@ -3,7 +3,6 @@ using BelmeZa;
 using BelmeZa.AtlasMaker;
 using BelmeZa.Debugging.Extension;
 using BelmeZa.Extension.Dotnet;
-using BelmeZa.Launcher;
 using BelmeZa.PoolManager;
 using System;
 using System.Collections;

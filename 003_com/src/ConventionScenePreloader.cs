@@ -1,7 +1,6 @@
 using BelmeZa;
 using BelmeZa.AudioManager;
 using BelmeZa.Extension.Dotnet;
-using BelmeZa.Launcher;
 using BelmeZa.MovieClip;
 using BelmeZa.PoolManager;
 using System;

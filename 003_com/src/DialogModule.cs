@@ -158,7 +158,7 @@ public class DialogModule : AbstractModule<DialogModule>
 
 	public void LoadDialogScreen()
 	{
-		ConManScreenManager.Instance.ShowScreen(EScreen.Dialog, new Action<BelmeZa.UIScreen>(OnDialogScreenLoaded));
+		ConManScreenManager.Instance.ShowScreen(EScreen.DialogScreen, new Action<BelmeZa.UIScreen>(OnDialogScreenLoaded));
 	}
 
 	private void OnDialogScreenLoaded(BelmeZa.UIScreen aUiScreen)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using com.garrarel.conman.doober;
 
 /// <summary>
 /// Identifies the different kinds of reward items.

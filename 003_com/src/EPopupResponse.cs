@@ -22,4 +22,17 @@ public enum EPopupResponse : byte
     /// The popup has been cancelled.
     /// </summary>
     Cancel,
+
+    // Answers the popup controllers give and their callers test for.
+    Accept,
+    Secondary,
+    Positive,
+    Negative,
+    Confirm,
+    Back,
+    Quit,
+    Auto,
+    Action,
+    UseLocalSave,
+    CheckCloud,
 }

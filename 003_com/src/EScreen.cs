@@ -44,6 +44,7 @@ public enum EScreen : byte
 	PopupGenericMessageLoading = 64,
 	PopupTweeterFeed = 65,
 	PopupFloorExpansion = 66,
+	QualityPopup = 67,
 	PopupConBag = 68,
 	PopupLevelUp = 69,
 	PopupGenericQuestionLoading = 70,
@@ -75,6 +76,7 @@ public enum EScreen : byte
 	// Other screens
 	DialogScreen = 150,
 	TutorialConsole = 155,
+	ColdStartSpecialMessageScreen = 156,
 
 	// Transition
 	TransitionDefault = 200,

@@ -21,13 +21,13 @@ public class FloorExpansionPopupController : BasePopupController {
     public void OnYesButtonClick()
     {
         OnYesButtonClicked();
-        ClosePopup(EPopupResponse.ACCEPT);
+        ClosePopup(EPopupResponse.Accept);
     }
 
     public void OnNoButtonClick()
     {
         OnNoButtonClicked();
-        ClosePopup(EPopupResponse.REFUSE);
+        ClosePopup(EPopupResponse.Cancel);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using BelmeZa;
-using BelmeZa.Launcher;
 
 public class GameMenuSceneLauncher : AbstractSceneLauncher
 {

@@ -8,7 +8,7 @@ public class GameOptionsAboutPopupController : BasePopupController
 
     public void OnCloseButtonPressed()
     {
-        ClosePopup(EPopupResponse.ACCEPT);
+        ClosePopup(EPopupResponse.Accept);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ public class GameOptionsCreditsPopupController : BasePopupController
 
     public void OnCloseButtonPressed()
     {
-        ClosePopup(EPopupResponse.ACCEPT);
+        ClosePopup(EPopupResponse.Accept);
     }
 
     #endregion Event Callbacks

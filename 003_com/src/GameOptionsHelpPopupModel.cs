@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.garrarel.conman.tutorial.help;
 using BelmeZa;
-using BelmeZa.Debug;
 
 public class GameOptionsHelpPopupModel : BaseModel
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using com.garrarel.conman.tutorial.help;
 using BelmeZa;
-using BelmeZa.ScreenManager;
 
 /// <summary>
 /// Help pages are shown one at a time, and each page image is loaded when its page is first shown.

@@ -1,15 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BelmeZa;
-using BelmeZa.Debug;
-using BelmeZa.MovieClip;
-using BelmeZa.ResourcesLoader;
 using BelmeZa.CommonInterface;
-using BelmeZa.ScreenManager;
 
 [RequireComponent(typeof(GameOptionsPopupView))]
-public class GameOptionsPopupController : BasePopupController
+public partial class GameOptionsPopupController : BasePopupController
 {
+    // The button handlers below stand also in GameOptionsPopupController.cs, whose copy is built.
+#if GAME_OPTIONS_POPUP_HANDLERS_2
     /// <summary>
     /// Closing with Close keeps this distinct from an Accept response.
     /// </summary>
@@ -32,7 +30,7 @@ public class GameOptionsPopupController : BasePopupController
 
     public void OnAboutButtonPressed()
     {
-        ConManScreenManager.Instance.DisplayPopup(EScreen.PopupAbout);
+        ConManScreenManager.Instance.DisplayPopup(EScreen.PopupGameOptionsAbout);
     }
 
     /// <summary>
@@ -45,8 +43,10 @@ public class GameOptionsPopupController : BasePopupController
 
     public void OnHelpButtonPressed()
     {
-        ConManScreenManager.Instance.DisplayPopup(EScreen.PopupHelp);
+        ConManScreenManager.Instance.DisplayPopup(EScreen.PopupGameOptionsHelp);
     }
+
+#endif
 
     #region INITIALIZATION
 

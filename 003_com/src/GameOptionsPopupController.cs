@@ -4,7 +4,7 @@ using UnityEngine;
 using Snowstorm.Serialization.Json;
 
 [RequireComponent(typeof(GameOptionsPopupView))]
-public class GameOptionsPopupController : BasePopupController
+public partial class GameOptionsPopupController : BasePopupController
 {
 
     #region Member Variables
@@ -88,7 +88,7 @@ public class GameOptionsPopupController : BasePopupController
         // Turning notifications off also clears notifications that were already scheduled.
         if (!view.NotificationsToggle.isOn) LocalNotificationModule.Clear();
 
-        ClosePopup(EPopupResponse.ACCEPT);
+        ClosePopup(EPopupResponse.Accept);
     }
 
     public void OnAboutButtonPressed()
@@ -98,12 +98,12 @@ public class GameOptionsPopupController : BasePopupController
 
     public void OnCreditsButtonPressed()
     {
-        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupCredits);
+        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupGameOptionsCredits);
     }
 
     public void OnHelpButtonPressed()
     {
-        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupGameHelp);
+        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupGameOptionsHelp);
     }
 
     public void OnGiftButtonPressed()
@@ -209,6 +209,6 @@ public class GameOptionsPopupController : BasePopupController
     }
 
     public void OnEveryplayButtonTapped() {
-        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupGameOptionsEveryplay);
+        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupEveryplay);
     }
 }

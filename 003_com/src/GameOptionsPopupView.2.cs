@@ -3,55 +3,63 @@ using UnityEngine.UI;
 using System.Globalization;
 using BelmeZa;
 using BelmeZa.Core;
-using BelmeZa.Debug;
-using BelmeZa.MovieClip;
-using BelmeZa.ResourcesLoader;
 using BelmeZa.CommonInterface;
-using BelmeZa.ScreenManager;
 
 /// <summary>
 /// The view registers for per-frame updates to keep the recording indicator in sync, and
 /// unregisters in Destroy.
 /// </summary>
-public class GameOptionsPopupView : BasePopupView, IUpdatable
+public partial class GameOptionsPopupView : BasePopupView, IUpdatable
 {
     private const string LabelStringFormat = "{0:0}%";
    
     public Text PlayerIDLabel;
     
     public Text TitleLabel;
+    // The members between "#if GAME_OPTIONS_POPUP_VIEW_2" and "#endif" stand also in GameOptionsPopupView.cs, whose copy is built.
+#if GAME_OPTIONS_POPUP_VIEW_2
     public ButtonIgloo CloseButton;
     
     public Text MusicLabel;
     public SliderIgloo MusicSlider;
+#endif
     public Text MusicValueLabel;
     
+#if GAME_OPTIONS_POPUP_VIEW_2
     public Text SfxLabel;
     public SliderIgloo SfxSlider;
+#endif
     public Text SfxValueLabel;
     
+#if GAME_OPTIONS_POPUP_VIEW_2
     public ToggleIgloo NotificationsToggle;
     public Text NotificationsLabel;
     
     public ToggleIgloo SyncCloudToggle;
+#endif
     public Text SyncCloudLabel;
     public Text SyncCloudWarningLabel;
     public Text SyncCloudTimeLabel;
+#if GAME_OPTIONS_POPUP_VIEW_2
     public ButtonIgloo SyncCloudButton;
     
     public ButtonIgloo AboutButton;
     public ButtonIgloo CreditsButton;
     public ButtonIgloo HelpButton;
+#endif
     
     public ButtonIgloo EveryPlayButton;
     public RecordingFeedback RecordingFeedback;
 
+#if GAME_OPTIONS_POPUP_VIEW_2
     public GameObject GiftCodePopup;
     public InputField GiftCodeInput;
     public Text GiftCodeErrorLabel;
+#endif
 
     private bool mIsCloudEnabledWhenOpened;
 
+#if GAME_OPTIONS_POPUP_VIEW_2
     protected override void Destroy()
     {
         // The update manager may already be torn down on shutdown, so unregistering is skipped
@@ -78,9 +86,11 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
     public override void OnModelUpdated(BaseModel aModel)
     {
     }
+#endif
 
     #region LOCALIZATION
 
+#if GAME_OPTIONS_POPUP_VIEW_2
     protected override void Localize()
     {
         TitleLabel.text = EUiStringId.GetString(EUiStringId.Options_Title);
@@ -94,9 +104,11 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
         CreditsButton.SetLabelText(EUiStringId.GetString(EUiStringId.Game_Option_Menu_Credits));
         HelpButton.SetLabelText(EUiStringId.GetString(EUiStringId.Game_Option_Menu_Help));
     }
+#endif
 
     #endregion // LOCALIZATION
 
+#if GAME_OPTIONS_POPUP_VIEW_2
     protected override void OnStart()
     {
         // The cloud setting is captured when the popup opens. The toggle only drives the warning
@@ -141,6 +153,7 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
         RecordingFeedback.Hide();
         MonoSingleton<UpdateManager>.Instance.Register(this);
     }
+#endif
 
     private void OnGameSparksAuthenticated(string s)
     {
@@ -148,6 +161,7 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
 
 	#region SIGNALS
 
+#if GAME_OPTIONS_POPUP_VIEW_2
 	protected override void RegisterEvents()
 	{
         SyncCloudButton.onClick.AddListener(Controller.OnSyncCloudButtonPressed);
@@ -171,6 +185,7 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
         SfxSlider.onValueChanged.RemoveListener(OnSfxValueChanged);
         SyncCloudToggle.onValueChanged.RemoveListener(OnSyncCloudToggleChanged);
     }
+#endif
 
 	#endregion // SIGNALS
     
@@ -195,6 +210,7 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
         }
     }
 
+#if GAME_OPTIONS_POPUP_VIEW_2
     /// <summary>
     /// The timestamp is in milliseconds since the Unix epoch. Zero or a negative value means no
     /// cloud save exists.
@@ -211,6 +227,7 @@ public class GameOptionsPopupView : BasePopupView, IUpdatable
         // culture.
         SyncCloudTimeLabel.text = TimeModule.UnixEpoch.AddMilliseconds(aTimestamp).ToLocalTime().ToString(culture);
     }
+#endif
 
     private void RefreshRecordingFeedback()
     {

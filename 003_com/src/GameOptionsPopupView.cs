@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// Settings screen: audio, language, notifications, cloud save, gift codes and links to other
 /// popups. Values are loaded here and saved by the controller when it closes.
 /// </summary>
-public class GameOptionsPopupView : BasePopupView
+public partial class GameOptionsPopupView : BasePopupView
 {
     #region Inspector
     // GAMEOBJECTS

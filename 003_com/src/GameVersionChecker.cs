@@ -113,7 +113,7 @@ public class GameVersionChecker : MonoBehaviour
         }
         // Secondary opens the store and shows the popup again two seconds later, so the player is
         // asked once more on returning; any other answer continues into the game.
-        if (aPopupResponse == EPopupResponse.Secondary)
+        if (aPopupResponse == EPopupResponse.Accept)
         {
             Application.OpenURL(GetAppUrl());
             MonoSingleton<ApplicationManager>.Instance.DelayCall(DisplayUpdateRecommendedPopup, 2);

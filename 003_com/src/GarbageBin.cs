@@ -328,7 +328,7 @@ public class GarbageBin : BoothController, ITaskTarget
         {
             if (mTrashFullNotification != null)
             {
-                if (MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.TaskAssigmentMenu, OnTaskMenuHudDisplayed))
+                if (MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudAssigmentTaskMenu, OnTaskMenuHudDisplayed))
                 {
                     ConManAudioManager.Instance.PlaySFX("sfx_ui_rewardBubble", 0.9f);
                 }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using BelmeZa.Debug;
-using BelmeZa.ScreenManager;
 
 [RequireComponent(typeof(GenericMessagePopupView))]
 public class GenericMessagePopupController : BasePopupController

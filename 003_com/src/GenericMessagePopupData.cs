@@ -1,4 +1,3 @@
-using BelmeZa.ScreenManager;
 
 public class GenericMessagePopupData : AbstractPopupData
 {

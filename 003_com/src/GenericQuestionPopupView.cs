@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BelmeZa.ScreenManager;
 
 public class GenericQuestionPopupView : BasePopupView
 {

@@ -105,8 +105,8 @@ public class HUDManager : MonoSingleton<HUDManager>
 		
 		if(!lResult) {return;}
 		
-		// A HUD that is still loading has a null entry, so there is nothing to hide. Only the map
-		// entry is dropped.
+		// A HUD that is still loading has a null entry, so there is nothing to hide yet. Only the
+		// map entry is dropped; the screen is hidden once loaded.
 		if(lUIScreen != null && lUIScreen.gameObject != null)
 		{
 			ConManScreenManager.Instance.HideScreen(lUIScreen);
@@ -199,18 +199,26 @@ public class HUDManager : MonoSingleton<HUDManager>
 		
 		if(!lResult) {return false;}
 		
-		ConManScreenManager.Instance.HideScreen(lUIScreen);
+		// A HUD still loading has no screen yet; it is hidden once loaded (OnHudScreenLoaded).
+		if(lUIScreen != null)
+		{
+			ConManScreenManager.Instance.HideScreen(lUIScreen);
+		}
 		
 		return true;		
 	}
 	
 	private void OnHudScreenLoaded (EScreen aHudType, UIScreen aUIScreen)
 	{
-		// If the HUD was removed while loading, its key is gone and the loaded screen is not
-		// recorded.
+		// If the HUD was removed while loading, its key is gone: the loaded screen is not
+		// recorded and is hidden at once.
 		if(mActiveHudMap.ContainsKey(aHudType))
 		{
 			mActiveHudMap[aHudType] = aUIScreen;
+		}
+		else
+		{
+			ConManScreenManager.Instance.HideScreen(aUIScreen);
 		}
 	}
 	

@@ -1,5 +1,4 @@
 using BelmeZa;
-using BelmeZa.ScreenManager;
 using UnityEngine;
 
 /// <summary>
@@ -94,7 +93,7 @@ public class HumanRessourceController : BaseController<HumainRessourceModel, Hum
     
     public void OpenVIPTab()
     {
-        ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceVIP, OnAnyOtherScreenDisplayed);
+        ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceVip, OnAnyOtherScreenDisplayed);
     }
     
     public void OpenSuperfanTab()

@@ -70,7 +70,7 @@ public class HumanRessourceStaffController:BaseController<HumanRessourceStaffMod
 
 	public void NavigateBack()
 	{
-		ConManScreenManager.Instance.ShowScreen(EScreen.HumanResourceSelection, OnStaffSelectionScreenDisplayed);
+		ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceStaff, OnStaffSelectionScreenDisplayed);
 	}
 	
 	private void OnStaffSelectionScreenDisplayed(UIScreen aScreen)
@@ -139,7 +139,7 @@ public class HumanRessourceStaffController:BaseController<HumanRessourceStaffMod
 	/// </summary>
 	private void HideScreen()
 	{
-		ConManScreenManager.Instance.HideScreen(EScreen.HumanResourcesStaffDetail);
+		ConManScreenManager.Instance.HideScreen(EScreen.HumanRessourceStaffDetails);
 		HUDBlockerUtil.BlockerActive = false;
 		((Component)MonoSingleton<HUDManager>.Instance.GetHudScreen(EScreen.HudShowdown)).GetComponent<ShowdownHUDView>().ToggleNavigationMenu(true);
 		ShopUtil.ShopClosed -= OnShopClosed;

@@ -31,7 +31,7 @@ public class HumanRessourceStaffSelectionController : BaseController<HumanRessou
 
 	public void OpenMaintenanceTab()
 	{
-		ConManScreenManager.Instance.ShowScreen(EScreen.HumanResourcesStaffDetail, OnMaintenanceHumanRessourceDetailsScreenLoaded);
+		ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceStaffDetails, OnMaintenanceHumanRessourceDetailsScreenLoaded);
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ public class HumanRessourceStaffSelectionController : BaseController<HumanRessou
 	/// </summary>
 	private void OnMaintenanceHumanRessourceDetailsScreenLoaded(UIScreen aScreen)
 	{
-		ConManScreenManager.Instance.HideScreen(EScreen.HumanResourceSelection);
+		ConManScreenManager.Instance.HideScreen(EScreen.HumanRessourceStaff);
 
 		HumanRessourceStaffController controller = aScreen as HumanRessourceStaffController;
 		controller.InitInfos(new HumanRessourceStaffData(EStaffs.Maintenance));
@@ -48,12 +48,12 @@ public class HumanRessourceStaffSelectionController : BaseController<HumanRessou
 
 	public void OpenSecurityTab()
 	{
-		ConManScreenManager.Instance.ShowScreen(EScreen.HumanResourcesStaffDetail, OnSecurityHumanRessourceDetailsScreenLoaded);
+		ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceStaffDetails, OnSecurityHumanRessourceDetailsScreenLoaded);
 	}
 
 	private void OnSecurityHumanRessourceDetailsScreenLoaded(UIScreen aScreen)
 	{
-		ConManScreenManager.Instance.HideScreen(EScreen.HumanResourceSelection);
+		ConManScreenManager.Instance.HideScreen(EScreen.HumanRessourceStaff);
 		
         HumanRessourceStaffController controller = aScreen as HumanRessourceStaffController;
 		controller.InitInfos(new HumanRessourceStaffData(EStaffs.Security));
@@ -61,12 +61,12 @@ public class HumanRessourceStaffSelectionController : BaseController<HumanRessou
 
 	public void OpenPromoTab()
 	{
-		ConManScreenManager.Instance.ShowScreen(EScreen.HumanResourcesStaffDetail, OnPromoHumanRessourceDetailsScreenLoaded);
+		ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessourceStaffDetails, OnPromoHumanRessourceDetailsScreenLoaded);
 	}
 
 	private void OnPromoHumanRessourceDetailsScreenLoaded(UIScreen aScreen)
 	{
-		ConManScreenManager.Instance.HideScreen(EScreen.HumanResourceSelection);
+		ConManScreenManager.Instance.HideScreen(EScreen.HumanRessourceStaff);
 		
 		HumanRessourceStaffController controller = aScreen as HumanRessourceStaffController;
 		controller.InitInfos(new HumanRessourceStaffData(EStaffs.Promo));
@@ -118,18 +118,18 @@ public class HumanRessourceStaffSelectionController : BaseController<HumanRessou
 
 		// The selection menu is hidden in the callback, once the previous screen exists, so there
 		// is never a frame with no menu.
-		ConManScreenManager.Instance.ShowScreen(EScreen.HumanResource, HideScreenCallback);
+		ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessource, HideScreenCallback);
 	}
 
 	private void HideScreenCallback(UIScreen aScreen)
 	{
-		ConManScreenManager.Instance.HideScreen(EScreen.HumanResourceSelection);
+		ConManScreenManager.Instance.HideScreen(EScreen.HumanRessourceStaff);
 		aScreen.GetComponent<HumanRessourceController>().PlayOpenedAnimation();
 	}
 
 	public void Close()
 	{
-		ConManScreenManager.Instance.HideScreen(EScreen.HumanResourceSelection);
+		ConManScreenManager.Instance.HideScreen(EScreen.HumanRessourceStaff);
         ((Component)MonoSingleton<HUDManager>.Instance.GetHudScreen(EScreen.HudShowdown)).GetComponent<ShowdownHUDController>().ShowBackground();
 	}
 

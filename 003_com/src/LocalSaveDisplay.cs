@@ -51,7 +51,7 @@ public class LocalSaveDisplay : MonoBehaviour
         {
             NewSaveGameLabel.gameObject.SetActive(false);
             DateTime dateTimeBegginning = TimeModule.UnixEpoch;
-            CultureInfo currentCulture = allalor.localization.driver.LocalizationDriver.Instance.GetLanguage().ToCultureInfo();
+            CultureInfo currentCulture = LocalizationDriver.Instance.GetLanguage().ToCultureInfo();
             
             LevelLabel.text = aSaveState.UserLevel.ToString();
             ExperienceSlider.fillAmount = aSaveState.LevelProgression;

@@ -26,7 +26,7 @@ public static class LocalizationDriverExtension
         // The culture is set before the driver's language code, so number and date formatting
         // match the new strings.
         LocalizationUtil.SetActiveCultureInfo(sActiveLanguage);
-        aInstance.Language = sActiveLanguage.ToShortCode();
+        allalor.localization.driver.LocalizationDriver.Instance.Language = sActiveLanguage.ToShortCode();
     }
 
     public static ELanguage GetLanguage(this LocalizationDriver aInstance)

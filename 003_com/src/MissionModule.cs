@@ -355,7 +355,7 @@ public class MissionModule : ConfigurableModule<MissionModule, MissionConfigurat
         RemoveMissionListener(aMission);
 
         // Create notification
-        ConventionNotificationInfo missionCompletedNotification = new ConventionNotificationInfo(() => { PopupManager.Instance.ShowPopup(EScreen.COPopupMissions); }, true);
+        ConventionNotificationInfo missionCompletedNotification = new ConventionNotificationInfo(() => { PopupManager.Instance.ShowPopup(EScreen.PopupMission); }, true);
         missionCompletedNotification.ShowButton = true;
         missionCompletedNotification.SetNotificationBanner(new LocalizationId { sectionName = ELocalizationSection.Banner, stringGuid = EBannerStringId.Banner_Mission_Completed });
         missionCompletedNotification.SetNotificationPhoneIconType(EPhoneNotificationIconType.Mission);

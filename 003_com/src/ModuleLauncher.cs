@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using com.garrarel.conman.shop.bundle;
 using BelmeZa;
-using Snowstorm.Serialization.Json;
 using UnityEngine;
 
 

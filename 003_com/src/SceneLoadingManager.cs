@@ -93,7 +93,7 @@ public class SceneLoadingManager : BelmeZa.MonoSingleton<SceneLoadingManager>
 
     private void OnInTransitionDone(AbstractTransition aTransition)
     {
-        ConManScreenManager.Instance.ShowScreen(EScreen.SCREEN_LOADING_SCREEN, OnLoadingScreenLoaded);
+        ConManScreenManager.Instance.ShowScreen(EScreen.LoadingDefault, OnLoadingScreenLoaded);
     }
 
     private void OnLoadingScreenLoaded(UIScreen aUIScreen)

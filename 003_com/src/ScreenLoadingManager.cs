@@ -65,7 +65,7 @@ public class ScreenLoadingManager : MonoSingleton<ScreenLoadingManager>
         mScreenToLoadProperties = EnumExtension.GetAttributeExt<ScreenAttribute>(mScreenToLoad);
 
 		// With no transition, loading starts at once and no loading screen is shown.
-		if (aTransitionType == EScreen.NONE)
+		if (aTransitionType == EScreen.None)
 		{
 			LaunchScreenPreloading();	
 		}
@@ -84,7 +84,7 @@ public class ScreenLoadingManager : MonoSingleton<ScreenLoadingManager>
 
 	private void OnInTransitionDone(AbstractTransition aTransition)
 	{
-		ConManScreenManager.Instance.ShowScreen(EScreen.SCREEN_LOADING_SCREEN, OnLoadingScreenLoaded);
+		ConManScreenManager.Instance.ShowScreen(EScreen.LoadingDefault, OnLoadingScreenLoaded);
 	}
 
 	private void OnLoadingScreenLoaded(UIScreen aUIScreen)

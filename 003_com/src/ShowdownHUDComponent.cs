@@ -43,7 +43,7 @@ public class ShowdownHUDComponent : AbstractConventionComponent, IUpdatable
 
     public void DisplayHUD()
     {
-        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HUD_ShowdownHUD, OnShowdownHUDLoaded);
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudShowdown, OnShowdownHUDLoaded);
     }
 
     /// <summary>
@@ -90,7 +90,7 @@ public class ShowdownHUDComponent : AbstractConventionComponent, IUpdatable
         // Disable camera movement on the page screen with gestures while on the statistic page
         CameraUtil.DisableCameraControl();
         
-        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HUD_Statistics);
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudConventionStatus);
     }
 
     #endregion

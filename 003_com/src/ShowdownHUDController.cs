@@ -269,7 +269,7 @@ public class ShowdownHUDController : BaseController<ShowdownHUDModel, ShowdownHU
         }
 
         mIsOpeningFeed = true;
-        PopupManager.Instance.ShowPopup(EScreen.HudConmunityFeed, this.OnConmunityFeedOpen);
+        PopupManager.Instance.ShowPopup(EScreen.PopupTweeterFeed, this.OnConmunityFeedOpen);
 
     }
 

@@ -315,7 +315,7 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 
 	public void OnOptionButtonClicked()
 	{
-		MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.Option);
+		MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupGameOptions);
 	}
 
 	public void OnDailyRewardButtonClicked()
@@ -348,7 +348,7 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 	public void OnCollectibleOfficeButtonClicked()
 	{
 		MonoSingleton<GameModule>.Instance.CloseScreensAndPopups();
-		ConManScreenManager.Instance.ShowScreen(EScreen.ManagerOffice);
+		ConManScreenManager.Instance.ShowScreen(EScreen.CollectibleOffice);
 		MonoSingleton<ConventionNotificationManager>.Instance.RemoveNotificationOfType(EPhoneNotificationIconType.CollectibleOffice);
 	}
 

@@ -23,7 +23,7 @@ public class SuperfanRankUpController : BasePopupController
 	#region Events Handling
 	public void OnCloseButtonClicked()
 	{
-		ClosePopup( EPopupResponse.OK );
+		ClosePopup( EPopupResponse.Okay );
 	}
 	#endregion
 }

@@ -188,7 +188,7 @@ public class TemplateManager : MonoSingleton<TemplateManager> {
 
     private void OnCensusFileLoaded(bool aIsCensusLoaded) {
         if (!aIsCensusLoaded) {
-            mLog.Log("Template Census could not be loaded.", ELogLevel.Fatal);
+            mLog.Log("Template Census could not be loaded.", ELogLevel.Critical);
             RaiseTemplateCensusUpdated(ETemplateErrorCode.CensusFileNotLoaded);
             return;
         }

@@ -32,7 +32,7 @@ public class TemplatesLoadingStep : AbstractLoadingStep
         MonoSingleton<TemplateManager>.Instance.OnTemplateCensusUpdated -= OnTemplateCensusUpdated;
 
         // A census failure ends the step before any file fetch starts.
-        if (aErrorCode != ETemplateErrorCode.NoError)
+        if (aErrorCode != ETemplateErrorCode.Success)
             NotifyLoadingStepCompleted(TitleModel.ETitleStatusCode.TemplateFileFailed);
         else
         {
@@ -63,7 +63,7 @@ public class TemplatesLoadingStep : AbstractLoadingStep
         MonoSingleton<TemplateManager>.Instance.OnTemplateFilesUpdated -= OnTemplateFilesUpdated;
 
         // A faked load is accepted as success as well as a real one.
-        if (aErrorCode == ETemplateErrorCode.NoError ||
+        if (aErrorCode == ETemplateErrorCode.Success ||
             aErrorCode == ETemplateErrorCode.TemplateFilesLoadedFaked)
             NotifyLoadingStepCompleted(TitleModel.ETitleStatusCode.Success);
         else

@@ -56,9 +56,9 @@ public class TitleController : BaseController<TitleModel, TitleView>
         ConManAudioManager.Instance.SetSfxVolume(userSettings.SfxVolume);
 
         // All three sound banks are loaded one after another before the loading steps start.
-        yield return MonoSingleton<AudioManager>.Instance.LoadSoundBank<ESoundCategory>(ESoundBankMap.GetValue(ESoundBank.Music));
-        yield return MonoSingleton<AudioManager>.Instance.LoadSoundBank<ESoundCategory>(ESoundBankMap.GetValue(ESoundBank.Sfx));
-        yield return MonoSingleton<AudioManager>.Instance.LoadSoundBank<ESoundCategory>(ESoundBankMap.GetValue(GetVoiceOverSoundBankToLoad()));
+        yield return MonoSingleton<AudioManager>.Instance.LoadSoundBank<ESoundCategory>(ESoundBankMap.GetValue(ESoundBank.Music), null);
+        yield return MonoSingleton<AudioManager>.Instance.LoadSoundBank<ESoundCategory>(ESoundBankMap.GetValue(ESoundBank.Sfx), null);
+        yield return MonoSingleton<AudioManager>.Instance.LoadSoundBank<ESoundCategory>(ESoundBankMap.GetValue(GetVoiceOverSoundBankToLoad()), null);
 
         Model.StartLoading();
     }
@@ -164,26 +164,26 @@ public class TitleController : BaseController<TitleModel, TitleView>
     //-------------------------------------------------------------------------
     static void ShowLocalSavePopup()
     {
-        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.LocalSavePopup, OnLocalSavePopupClosed);
+        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupLocalSave, OnLocalSavePopupClosed);
     }
 
     //-------------------------------------------------------------------------
     static void OnLocalSavePopupClosed(PopupResponse aPopupResponse)
     {
-        if (aPopupResponse == EPopupResponse.Left)
+        if (aPopupResponse == EPopupResponse.UseLocalSave)
         {
             LoadSaveState();
         }
         else
         {
-            MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.CloudSavePopup, OnCloudSavePopupClosed);
+            MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupCloudSave, OnCloudSavePopupClosed);
         }
     }
 
     //-------------------------------------------------------------------------
     static void OnCloudSavePopupClosed(PopupResponse aPopupResponse)
     {
-        if (aPopupResponse == EPopupResponse.Left)
+        if (aPopupResponse == EPopupResponse.Positive)
         {
             // A Left response from the cloud popup means the cloud save is copied into slot 0
             // before loading.

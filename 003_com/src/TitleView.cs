@@ -114,7 +114,7 @@ public class TitleView : BaseGameView
 		var buttonImageRData = this.mModel.GetRandomButtonRData();
 		this.ButtonImage.texture = buttonImageRData.target as Texture2D;
 
-		if     (LocalizationDriver.Instance.Language == ELanguage.ENG)
+		if     (LocalizationDriver.Instance.Language == ELanguage.English)
 		{
 			this.TitleEnglish.SetActive(true);
 		}

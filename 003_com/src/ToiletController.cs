@@ -188,7 +188,7 @@ public class ToiletController : BoothController, ITaskTarget
             return;
         }
 
-        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.TaskAssigmentMenu, OnTaskMenuHUDDisplayed);
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudAssigmentTaskMenu, OnTaskMenuHUDDisplayed);
         CameraUtil.TravelToPosition(gameObject.transform.position);
     }
 

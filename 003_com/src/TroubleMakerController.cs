@@ -261,7 +261,7 @@ public class TroubleMakerController : AIController, ITaskTarget
 		if (!IsTaskTarget)
 		{
 			CameraUtil.StartFollowing(base.gameObject);
-			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.TaskAssignmentMenu, OnTaskAssignementMenuDisplayed);
+			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudAssigmentTaskMenu, OnTaskAssignementMenuDisplayed);
 		}
 	}
 

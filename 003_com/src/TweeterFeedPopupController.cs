@@ -32,7 +32,7 @@ public class TweeterFeedPopupController : BasePopupController
 
   public void OnCloseButtonClicked()
   {
-    ClosePopup(EPopupResponse.CLOSED);
+    ClosePopup(EPopupResponse.Close);
   }
 
   public void OnLookUpButtonClicked(Tweet aTweet)
@@ -41,7 +41,7 @@ public class TweeterFeedPopupController : BasePopupController
     // to show.
     if (TweetLookUpUtil.LookUpTweetSubject(aTweet))
     {
-      ClosePopup(EPopupResponse.CLOSED);
+      ClosePopup(EPopupResponse.Close);
     }
   }
 

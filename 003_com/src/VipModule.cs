@@ -70,7 +70,7 @@ public class VipModule : AbstractModule<VipModule>
     /// </summary>
     protected override void OnModuleReady()
     {
-        Log = com.garrarel.conman.Logger.GetConsoleLog(ELogCategory.Vip);
+        Log = Logger.GetConsoleLog(ELogCategory.Vip);
         ValidateModuleState();
 
         SaveModule.Instance.SaveStateLoaded += OnSaveStateLoaded;
@@ -109,7 +109,7 @@ public class VipModule : AbstractModule<VipModule>
     {
         if (ResourceModule.Instance.Vip.VipPrefabRData.IsNullOrEmpty())
         {
-            Log.Log("VIP Module disabled. Invalid VIP Prefab.", ELogLevel.Fatal);
+            Log.Log("VIP Module disabled. Invalid VIP Prefab.", ELogLevel.Critical);
             IsModuleEnabled = false;
             return;
         }

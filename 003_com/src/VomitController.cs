@@ -233,7 +233,7 @@ public class VomitController : MonoBehaviour, ITaskTarget, IUpdatable
             
             if(canAssignMenu)
             {
-                MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.TaskAssigmentMenu
+                MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudAssigmentTaskMenu
 	                , OnTaskMenuHUDDisplayed);
 			    CameraUtil.TravelToPosition(gameObject.transform.position);
             }

@@ -39,6 +39,6 @@ public class WhatsNewPopupController : BasePopupController
     Resources.UnloadUnusedAssets();
     MonoSingleton<ConventionModule>.Instance.ResumeConvention();
 
-    ClosePopup(EPopupResponse.CLOSED);
+    ClosePopup(EPopupResponse.Close);
   }
 }

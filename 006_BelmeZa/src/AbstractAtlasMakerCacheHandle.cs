@@ -10,13 +10,6 @@ namespace BelmeZa
 	/// </summary>
 	internal abstract class AbstractAtlasMakerCacheHandle<T> : IAtlasMakerCacheHandle<T> where T : class
 	{
-		private static ICachePersistencyController s_CachePersistency;
-
-		static AbstractAtlasMakerCacheHandle()
-		{
-			s_CachePersistency = AtlasMakerCache.CachePersistency;
-		}
-
 		protected AbstractAtlasMakerCacheHandle()
 		{
 			State = AtlasMakerCacheState.Null;
@@ -36,9 +29,12 @@ namespace BelmeZa
 			private set;
 		}
 
+		/// <summary>
+		/// Read from the cache on each use, so handles follow the controller of the current manager.
+		/// </summary>
 		protected static ICachePersistencyController CachePersistency
 		{
-			get { return s_CachePersistency; }
+			get { return AtlasMakerCache.CachePersistency; }
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ namespace BelmeZa
 {
 	/// <summary>
 	/// Button whose highlight, pressed and disabled sprites are looked up by name in an atlas, and
-	/// whose transition mode is kept in m_TransitionOverride so that COLORANDSPRITE, which the base
+	/// whose transition mode is kept in m_TransitionOverride so that SpriteSwapAndColor, which the base
 	/// Transition enum lacks, can be used.
 	/// </summary>
 	public abstract class AbstractButtonIgloo<T> : Button, ISelectable, ISpriteSelectableOverride, ISpriteSwapOverride, ISerializationCallbackReceiver
@@ -23,7 +23,7 @@ namespace BelmeZa
 		public string m_DisabledSpriteName;
 
         [SerializeField]
-		protected UGUITransitionState m_TransitionOverride = UGUITransitionState.TINT;
+		protected UGUITransitionState m_TransitionOverride = UGUITransitionState.ColorTint;
         [SerializeField]
 		protected bool m_TransitionOverridden = false;
 
@@ -353,16 +353,16 @@ namespace BelmeZa
 
 			switch (m_TransitionOverride)
 			{
-				case UGUITransitionState.TINT:
+				case UGUITransitionState.ColorTint:
 					StartColorTween(colorTint * colors.colorMultiplier, aInstant);
 					break;
-				case UGUITransitionState.SPRITESWAP:
+				case UGUITransitionState.SpriteSwap:
 					DoSpriteSwap(sprite);
 					break;
-				case UGUITransitionState.ANIMATION:
+				case UGUITransitionState.Animation:
 					TriggerAnimation(trigger);
 					break;
-				case UGUITransitionState.COLORANDSPRITE:
+				case UGUITransitionState.SpriteSwapAndColor:
 					StartColorTween(colorTint * colors.colorMultiplier, aInstant);
 					DoSpriteSwap(sprite);
 					break;
@@ -407,7 +407,7 @@ namespace BelmeZa
 		void ISerializationCallbackReceiver.OnBeforeSerialize()
 		{
 			// Force serializing on specifix property
-			if (m_TransitionOverride != UGUITransitionState.COLORANDSPRITE)
+			if (m_TransitionOverride != UGUITransitionState.SpriteSwapAndColor)
 				base.transition = (Transition)m_TransitionOverride;
 
 			// Transition have been changed by this class AFTER this point

@@ -54,16 +54,16 @@ namespace BelmeZa
 			// ints; unknown values skip the setters but still call ColorUpdated.
 			switch((UGUISelectionState) aState)
 			{
-				case UGUISelectionState.NORMAL:
+				case UGUISelectionState.Normal:
 					Normal(CurrenColorBlock.normalColor, aInstant);
 					break;
-				case UGUISelectionState.HIGHLIGHTED:
+				case UGUISelectionState.Highlighted:
 					Highlighted(CurrenColorBlock.highlightedColor, aInstant);
 					break;
-				case UGUISelectionState.PRESSED:
+				case UGUISelectionState.Pressed:
 					Pressed(CurrenColorBlock.pressedColor, aInstant);
 					break;
-				case UGUISelectionState.DISABLED:
+				case UGUISelectionState.Disabled:
 					Disabled(CurrenColorBlock.disabledColor, aInstant);
 					break;
 			}

@@ -231,7 +231,7 @@ namespace BelmeZa
 
         private bool HasSpriteSwap()
         {
-            return transition == UGUITransitionState.SpriteSwap || transition == UGUITransitionState.ColorAndSpriteSwap;
+            return transition == UGUITransitionState.SpriteSwap || transition == UGUITransitionState.SpriteSwapAndColor;
         }
 
         #region Sprite selectable methods
@@ -360,7 +360,7 @@ namespace BelmeZa
                 case UGUITransitionState.Animation:
                     TriggerAnimation(triggerName);
                     break;
-                case UGUITransitionState.ColorAndSpriteSwap:
+                case UGUITransitionState.SpriteSwapAndColor:
                     this.StartColorTween(tintColor * this.colors.colorMultiplier, aInstant);
                     this.DoSpriteSwap(transitionSprite);
                     break;

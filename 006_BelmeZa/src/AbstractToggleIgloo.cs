@@ -1,5 +1,3 @@
-using BelmeZa.AtlasMakerWrapper;
-using BelmeZa.Extension.Debugging;
 using BelmeZa.Extension.Dotnet;
 using System.Collections.Generic;
 using UnityEngine;

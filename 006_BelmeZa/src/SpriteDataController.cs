@@ -3,6 +3,7 @@ namespace BelmeZa
     using System;
     using UnityEngine;
     using UnityEngine.UI;
+    using BelmeZa.Extension.Dotnet;
 
     /// <summary>
     /// State controller for state variables needed in AtlasMakerCache delegates
@@ -144,10 +145,12 @@ namespace BelmeZa
         /// </summary>
         public void Release()
         {
-            // Releases the three handles before the fields are cleared, because the release calls
-            // read those fields.
+            // Releases the handles, the previous ones of a pending swap too, before the fields are
+            // cleared, because the release calls read those fields.
             ReleaseAtlasTexture();
+            ReleaseAtlasTexture(m_PreviousTextureHandle);
             ReleaseSprite();
+            ReleaseSprite(m_PreviousSpriteHandle);
             ReleaseSpriteState();
             Texture = null;
             AtlasData = null;
@@ -159,7 +162,7 @@ namespace BelmeZa
             m_SpriteStateLoader = null;
         }
 
-        public bool LoadTexture(IAtlasIgloo aAtlas) { return LoadTexture(aAtlas, ResolutionIglooConfig.CurrentResolution); }
+        public bool LoadTexture(IAtlasIgloo aAtlas) { return LoadTexture(aAtlas, ResolutionManager.BestResolutionIndex); }
 
         /// <summary>
         /// Load atlas texture
@@ -189,9 +192,9 @@ namespace BelmeZa
             // Detach from the pending handle so a late completion of the old load cannot overwrite
             // the newer result.
             if (m_TextureHandle != null) m_TextureHandle.LoadComplete -= TextureLoaded;
-            // If a previous swap is still pending, the handle held here is overwritten without
-            // being released.
-            m_PreviousTextureHandle = m_TextureHandle;
+            // If a previous swap is still pending, the shown handle stays the previous one and the
+            // pending one, never shown, is released.
+            if (m_PreviousTextureHandle != null) ReleaseAtlasTexture(m_TextureHandle); else m_PreviousTextureHandle = m_TextureHandle;
 
             if (AtlasMakerCacheManager.IsCachingEnabled)
             {
@@ -235,7 +238,7 @@ namespace BelmeZa
             }
 
             if (m_SpriteHandle != null) m_SpriteHandle.LoadComplete -= SpriteLoaded;
-            m_PreviousSpriteHandle = m_SpriteHandle;
+            if (m_PreviousSpriteHandle != null) ReleaseSprite(m_SpriteHandle); else m_PreviousSpriteHandle = m_SpriteHandle;
 
             if (AtlasMakerCacheManager.IsCachingEnabled)
             {
@@ -318,7 +321,7 @@ namespace BelmeZa
             }
 
             if (m_SpriteHandle != null) m_SpriteHandle.LoadComplete -= SpriteLoaded;
-            m_PreviousSpriteHandle = m_SpriteHandle;
+            if (m_PreviousSpriteHandle != null) ReleaseSprite(m_SpriteHandle); else m_PreviousSpriteHandle = m_SpriteHandle;
 
             if (AtlasMakerCacheManager.IsCachingEnabled)
             {

@@ -3,6 +3,7 @@ namespace BelmeZa
     using System;
     using UnityEngine;
     using UnityEngine.UI;
+    using BelmeZa.Extension.Dotnet;
 
     /// <summary>
     /// A null entry means that state has no sprite; the matching SpriteState field then stays null.

@@ -5,7 +5,6 @@ using System.Linq;
 
 using BelmeZa;
 using UnityEngine;
-using Debug = global::Debug;
 using BelmeZa.Extension.Unity;
 using BelmeZa;
 

@@ -7,17 +7,20 @@ namespace BelmeZa
     /// <summary>Runs several routines side by side and waits until all of them have finished.</summary>
     public static class MultiRoutine
     {
-        /// <summary>Each item is a running Coroutine, or an IEnumerator that is started on the owner.</summary>
-        public static IEnumerator StartCoroutines(MonoBehaviour aOwner, params object[] aRoutines)
+        /// <summary>
+        /// Each item is a running Coroutine, or an IEnumerator that is started on the owner; the returned
+        /// coroutine, started on the owner, ends when all of them have ended.
+        /// </summary>
+        public static Coroutine StartCoroutines(MonoBehaviour aOwner, params object[] aRoutines)
         {
-            return WaitAll(Start(aOwner, aRoutines));
+            return aOwner.StartCoroutineAdvanced(WaitAll(Start(aOwner, aRoutines)));
         }
 
-        public static IEnumerator StartCoroutines(MonoBehaviour aOwner, IEnumerator aRoutines)
+        public static Coroutine StartCoroutines(MonoBehaviour aOwner, IEnumerator aRoutines)
         {
             List<object> lRoutines = new List<object>();
             while (aRoutines.MoveNext()) lRoutines.Add(aRoutines.Current);
-            return WaitAll(Start(aOwner, lRoutines));
+            return aOwner.StartCoroutineAdvanced(WaitAll(Start(aOwner, lRoutines)));
         }
 
         private static List<Coroutine> Start(MonoBehaviour aOwner, IEnumerable<object> aRoutines)

@@ -138,7 +138,7 @@ namespace BelmeZa
 			InstanceAdvanced.Register( aRegisterInfo );
 
 			//Load Register
-			if ( InstanceAdvanced.LoadDataFromFile( "/", m_LogicInitArguments.GetNameFileGlobalBase(), false ) != LoadStatus.EmptyOrDeleted )
+			if ( InstanceAdvanced.LoadDataFromFile( "/", m_LogicInitArguments.GetNameFileGlobalBase(), false ) != ELoadResult.Success )
 				InstanceAdvanced.ResetDataFile( "/", m_LogicInitArguments.GetNameFileGlobalBase(), false );
 		}
 

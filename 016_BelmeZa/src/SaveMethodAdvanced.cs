@@ -33,7 +33,7 @@ namespace BelmeZa
 
 		#region other Methodes
 
-		public override void Unregister(RegistrationInfo aInfoRegistration)
+		public void Unregister(RegistrationInfo aInfoRegistration)
 		{
 			Unregister(aInfoRegistration.m_Path, aInfoRegistration.m_File, aInfoRegistration.m_ManagerId, aInfoRegistration.m_UserFolder);		
 		}

@@ -13,22 +13,8 @@ using Object = UnityEngine.Object;
 
 namespace BelmeZa
 {
-    public interface IDataLoader
-    {
-        MonoBehaviour GetInstance ( ) ;
 
-        IEnumerator LoadResources ( RData aData ) ;
-
-        // IL FAUT METTRE cette fonction ici pour le chargement des level 
-        IEnumerator LoadLevel ( RData aData ) ;
-
-        Object GetResources ( RData aData ) ;
-
-        bool IsAvailable ( RData aData , out string aErrorMessage ) ;
-
-    }
-
-
+    // IDataLoader is declared in IDataLoader.cs.
     public static class Data
     {
         #region Members
@@ -171,8 +157,9 @@ namespace BelmeZa
 		public static Coroutine LoadResources_Default ( RData aData )
         {
             // The default loader is created lazily and shared by every default path, so only one
-            // hidden BaseLoader object exists.
-            s_TempLoader = s_TempLoader ?? CreateDefaultLoader ( ) ;
+            // hidden BaseLoader object exists; it is made again if that object was destroyed (the
+            // Object cast makes the check see a destroyed object as null).
+            s_TempLoader = ( s_TempLoader as Object ) != null ? s_TempLoader : CreateDefaultLoader ( ) ;
 
             if ( RDataDictionary.AddToCache ( aData ) )
             {
@@ -184,14 +171,14 @@ namespace BelmeZa
 
         private static Object GetResources_Default ( RData aData )
         {
-            s_TempLoader = s_TempLoader ?? CreateDefaultLoader ( ) ;
+            s_TempLoader = ( s_TempLoader as Object ) != null ? s_TempLoader : CreateDefaultLoader ( ) ;
 
             return s_TempLoader.GetResources ( aData ) ;
         }
 
         private static bool IsAvailable_Default ( RData aData , out string aErrorMessage )
         {
-            s_TempLoader = s_TempLoader ?? CreateDefaultLoader ( ) ;
+            s_TempLoader = ( s_TempLoader as Object ) != null ? s_TempLoader : CreateDefaultLoader ( ) ;
 
             return s_TempLoader.IsAvailable ( aData , out aErrorMessage ) ;
         }
@@ -230,7 +217,7 @@ namespace BelmeZa
         // METHODE d'appel du changement de level. Cette methode fait appel à la fonction qui LoadLevelAsync dans BaseLoader.
         private static Coroutine LoadLevel_Default ( RData aData )
         {
-            s_TempLoader = s_TempLoader ?? CreateDefaultLoader ( ) ;
+            s_TempLoader = ( s_TempLoader as Object ) != null ? s_TempLoader : CreateDefaultLoader ( ) ;
 
             return s_TempLoader.GetInstance ( ).StartCoroutineAdvanced ( s_TempLoader.LoadLevel ( aData ) ) ;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
-using BelmeZa.Debug;
 using BelmeZa.CommonInterface.RData;
-using BelmeZa.CommonInterface.Logging;
 using OptimizedSerialization;
 
 namespace BelmeZa

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using BelmeZa;
 using BelmeZa.Logging;
 using AllalorTools;

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using AllalorTools.Net;
+using JetBrains.Annotations;
 using OptimizedSerialization;
 using UnityEngine;
-using Debug = Debug;
 
 namespace BelmeZa
 {
@@ -219,12 +219,12 @@ namespace BelmeZa
             // next check downloads the config again.
             if (aVersion == 0)
             {
-                OptzSerializer<int>.Read(aInStrm, ref m_BundleVersion);
+                OptzSerializer<int>.Read(aInStrm, out m_BundleVersion);
             }
             else if (aVersion == 1)
             {
-                OptzSerializer<int>.Read(aInStrm, ref m_BundleVersion);
-                OptzSerializer<string>.Read(aInStrm, ref m_LastBundleReadPath);
+                OptzSerializer<int>.Read(aInStrm, out m_BundleVersion);
+                OptzSerializer<string>.Read(aInStrm, out m_LastBundleReadPath);
             }
             _bundlesInfo = new Dictionary<string, BundleInfos>();
             OptzSerializerClassValue<Dictionary<string, BundleInfos>, string, BundleInfos>.Read(aInStrm, ref _bundlesInfo);
@@ -796,7 +796,7 @@ namespace BelmeZa
                     }
 
                     RDataAddResult lRes = RDataDictionary.AddValue(bundleData.m_RData.GUID, new RDataValue(bundleData.m_RData));
-                    if (lRes == RDataAddResult.AR_ErrorMerge)
+                    if (lRes == RDataAddResult.UnknowError)
                     {
                         LogAssetBundleError(AssetBundleError.AddingError, m_CurrentSettings.m_AssetsBundleRoot + "/" + m_CurrentSettings.m_AssetsBundleName, string.Format("An error occured while adding value {0} to the RDataDictionary.", bundleData.m_RData));
                     }
@@ -963,8 +963,8 @@ namespace BelmeZa
             foreach (KeyValuePair<string, BundleInfos> kvp in a_UpdateContent.m_BundlesInfoToUpdate)
             {
                 // Entries that are already valid are skipped, so re-running a finished update
-                // changes nothing on disk.
-                if(!_bundlesInfo[kvp.Key].Valid)
+                // changes nothing on disk; a bundle not yet in the index is taken.
+                if(!_bundlesInfo.ContainsKey(kvp.Key) || !_bundlesInfo[kvp.Key].Valid)
                 {
                     UpdateResourcesInfos(kvp.Key, kvp.Value);
 

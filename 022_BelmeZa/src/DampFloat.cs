@@ -44,7 +44,7 @@ namespace BelmeZa {
     }
 
     public static DampFloat Start(float aSpeed, float aDeceleration, float aCurrentTime, float aCurrentPosition) {
-      aDeceleration = (aSpeed > 0) ? -Mathf.Abs(aDeceleration) : Mathf.Abs(aDeceleration);
+      aDeceleration = (aSpeed < 0) ? -Mathf.Abs(aDeceleration) : Mathf.Abs(aDeceleration);
       float lEndPosition = EndPosition(aSpeed, aDeceleration, aCurrentPosition);
       return StartWithEndPosition(aSpeed, aCurrentTime, aCurrentPosition, lEndPosition);
     }

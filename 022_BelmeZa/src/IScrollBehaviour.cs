@@ -12,13 +12,13 @@ namespace BelmeZa
         void ScrollTo(Vector3 aValue);
 
         /// <summary>
-        /// aImmediate selects a jump over an animated scroll.
+        /// aForce moves the container at once instead of asking the scroller.
         /// </summary>
-        void ScrollTo(bool aImmediate, Vector3 aValue);
+        void ScrollTo(bool aForce, Vector3 aScrollPosition);
 
         void ScrollTo(VirtualScrollListEnum.EScrollTo aValue);
 
-        void ScrollTo(bool aImmediate, VirtualScrollListEnum.EScrollTo aValue);
+        void ScrollTo(bool aForce, VirtualScrollListEnum.EScrollTo aScrollPosition);
 
         void ScrollTo(int aIndex);
 

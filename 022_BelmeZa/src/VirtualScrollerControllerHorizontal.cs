@@ -72,7 +72,7 @@ namespace BelmeZa
 
         protected virtual void UpdateScrollbarHandle()
         {
-            if (m_Scrollbar.IsNullExt() && IsScrolling)
+            if (m_Scrollbar.IsNullExt() || IsScrolling)
             {
                 return;
             }

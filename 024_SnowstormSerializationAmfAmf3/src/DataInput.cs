@@ -40,12 +40,12 @@ namespace Snowstorm.Serialization.Amf.Amf3
 
 		public void readBytes(byte[] bytes)
 		{
-			bytes = ((System.IO.MemoryStream)buffer.BaseStream).GetBuffer();
+			this.buffer.Read(bytes, 0, bytes.Length);
 		}
 
 		public void readBytes(byte[] bytes, int offset)
 		{
-			this.buffer.Read(bytes, offset, (int)(buffer.BaseStream.Length - offset));
+			this.buffer.Read(bytes, offset, bytes.Length - offset);
 		}
 
 		public void readBytes(byte[] bytes, int offset, int length)
@@ -88,7 +88,7 @@ namespace Snowstorm.Serialization.Amf.Amf3
 
 		public short readUnsignedByte()
 		{
-			return buffer.ReadInt16();
+			return buffer.ReadByte();
 		}
 
 		public uint readUnsignedInt()
@@ -98,7 +98,7 @@ namespace Snowstorm.Serialization.Amf.Amf3
 
 		public int readUnsignedShort()
 		{
-			return buffer.ReadInt32();
+			return buffer.ReadUInt16();
 		}
 
 		public string readUTF()

@@ -22,18 +22,43 @@ public static class Program
         Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
         Assembly game = Assembly.Load("Game");
 
-        SceneManager.Register("Boot", () => BuildBootScene(game));
-        SceneManager.LoadScene("Boot");
+        GameBoot.Prepare(game, () => BuildBootScene(game));
+        SceneManager.LoadScene("GameMenu");
         EngineLoop.RunInitializeOnLoadMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
 
         Console.WriteLine("Player: the first scene is built; running frames.");
-        int frames = EngineLoop.Run(maxFrames);
+        int frames = RunFrames(maxFrames);
         if (!EngineLoop.QuitRequested) Application.Quit();
+        GameBoot.Stop();
         Console.WriteLine("Player: stopped after " + frames + " frames.");
         return 0;
     }
 
-    /// <summary>The first scene: the logging set-up object.</summary>
+    /// <summary>
+    /// Runs frames until the game quits or the limit passes. Like the engine, it holds each frame to
+    /// the frame rate the game asks for (Application.targetFrameRate), so real time passes for the
+    /// game's downloads; before the game asks, frames run at once.
+    /// </summary>
+    private static int RunFrames(int maxFrames)
+    {
+        int frames = 0;
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (frames < maxFrames && !EngineLoop.QuitRequested)
+        {
+            clock.Restart();
+            EngineLoop.Step();
+            GameBoot.Watch();
+            frames++;
+            if (Application.targetFrameRate > 0)
+            {
+                int wait = (int)(1000.0 / Application.targetFrameRate - clock.Elapsed.TotalMilliseconds);
+                if (wait > 0) System.Threading.Thread.Sleep(wait);
+            }
+        }
+        return frames;
+    }
+
+    /// <summary>The first scene's own objects: the logging set-up object (GameBoot adds the game's).</summary>
     private static void BuildBootScene(Assembly game)
     {
         var logs = new GameObject("LogsInitialization");

@@ -492,11 +492,12 @@ namespace UnityEngine
 
         private static void CopyFields(object from, object to, Dictionary<Object, Object> map, Type stopAt)
         {
-            for (Type t = from.GetType(); t != null && t != stopAt && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            for (Type t = from.GetType(); t != null && t != stopAt && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    bool engineState = t.Assembly == typeof(Object).Assembly;
+                    if (!engineState && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                     f.SetValue(to, CloneValue(f.GetValue(from), map, 0));
                 }
         }

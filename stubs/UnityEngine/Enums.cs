@@ -27,6 +27,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
+        Escape = 27,
         A = 97,
         D = 100,
         E = 101,

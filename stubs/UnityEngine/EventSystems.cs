@@ -49,8 +49,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     /// <summary>A pointer event, filled in by whoever sends it (a test); nothing raycasts.</summary>
@@ -58,18 +57,15 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public List<GameObject> hovered = new List<GameObject>();
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 scrollDelta { get; set; }
         public InputButton button { get; set; }
     }
 
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-        public abstract Camera eventCamera { get; }
-    }
+    public abstract class BaseRaycaster : UIBehaviour { }
 
     public struct RaycastResult
     {

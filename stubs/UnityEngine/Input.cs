@@ -13,10 +13,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    /// <summary>
-    /// A key set down with SetKey is held until set up; GetKeyDown is true from the change until the end of
-    /// the next frame, so a test sets the key and then steps one frame. SetTouches gives the current touches.
-    /// </summary>
+    /// <summary>SetKey holds a key until set up; GetKeyDown is true until the end of the frame after the change (set, then step one frame).</summary>
     public static class Input
     {
         private static readonly Dictionary<KeyCode, bool> s_Keys = new Dictionary<KeyCode, bool>();

@@ -20,7 +20,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color32[] m_Pixels;
-        private static Texture2D s_White, s_Black;
+        private static Texture2D s_White;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
@@ -160,39 +160,13 @@ namespace UnityEngine
         private Sprite() { }
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
-        /// <summary>In pixels from the rect's bottom-left corner, as the engine gives it.</summary>
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Vector4 border { get; private set; }
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 size = rect.size / pixelsPerUnit;
-                Vector2 center = (rect.size * 0.5f - pivot) / pixelsPerUnit;
-                return new Bounds(new Vector3(center.x, center.y, 0f), new Vector3(size.x, size.y, 0f));
-            }
-        }
-        public Vector2[] uv
-        {
-            get
-            {
-                float w = texture != null && texture.width > 0 ? texture.width : 1f, h = texture != null && texture.height > 0 ? texture.height : 1f;
-                Rect r = rect;
-                return new[] { new Vector2(r.xMin / w, r.yMax / h), new Vector2(r.xMax / w, r.yMax / h), new Vector2(r.xMax / w, r.yMin / h), new Vector2(r.xMin / w, r.yMin / h) };
-            }
-        }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, new Vector4(0f, 0f, 0f, 0f)); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, new Vector4(0f, 0f, 0f, 0f)); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, new Vector4(0f, 0f, 0f, 0f)); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, new Vector4(0f, 0f, 0f, 0f)); }
-        /// <summary>The pivot is given normalized (0..1 over the rect) as in the engine.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
             if (texture == null) return null;
-            return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit, border = border };
+            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
         }
     }
 
@@ -214,8 +188,6 @@ namespace UnityEngine
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         private T Get<T>(string name, T fallback) { return m_Props.TryGetValue(name, out object v) && v is T t ? t : fallback; }
-        public void SetFloat(string name, float value) { m_Props[name] = value; }
-        public float GetFloat(string name) { return Get(name, 0f); }
         public void SetColor(string name, Color value) { m_Props[name] = value; }
         public Color GetColor(string name) { return Get(name, new Color(1f, 1f, 1f, 1f)); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
@@ -289,14 +261,11 @@ namespace UnityEngine
     public sealed class LineRenderer : Renderer
     {
         private Vector3[] m_Positions = new Vector3[2];
-        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, Math.Max(0, value)); } }
-        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+        public void SetPosition(int index, Vector3 position) { if (index >= m_Positions.Length) Array.Resize(ref m_Positions, index + 1); m_Positions[index] = position; }
+        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
-    /// <summary>
-    /// Projection with plain math from the transform (scale ignored), orthographicSize or fieldOfView,
-    /// and the pixel rect on Screen. main is the first enabled camera tagged "MainCamera".
-    /// </summary>
+    /// <summary>Plain projection from the transform (scale ignored), orthographicSize or fieldOfView and the Screen; main is the first enabled camera tagged "MainCamera".</summary>
     public class Camera : Behaviour
     {
         public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
@@ -309,13 +278,11 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float depth { get; set; }
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public Rect pixelRect
         {
             get { float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height; Rect r = rect; return new Rect(r.x * w, r.y * h, r.width * w, r.height * h); }
-            set { float w = Screen.width, h = Screen.height; rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
         }
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
@@ -336,15 +303,15 @@ namespace UnityEngine
             var l = new Vector3((position.x - 0.5f) * 2f * hh * aspect, (position.y - 0.5f) * 2f * hh, position.z);
             return transform.position + transform.rotation * l;
         }
-        public Vector3 ViewportToScreenPoint(Vector3 position) { Rect r = pixelRect; return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 position)
+        private Vector3 ViewportToScreenPoint(Vector3 position) { Rect r = pixelRect; return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z); }
+        private Vector3 ScreenToViewportPoint(Vector3 position)
         {
             Rect r = pixelRect;
             return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);
         }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-        public Ray ViewportPointToRay(Vector3 position)
+        private Ray ViewportPointToRay(Vector3 position)
         {
             if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
@@ -422,6 +389,7 @@ namespace UnityEngine
         public void Play() { ForEach(true, p => p.m_Playing = true); }
         public void Stop() { ForEach(true, p => { p.m_Playing = false; p.time = 0f; }); }
         public void Clear() { }
+        public void Emit(int count) { }
         public bool IsAlive() { return gameObject.GetComponentsInChildren<ParticleSystem>(true).Any(p => p.m_Playing); }
         private void ForEach(bool withChildren, Action<ParticleSystem> a) { if (withChildren) foreach (ParticleSystem p in gameObject.GetComponentsInChildren<ParticleSystem>(true)) a(p); else a(this); }
 
@@ -459,10 +427,7 @@ namespace UnityEngine
 
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
-    /// <summary>
-    /// No state machine: Play makes a state current for the length of the controller's clip of that name
-    /// (zero when there is none), after which no state is current. Triggers are kept as set.
-    /// </summary>
+    /// <summary>No state machine: Play makes a state current for the length of the controller's clip of that name (zero if none); triggers are kept as set.</summary>
     public class Animator : Behaviour
     {
         private readonly HashSet<string> m_Triggers = new HashSet<string>();

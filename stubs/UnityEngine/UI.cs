@@ -9,8 +9,6 @@ namespace UnityEngine.UI
 {
     public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
 
-    public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
-
     [DisallowMultipleComponent, RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
@@ -20,13 +18,14 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_Color = Color.white;
         private bool m_VertsDirty, m_MaterialDirty;
 
-        public static Material defaultGraphicMaterial { get { return s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default"))); } }
         public virtual Color color { get { return m_Color; } set { if (!m_Color.Equals(value)) { m_Color = value; SetVerticesDirty(); } } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
-        public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
-        public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { if (m_Material != value) { m_Material = value; SetMaterialDirty(); } } }
-        public virtual Material materialForRendering { get { return material; } }
+        public virtual Material material
+        {
+            get { return m_Material != null ? m_Material : (s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")))); }
+            set { if (m_Material != value) { m_Material = value; SetMaterialDirty(); } }
+        }
         public virtual Texture mainTexture { get { return s_WhiteTexture; } }
 
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
@@ -34,7 +33,7 @@ namespace UnityEngine.UI
         public virtual void SetVerticesDirty() { m_VertsDirty = true; }
         public virtual void SetMaterialDirty() { m_MaterialDirty = true; }
 
-        /// <summary>Builds the mesh (OnPopulateMesh, then the IMeshModifier components) into the CanvasRenderer, as the canvas does before drawing.</summary>
+        /// <summary>Builds the mesh (OnPopulateMesh) into the CanvasRenderer, as the canvas does before drawing.</summary>
         public virtual void Rebuild(CanvasUpdate update)
         {
             if (update != CanvasUpdate.PreRender) return;
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
         {
             var vh = new VertexHelper();
             OnPopulateMesh(vh);
-            foreach (IMeshModifier m in GetComponents<IMeshModifier>()) m.ModifyMesh(vh);
             var mesh = new Mesh();
             vh.FillMesh(mesh);
             canvasRenderer.SetMesh(mesh);
@@ -53,7 +51,7 @@ namespace UnityEngine.UI
         }
         protected virtual void UpdateMaterial()
         {
-            canvasRenderer.SetMaterial(materialForRendering, 0);
+            canvasRenderer.SetMaterial(material, 0);
             canvasRenderer.SetTexture(mainTexture);
             m_MaterialDirty = false;
         }
@@ -93,17 +91,13 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-
         [SerializeField] private Sprite m_Sprite;
         [NonSerialized] private Sprite m_OverrideSprite;
-        [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private float m_FillAmount = 1f;
 
         protected Image() { }
         public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite != value) { m_Sprite = value; SetAllDirty(); } } }
         public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : sprite; } set { if (m_OverrideSprite != value) { m_OverrideSprite = value; SetAllDirty(); } } }
-        public Type type { get { return m_Type; } set { if (m_Type != value) { m_Type = value; SetVerticesDirty(); } } }
         public float fillAmount { get { return m_FillAmount; } set { float v = Mathf.Clamp01(value); if (m_FillAmount != v) { m_FillAmount = v; SetVerticesDirty(); } } }
         public float pixelsPerUnit { get { return overrideSprite != null ? overrideSprite.pixelsPerUnit / 100f : 1f; } }
         public override Texture mainTexture
@@ -124,13 +118,13 @@ namespace UnityEngine.UI
             SetAllDirty();
         }
 
-        /// <summary>One quad over the rect with the sprite's UVs, whatever the type (no slicing, tiling or filling).</summary>
+        /// <summary>One quad over the rect with the sprite's UVs (no slicing, tiling or filling).</summary>
         protected override void OnPopulateMesh(VertexHelper vh)
         {
             Sprite s = overrideSprite;
             if (s == null || s.texture == null) { base.OnPopulateMesh(vh); return; }
             vh.Clear();
-            Rect tr = s.textureRect;
+            Rect tr = s.rect;
             float w = s.texture.width, h = s.texture.height;
             AddQuad(vh, GetPixelAdjustedRect(), new Rect(tr.x / w, tr.y / h, tr.width / w, tr.height / h));
         }
@@ -218,25 +212,13 @@ namespace UnityEngine.UI
         public string disabledTrigger { get { return m_DisabledTrigger; } set { m_DisabledTrigger = value; } }
     }
 
-    [Serializable]
-    public struct Navigation
-    {
-        [Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
-        public Mode mode { get; set; }
-        public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
-    }
-
-    /// <summary>
-    /// Tracks pointer-inside, pointer-down and selection as the engine does, and moves to the matching
-    /// state (tint on the target graphic's CanvasRenderer, sprite swap on its Image, or an Animator trigger).
-    /// </summary>
+    /// <summary>Tracks pointer and selection as the engine does; a state change tints the target graphic's CanvasRenderer, swaps its sprite or sets an Animator trigger.</summary>
     [DisallowMultipleComponent]
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
         protected enum SelectionState { Normal = 0, Highlighted = 1, Pressed = 2, Disabled = 3 }
 
-        [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] private SpriteState m_SpriteState;
@@ -247,13 +229,12 @@ namespace UnityEngine.UI
         private bool isPointerInside, isPointerDown, hasSelection;
 
         protected Selectable() { }
-        public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
         public Transition transition { get { return m_Transition; } set { if (m_Transition != value) { m_Transition = value; OnSetProperty(); } } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; OnSetProperty(); } }
         public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; OnSetProperty(); } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { if (m_TargetGraphic != value) { m_TargetGraphic = value; OnSetProperty(); } } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+        public Image image { get { return m_TargetGraphic as Image; } }
         public Animator animator { get { return GetComponent<Animator>(); } }
         public bool interactable
         {
@@ -357,7 +338,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+            if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
             isPointerDown = true;
             EvaluateAndTransitionToSelectionState(eventData);
         }
@@ -415,7 +396,7 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Value within [minValue, maxValue]; the handle and fill are not moved.</summary>
+    /// <summary>Value kept within 0..maxValue; the handle and fill are not moved.</summary>
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
@@ -438,11 +419,19 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
+        [Serializable] public class ScrollEvent : UnityEvent<float> { }
+        [SerializeField] private float m_Value;
+        [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
         protected Scrollbar() { }
         public RectTransform handleRect { get; set; }
         public Direction direction { get; set; }
-        public float value { get; set; }
         public float size { get; set; } = 0.2f;
+        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public float value
+        {
+            get { return m_Value; }
+            set { float v = Mathf.Clamp01(value); if (m_Value == v) return; m_Value = v; m_OnValueChanged.Invoke(v); }
+        }
     }
 
     [DisallowMultipleComponent, RequireComponent(typeof(RectTransform))]
@@ -501,10 +490,6 @@ namespace UnityEngine.UI
     public class GraphicRaycaster : BaseRaycaster
     {
         protected GraphicRaycaster() { }
-        public override Camera eventCamera
-        {
-            get { Canvas c = GetComponent<Canvas>(); return c == null || c.renderMode == RenderMode.ScreenSpaceOverlay ? null : (c.worldCamera != null ? c.worldCamera : Camera.main); }
-        }
     }
 
     public struct UIVertex

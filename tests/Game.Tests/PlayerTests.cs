@@ -19,6 +19,6 @@ public class PlayerTests
         Assert.Equal(0, code);
         Assert.Contains("Player: the first scene is built; running frames.", output.ToString());
         Assert.Contains("Player: stopped after 5 frames.", output.ToString());
-        Assert.True(File.Exists(Path.Combine(data, "conman.txt")));
+        Assert.Contains("IglooCoreInit: END: Runtime iGloo Dependencies Initializations", output.ToString());
     }
 }

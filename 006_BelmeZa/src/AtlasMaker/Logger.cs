@@ -6,7 +6,7 @@ namespace BelmeZa.AtlasMaker
     /// <summary>
     /// Unity Logger wrapper for AtlasMaker
     /// </summary>
-    public class Logger : ILogger
+    public class Logger : Interface.ILogger
     {
         private UnityEngine.ILogger m_Logger;
         private const string LOGGER_TAG = "BelmeZa.AtlasMaker";

@@ -10,5 +10,7 @@ namespace BelmeZa.CommonInterface.RData
 		Scene,
 		AssetBundle,
 		AssetBundleScene,				
+		/// <summary>A value with no source of its own (the default of RDataValue).</summary>
+		OnlyValue,
 	}
 }

@@ -46,7 +46,9 @@ namespace allalor.localization.driver.loaders
         /// </summary>
         protected virtual IEnumerable<LocalizationSection> DeserializeLocalizationFile(byte[] fileContent)
         {
-            var uncompressed = Ionic.Zlib.ZlibStream.UncompressBuffer(fileContent);
+            byte[] uncompressed;
+            using (var zlib = new System.IO.Compression.ZLibStream(new System.IO.MemoryStream(fileContent), System.IO.Compression.CompressionMode.Decompress))
+            using (var buffer = new System.IO.MemoryStream()) { zlib.CopyTo(buffer); uncompressed = buffer.ToArray(); }
 
             var deserialized = Snowstorm.Serialization.Amf.AmfUtils.Deserialize(uncompressed);
 

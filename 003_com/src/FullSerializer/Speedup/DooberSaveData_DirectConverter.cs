@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FullSerializer;
+using com.garrarel.conman.doober;
 
 namespace FullSerializer.Speedup {
 		/// <summary>

@@ -7,7 +7,7 @@ namespace BelmeZa.AtlasMaker.Bridge
     /// </summary>
     public interface IRuntimeBridge
     {
-        ILogger Logger { get; set; }
+        Interface.ILogger Logger { get; set; }
 
         IApplication Application { get; set; }
 

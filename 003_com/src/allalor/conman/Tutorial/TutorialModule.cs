@@ -137,7 +137,7 @@ namespace Allalor.ConMan.Tutorial
         public void ShowTutorialConsole()
         {
             ConManScreenManager.Instance.
-                ShowScreen(EScreen.TutorialScreen,
+                ShowScreen(EScreen.TutorialConsole,
                     screen => { TutorialScreen = (TutorialScreenController)screen; });
         }
 

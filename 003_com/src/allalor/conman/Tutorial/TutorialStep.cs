@@ -55,7 +55,7 @@ namespace Allalor.ConMan.Tutorial
         public int SelectionOrderMaskField = 0;
         public bool HideAllPopupsOnEnterStep = false;
         public bool ForceShowScreen = false;
-        public EScreen ScreenToShow = EScreen.NONE;
+        public EScreen ScreenToShow = EScreen.None;
         public List<TutorialStepJump> StepJumps = new List<TutorialStepJump>();
         public bool ShowPointerOptions = false;
         public enum ETutorialStepPointerTarget
@@ -174,7 +174,7 @@ namespace Allalor.ConMan.Tutorial
                 }
             }
 
-            if (this.ForceShowScreen && this.ScreenToShow != EScreen.NONE)
+            if (this.ForceShowScreen && this.ScreenToShow != EScreen.None)
             {
                 ScreenData data = ConManScreenManager.Instance.GetScreenData(this.ScreenToShow);
                 // The screen is shown only if not already open, so re-entering the step does not

@@ -1,4 +1,3 @@
-using Allalor.ManagementSystem.Base;
 using UnityEngine;
 
 namespace allalor.conman.input

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.garrarel.snowstorm.template;
 using UnityEngine.Assertions;
 using allalor.localization.driver.messaging;
-using framework;
 
 namespace com.garrarel.conman.dialog.type
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.garrarel.snowstorm.template;
-using Snowstorm.Extensions;
 using allalor.localization.driver.messaging;
 
 namespace com.garrarel.conman.mission.type

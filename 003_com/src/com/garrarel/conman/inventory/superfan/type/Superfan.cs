@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using allalor.localization.driver.messaging;
 using com.garrarel.snowstorm.template;
-using framework;
 using com.garrarel.conman.reward.type;
 using com.garrarel.conman.inventory.superfan.type.rank;
 

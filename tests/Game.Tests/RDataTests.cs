@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using AllalorTools;
+using BelmeZa;
+using BelmeZa.CommonInterface.RData;
+using OptimizedSerialization;
+using UnityEngine;
+using Xunit;
+
+/// <summary>RData (018/019): GUID references read from the RData config, loaded through the registered loader with a cache, from Resources or from downloaded bundles.</summary>
+public class RDataTests : IDisposable
+{
+    private const string CRATE_GUID = "RDataTests.Crate";
+
+    /// <summary>
+    /// The project's RData config asset, in place before anything reads the dictionary (it is read
+    /// once, on first use).
+    /// </summary>
+    [ModuleInitializer]
+    internal static void RegisterRDataConfig()
+    {
+        RDataConfig config = ScriptableObject.CreateInstance<RDataConfig>();
+        config.m_RDataConfig.Add(new RDataConfig.RDataInfos { m_RDataGUID = CRATE_GUID, m_Value = new RDataValue("Tests/RData", "Crate", typeof(GameObject).AssemblyQualifiedName, RDataValueType.Resources) });
+        config.m_RDataConfig.Add(new RDataConfig.RDataInfos { m_RDataGUID = "", m_Value = new RDataValue("Tests/RData", "NoGuid", typeof(GameObject)) });
+        Resources.Register(IglooPath.RDATA_CONFIG, config);
+    }
+
+    public enum Prop
+    {
+        [ERData("Tests/RData", "Crate", typeof(GameObject))]
+        Crate,
+        Nothing
+    }
+
+    private readonly string m_PreviousDataPath;
+    private readonly string m_DataPath;
+
+    public RDataTests()
+    {
+        EngineLoop.Reset();
+        m_PreviousDataPath = Application.persistentDataPath;
+        m_DataPath = Path.Combine(Path.GetTempPath(), "rdata-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = m_DataPath;
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = m_PreviousDataPath;
+        Directory.Delete(m_DataPath, true);
+    }
+
+    [Fact]
+    public void LoadGoesThroughTheRegisteredLoaderIsCachedPerUserAndDisposed()
+    {
+        new GameObject("ProfileManager").AddComponent<ProfileManager>();
+        Assert.NotNull(ResourcesLoader.Instance);
+        GameObject crate;
+        using (EngineLoop.AssetScope())
+        {
+            crate = new GameObject("Crate");
+            Resources.Register("Tests/RData/Crate", crate);
+        }
+        RData data = new RData(CRATE_GUID);
+
+        Assert.NotNull(data.Load());
+        Assert.NotNull(data.Load());
+        Assert.Equal(2, RDataDictionary.GetRDataInstanceCount(data));
+        EngineLoop.Run(10, () => data.IsLoaded);
+
+        Assert.True(data.IsLoaded);
+        Assert.Same(crate, data.target);
+        data.Dispose();
+        Assert.True(data.IsLoaded);
+        data.Dispose();
+        Assert.False(data.IsLoaded);
+        Assert.Equal(0, RDataDictionary.GetRDataInstanceCount(data));
+    }
+
+    [Fact]
+    public void GuidDictionaryMapsBothWaysAndKeepsGuidsUnique()
+    {
+        RData crate = new RData(CRATE_GUID);
+        Assert.Equal("Tests/RData/Crate", crate.ResourcesName);
+        Assert.Equal(typeof(GameObject), crate.type);
+        Assert.Equal(CRATE_GUID, new RData("Tests/RData", "Crate", typeof(GameObject)).GUID);
+        Assert.True(RData.IsNullOrEmpty(new RData("Tests/RData", "NoGuid", typeof(GameObject))));
+        Assert.True(RData.IsNullOrEmpty(new RData("RDataTests.Unknown")));
+        Assert.Null(new RData("RDataTests.Unknown").Load());
+
+        RDataValue barrel = new RDataValue("Tests/RData", "Barrel", typeof(GameObject));
+        Assert.Equal(RDataAddResult.Added, RDataDictionary.AddValue(CRATE_GUID, barrel));
+        Assert.Equal("Barrel" + barrel.GetHashCode(), new RData("Tests/RData", "Barrel", typeof(GameObject)).GUID);
+        Assert.Equal(RDataAddResult.None, RDataDictionary.AddValue("RDataTests.Other", barrel));
+        Assert.Equal(RDataAddResult.UnknowError, RDataDictionary.AddValue("", barrel));
+        Assert.Equal("Tests/RData/Crate", new RData(CRATE_GUID).ResourcesName);
+    }
+
+    [Fact]
+    public void EnumValueGivesTheRDataOfItsAttribute()
+    {
+        Assert.Equal(CRATE_GUID, Prop.Crate.ToRData().GUID);
+        Assert.Null(Prop.Nothing.ToRData());
+    }
+
+    /// <summary>Steps frames until the condition holds; downloads run on their own thread, so real time passes too.</summary>
+    private static bool RunUntil(Func<bool> aDone)
+    {
+        for (int i = 0; i < 400 && !aDone(); i++)
+        {
+            EngineLoop.Step();
+            Thread.Sleep(5);
+        }
+        return aDone();
+    }
+
+    [Fact]
+    public void BundleUpdateDownloadsFromTheServerLoadsItsAssetsAndIsKeptInTheProfile()
+    {
+        string server = Path.Combine(m_DataPath, "server");
+        Directory.CreateDirectory(Path.Combine(server, "current"));
+        byte[] bundle = { 1, 2, 3, 4 };
+        Directory.CreateDirectory(Path.Combine(server, "V2"));
+        File.WriteAllBytes(Path.Combine(server, "V2", "ui_menu.assetbundle"), bundle);
+        RDataDictionary.AddValue("RDataTests.Menu", new RDataValue("UI", "Menu", typeof(GameObject).AssemblyQualifiedName, RDataValueType.AssetBundle));
+        BundleInfos menuBundle = new BundleInfos("ui_menu.assetbundle", 2, bundle.Length, MD5Hash.GetHash(bundle), false, 0, "");
+        menuBundle.m_BundleData.Add(new BundleData { m_RData = new RData("RDataTests.Menu") });
+        AssetBundleData config = new AssetBundleData { m_BundleVersion = 7, m_AssetBundleInfos = { menuBundle } };
+        using (var stream = new MemoryStream())
+        using (var writer = new BinaryWriter(stream))
+        {
+            OptzSerializerClass<AssetBundleData>.Write(writer, config);
+            File.WriteAllBytes(Path.Combine(server, "current", "config.bin"), stream.ToArray());
+        }
+        GameObject menu;
+        using (EngineLoop.AssetScope()) menu = new GameObject("Menu");
+        AssetBundle.Register("ui_menu.assetbundle", "Menu", menu);
+        AssetBundleSettings settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
+        settings.m_AssetsBundleRoot = new Uri(Path.Combine(server, "current") + "/").AbsoluteUri;
+        settings.m_AssetsBundleName = "config.bin";
+
+        new GameObject("ProfileManager").AddComponent<ProfileManager>();
+        ResourcesLoader loader = ResourcesLoader.Instance;
+        loader.LoadConfig();
+        bool checkDone = false, updateDone = false;
+        Action onCheck = () => checkDone = true, onUpdate = () => updateDone = true;
+        ResourcesLoader.OnCheckForUpdatesDone += onCheck;
+        ResourcesLoader.OnBundleUpdateEnd += onUpdate;
+        try
+        {
+            loader.CheckForUpdates(settings);
+            Assert.True(RunUntil(() => checkDone));
+            Assert.Equal(bundle.Length, loader.UpdateSize);
+            loader.UpdateAllBundle();
+            Assert.True(RunUntil(() => updateDone));
+        }
+        finally
+        {
+            ResourcesLoader.OnCheckForUpdatesDone -= onCheck;
+            ResourcesLoader.OnBundleUpdateEnd -= onUpdate;
+        }
+        Assert.True(loader.IsBundleAvailable("ui_menu"));
+        RData data = new RData("RDataTests.Menu");
+        data.Load();
+        Assert.True(RunUntil(() => data.IsLoaded));
+        Assert.Same(menu, data.target);
+        data.Dispose();
+
+        EngineLoop.Reset();
+        new GameObject("ProfileManager").AddComponent<ProfileManager>();
+        loader = ResourcesLoader.Instance;
+        Assert.False(loader.IsBundleAvailable("ui_menu"));
+        loader.LoadConfig();
+        Assert.True(loader.IsBundleAvailable("ui_menu"));
+        Assert.Equal(7, loader.AssetBundleVersion);
+    }
+}
