@@ -24,6 +24,9 @@ public abstract class AbstractModule<T> : MonoSingleton<T> where T : AbstractMod
         if (TemplateManager.IsInstantiated) {
             TemplateManager.Instance.OnTemplateFilesUpdated -= OnTemplateFilesUpdated;
         }
+        if (SaveModule.IsInstantiated) {
+            SaveModule.Instance.SaveStateUnloaded -= OnSaveStateUnloaded;
+        }
         Destroy();
     }
 
@@ -38,6 +41,7 @@ public abstract class AbstractModule<T> : MonoSingleton<T> where T : AbstractMod
         // Subscribing happens before OnModuleReady so a template update raised during module setup
         // is not missed.
         MonoSingleton<TemplateManager>.Instance.OnTemplateFilesUpdated += OnTemplateFilesUpdated;
+        MonoSingleton<SaveModule>.Instance.SaveStateUnloaded += OnSaveStateUnloaded;
         OnModuleReady();
     }
 

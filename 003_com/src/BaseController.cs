@@ -138,6 +138,17 @@ public abstract class BaseController : UIScreen
 	}
 
 	/// <summary>
+	/// Hides this screen through the screen manager (its outro plays, then it is destroyed).
+	/// </summary>
+	public void HideScreen()
+	{
+		if (ScreenManager.IsInstantiated && ScreenManager.Instance.ContainsScreen(this))
+		{
+			ConManScreenManager.Instance.HideScreen(this);
+		}
+	}
+
+	/// <summary>
 	/// Asked by the screen manager for the current screen when nothing else took the back button.
 	/// Returns true when the press was used.
 	/// </summary>

@@ -55,10 +55,7 @@ public abstract class BasePopupController : BaseController
 			{
 				PopupManager.Instance.OnPopupClosed(this);
 			}
-			if (ScreenManager.IsInstantiated && ScreenManager.Instance.ContainsScreen(this))
-			{
-				ConManScreenManager.Instance.HideScreen(this);
-			}
+			HideScreen();
 		}
 
 		if (PopupData != null && PopupData.PopupClosedCallback != null)

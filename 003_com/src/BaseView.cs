@@ -1,6 +1,5 @@
 using UnityEngine;
 using BelmeZa;
-using allalor.localization.driver;
 
 /// <summary>
 /// Display side of a screen, on the same game object as its controller. The controller drives it:

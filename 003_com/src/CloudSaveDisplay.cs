@@ -34,7 +34,7 @@ public class CloudSaveDisplay : MonoBehaviour
 
     public void Localize()
     {
-        SaveGameDisplay.Localize(isOffline: true);
+        SaveGameDisplay.Localize(true);
 
         SyncProgressLabel.text = EAppStringId.GetString(EAppStringId.Ui_Cloud_Popup_Retrieving_Data);
 

@@ -88,8 +88,8 @@ public class CloudSavePopupController : BasePopupController
 
     private void OnGoWithLocalWithoutCloudPopupClosed(PopupResponse aPopupResponse)
     {
-        // Any answer other than Positive leaves the save popup open.
-        if (aPopupResponse != EPopupResponse.Positive)
+        // Any answer other than Accept leaves the save popup open.
+        if (aPopupResponse != EPopupResponse.Accept)
         {
             return;
         }
@@ -140,7 +140,7 @@ public class CloudSavePopupController : BasePopupController
 	
 	private void OnLocalSavePopupClosed(PopupResponse aPopupResponse)
 	{
-		if (aPopupResponse == EPopupResponse.Positive)
+		if (aPopupResponse == EPopupResponse.Accept)
 		{
 			this.ClosePopup(EPopupResponse.Negative);
 		}
@@ -148,7 +148,7 @@ public class CloudSavePopupController : BasePopupController
 	
 	private void OnCloudSavePopupClosed(PopupResponse aPopupResponse)
 	{
-		if (aPopupResponse == EPopupResponse.Positive)
+		if (aPopupResponse == EPopupResponse.Accept)
 		{
 			this.ClosePopup(EPopupResponse.Positive);
 		}

@@ -1,5 +1,3 @@
-using allalor.assets;
-using Snowstorm.ScreenManager;
 
 	
 public class CloudSavePopupData : AbstractPopupData

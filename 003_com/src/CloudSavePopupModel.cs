@@ -152,13 +152,11 @@ public class CloudSavePopupModel : BaseModel
 
 		try
 		{
-			// Splits on any of the characters in ";;;", not on the three-character string; the
-			// first part is the save state and an optional second part the collectibles.
-			var splitSaveState = aCloudString.Split(";;;".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+			// The first part is the save state and an optional second part the collectibles.
+			var splitSaveState = aCloudString.Split(new[] { ";;;" }, StringSplitOptions.RemoveEmptyEntries);
 
 			CloudSaveStateString = splitSaveState[0];
-			// Parses the full string, not only the first part.
-			CloudSaveState = Json.FromJson<GenericSaveState>(aCloudString);
+			CloudSaveState = Json.FromJson<GenericSaveState>(CloudSaveStateString);
 			MonoSingleton<CloudManager>.Instance.LastSuccessfulSaveTimestamp = CloudSaveState.LastSaveTimestamp;
 
 			if (splitSaveState.Length > 1)

@@ -253,7 +253,10 @@ public class ConManAudioObject : MonoBehaviour, IAudioObject
 		}
 
 		mIsEnded = true;
-		mSource.Stop();
+		if (mSource != null)
+		{
+			mSource.Stop();
+		}
 
 		if (mManager != null)
 		{

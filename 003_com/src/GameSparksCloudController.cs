@@ -94,14 +94,14 @@ public class GameSparksCloudController : ICloudController
                     {
                         if (!response.HasErrors)
                         {
-                            Log.Log("Recieved Player Data From GameSparks...", ELogLevel.Default);
+                            Log.Log("Recieved Player Data From GameSparks...", ELogLevel.Info);
                             // Replaces the whole cached list. Slots are then read by index into
                             // it.
                             SaveStates = response.ScriptData.GetGSDataList("PlayerSaveStates");
                         }
                         else
                         {
-                            Log.Log("Error Loading Player Data...", ELogLevel.Default);
+                            Log.Log("Error Loading Player Data...", ELogLevel.Error);
                         }
                         aCallback(!response.HasErrors);
                     }
@@ -138,12 +138,12 @@ public class GameSparksCloudController : ICloudController
                     // is still used.
                     if (SaveStates == null)
                     {
-                        Log.Log("Failed to fetch save states", ELogLevel.Default);
+                        Log.Log("Failed to fetch save states", ELogLevel.Error);
                         aCallback(false, string.Empty);
                     }
                     else if (aSaveStateIndex < 0 || aSaveStateIndex >= SaveStates.Count)
                     {
-                        Log.Log("No Save State Found for Index: " + aSaveStateIndex, ELogLevel.Default);
+                        Log.Log("No Save State Found for Index: " + aSaveStateIndex, ELogLevel.Error);
                         // An index with no slot counts as success with an empty string, which is
                         // distinct from a failed fetch (false).
                         aCallback(true, string.Empty);
@@ -173,11 +173,11 @@ public class GameSparksCloudController : ICloudController
                     {
                         if (!response.HasErrors)
                         {
-                            Log.Log("Player Saved To GameSparks...", ELogLevel.Default);
+                            Log.Log("Player Saved To GameSparks...", ELogLevel.Info);
                         }
                         else
                         {
-                            Log.Log("Error Saving Player Data...", ELogLevel.Default);
+                            Log.Log("Error Saving Player Data...", ELogLevel.Error);
                         }
                         aCallback(!response.HasErrors);
                     }
@@ -205,11 +205,11 @@ public class GameSparksCloudController : ICloudController
                 {
                     if (!response.HasErrors)
                     {
-                        Log.Log("Player GameSparks SaveState Deleted...", ELogLevel.Default);
+                        Log.Log("Player GameSparks SaveState Deleted...", ELogLevel.Info);
                     }
                     else
                     {
-                        Log.Log("Error Deleting Player Data...", ELogLevel.Default);
+                        Log.Log("Error Deleting Player Data...", ELogLevel.Error);
                     }
                     aCallback(!response.HasErrors);
                 }

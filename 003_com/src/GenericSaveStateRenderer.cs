@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BelmeZa;
-using BelmeZa.LocalizationData;
 
 public class GenericSaveStateRenderer : AbstractSaveStateRenderer<GenericSaveState>
 {

@@ -826,8 +826,8 @@ public class RewardModule : ConfigurableModule<RewardModule, RewardConfiguration
 
     private void OnConBagPopupClosed(PopupResponse aResponse)
     {
-        // Any response other than Auto leaves the game paused, the flag set and the bags unopened.
-        if(aResponse != EPopupResponse.Auto)
+        // Any response other than Confirm (all bags opened) leaves the game paused, the flag set and the bags unopened.
+        if(aResponse != EPopupResponse.Confirm)
         {
             return;
         }

@@ -181,7 +181,7 @@ public class SocialModule : AbstractModule<SocialModule>
     private void OnGooglePlaySyncingPopupClosed(PopupResponse aPopupResponse)
     {
         // Pressing the cancel button counts as a failed sign-in.
-        if (aPopupResponse == EPopupResponse.Secondary)
+        if (aPopupResponse == EPopupResponse.Accept)
         {
             OnAuthenticationResponse(false);
         }

@@ -62,7 +62,7 @@ namespace FullSerializer.Speedup {
             base.SerializeMember<System.Collections.Generic.List<global::TweetData>>(serialized, "tweets", model.TweetList);
             base.SerializeMember<System.Collections.Generic.List<global::SuperfanData>>(serialized, "superfans", model.SuperfanList);
             base.SerializeMember<System.Collections.Generic.List<global::StaffTaskData>>(serialized, "tasks", model.TaskEventList);
-            base.SerializeMember<System.Collections.Generic.List<global::DooberSaveData>>(serialized, "doobers", model.DooberList);
+            base.SerializeMember<System.Collections.Generic.List<global::com.garrarel.conman.doober.DooberSaveData>>(serialized, "doobers", model.DooberList);
             // The list element type is AbstractNotificationData, so the stored entries must be of
             // a type FullSerializer can create on load.
             base.SerializeMember<System.Collections.Generic.List<global::AbstractNotificationData>>(serialized, "notification", model.NotificationDataList);
@@ -121,7 +121,7 @@ namespace FullSerializer.Speedup {
             base.DeserializeMember<System.Collections.Generic.List<global::TweetData>>(data, "tweets", out model.TweetList);
             base.DeserializeMember<System.Collections.Generic.List<global::SuperfanData>>(data, "superfans", out model.SuperfanList);
             base.DeserializeMember<System.Collections.Generic.List<global::StaffTaskData>>(data, "tasks", out model.TaskEventList);
-            base.DeserializeMember<System.Collections.Generic.List<global::DooberSaveData>>(data, "doobers", out model.DooberList);
+            base.DeserializeMember<System.Collections.Generic.List<global::com.garrarel.conman.doober.DooberSaveData>>(data, "doobers", out model.DooberList);
             base.DeserializeMember<System.Collections.Generic.List<global::AbstractNotificationData>>(data, "notification", out model.NotificationDataList);
             base.DeserializeMember<System.Collections.Generic.List<global::EventNPCData>>(data, "npc", out model.NpcList);
             base.DeserializeMember<System.Collections.Generic.List<global::CollectibleTaskData>>(data, "collectibletask", out model.CollectibleTaskList);
