@@ -1,4 +1,5 @@
 using DG.Tweening;
+using BelmeZa;
 using UnityEngine;
 
 public abstract class AbstractCombatActor : UnityBehaviour

@@ -8,9 +8,7 @@ using com.garrarel.conman.inventory.notification;
 using allalor.conman.input;
 using com.garrarel.conman.inventory.staff;
 using allalor.localization.driver.messaging;
-using com.garrarel.conman.template.task_target_sparkles;
 using com.garrarel.conman.inventory;
-using Prime31;
 using UnityEngine.Assertions;
 
 /// <summary>

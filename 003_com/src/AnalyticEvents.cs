@@ -2,10 +2,6 @@ using System.Collections.Generic;
 
 using System.Linq;
 using BelmeZa.Core;
-using BelmeZa.Debug;
-using BelmeZa.MainBehaviours;
-using BelmeZa.OnlineComponent;
-using TheCatGame;
 using UnityEngine;
 
 

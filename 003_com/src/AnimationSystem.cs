@@ -227,7 +227,7 @@ public class AnimationSystem : MonoBehaviour, IAttendantComponent, IUpdatable {
 
 	#region IAttendantComponent
 
-	public void OnEnterConvention (AttendeesConfiguration aConfiguration, AttendantController aController = null) {
+	public void OnEnterConvention (com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration aConfiguration, AttendantController aController = null) {
 
 	}
 

@@ -26,7 +26,7 @@ public class ArisenAction : AbstractCombatAction {
 
     protected override void Execute() {
         if (CombatActionData == null) {
-            NotifyCompletion(ECombatActionResult.Fail);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
@@ -54,7 +54,7 @@ public class ArisenAction : AbstractCombatAction {
         // This reset repeats the one above and changes nothing.
         callbackWatcher.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightPowerIn,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         while (!callbackWatcher.IsComplete) {
             yield return null;
         }

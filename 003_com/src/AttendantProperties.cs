@@ -44,7 +44,7 @@ public class AttendantProperties : MonoBehaviour, IAttendantComponent
 		IsFan = Random.Range(0, 101) <= total;
 	}
 
-	private void AssignThemePoints(AttendeesConfiguration aConfig)
+	private void AssignThemePoints(com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration aConfig)
 	{
 		var tempThemeDict = new Dictionary<EBoothTheme, int>();
 		var totalPoints = aConfig.totalInterestPoints;
@@ -53,15 +53,15 @@ public class AttendantProperties : MonoBehaviour, IAttendantComponent
 		if (IsFan && aConfig.fanInterestedInExhibitors)
 		{
 			totalThemeCount++;
-			// Unknown stands for exhibitor interest and takes one block out of the points left for
+			// Exhibitor interest takes one block out of the points left for
 			// themes.
-			tempThemeDict.Add(EBoothTheme.Unknown, aConfig.interestBlockSize);
+			tempThemeDict.Add(EBoothTheme.Exhibitor, aConfig.interestBlockSize);
 			totalPoints -= aConfig.interestBlockSize;
 		}
 		else if (aConfig.forceExhibitorInterest)
 		{
 			totalThemeCount++;
-			tempThemeDict.Add(EBoothTheme.Unknown, aConfig.interestBlockSize);
+			tempThemeDict.Add(EBoothTheme.Exhibitor, aConfig.interestBlockSize);
 			totalPoints -= aConfig.interestBlockSize;
 		}
 
@@ -133,13 +133,13 @@ public class AttendantProperties : MonoBehaviour, IAttendantComponent
 			else
 			{
 				// Below the fan level, all remaining points go to exhibitor interest.
-				if (tempThemeDict.ContainsKey(EBoothTheme.Unknown))
+				if (tempThemeDict.ContainsKey(EBoothTheme.Exhibitor))
 				{
-					tempThemeDict[EBoothTheme.Unknown] += totalPoints;
+					tempThemeDict[EBoothTheme.Exhibitor] += totalPoints;
 				}
 				else
 				{
-					tempThemeDict.Add(EBoothTheme.Unknown, totalPoints);
+					tempThemeDict.Add(EBoothTheme.Exhibitor, totalPoints);
 				}
 			}
 		}
@@ -147,7 +147,7 @@ public class AttendantProperties : MonoBehaviour, IAttendantComponent
 		tempThemeDict.AsEnumerable().ToList().ForEach(theme => FanThemeList.Add(new ThemePoint(theme.Value, theme.Key)));
 	}
 
-	private void AssignFanBusThemePoints(AttendeesConfiguration aConfig, EBoothTheme aThemes)
+	private void AssignFanBusThemePoints(com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration aConfig, EBoothTheme aThemes)
 	{
 		// IsFan is set first, so the check below always passes and the fan feature is added here.
 		IsFan = true;
@@ -176,7 +176,7 @@ public class AttendantProperties : MonoBehaviour, IAttendantComponent
 	#endregion
 
 	#region -> Public methods
-	public void OnEnterConvention(AttendeesConfiguration aConfiguration, AttendantController aController)
+	public void OnEnterConvention(com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration aConfiguration, AttendantController aController)
 	{
 		SetIsFan(aConfiguration.requiredLevelForFans, aConfiguration.initialFanPercentChance, aConfiguration.fanPercentIncreasePerLevel, aConfiguration.fanPercentCap);
 

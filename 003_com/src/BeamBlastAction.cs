@@ -30,13 +30,13 @@ public class BeamBlastAction : AbstractCombatAction {
 
     protected override void Execute() {
         if (CombatActionData == null) {
-            NotifyCompletion(ECombatActionResult.Fail);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
         CombatTeamMember target = GetSingleTarget(CombatActionData.Performer, CombatActionData.TargetType);
         if (target.IsKnockedOut) {
-            NotifyCompletion(ECombatActionResult.BadTarget);
+            NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
             return;
         }
         
@@ -70,7 +70,7 @@ public class BeamBlastAction : AbstractCombatAction {
         
         callbackWatcher.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightPowerIn,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         PlayAttackSound();
         while (!callbackWatcher.IsComplete) {
             yield return null;
@@ -100,7 +100,7 @@ public class BeamBlastAction : AbstractCombatAction {
         
         callbackWatcher.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightPowerOut,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         while (!callbackWatcher.IsComplete) {
             yield return null;
         }

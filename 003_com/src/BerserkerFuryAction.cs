@@ -12,14 +12,14 @@ public class BerserkerFuryAction : AbstractCombatAction
     private const float SubsequentsRunDuration = 0.5f;
 
     /// <summary>
-    /// Bails out with IncompleteData before any sound or coroutine starts, so nothing is left
+    /// Bails out with InvalidData before any sound or coroutine starts, so nothing is left
     /// half-played.
     /// </summary>
     protected override void Execute()
     {
         if (CombatActionData == null)
         {
-            NotifyCompletion(ECombatActionResult.CombatActionResult_IncompleteData);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
@@ -101,7 +101,7 @@ public class BerserkerFuryAction : AbstractCombatAction
 
         yield return new WaitForSeconds(0.5f);
 
-        NotifyCompletion(ECombatActionResult.CombatActionResult_Ok);
+        NotifyCompletion(ECombatActionResult.Success);
     }
 
     private void PlayAttackSound()

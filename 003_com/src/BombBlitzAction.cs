@@ -82,7 +82,7 @@ public class BombBlitzAction : AbstractCombatAction
     {
         if (CombatActionData == null)
         {
-            NotifyCompletion(ECombatActionResult.CombatActionResult_IncompleteData);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
@@ -151,7 +151,7 @@ public class BombBlitzAction : AbstractCombatAction
 
         yield return new WaitForSeconds(0.5f);
 
-        NotifyCompletion(ECombatActionResult.CombatActionResult_Ok);
+        NotifyCompletion(ECombatActionResult.Success);
     }
 
     private static void PlayAttackSound()

@@ -26,12 +26,20 @@ public class CallbackWatcher
         }
     }
 
-    public CallbackWatcher Reset(int aStepsToComplete)
+    /// <summary>
+    /// Without a count the watcher waits for a single step.
+    /// </summary>
+    public CallbackWatcher Reset(int aStepsToComplete = 1)
     {
         CompleteSteps = 0;
         StepsCount = aStepsToComplete;
        
         return this;
+    }
+
+    public CallbackWatcher Reset(ECallbackWatcherType aType)
+    {
+        return Reset((int) aType);
     }
 
     public void CompleteStep()

@@ -1096,11 +1096,11 @@ public class CheatModule : AbstractModule<CheatModule>, IUpdatable
             return;
         }
 
-        // Advances the series one condition. Once it is at Gold, the step would pass Gold and the
+        // Advances the series one condition. Once it is at Signed, the step would pass Signed and the
         // cheat stops.
         ECollectibleCondition tCondition = tSeries.Condition + 1;
 
-        if (tCondition > ECollectibleCondition.Gold)
+        if (tCondition > ECollectibleCondition.Signed)
         {
             return;
         }

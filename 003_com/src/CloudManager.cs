@@ -4,7 +4,7 @@ using BelmeZa;
 /// <summary>
 /// Keeps the game in the cloud through a cloud controller: the GameSparks one while cloud saving is
 /// on, else NoCloudController, whose requests do nothing and succeed. Whether cloud saving is on is
-/// a user setting (read at start); a temporary shutdown turns it off for this session only.
+/// a user setting; a temporary shutdown turns it off for this session only.
 /// </summary>
 public class CloudManager : MonoSingleton<CloudManager>
 {
@@ -13,7 +13,23 @@ public class CloudManager : MonoSingleton<CloudManager>
     private readonly ICloudController mGameSparksController = new GameSparksCloudController();
     private readonly ICloudController mNoCloudController = new NoCloudController();
 
-    public bool IsCloudSavingEnabled { get; private set; }
+    private bool? mIsCloudSavingEnabled;
+
+    /// <summary>
+    /// The user setting, read when first asked for (the save module starts after this manager).
+    /// </summary>
+    public bool IsCloudSavingEnabled
+    {
+        get
+        {
+            if (!mIsCloudSavingEnabled.HasValue)
+            {
+                mIsCloudSavingEnabled = MonoSingleton<SaveModule>.Instance.UserSettings.SavedData.IsCloudSyncing;
+            }
+            return mIsCloudSavingEnabled.Value;
+        }
+        private set { mIsCloudSavingEnabled = value; }
+    }
 
     /// <summary>
     /// Cloud saving is off until the next session, whatever the user setting says.
@@ -32,7 +48,6 @@ public class CloudManager : MonoSingleton<CloudManager>
 
     protected override void Init()
     {
-        IsCloudSavingEnabled = MonoSingleton<SaveModule>.Instance.UserSettings.SavedData.IsCloudSyncing;
         mGameSparksController.Initialize();
         mNoCloudController.Initialize();
     }

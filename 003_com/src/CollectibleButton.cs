@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using BelmeZa;
 
-using ECollectibleRarity = com.garrarel.conman.collectible.EColectibleRarity;
 
 /// <summary>
 /// One cell in the collectible grid. Initialize only turns markers on, so Reset must run before the

@@ -2,7 +2,6 @@ using System;
 
 using BelmeZa;
 
-using ECollectibleCondition = com.garrarel.conman.collectible.EColectibleCondition;
 
 public class CollectibleCollectionController : BaseController<CollectibleCollectionModel, CollectibleCollectionView>
 {

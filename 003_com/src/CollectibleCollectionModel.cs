@@ -1,5 +1,3 @@
-using ECollectibleType = com.garrarel.conman.collectible.EColectibleType;
-using ECollectibleCondition = com.garrarel.conman.collectible.EColectibleCondition;
 
 /// <summary>
 /// Holds what the collection screen should show: normal list or one series, the target collectible,

@@ -8,12 +8,7 @@ using UnityEngine.UI;
 using BelmeZa;
 
 using com.garrarel.conman.collectible.buff;
-using Collectible = com.garrarel.conman.collectible.Collectible;
-using ECollectibleType = com.garrarel.conman.collectible.EColectibleType;
-using ECollectibleRarity = com.garrarel.conman.collectible.EColectibleRarity;
-using ECollectibleCondition = com.garrarel.conman.collectible.EColectibleCondition;
 using AbstractCollectible = com.garrarel.conman.collectible.type.AbstractCollectible;
-using CollectibleSeries = com.garrarel.conman.collectible.series.CollectibleSeries;
 
 public class CollectibleCollectionView : BaseView<CollectibleCollectionController>
 {

@@ -42,7 +42,7 @@ public class CollectibleOfficeController : BaseController<CollectibleOfficeModel
     protected override void OnStart()
     {
         base.OnStart();
-        MonoSingleton<TutorialModule>.Instance.StartTutorialIfRequirementsMet(ETutorial.CollectibleOffice);
+        MonoSingleton<TutorialModule>.Instance.StartTutorialIfRequirementsMet(ETutorial.Tutorial13Collectibles);
     }
 
     /// <summary>

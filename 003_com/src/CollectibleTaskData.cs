@@ -1,10 +1,20 @@
 using System;
+using FullSerializer;
 
 /// <summary>
-/// A collectible task kept in the save (GenericSaveState.CollectibleTaskList). No game code fills it
-/// yet, so it holds nothing.
+/// The saved state of one collectible task (GenericSaveState.CollectibleTaskList): the condition its
+/// collectible has reached (ECollectibleCondition as a number) and the progress towards the next
+/// one, from 0 to 1. The fsProperty keys are the names stored in save data.
 /// </summary>
 [Serializable]
 public class CollectibleTaskData
 {
+    [fsProperty("rid")]
+    public int ReferenceId;
+
+    [fsProperty("c")]
+    public int Condition;
+
+    [fsProperty("p")]
+    public double NormalizedProgress;
 }

@@ -362,7 +362,7 @@ public class CollectibleTaskDescription : MonoBehaviour
 		}
 		else
 		{
-			bool nextTaskVisible = ((ECollectibleCondition) aTaskTemplate.initialCondition != ECollectibleCondition.Locked || aTaskTemplate.progressionUnlock);
+			bool nextTaskVisible = ((ECollectibleCondition) aTaskTemplate.initialCondition != ECollectibleCondition.None || aTaskTemplate.progressionUnlock);
 
 			NextTaskElementList.ForEach((GameObject element) =>
 			{

@@ -90,7 +90,7 @@ public class Combat : UnityBehaviour, ICombatActorHandler, ICDCommandListener, I
     {
         switch (aDispatch.m_DispatchID)
         {
-            case CDDispatchId.cTouchDown:
+            case CDDispatchId.TOUCH_START:
             {
                 var item = (InputTouchItem) aDispatch.m_Params[0];
 
@@ -138,7 +138,7 @@ public class Combat : UnityBehaviour, ICombatActorHandler, ICDCommandListener, I
                 }
                 break;
             }
-            case CDDispatchId.cTouchDrag:
+            case CDDispatchId.TOUCH_UPDATE:
             {
                 var item = (InputTouchItem) aDispatch.m_Params[0];
                 
@@ -218,7 +218,7 @@ public class Combat : UnityBehaviour, ICombatActorHandler, ICDCommandListener, I
                 }
                 break;
             }
-            case CDDispatchId.cTouchUp:
+            case CDDispatchId.TOUCH_END:
             {
                 var item = (InputTouchItem) aDispatch.m_Params[0];
                 if ((mCombatPowerMeterOperator.IsPowerMeterDrag) && (mTouchIdPowerMeterDrag == item.m_TouchId))

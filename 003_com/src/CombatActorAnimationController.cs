@@ -1,5 +1,4 @@
 using System;
-using Snowstorm.Common;
 using UnityEngine;
 
 public class CombatActorAnimationController : CombatActorComponent
@@ -119,12 +118,12 @@ public class CombatActorAnimationController : CombatActorComponent
         // Loops of -1 is what idle and fight idle pass for looping.
         mMovieClip.GotoAndPlay(aAnimationData.AnimationName, 0f, -1f, aAnimationData.Loops);
     }
-    public void PlayAnimation(string aAnimationName, short aLoops = -1, Action aCallback = null)
+    public void PlayAnimation(string aAnimationName, short loops = -1, Action doneCallback = null)
     {
         var data = default(CombatAnimationData);
         data.AnimationName = aAnimationName;
-        data.Loops = aLoops;
-        data.Callback = aCallback;
+        data.Loops = loops;
+        data.Callback = doneCallback;
 
         PlayAnimation(data);
     }

@@ -13,7 +13,7 @@ public class CombatAttackController : CombatActorComponent
     /// </summary>
     public void FindBasicAttack()
     {
-        if (CombatActor.Affiliation == ECombatAffiliation.Player)
+        if (CombatActor.Affiliation == ECombatAffiliation.Friendly)
         {
             var superfan = MonoSingleton<SuperfanModule>.Instance.GetSuperfanTemplate(((PlayerCombatActor)CombatActor).SuperfanId);
             BasicAttackSkill = MonoSingleton<TemplateManager>.Instance.GetTemplate<com.garrarel.conman.combat.skill.type.CombatSkill>(superfan.basicCombatAttack);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using com.garrarel.conman.character.type;
-using com.garrarel.conman.convention.booth.type;
 using BelmeZa;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using com.garrarel.conman.enemy.templating;
 using com.garrarel.conman.inventory.superfan;
 
 /// <summary>

@@ -92,7 +92,7 @@ public class CombatDraggableActorReceiver : CombatActorComponent, ICDReportListe
             return;
         }
 
-        if (CombatActor.Affiliation == TeamMemberAffiliation.Player) {
+        if (CombatActor.Affiliation == ECombatAffiliation.Friendly) {
             return;
         }
 
@@ -114,7 +114,7 @@ public class CombatDraggableActorReceiver : CombatActorComponent, ICDReportListe
         }
 
         // Player actors are never highlighted, so they never need clearing.
-        if (CombatActor.Affiliation == TeamMemberAffiliation.Player) {
+        if (CombatActor.Affiliation == ECombatAffiliation.Friendly) {
             return;
         }
 

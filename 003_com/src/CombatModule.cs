@@ -1,8 +1,6 @@
-using Com.GarraRel.ConMan.Combat.Configuration;
+using com.garrarel.conman.combat.configuration;
 using Allalor.ConMan.Tutorial;
-using Allalor.ConMan.Tutorial.Constraints;
 using BelmeZa;
-using BelmeZa.Log;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -187,7 +185,7 @@ public class CombatModule : ConfigurableModule<CombatModule, CombatConfiguration
 
             combatGameObject.AddComponent<CombatVfxOperator>();
 
-            if (MonoSingleton<TutorialModule>.Instance.IsTutorialActive(ETutorial.ScriptedCombat)) {
+            if (MonoSingleton<TutorialModule>.Instance.IsTutorialActive(ETutorial.Tutorial4Combat)) {
                 combatGameObject.AddComponent<CombatTutorialOperator>();
             }
         }

@@ -198,7 +198,7 @@ public class CombatOrbOperator : MonoSingleton<CombatOrbOperator>, IUpdatable
 
 	private void ApplyCombatConfiguration()
 	{
-		CombatConfiguration configuration = MonoSingleton<CombatModule>.Instance.Configuration;
+		var configuration = MonoSingleton<CombatModule>.Instance.Configuration;
 		SmallPowerOrbValue = configuration.smallOrbValue;
 		BigPowerOrbValue = configuration.bigOrbValue;
 		// The configuration stores percentages from 0 to 100, converted to 0 to 1 to compare with
@@ -206,8 +206,8 @@ public class CombatOrbOperator : MonoSingleton<CombatOrbOperator>, IUpdatable
 		PercentageOfBigPowerOrb = configuration.percentageOfBigOrb / 100.0f;
 		HealingOrbValue = configuration.healingOrbValue;
 		PercentageOfHealingOrb = configuration.percentageOfHealingOrb / 100.0f;
-		OrbSpawnInterval = configuration.orbSpawnInterval;
-		OrbDisplayDuration = configuration.orbDisplayDuration;
+		OrbSpawnInterval = (float) configuration.orbSpawnInterval;
+		OrbDisplayDuration = (float) configuration.orbDisplayDuration;
 		OrbDroppedBySuperfanAttack = configuration.orbDroppedBySuperfanAttack;
 		OrbDroppedBySuperfanDefense = configuration.orbDroppedBySuperfanDefense;
 		OrbDroppedByEnemyAttack = configuration.orbDroppedByEnemyAttack;

@@ -71,8 +71,8 @@ public class CombatPowerAbilityController : CombatActorComponent
 	/// </summary>
 	public void FindPowerAbility()
 	{
-		if (CombatActor.Affiliation == ECombatAffiliation.Player) {
-			Superfan superfandTemplate =
+		if (CombatActor.Affiliation == ECombatAffiliation.Friendly) {
+			var superfandTemplate =
 				SuperfanModule.Instance.GetSuperfanTemplate(((PlayerCombatActor) CombatActor).SuperfanId);
 			PowerAbilitySkill = TemplateManager.Instance.GetTemplate<CombatSkill>(superfandTemplate.combatSkill);
 		} else {

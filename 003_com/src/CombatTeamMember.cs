@@ -1,4 +1,3 @@
-using com.garrarel.conman.playerdata.superfan;
 
 using DG.Tweening;
 
@@ -99,10 +98,10 @@ public abstract class CombatTeamMember : AbstractCombatActor
 	public virtual bool IsEligibleForCommand => !IsKnockedOut;
 
 	public CombatTeam PlayerTeam =>
-		Affiliation == ECombatAffiliation.Player ? Handler.PlayerTeam : Handler.EnemyTeam;
+		Affiliation == ECombatAffiliation.Friendly ? Handler.PlayerTeam : Handler.EnemyTeam;
 
 	public CombatTeam OpponentTeam =>
-		Affiliation == ECombatAffiliation.Player ? Handler.EnemyTeam : Handler.PlayerTeam;
+		Affiliation == ECombatAffiliation.Friendly ? Handler.EnemyTeam : Handler.PlayerTeam;
 
 	public bool IsRanged { get; protected set; }
 
@@ -303,7 +302,7 @@ public abstract class CombatTeamMember : AbstractCombatActor
 			return;
 		}
 
-		if (Affiliation == ECombatAffiliation.Player) {
+		if (Affiliation == ECombatAffiliation.Friendly) {
 			CombatCrowdOperator.Instance.ReactToNegativeAction();
 		} else {
 			CombatCrowdOperator.Instance.ReactToPositiveAction();
@@ -393,7 +392,7 @@ public abstract class CombatTeamMember : AbstractCombatActor
 	{
 		Vector3 offsetPosition;
 
-		if (Affiliation == ECombatAffiliation.Player) {
+		if (Affiliation == ECombatAffiliation.Friendly) {
 			offsetPosition = new Vector3(-2.0F, 0, 0);
 		} else {
 			offsetPosition = new Vector3(2.0F, 0, 0);

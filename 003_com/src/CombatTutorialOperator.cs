@@ -1,13 +1,10 @@
 using System.Collections;
-using com.garrarel.conman.card;
 using com.garrarel.conman.gameevent.specialization;
 using DG.Tweening;
 using Allalor.ConMan.Tutorial;
 using BelmeZa;
-using BelmeZa.Console;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Loot = com.garrarel.conman.utility.Loot;
 
 public class CombatTutorialOperator : MonoSingleton<CombatTutorialOperator>
 {
@@ -211,10 +208,10 @@ public class CombatTutorialOperator : MonoSingleton<CombatTutorialOperator>
             yield return null;
         }
 
-        MonoSingleton<CombatOrbOperator>.Instance.SpawnOrb(ECombatOrbType.Premium, 1);
+        MonoSingleton<CombatOrbOperator>.Instance.SpawnOrb(ECombatOrbType.PowerMeterLarge, 1);
 
         combatOrb = MonoSingleton<CombatOrbOperator>.Instance.GetFirstActiveCombatOrb();
-        // The premium orb's value is set directly so the power meter gains 250.
+        // The large orb's value is set directly so the power meter gains 250.
         combatOrb.Value = 250;
 
         UnblockCombatInputs();

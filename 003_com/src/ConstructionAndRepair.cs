@@ -116,7 +116,7 @@ public class ConstructionAndRepair : MonoBehaviour, IUpdatable
 
 		mInitialized = true;
 
-		mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.Game);
+		mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.General);
 
 		return this;
 	}

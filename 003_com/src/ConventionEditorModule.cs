@@ -1,13 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Allalor.ConMan.Consumable.Data;
-using Allalor.ConMan.Consumable.Type;
 using com.garrarel.conman.booth.type;
 using com.garrarel.conman.convention.level;
 using com.garrarel.conman.reward.type;
 using allalor.conman.input;
-using allalor.conman.reward;
 using BelmeZa;
 using BelmeZa.Extension.Dotnet;
 using UnityEngine;
@@ -757,7 +754,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
             return EditModeState.Buy;
 
         if (!SelectedObject.IsBuilt)
-            return SelectedObject.BoothController.BoothType != EBoothType.Vip ? EditModeState.BuildingInProgress : EditModeState.BuildingVipInProgress;
+            return SelectedObject.BoothController.BoothType != EBoothType.Vip ? EditModeState.Building : EditModeState.BuildingVip;
 
         if (SelectedObject.IsInRepair)
             return EditModeState.SpeedRepair;
@@ -1046,8 +1043,8 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
             if (SelectedObject.HasConstruction)
             {
                 mFloorObjectEditionMenuInstance.ToggleUI(SelectedObject.BoothController.BoothType != EBoothType.Vip
-                    ? EditModeState.BuildingInProgress
-                    : EditModeState.BuildingVipInProgress);
+                    ? EditModeState.Building
+                    : EditModeState.BuildingVip);
             }
             else
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Allalor.ConMan.Analytics;
 using Allalor.ConMan.Tutorial;
 using com.garrarel.conman.character.type;
 using com.garrarel.conman.convention.attendee.configuration;

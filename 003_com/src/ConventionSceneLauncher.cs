@@ -1,9 +1,7 @@
 using Allalor.ConMan.Tutorial;
 using BelmeZa;
 using BelmeZa.AtlasMaker;
-using BelmeZa.Debugging.Extension;
 using BelmeZa.Extension.Dotnet;
-using BelmeZa.PoolManager;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,8 +1,5 @@
 using BelmeZa;
-using BelmeZa.AudioManager;
 using BelmeZa.Extension.Dotnet;
-using BelmeZa.MovieClip;
-using BelmeZa.PoolManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.garrarel.conman.booth.type;
 using com.garrarel.conman.buff.type;
-using com.garrarel.conman.decorationdata;
 using BelmeZa;
 using BelmeZa.Extension.Unity.UnityObjectExtension;
 

@@ -1,3 +1,4 @@
+using com.garrarel.conman.doober;
 public static class DooberCreationDataUtil
 {
 	/// <summary>

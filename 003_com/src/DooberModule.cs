@@ -1,3 +1,4 @@
+using com.garrarel.conman.doober;
 using System.Collections.Generic;
 using UnityEngine;
 using System;

@@ -17,4 +17,9 @@ public enum ETimeContext : byte
     /// The time context for the combat mode is running.
     /// </summary>
     Combat,
+
+    /// <summary>
+    /// A context apart from the convention and combat ones; TimeModule creates it at start.
+    /// </summary>
+    Unscaled,
 }

@@ -9,6 +9,12 @@ public enum ETutorial : byte
     /// </summary>
     None = 0,
 
+    Tutorial1 = 1,
+
+    Tutorial2 = 2,
+
+    Tutorial3 = 3,
+
     Tutorial4Combat = 4,
 
     Tutorial6Missions = 6,

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BelmeZa;
 using com.garrarel.conman.enemy.type;
-using com.garrarel.conman.serialization;
 using UnityEngine;
 
 /// <summary>
@@ -80,7 +79,7 @@ public class EnemyResourcesProvider : MonoBehaviour
         }
 
         List<Enemy> templateList = TemplateManager.Instance.GetTemplateList<Enemy>();
-        enemy = templateList.Find(x => x.referenceId == aReferenceIdentifier);
+        enemy = templateList.Find(x => x.referenceId == (int)aReferenceIdentifier);
         // Add runs only after a cache miss, so it cannot hit a duplicate key; a null result is
         // cached too.
         mEnemyReferenceIdToTemplateMap.Add(aReferenceIdentifier, enemy);

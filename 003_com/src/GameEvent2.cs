@@ -2,7 +2,6 @@ using BelmeZa;
 using UnityEngine;
 using System;
 using System.Collections;
-using com.garrarel.conman.framework;
 using com.garrarel.conman.gameevent.specialization;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using BelmeZa;
-using com.garrarel.conman.framework;
 using com.garrarel.conman.gameevent.specialization;
 
 public class GameEvent3 : AbstractGameEvent<KarenTipsGameEvent>

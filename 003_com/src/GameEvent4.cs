@@ -1,4 +1,3 @@
-using com.garrarel.conman.framework;
 using com.garrarel.conman.gameevent.specialization;
 
 using System.Collections;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.garrarel.conman.framework;
 using com.garrarel.conman.gameevent.specialization;
 using BelmeZa;
 using UnityEngine;

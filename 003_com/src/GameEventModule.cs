@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.garrarel.conman.convention.level;
 using com.garrarel.conman.dialog.type;
-using com.garrarel.conman.enumerator;
 using com.garrarel.conman.gameevent.configuration;
 using com.garrarel.conman.gameevent.group;
 using com.garrarel.conman.gameevent.type;

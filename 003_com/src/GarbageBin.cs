@@ -379,7 +379,7 @@ public class GarbageBin : BoothController, ITaskTarget
     private void OnTaskMenuHudDisplayed(BelmeZa.UIScreen aScreen)
     {
         mTaskAssigmentMenuHUDController = (TaskAssigmentMenuHUDController)aScreen;
-        mTaskAssigmentMenuHUDController.InitInfos(new TaskAssigmentMenuData((ETasks)m_CleaningTaskReferenceId, EStaffs.MaintenanceStaff, this));
+        mTaskAssigmentMenuHUDController.InitInfos(new TaskAssigmentMenuData((ETasks)m_CleaningTaskReferenceId, EStaffs.Maintenance, this));
     }
 
     protected override void RefreshBuff(EDecorationBuff aType)

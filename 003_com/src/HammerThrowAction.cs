@@ -17,15 +17,15 @@ public class HammerThrowAction : AbstractCombatAction
     {
         if (CombatActionData == null)
         {
-            NotifyCompletion(ECombatActionResult.CombatActionResult_IncompleteData);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
-        // Checked before any sound so a downed target yields TargetKnockedOut with no effects.
+        // Checked before any sound so a downed target yields CouldNotBePerformed with no effects.
         var target = GetSingleTarget(CombatActionData.Performer, CombatActionData.TargetType);
         if (target.IsKnockedOut)
         {
-            NotifyCompletion(ECombatActionResult.CombatActionResult_TargetKnockedOut);
+            NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
             return;
         }
 
@@ -86,7 +86,7 @@ public class HammerThrowAction : AbstractCombatAction
 
         yield return new WaitForSeconds(0.5f);
 
-        NotifyCompletion(ECombatActionResult.CombatActionResult_Ok);
+        NotifyCompletion(ECombatActionResult.Success);
     }
 
     private void PlayAttackSound()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BelmeZa;
-using Snowstorm.Extensions;
 
 /// <summary>
 /// Displays TimeLeft in the convention time context, updating on each Updated event while running.

@@ -1,14 +1,11 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Snowstorm.Extensions;
 using BelmeZa;
 
 using com.garrarel.conman.booth.type;
-using Spine.Unity;
 using System.Collections.Generic;
 
-using BuffDescription = CammonUpBuffSystem.BuffDescription;
 using com.garrarel.conman.buff.type;
 
 public class ItemDescriptionPopupHUDView : BaseView

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.garrarel.conman.ai.smart;
 using com.garrarel.conman.character.type;
 using com.garrarel.conman.convention.karen.configuration;
 using com.garrarel.conman.gameevent.specialization;

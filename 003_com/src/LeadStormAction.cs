@@ -18,14 +18,14 @@ public class LeadStormAction : AbstractCombatAction
     {
         if (CombatActionData == null)
         {
-            NotifyCompletion(ECombatActionResult.CombatActionResult_IncompleteData);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
         var target = GetSingleTarget(CombatActionData.Performer, CombatActionData.TargetType);
         if (target.IsKnockedOut)
         {
-            NotifyCompletion(ECombatActionResult.CombatActionResult_TargetKnockedOut);
+            NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
             return;
         }
 
@@ -105,7 +105,7 @@ public class LeadStormAction : AbstractCombatAction
 
         yield return new WaitForSeconds(0.5f);
 
-        NotifyCompletion(ECombatActionResult.CombatActionResult_Ok);
+        NotifyCompletion(ECombatActionResult.Success);
     }
 
     private void PlayPowerActionReactionVoiceOver()

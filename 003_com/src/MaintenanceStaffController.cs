@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
-using Prime31;
 using allalor.conman.input;
 using BelmeZa;
 using g_api;
-using com.garrarel.conman.template.toilet;
 using com.garrarel.conman.inventory.floor_object;
 using com.garrarel.conman.inventory.staff.maintenance.configuration;
 using com.garrarel.conman.inventory.staff.task;

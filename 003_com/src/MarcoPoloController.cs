@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using com.garrarel.conman.ai.smart;
 using com.garrarel.conman.character.type;
 using allalor.conman.ai;
 using allalor.conman.input;

@@ -21,14 +21,14 @@ public class MeleeAttackAction : AbstractCombatAction {
 
     protected override void Execute() {
         if (CombatActionData == null) {
-            NotifyCompletion(ECombatActionResult.Fail);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
         CombatTeamMember target = CombatActionData.ForcedTarget;
-        // A knocked-out target ends the action with BadTarget and no coroutine is started.
+        // A knocked-out target ends the action with CouldNotBePerformed and no coroutine is started.
         if (target.IsKnockedOut) {
-            NotifyCompletion(ECombatActionResult.BadTarget);
+            NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
             return;
         }
 

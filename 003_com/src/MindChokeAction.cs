@@ -42,7 +42,7 @@ public class MindChokeAction : AbstractCombatAction
 		// the coroutine never starts.
 		if (CombatActionData == null)
 		{
-			NotifyCompletion(ECombatActionResult.RuntimeError);
+			NotifyCompletion(ECombatActionResult.InvalidData);
 			return;
 		}
 		ConManAudioManager.Instance.PlayVoiceOver("jerry_battle_mind_choke", 1.0f);

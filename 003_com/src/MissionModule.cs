@@ -35,7 +35,7 @@ public class MissionModule : ConfigurableModule<MissionModule, MissionConfigurat
 
     private Int32 mClaimedRewardIndex;
 
-    public MissionConfiguration Configuration { get; private set; }
+    public com.garrarel.conman.mission.configuration.MissionConfiguration Configuration { get; private set; }
     public ConsoleLog Log { get; private set; }
 
 
@@ -74,7 +74,7 @@ public class MissionModule : ConfigurableModule<MissionModule, MissionConfigurat
 
     protected override void OnTemplateFilesUpdated()
     {
-        Configuration = IsConfigurationOverride ? m_ConfigurationOverride.Data : TemplateManager.Instance.GetFirstTemplate<MissionConfiguration>();
+        Configuration = IsConfigurationOverride ? m_ConfigurationOverride.Data : TemplateManager.Instance.GetFirstTemplate<com.garrarel.conman.mission.configuration.MissionConfiguration>();
 
         mMissionModuleProvider.RefreshAvailableTemplates();
 

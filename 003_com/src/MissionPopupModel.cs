@@ -47,7 +47,7 @@ public class MissionPopupModel : BaseModel
 
 		// During the mission tutorial every mission is shown as fresh, with completion cleared and
 		// progress at zero.
-		if (MonoSingleton<TutorialModule>.Instance.IsTutorialActive(ETutorial.MissionPopup))
+		if (MonoSingleton<TutorialModule>.Instance.IsTutorialActive(ETutorial.Tutorial6Missions))
 		{
 			for (int i = 0; i < activeMissionCount; i++)
 			{

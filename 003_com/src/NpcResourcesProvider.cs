@@ -2,7 +2,6 @@ using com.garrarel.conman.convention.jerry.configuration;
 using com.garrarel.conman.convention.karen.configuration;
 using BelmeZa;
 using com.garrarel.conman.convention.wray.configuration;
-using com.garrarel.conman.serialization;
 using UnityEngine;
 
 /// <summary>

@@ -30,13 +30,13 @@ public class OdranBeamAttackAction : AbstractCombatAction {
 
     protected override void Execute() {
         if (CombatActionData == null) {
-            NotifyCompletion(ECombatActionResult.Fail);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
         CombatTeamMember target = GetSingleTarget(CombatActionData.Performer, CombatActionData.TargetType);
         if (target.IsKnockedOut) {
-            NotifyCompletion(ECombatActionResult.BadTarget);
+            NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
             return;
         }
 
@@ -85,7 +85,7 @@ public class OdranBeamAttackAction : AbstractCombatAction {
         // ticks.
         callbackWatcher.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightAnticipate,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         PlayActionSound();
         while (!callbackWatcher.IsComplete) {
             yield return null;
@@ -93,7 +93,7 @@ public class OdranBeamAttackAction : AbstractCombatAction {
         
         callbackWatcher.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightHit,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         
         int rawDamage = performer.GetAttackPower();
         Expression expression = new Expression(CombatActionData.DamageFormula);

@@ -201,7 +201,7 @@ public class PlayerCombatActor : CombatTeamMember
 
         // Steps the actor one unit left of its current local position over 0.3 seconds.
         Vector3 aPos = transform.localPosition + new Vector3(-1, 0, 0);
-        MoveTo(aPos, 0.3f, null);
+        MoveTo(aPos, 0.3f);
 
         PlayKoVoiceOver();
     }

@@ -17,7 +17,7 @@ public class PlayerCombatActorData : CombatActorData {
 
         Health = aSuperfan.Health.Health;
         MaximumHealth = aSuperfan.Health.MaxHealth;
-        Speed = superfanRank.speed;
+        Speed = (float) superfanRank.speed;
         Strength = superfanRank.strength;
 
         // Template stores a percentage; for example, 25 becomes 0.25.

@@ -30,7 +30,7 @@ public class PoisonCloudsVfx : MonoBehaviour
 
 		var autoDestroyable = gameObject.AddComponent<AutoDestroyable>();
 		autoDestroyable.Duration = 2.4f;
-		autoDestroyable.TimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Default);
+		autoDestroyable.TimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.General);
 	}
 
 	public void Initialize(MovieClipLibrary aMovieClipLibrary)

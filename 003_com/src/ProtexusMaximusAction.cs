@@ -28,7 +28,7 @@ public class ProtexusMaximusAction : AbstractCombatAction
 	{
 		if (CombatActionData == null)
 		{
-			NotifyCompletion(ECombatActionResult.RuntimeError);
+			NotifyCompletion(ECombatActionResult.InvalidData);
 			return;
 		}
 		ConManAudioManager.Instance.PlayVoiceOver("jerry_battle_protexus_maximus", 1.0f);

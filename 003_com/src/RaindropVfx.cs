@@ -32,7 +32,7 @@ public class RaindropVfx : MonoBehaviour {
         // Removed after 1.2 s on the UI time context, so the removal ignores the combat time
         // scale.
         autoDestroyable.Duration = 1.2f;
-        autoDestroyable.TimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.UI);
+        autoDestroyable.TimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Unscaled);
     }
 
     #endregion Unity Methods

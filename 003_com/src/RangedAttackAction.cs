@@ -21,14 +21,14 @@ public class RangedAttackAction : AbstractCombatAction {
 
     protected override void Execute() {
         if (CombatActionData == null) {
-            NotifyCompletion(ECombatActionResult.Fail);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
         CombatTeamMember target = GetSingleTarget(CombatActionData.Performer, CombatActionData.TargetType);
-        // A knocked-out target ends the action with BadTarget before any animation plays.
+        // A knocked-out target ends the action with CouldNotBePerformed before any animation plays.
         if (target.IsKnockedOut) {
-            NotifyCompletion(ECombatActionResult.BadTarget);
+            NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
             return;
         }
 

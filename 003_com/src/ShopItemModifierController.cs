@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Allalor.ConMan.Economy;
-using com.garrarel.conman.shop.analytic;
 using com.garrarel.conman.shop.bundle;
 using com.garrarel.conman.shop.type.item;
 using BelmeZa;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization.Formatters;
 using BelmeZa.Core;
-using BelmeZa.Core.ClassExtensions;
-using Opencoding.Shared;
 using UnityEngine;
 
 #region StarterPackModel

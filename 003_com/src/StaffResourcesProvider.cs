@@ -1,4 +1,3 @@
-using com.garrarel.conman.serialization;
 using BelmeZa;
 using UnityEngine;
 

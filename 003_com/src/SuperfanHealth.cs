@@ -125,7 +125,7 @@ public class SuperfanHealth : MonoBehaviour
         }
         if (!aFreeOfCharge)
         {
-            var wallet = MonoSingleton<InventoryModule>.Instance.GetCurrency(ECurrencyType.GoldGig);
+            var wallet = MonoSingleton<InventoryModule>.Instance.GetCurrency(ECurrencyType.Hard);
             int price = FullHealPrice;
             if (!wallet.IsEnoughFund(price))
             {

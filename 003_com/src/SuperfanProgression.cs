@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.garrarel.conman.inventory.superfan.type;
 using com.garrarel.conman.inventory.superfan.type.rank;
-using allalor.common.time;
 using BelmeZa;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -70,7 +70,7 @@ public static class SuperfanUtil
         {
             // During the combat tutorial the chosen team is ignored, and a scripted combat is
             // created after a 2-unit delay.
-            if (MonoSingleton<TutorialModule>.Instance.IsTutorialActive(ETutorial.Combat))
+            if (MonoSingleton<TutorialModule>.Instance.IsTutorialActive(ETutorial.Tutorial4Combat))
             {
                 MonoSingleton<ApplicationManager>.Instance.DelayCall(LaunchTutorialCombat, 2);
 

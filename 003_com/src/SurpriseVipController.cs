@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using allalor.conman.tasks;
-using allalor.conman.tasks.dependencies;
 using BelmeZa;
 using BelmeZa.CommonInterface.RData;
 using UnityEngine;

@@ -212,15 +212,15 @@ public class TaskAssigmentMenuButton : MonoBehaviour
 				int initialJobCount = 0;
 				switch( mStaffData.Properties.Type )
 				{
-				case com.garrarel.conman.enums.EStaffs.Maintenance:
+				case EStaffs.Maintenance:
 					initialJobCount = MonoSingleton<InventoryModule>.Instance.MaintenanceStaffConfiguration.initialJobsRemaining;
 					break;
 
-				case com.garrarel.conman.enums.EStaffs.Security:
+				case EStaffs.Security:
 					initialJobCount = MonoSingleton<InventoryModule>.Instance.SecurityStaffConfiguration.initialJobsRemaining;
 					break;
 
-				case com.garrarel.conman.enums.EStaffs.Promo:
+				case EStaffs.Promo:
 					initialJobCount = MonoSingleton<InventoryModule>.Instance.PromoStaffConfiguration.initialJobsRemaining;
 					break;
 				}

@@ -7,7 +7,6 @@ using allalor.conman.input;
 
 using com.garrarel.conman.inventory.staff;
 using com.garrarel.conman.inventory;
-using com.garrarel.conman.enums;
 using com.garrarel.conman.inventory.staff.task;
 
 /// <summary>
@@ -23,6 +22,11 @@ public class TaskAssigmentMenuHUDController : BaseController<TaskAssigmentMenuHu
 	private const int TUTORIAL_LEVEL_NO_TASK_ASSIGNMENT = 3;	// Highest user level without task assignment
 
 	private InventoryModule Inventory;
+
+	/// <summary>
+	/// The data the menu was opened with (a TaskAssigmentMenuData).
+	/// </summary>
+	public object ScreenData { get { return mScreenData; } }
 	// CONTROLLER METHODS //
 
 	#region Private methods

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using BelmeZa;
 using com.garrarel.conman.inventory.staff.task;
 using System.Linq;
-using com.garrarel.conman.enums;
 using allalor.conman.input;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using com.garrarel.conman.collectible.task;
 using com.garrarel.conman.collectible.type;
-using com.garrarel.conman.time.context;
 
 /// <summary>
 /// Shows a task's collectible button, darkened and locked below Signed, and hidden while locked

@@ -21,7 +21,7 @@ public class TeripianWaveAttackAction : AbstractCombatAction {
 
     protected override void Execute() {
         if (CombatActionData == null) {
-            NotifyCompletion(ECombatActionResult.Fail);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 
@@ -77,7 +77,7 @@ public class TeripianWaveAttackAction : AbstractCombatAction {
 
         CallbackWatcher callbackWatcher = CallbackWatcher.Shared.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightAnticipate,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         PlayAttackSound();
         while (!callbackWatcher.IsComplete) {
             yield return null;
@@ -85,7 +85,7 @@ public class TeripianWaveAttackAction : AbstractCombatAction {
         
         callbackWatcher.Reset(1);
         performer.AnimationController.PlayAnimation(CombatAnimationLookup.FightHit,
-            callback: callbackWatcher.CompleteStep);
+            doneCallback: callbackWatcher.CompleteStep);
         
         const float attackDuration = 0.2f;
         // Damage lands 0.2 s into the hit animation, before that animation has finished.

@@ -27,7 +27,7 @@ public class ThornsAction : AbstractCombatAction
 	{
 		if (CombatActionData == null)
 		{
-			NotifyCompletion(ECombatActionResult.RuntimeError);
+			NotifyCompletion(ECombatActionResult.InvalidData);
 			return;
 		}
 		ConManAudioManager.Instance.PlayVoiceOver("jerry_battle_sharp_roots", 1.0f);

@@ -49,7 +49,7 @@ public class ThornsVfx : MonoBehaviour
 		// it is cut off.
 		var autoDestroyable = gameObject.AddComponent<AutoDestroyable>();
 		autoDestroyable.Duration = TimeBeforeDestruction;
-		autoDestroyable.TimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Default);
+		autoDestroyable.TimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.General);
 	}
 
 	/// <summary>

@@ -31,7 +31,7 @@ public class ThunderSoloAction : AbstractCombatAction
 	{
 		if (CombatActionData == null)
 		{
-			NotifyCompletion(ECombatActionResult.RuntimeError);
+			NotifyCompletion(ECombatActionResult.InvalidData);
 			return;
 		}
 		ConManAudioManager.Instance.PlayVoiceOver("jerry_battle_thunder_solo", 1.0f);

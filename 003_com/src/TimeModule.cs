@@ -73,8 +73,8 @@ public class TimeModule : AbstractModule<TimeModule>, IDeltaTimeProvider, IUpdat
         MonoSingleton<SaveModule>.Instance.SaveStateLoaded += OnSaveStateLoaded;
         MonoSingleton<SaveModule>.Instance.SaveStateSaving += OnSaveStateSaving;
 
-        CreateTimeContext(ETimeContext.Default);
-        CreateTimeContext(ETimeContext.Overridable);
+        CreateTimeContext(ETimeContext.General);
+        CreateTimeContext(ETimeContext.Convention);
         CreateTimeContext(ETimeContext.Unscaled);
         
         MonoSingleton<UpdateManager>.Instance.Register(this);

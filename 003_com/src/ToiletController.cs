@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using BelmeZa;
-using allalor.tools;
 using allalor.conman.input;
-using allalor.localization.driver.loc;
 using allalor.localization.driver.messaging;
-using com.garrarel.conman.bridge.extension;
 
 /// <summary>
 /// Restroom booth that counts visits, may overflow or host a ghost, and acts as the target of

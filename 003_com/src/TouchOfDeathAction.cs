@@ -30,14 +30,14 @@ public class TouchOfDeathAction : AbstractCombatAction
 	{
 		if (CombatActionData == null)
 		{
-			NotifyCompletion(ECombatActionResult.RuntimeError);
+			NotifyCompletion(ECombatActionResult.InvalidData);
 			return;
 		}
 		CombatTeamMember target = GetSingleTarget(CombatActionData.Performer, CombatActionData.TargetType);
-		// If the chosen target is already down, the action reports NoTarget and plays nothing.
+		// If the chosen target is already down, the action reports CouldNotBePerformed and plays nothing.
 		if (target.IsKnockedOut)
 		{
-			NotifyCompletion(ECombatActionResult.NoTarget);
+			NotifyCompletion(ECombatActionResult.CouldNotBePerformed);
 			return;
 		}
 

@@ -267,7 +267,7 @@ public class TroubleMakerController : AIController, ITaskTarget
 
 	private void OnTaskAssignementMenuDisplayed(UIScreen aScreen)
 	{
-		((TaskAssigmentMenuHUDController)aScreen).InitInfos(new TaskAssigmentMenuData((ETasks)m_TaskIdFromTemplate, EStaffs.security, this));
+		((TaskAssigmentMenuHUDController)aScreen).InitInfos(new TaskAssigmentMenuData((ETasks)m_TaskIdFromTemplate, EStaffs.Security, this));
 	}
 
 	/// <summary>

@@ -4,8 +4,6 @@ using DG.Tweening;
 using allalor.conman.input;
 using Allalor.ConMan.Tutorial;
 using allalor.localization.driver.messaging;
-using Allalor.Igloo;
-using Allalor.Robocraft;
 using UnityEngine.UI;
 using Label = allalor.localization.driver.messaging.LocalizationId;
 

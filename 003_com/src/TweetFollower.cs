@@ -63,7 +63,7 @@ public class TweetFollower : MonoBehaviour, IAttendantComponent
             TweetReplyCancelled(aTweet);
     }
 
-    public void OnEnterConvention(AttendeesConfiguration aConfiguration, AttendantController aController = null)
+    public void OnEnterConvention(com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration aConfiguration, AttendantController aController = null)
     {
     }
 

@@ -1,4 +1,3 @@
-using Snowstorm.EnumHelper;
 using BelmeZa;
 using UnityEngine;
 

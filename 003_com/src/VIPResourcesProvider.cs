@@ -1,4 +1,3 @@
-using com.garrarel.conman.serialization;
 using com.garrarel.conman.vip.type;
 using BelmeZa;
 using UnityEngine;

@@ -25,11 +25,11 @@ public class VenomCleaveAction : AbstractCombatAction
 
     protected override void Execute()
     {
-        // Without data there is nothing to run, so the action ends as Invalid straight away and
+        // Without data there is nothing to run, so the action ends as InvalidData straight away and
         // never starts the coroutine.
         if (CombatActionData == null)
         {
-            NotifyCompletion(ECombatActionResult.Invalid);
+            NotifyCompletion(ECombatActionResult.InvalidData);
             return;
         }
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using com.garrarel.conman.reward;
-using com.garrarel.conman.visitor.vip.type;
 using BelmeZa;
 using UnityEngine;
 

@@ -499,7 +499,7 @@ public class VipModule : AbstractModule<VipModule>
                 break;
             }
 
-            List<Reward> rewardList = information.unlockReward.FindAll(x => x.type == (int)EReward.VipIncrease);
+            List<Reward> rewardList = information.unlockReward.FindAll(x => x.type == (int)ERewardType.VipSlot);
             ConcurrentBoothsAllowed += rewardList.Count;
         }
     }

@@ -242,7 +242,7 @@ public class VomitController : MonoBehaviour, ITaskTarget, IUpdatable
     
     private void OnTaskMenuHUDDisplayed(BelmeZa.UIScreen aScreen)
     {
-	    ((TaskAssigmentMenuHUDController) aScreen).InitInfos(new TaskAssigmentMenuData(ETasks.CleanUpVomit, EStaffs.MaintenanceStaff, this));
+	    ((TaskAssigmentMenuHUDController) aScreen).InitInfos(new TaskAssigmentMenuData(ETasks.CleaningVomit, EStaffs.Maintenance, this));
     }
     #endregion
 

@@ -14,7 +14,7 @@ namespace UnityEngine
     /// uses, android.os.StatFs (free space of the drive of a path) is answered from this machine's
     /// drive; any other class or method throws AndroidJavaException.
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         private const int BlockSize = 4096;
 

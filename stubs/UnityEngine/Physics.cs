@@ -127,7 +127,7 @@ namespace UnityEngine
     }
 
     /// <summary>No navigation mesh: SetDestination gives a straight, complete path at once, and the agent does not move by itself.</summary>
-    public sealed class NavMeshAgent : Behaviour
+    public partial class NavMeshAgent : Behaviour
     {
         private Vector3 m_Destination;
         private bool m_HasPath;

@@ -71,6 +71,9 @@ public class BootTests : IDisposable
             manager.ModuleLauncher.CheatModuleRData = cheat;
             manager.ModuleLauncher.ModuleList = modules;
             prefab.AddComponent<NetworkChecker>().PingUrl = m_Server.PingUrl;
+            // The version checker, once its popups are in the build (ApplicationManager.VersionCheck.cs).
+            Type checker = typeof(ApplicationManager).Assembly.GetType("GameVersionChecker");
+            if (checker != null) typeof(ApplicationManager).GetField("GameVersionChecker").SetValue(manager, prefab.AddComponent(checker));
             return prefab;
         }
     }

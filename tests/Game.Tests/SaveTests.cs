@@ -63,6 +63,35 @@ public class SaveTests : IDisposable
         return save;
     }
 
+    /// <summary>A module, as every AbstractModule is: counts the save states unloaded under it.</summary>
+    public class UnloadProbeModule : AbstractModule<UnloadProbeModule>
+    {
+        public int Unloaded;
+        protected override void Destroy() { }
+        protected override void OnModuleReady() { }
+        protected override void OnTemplateFilesUpdated() { }
+        protected override void OnSaveStateUnloaded() { Unloaded++; }
+    }
+
+    /// <summary>The server's clock at start (seconds since the Unix epoch).</summary>
+    private const long ServerTime = 1700000000;
+
+    /// <summary>
+    /// The modules once the application is ready and the server clock started, as after the boot
+    /// (which itself is not run here).
+    /// </summary>
+    private static void ReadyModules(params Type[] aModules)
+    {
+        ApplicationManager manager = new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
+        manager.enabled = false;
+        manager.GameStatusData = new GameStatusData { ServerTimestamp = ServerTime };
+        foreach (Type module in aModules)
+            new GameObject(module.Name).AddComponent(module);
+        var ready = (Action)typeof(ApplicationManager).GetField("ApplicationReady", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+        ready();
+        MonoSingleton<TimeModule>.Instance.InitializeServerTime();
+    }
+
     private string SlotFile(int aIndex)
     {
         return Path.Combine(m_DataPath, "SaveState" + aIndex + "_Qu.svg");
@@ -81,9 +110,11 @@ public class SaveTests : IDisposable
     public void RunningGameIsSavedAndLoadedBackWithItsBoothsCurrenciesLevelAndMissions()
     {
         SaveModule save = Start();
+        ReadyModules(typeof(TimeModule));
         Play(save, 0);
         int boothId = SaveUtil.GetUniqueId();
-        // The modules of the running game write their parts when the save is written.
+        // TimeModule writes the times; the modules that keep booths, currencies, level and
+        // missions are not in the build yet, so this plays their part of the save.
         save.SaveStateSaving += state =>
         {
             state.BoothList = new List<BoothData> { new BoothData { UniqueId = boothId, ReferenceIdentifier = 42, GridX = 3, GridZ = 4, IsBuilt = true } };
@@ -95,6 +126,7 @@ public class SaveTests : IDisposable
         save.SaveCurrentState(true);
 
         save = Start();
+        ReadyModules(typeof(TimeModule));
         var order = new List<string>();
         save.SaveStateLoading += state => order.Add("loading " + state.SoftCurrency);
         save.SaveStateLoaded += state => order.Add("loaded " + state.UserLevel);
@@ -109,6 +141,8 @@ public class SaveTests : IDisposable
         MissionData mission = Assert.Single(loaded.MissionList);
         Assert.Equal(new[] { 5, 2, 3 }, new[] { mission.ReferenceIdentifier, mission.Progress, mission.Target });
         Assert.Equal(1, loaded.TotalSavesCount);
+        Assert.InRange(loaded.StartTimestamp, ServerTime * 1000d, loaded.LastSaveTimestamp);
+        Assert.InRange(loaded.LastSaveTimestamp, ServerTime * 1000d, ServerTime * 1000d + 60000);
         Assert.Equal(boothId + 1, SaveUtil.GetUniqueId());
     }
 
@@ -130,7 +164,7 @@ public class SaveTests : IDisposable
     }
 
     [Fact]
-    public void InjectedSlotReadsBackAndADeletedOneIsEmptyAndUnloaded()
+    public void InjectedSlotReadsBackAndADeletedOneIsEmptyAndUnloadedFromTheModules()
     {
         SaveModule save = Start();
         string export = Json.ToJson(new GenericSaveState { UserLevel = 9, SoftCurrency = 77 }, false, true);
@@ -142,12 +176,12 @@ public class SaveTests : IDisposable
         Assert.Equal(9, injected.UserLevel);
         Assert.IsType<EmptySaveState>(save.GetSaveState(1));
 
+        ReadyModules(typeof(UnloadProbeModule));
+        UnloadProbeModule module = MonoSingleton<UnloadProbeModule>.Instance;
         Play(save, 2);
-        int unloaded = 0;
-        save.SaveStateUnloaded += () => unloaded++;
         save.DeleteSaveState(2);
 
-        Assert.Equal(1, unloaded);
+        Assert.Equal(1, module.Unloaded);
         Assert.False(save.IsSaveStateLoaded);
         Assert.IsType<EmptySaveState>(save.GetSaveState(2));
         Assert.False(File.Exists(SlotFile(2)));

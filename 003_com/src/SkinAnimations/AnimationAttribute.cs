@@ -13,12 +13,13 @@ namespace SkinAnimations {
         /// Any of the three names may be null or empty; those names are left out of the list.
         /// </summary>
         public AnimationAttribute(
-            string inName, string loopName, string outName, bool isInfiniteLoop = false) {
+            string inName, string loopName, string outName, bool reverseOutAnimation = false) {
             InName = inName;
             LoopName = loopName;
             OutName = outName;
 
-            IsInfiniteLoop = isInfiniteLoop;
+            // The enum rows name this flag reverseOutAnimation; it marks the clips that loop forever.
+            IsInfiniteLoop = reverseOutAnimation;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using allalor.conman.input;
 using Allalor.ConMan.Tutorial;
-using Allalor.Robocraft;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Windows;

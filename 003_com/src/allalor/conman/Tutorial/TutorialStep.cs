@@ -5,7 +5,6 @@ using Allalor.ConMan.Tutorial;
 using System;
 using System.Linq;
 using allalor.conman.input;
-using Allalor.Robocraft.Inventory;
 using Label = allalor.localization.driver.messaging.LocalizationId;
 
 namespace Allalor.ConMan.Tutorial

@@ -1,4 +1,3 @@
-using com.garrarel.conman.convention.wraybooth.modules;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,8 +13,8 @@ namespace allalor.conman.ai
 		private List<SkinAnimations.EAnimations> mFeverModeAnimations = new List<SkinAnimations.EAnimations>
 		{
 			SkinAnimations.EAnimations.AttendantfightCheering,
-			SkinAnimations.EAnimations.AttendantCheerDanceIdle_00,
-			SkinAnimations.EAnimations.AttendantCheerDanceMove
+			SkinAnimations.EAnimations.AttendantDance,
+			SkinAnimations.EAnimations.AttendantApplaudInLoop
 		};
 		private Vector3 mTargetPosition;
 		/// <summary>

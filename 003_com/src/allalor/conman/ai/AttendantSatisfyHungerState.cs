@@ -1,6 +1,5 @@
 using System.Collections;
 using BelmeZa;
-using RAIN.StateMachine;
 using SkinAnimations;
 using UnityEngine;
 using GameEnums;

@@ -1,5 +1,4 @@
 using BelmeZa;
-using RAIN.StateMachine;
 using SkinAnimations;
 using UnityEngine;
 

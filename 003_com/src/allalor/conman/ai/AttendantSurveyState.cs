@@ -1,4 +1,3 @@
-using RAIN.StateMachine;
 using SkinAnimations;
 
 namespace allalor.conman.ai

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Snowstorm.Template.Containers;
 
 namespace allalor.conman.ai
 {
@@ -7,7 +6,7 @@ namespace allalor.conman.ai
     /// Attendant state entered once the wallet is empty; it flags the attendant as broke, sends it
     /// out of the convention and ends at once.
     /// </summary>
-    public class AttendantWalletEmptyState : AttendantStateGraph.State
+    public class AttendantWalletEmptyState : State
     {
         public override void Execute() {}
         protected override void Exit() {}

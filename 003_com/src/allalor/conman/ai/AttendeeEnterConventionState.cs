@@ -1,5 +1,4 @@
 using UnityEngine;
-using Snowstorm.Template.Containers;
 using BelmeZa;
 
 namespace allalor.conman.ai
@@ -8,7 +7,7 @@ namespace allalor.conman.ai
     /// Walks an attendee to the entrance door, or marks it as arrived at once when it is already
     /// inside.
     /// </summary>
-    public class AttendeeEnterConventionState : AttendantStateGraph.State
+    public class AttendeeEnterConventionState : State
     {
         public bool IsAlreadyInConvention = false;
         private AttendantController mAttendeeController;

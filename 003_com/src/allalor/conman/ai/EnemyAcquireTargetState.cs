@@ -6,7 +6,7 @@ namespace allalor.conman.ai
     /// Leader-driven target choice for a raider group: the leader picks a booth to attack while
     /// every member wanders at random.
     /// </summary>
-    public class EnemyAcquireTargetState : EnemyStateGraph.State
+    public class EnemyAcquireTargetState : State
     {
         private EnemyController controller;
         private Vector3 TargetPosition;

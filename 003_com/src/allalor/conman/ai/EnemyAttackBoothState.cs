@@ -1,5 +1,4 @@
 using UnityEngine;
-using Snowstorm.Template.Containers;
 using BelmeZa;
 
 namespace allalor.conman.ai
@@ -8,7 +7,7 @@ namespace allalor.conman.ai
     /// Raider attack loop: one attack per boothAttackSpeed seconds of convention time while the
     /// group's target booth is up.
     /// </summary>
-    public class EnemyAttackBoothState : EnemyStateGraph.State
+    public class EnemyAttackBoothState : State
     {
         private EnemyController mController;
         private IAudioObject mAttackSound;
@@ -132,7 +131,7 @@ namespace allalor.conman.ai
         {
             if (mAttackSound != null)
                 if (mAttackSound.IsPlaying())
-                    mAttackSound.Stop();
+                    mAttackSound.Dispose();
 
             mAttackSound = null;
         }

@@ -5,7 +5,7 @@ namespace allalor.conman.ai
     /// <summary>
     /// Hides the enemy and holds it still, remembering where it was heading.
     /// </summary>
-    public class EnemyIdleState : EnemyStateGraph.State
+    public class EnemyIdleState : State
     {
         private EnemyController controller;
         private Vector3 mTargetDestination;

@@ -5,7 +5,7 @@ namespace allalor.conman.ai
     /// <summary>
     /// Moves the group toward its target booth, landing within 5 units of it.
     /// </summary>
-    public class EnemyMoveState : EnemyStateGraph.State
+    public class EnemyMoveState : State
     {
         private EnemyController controller;
         private BoothController CurrentTarget;
@@ -28,7 +28,7 @@ namespace allalor.conman.ai
             {
                 this.CurrentTarget = controller.Group.TargetBooth;
 
-                if (Allalor.ConMan.Tutorial.TutorialModule.Instance.IsTutorialActive(Allalor.ConMan.Tutorial.ETutorial.CustomizeBooth))
+                if (Allalor.ConMan.Tutorial.TutorialModule.Instance.IsTutorialActive(ETutorial.CustomizeBooth))
                 {
                     // Fixed destination used while the CustomizeBooth tutorial is active.
                     Vector3 goBooth1 = new Vector3(21.0f, 0.0f, 13.0f);

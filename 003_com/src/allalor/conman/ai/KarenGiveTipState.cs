@@ -5,7 +5,7 @@ namespace allalor.conman.ai
 	/// <summary>
 	/// Waits for the reward bubble to be collected, then opens the tip dialog.
 	/// </summary>
-	public class KarenGiveTipState : KarenStateGraph.State
+	public class KarenGiveTipState : State
 	{
 		private KarenController mKarenController;
 

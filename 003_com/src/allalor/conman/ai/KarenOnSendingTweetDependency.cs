@@ -1,5 +1,4 @@
 using System;
-using allalor.assets;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace allalor.conman.ai
 {
-	public class KarenWanderState : KarenStateGraph.State
+	public class KarenWanderState : State
 	{
 		public override void Execute() {}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace allalor.conman.ai
 {
-    public class MarcoPoloLeaveConventionState : MarcoPoloStateGraph.State
+    public class MarcoPoloLeaveConventionState : State
     {
         public override void Execute() {}
         protected override void Exit() {}

@@ -27,7 +27,7 @@ namespace allalor.conman.ai
         protected override void Enter()
         {
             mController = (SickGuyController) mStateMachineGraph.Controller;
-            mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Conman);
+            mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Convention);
             mVomitCountDelay = mController.GameEvent.Specialization.sickGuyPukeTimeout;
             mController.AnimationSystem.Play(SkinAnimations.EAnimations.Walk);
 

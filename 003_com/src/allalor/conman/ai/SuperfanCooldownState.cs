@@ -27,7 +27,7 @@ namespace allalor.conman.ai
             mSuperfan.PictureStatus = SuperfanPictureDependency.EPictureStatus.Cooldown;
             mSuperfan.ConventionMover.SetAvoidancePriority(ENavMeshPriority.SuperfanWandering);
 
-            mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Conman);
+            mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Convention);
             
             mCooldown = Cooldown;
         }

@@ -62,7 +62,7 @@ namespace allalor.conman.ai
                 {
                     TaskAssigmentMenuData data = ((TaskAssigmentMenuHUDController) taskMenu).ScreenData as TaskAssigmentMenuData;
                     if (data != null && 
-                        data.TaskType == controller.m_TaskIdFromTemplate &&
+                        (int) data.TaskType == controller.m_TaskIdFromTemplate &&
                         data.Target as TroubleMakerController == controller)
                     {
                         MonoSingleton<HUDManager>.Instance.HideHud(EScreen.HudAssigmentTaskMenu);

@@ -1,9 +1,8 @@
 using UnityEngine;
-using Snowstorm.Template.Containers;
 
 namespace allalor.conman.ai
 {
-    public class VirtualExitState : VirtualStateGraph.State
+    public class VirtualExitState : State
     {
 		public override void Execute() {}
 		protected override void Exit() {}

@@ -5,7 +5,7 @@ namespace allalor.conman.ai
 	/// <summary>
 	/// Base wander state; subclasses call base.Enter to keep the wander and walk animation.
 	/// </summary>
-	public class VirtualWanderState : VirtualStateGraph.State
+	public class VirtualWanderState : State
 	{
 		public override void Execute() {}
 		protected override void Exit() {}

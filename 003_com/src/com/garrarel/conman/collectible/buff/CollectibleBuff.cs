@@ -10,6 +10,10 @@ namespace com.garrarel.conman.collectible.buff
 	public class CollectibleBuff : com.garrarel.snowstorm.template.Template
 	{
 		public int referenceId;
+		/// <summary>
+		/// The ECollectibleBuff this bonus raises.
+		/// </summary>
+		public int buffType;
 		
 		/// <summary>
 		/// There is one multiplier per condition, so used, mint and signed copies can give

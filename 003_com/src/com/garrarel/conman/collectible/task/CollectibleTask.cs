@@ -15,6 +15,11 @@ namespace com.garrarel.conman.collectible.task
 		
 		public int collectibleReferenceIdentifier;
 		public int buffReferenceId;
+		/// <summary>
+		/// The ECollectibleTask that drives the task, and the condition the task starts from.
+		/// </summary>
+		public int taskType;
+		public int initialCondition;
 		
 		public int usedUnlockTarget;
 		public int mintUnlockTarget;

@@ -1,0 +1,486 @@
+using System;
+using allalor.conman.ai;
+using BelmeZa;
+using com.garrarel.conman.convention.attendee;
+using GameEnums;
+using UnityEngine;
+
+/// <summary>
+/// Entry point of one attendant: holds its components (body, wallet, visits, statuses, tweets,
+/// detector...) and builds its behaviour graph: enter the convention, look for a point of
+/// interest, reach and visit it, and break off when hungry, needing the toilet, broke or called
+/// by the fever. Things met on the way (aliens, critters, vomit, foul odour, the surprise guest,
+/// a troublemaker, a survey) switch it at once to the state that reacts to them. Leaving ends in
+/// AttendantLeftConvention.
+/// </summary>
+[RequireComponent(typeof(StateSystem))]
+[RequireComponent(typeof(BodyMonitor))]
+[RequireComponent(typeof(Visitor))]
+[RequireComponent(typeof(Wallet))]
+public class AttendantController : AIController
+{
+    public StateSystem StateSystem;
+    public BodyMonitor BodyMonitor;
+    public Visitor Visitor;
+    public Wallet Wallet;
+    public AttendantProperties Properties;
+    public TweetSender TweetSender;
+    public ConventionAssetDetector ConventionAssetDetector;
+    public ConventionAssetFinder ConventionAssetFinder;
+
+    /// <summary>
+    /// Hidden while the attendant sits inside a facility (toilet).
+    /// </summary>
+    public Collider m_ToggleableCollider;
+    public GameObject[] m_ToggleableComponents;
+
+    /// <summary>
+    /// Set by whoever spawns the attendant (fan bus): a fan of m_ForcedThemeFan whatever the roll.
+    /// </summary>
+    public bool m_ForcedFan;
+    public EBoothTheme m_ForcedThemeFan;
+    public GameObject m_FanFeature;
+
+    public bool IsAlreadyInConvention;
+    public float SuperfanDetectionRadius = 10f;
+    public int m_WanterCountBeforeLeaving = 3;
+    public int TrappedTweetCountBeforeDeath = 3;
+    public float TrappedTweetInterval = 5f;
+
+    /// <summary>
+    /// Raised once the attendant has walked out of (or died in) the convention.
+    /// </summary>
+    public event Action<AttendantController> AttendantLeftConvention;
+
+    /// <summary>
+    /// The alien that hit the attendant (read by the hit state).
+    /// </summary>
+    public EnemyController Enemy { get; private set; }
+
+    /// <summary>
+    /// The troublemaker disturbing the attendant (read by the disturbed state).
+    /// </summary>
+    public TroubleMakerController troublemaker { get; private set; }
+
+    /// <summary>
+    /// Unique id of the garbage bin whose critters or odour the attendant met.
+    /// </summary>
+    public int GarbageBinId { get; private set; }
+
+    public int VomitPuddleId { get; private set; }
+
+    public bool IsLeavingConvention { get; private set; }
+
+    public Transform Transform
+    {
+        get { return transform; }
+    }
+
+    private bool mIsTutorialBlocked;
+    private bool mHasLeftConvention;
+
+    private AttendeeEnterConventionState mEnterState;
+    private AttendantLeaveConventionState mLeaveState;
+    private AttendantHitByAlienState mHitByAlienState;
+    private AttendantSeeCritterState mSeeCritterState;
+    private AttendantSeeVomitState mSeeVomitState;
+    private AttendantSmellFoulOdorState mSmellFoulOdorState;
+    private AttendantSeeSurpriseVipState mSeeSurpriseVipState;
+    private AttendantGarbageIrritationState mGarbageIrritationState;
+    private AttendantDisturbedState mDisturbedState;
+    private AttendantSurveyState mSurveyState;
+
+    private IAttendantComponent[] mComponents;
+
+    private void Start()
+    {
+        if (!StateSystem) StateSystem = GetComponent<StateSystem>();
+        if (!BodyMonitor) BodyMonitor = GetComponent<BodyMonitor>();
+        if (!Visitor) Visitor = GetComponent<Visitor>();
+        if (!Wallet) Wallet = GetComponent<Wallet>();
+        if (!Properties) Properties = GetComponent<AttendantProperties>();
+        if (!TweetSender) TweetSender = GetComponent<TweetSender>();
+        if (!ConventionAssetDetector) ConventionAssetDetector = GetComponent<ConventionAssetDetector>();
+        if (!ConventionAssetFinder) ConventionAssetFinder = GetComponent<ConventionAssetFinder>();
+
+        EnterConvention();
+    }
+
+    private void OnDestroy()
+    {
+        UnhookDetector();
+        AttendantLeftConvention = null;
+    }
+
+    /// <summary>
+    /// Hands the attendee configuration to every component, rolls the wallet and starts the
+    /// behaviour graph.
+    /// </summary>
+    private void EnterConvention()
+    {
+        var lConfiguration = MonoSingleton<ConventionModule>.Instance.AttendeesConfiguration;
+
+        IsLeavingConvention = false;
+        mHasLeftConvention = false;
+
+        int lMinimum = NCalcUtil.Evaluate(lConfiguration.walletMinimumFormula);
+        int lMaximum = NCalcUtil.Evaluate(lConfiguration.walletMaximumFormula, lMinimum);
+        Wallet.m_Currency = UnityEngine.Random.Range(lMinimum, Mathf.Max(lMinimum, lMaximum) + 1);
+
+        mComponents = GetComponentsInChildren<IAttendantComponent>();
+        for (int i = 0; i < mComponents.Length; i++)
+        {
+            mComponents[i].OnEnterConvention(lConfiguration, this);
+        }
+
+        HookDetector();
+
+        StateMachine.SetGraph(CreateStateMachineGraph());
+        StateMachine.StartBehaviour();
+    }
+
+    private StateMachineGraph CreateStateMachineGraph()
+    {
+        var lGraph = new StateMachineGraph(this);
+
+        mEnterState = new AttendeeEnterConventionState { IsAlreadyInConvention = IsAlreadyInConvention };
+        var lFindInterestState = new AttendantFindInterestState();
+        var lReachInterestState = new AttendantReachInterestPointState();
+        var lVisitingState = new AttendantVisitingPointOfInterestState();
+        var lFindFoodState = new AttendantFindFoodState();
+        var lSatisfyHungerState = new AttendantSatisfyHungerState();
+        var lFindBathroomState = new AttendantFindBathroomState();
+        var lEmptyBladderState = new AttendantEmptyBladderState();
+        var lWalletEmptyState = new AttendantWalletEmptyState();
+        var lFeverModeState = new AttendantFeverModeState();
+        mLeaveState = new AttendantLeaveConventionState();
+        mHitByAlienState = new AttendantHitByAlienState();
+        mSeeCritterState = new AttendantSeeCritterState();
+        mSeeVomitState = new AttendantSeeVomitState();
+        mSmellFoulOdorState = new AttendantSmellFoulOdorState();
+        mSeeSurpriseVipState = new AttendantSeeSurpriseVipState();
+        mGarbageIrritationState = new AttendantGarbageIrritationState();
+        mDisturbedState = new AttendantDisturbedState();
+        mSurveyState = new AttendantSurveyState();
+
+        lGraph.AddState(mEnterState, true);
+        lGraph.AddState(lFindInterestState);
+        lGraph.AddState(lReachInterestState);
+        lGraph.AddState(lVisitingState);
+        lGraph.AddState(lFindFoodState);
+        lGraph.AddState(lSatisfyHungerState);
+        lGraph.AddState(lFindBathroomState);
+        lGraph.AddState(lEmptyBladderState);
+        lGraph.AddState(lWalletEmptyState);
+        lGraph.AddState(lFeverModeState);
+        lGraph.AddState(mLeaveState);
+        lGraph.AddState(mHitByAlienState);
+        lGraph.AddState(mSeeCritterState);
+        lGraph.AddState(mSeeVomitState);
+        lGraph.AddState(mSmellFoulOdorState);
+        lGraph.AddState(mSeeSurpriseVipState);
+        lGraph.AddState(mGarbageIrritationState);
+        lGraph.AddState(mDisturbedState);
+        lGraph.AddState(mSurveyState);
+
+        AddTransition(mEnterState, lFindInterestState, new AttendantHasStatusDependency(EStatus.ArrivedAtConvention));
+
+        // Needs come first: each wandering or visiting state breaks off for them.
+        State[] lFreeStates = { lFindInterestState, lReachInterestState, lVisitingState };
+        foreach (State lState in lFreeStates)
+        {
+            AddTransition(lState, lFeverModeState, new ST_AND_Dependency(new System.Collections.Generic.List<StateTransitionDependency> { new IsFeverModeActiveDependency(), new IsInFeverModeRangeDependency() }));
+            AddTransition(lState, lFindBathroomState, new AttendantNeedToPeeDependency());
+            AddTransition(lState, lFindFoodState, new AttendantIsHungryDependency());
+            AddTransition(lState, lWalletEmptyState, new AttendantWalletIsEmptyDependency());
+        }
+
+        AddTransition(lFindInterestState, lReachInterestState, new AttendantHasInterestPointDependency());
+        AddTransition(lReachInterestState, lVisitingState, new AttendantHasReachedInterestPointDependency());
+        AddTransition(lReachInterestState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
+        AddTransition(lVisitingState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
+
+        AddTransition(lFindFoodState, lSatisfyHungerState, new AttendantHasReachedInterestPointDependency());
+        AddTransition(lSatisfyHungerState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasStatusDependency(EStatus.Hungry)));
+        AddTransition(lFindBathroomState, lEmptyBladderState, new AttendantHasReachedInterestPointDependency());
+        AddTransition(lEmptyBladderState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasStatusDependency(EStatus.NeedToPee)));
+        AddTransition(lFeverModeState, lFindInterestState, new ST_NOT_Dependency(new IsFeverModeActiveDependency()));
+
+        // States that end by themselves go back to looking around once ready.
+        State[] lReactionStates = { mSeeSurpriseVipState, mGarbageIrritationState };
+        foreach (State lState in lReactionStates)
+        {
+            lState.IsWaitingForForcedExit = true;
+            AddTransition(lState, lFindInterestState, null);
+        }
+
+        return lGraph;
+    }
+
+    private static void AddTransition(State aFrom, State aTo, StateTransitionDependency aDependency)
+    {
+        var lTransition = new StateTransition(aFrom, aTo);
+
+        if (aDependency != null)
+        {
+            lTransition.AddDependency(aDependency);
+        }
+
+        aFrom.AddTransition(lTransition);
+    }
+
+    /// <summary>
+    /// Switches at once to aState unless the attendant is already leaving.
+    /// </summary>
+    private void React(State aState)
+    {
+        if (IsLeavingConvention || StateMachine.Graph == null || StateMachine.Graph.CurrentState == null)
+        {
+            return;
+        }
+
+        if (StateMachine.Graph.CurrentState == aState)
+        {
+            return;
+        }
+
+        StateMachine.Graph.ChangeState(aState);
+    }
+
+    #region Detection
+    private void HookDetector()
+    {
+        if (!ConventionAssetDetector)
+        {
+            return;
+        }
+
+        ConventionAssetDetector.AlienDetected += OnAlienDetected;
+        ConventionAssetDetector.CritterDetected += OnCritterDetected;
+        ConventionAssetDetector.VomitPuddleDetected += OnVomitPuddleDetected;
+        ConventionAssetDetector.GarbageOdorDetected += OnGarbageOdorDetected;
+    }
+
+    private void UnhookDetector()
+    {
+        if (!ConventionAssetDetector)
+        {
+            return;
+        }
+
+        ConventionAssetDetector.AlienDetected -= OnAlienDetected;
+        ConventionAssetDetector.CritterDetected -= OnCritterDetected;
+        ConventionAssetDetector.VomitPuddleDetected -= OnVomitPuddleDetected;
+        ConventionAssetDetector.GarbageOdorDetected -= OnGarbageOdorDetected;
+    }
+
+    private void OnAlienDetected(EnemyController aEnemy)
+    {
+        if (aEnemy == null)
+        {
+            return;
+        }
+
+        Enemy = aEnemy;
+        React(mHitByAlienState);
+    }
+
+    private void OnCritterDetected(CritterController aCritter)
+    {
+        if (aCritter == null || aCritter.IsSquashed)
+        {
+            return;
+        }
+
+        var lGroup = aCritter.GroupMember != null ? aCritter.GroupMember.Group as CritterGroup : null;
+        GarbageBinId = lGroup != null ? lGroup.OriginGarbageBinId : 0;
+        React(mSeeCritterState);
+    }
+
+    private void OnVomitPuddleDetected(VomitController aVomit)
+    {
+        if (aVomit == null || StateSystem.HasStatus(EStatus.Nauseous))
+        {
+            return;
+        }
+
+        VomitPuddleId = aVomit.UniqueId;
+        React(mSeeVomitState);
+    }
+
+    private void OnGarbageOdorDetected(GarbageBin aGarbageBin)
+    {
+        if (aGarbageBin == null)
+        {
+            return;
+        }
+
+        GarbageBinId = aGarbageBin.FloorObject.UniqueId;
+        React(mSmellFoulOdorState);
+    }
+    #endregion
+
+    #region Called by the convention
+    /// <summary>
+    /// A full garbage bin pulsed near the attendant.
+    /// </summary>
+    public void HandleGarbageBinPulse(GarbageBin aGarbageBin)
+    {
+        if (StateSystem.HasStatus(EStatus.Busy))
+        {
+            return;
+        }
+
+        GarbageBinId = aGarbageBin.FloorObject.UniqueId;
+        React(mGarbageIrritationState);
+    }
+
+    /// <summary>
+    /// The surprise guest pulsed near the attendant: it takes one picture per visit.
+    /// </summary>
+    public void HandleSurpriseVipPulse(SurpriseVipController aSurpriseVip)
+    {
+        if (StateSystem.HasStatus(EStatus.TakenPictureOfSurpriseVip) || StateSystem.HasStatus(EStatus.Busy))
+        {
+            return;
+        }
+
+        React(mSeeSurpriseVipState);
+    }
+
+    public void GetDisturbed(TroubleMakerController aTroubleMaker)
+    {
+        if (StateSystem.HasStatus(EStatus.Disturbed) || StateSystem.HasStatus(EStatus.Busy))
+        {
+            return;
+        }
+
+        troublemaker = aTroubleMaker;
+        StateSystem.AddStatus(EStatus.Disturbed);
+        React(mDisturbedState);
+    }
+
+    /// <summary>
+    /// A promo staff asks the attendant its survey; the survey state returns to what it was doing.
+    /// </summary>
+    public void GetSurveyed()
+    {
+        StateSystem.AddStatus(EStatus.BeingSurveyed);
+        React(mSurveyState);
+    }
+
+    /// <summary>
+    /// Pays the booth's unit price out of the wallet and makes the sale.
+    /// </summary>
+    public void BuyMerchandise(BoothController aBooth)
+    {
+        if (aBooth == null || aBooth.Merchand == null)
+        {
+            return;
+        }
+
+        if (Wallet.Spend(aBooth.Merchand.UnitPrice))
+        {
+            aBooth.Merchand.Sell();
+        }
+    }
+    #endregion
+
+    #region Leaving
+    /// <summary>
+    /// Starts walking out; aReason tells why (journal). Ignored while a tutorial holds the
+    /// attendant or once it is already leaving.
+    /// </summary>
+    public void LeaveConvention(EJournalEntry aReason)
+    {
+        if (mIsTutorialBlocked || IsLeavingConvention)
+        {
+            return;
+        }
+
+        IsLeavingConvention = true;
+        StateSystem.AddStatus(EStatus.IsLeavingConvention);
+        UnhookDetector();
+
+        if (StateMachine.Graph != null && StateMachine.Graph.CurrentState != null)
+        {
+            StateMachine.Graph.ChangeState(mLeaveState);
+        }
+    }
+
+    /// <summary>
+    /// Tutorial: while blocked the attendant does not leave the convention.
+    /// </summary>
+    public void SetTutorialBlock(bool aIsBlocked)
+    {
+        mIsTutorialBlocked = aIsBlocked;
+    }
+
+    /// <summary>
+    /// The attendant is out: every component is told, the visit is dropped.
+    /// </summary>
+    public void OnAttendantRemoved()
+    {
+        if (mComponents == null)
+        {
+            return;
+        }
+
+        for (int i = 0; i < mComponents.Length; i++)
+        {
+            mComponents[i].OnLeaveConvention();
+        }
+    }
+
+    public void RaiseConventionLeft()
+    {
+        if (mHasLeftConvention)
+        {
+            return;
+        }
+
+        mHasLeftConvention = true;
+        AttendantLeftConvention?.Invoke(this);
+        RemoveFromConvention();
+    }
+    #endregion
+
+    #region Look
+    /// <summary>
+    /// Shows the fan feature (banner, t-shirt...) of an attendant that is a fan.
+    /// </summary>
+    public void AddFanFeature()
+    {
+        if (m_FanFeature != null)
+        {
+            m_FanFeature.SetActive(true);
+        }
+    }
+
+    public void HideToggleableComponents()
+    {
+        SetToggleableComponentsActive(false);
+    }
+
+    public void ShowToggleableComponents()
+    {
+        SetToggleableComponentsActive(true);
+    }
+
+    private void SetToggleableComponentsActive(bool aIsActive)
+    {
+        if (m_ToggleableComponents == null)
+        {
+            return;
+        }
+
+        for (int i = 0; i < m_ToggleableComponents.Length; i++)
+        {
+            if (m_ToggleableComponents[i] != null)
+            {
+                m_ToggleableComponents[i].SetActive(aIsActive);
+            }
+        }
+    }
+    #endregion
+}

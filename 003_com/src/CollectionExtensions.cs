@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// List helpers used across the game: random pick, mapping into a new list, and acting on the
+/// elements that match a condition.
+/// </summary>
+public static class CollectionExtensions
+{
+    /// <summary>
+    /// An element picked at random (UnityEngine.Random), or default(T) for an empty or null list.
+    /// </summary>
+    public static T Random<T>(this IList<T> aList)
+    {
+        if (aList == null || aList.Count == 0)
+        {
+            return default(T);
+        }
+        return aList[UnityEngine.Random.Range(0, aList.Count)];
+    }
+
+    /// <summary>
+    /// A new list with aSelector applied to each element, in order.
+    /// </summary>
+    public static List<TResult> CreateList<T, TResult>(this IEnumerable<T> aSource, Func<T, TResult> aSelector)
+    {
+        List<TResult> lResult = new List<TResult>();
+        foreach (T lItem in aSource)
+        {
+            lResult.Add(aSelector(lItem));
+        }
+        return lResult;
+    }
+
+    /// <summary>
+    /// A new list with aSelector applied to the elements that pass aCondition, in order.
+    /// </summary>
+    public static List<TResult> CreateList<T, TResult>(this IEnumerable<T> aSource, Func<T, bool> aCondition, Func<T, TResult> aSelector)
+    {
+        List<TResult> lResult = new List<TResult>();
+        foreach (T lItem in aSource)
+        {
+            if (aCondition(lItem))
+            {
+                lResult.Add(aSelector(lItem));
+            }
+        }
+        return lResult;
+    }
+
+    /// <summary>
+    /// Like CreateList, but the null results are left out (for Unity objects, destroyed ones too).
+    /// </summary>
+    public static List<TResult> CreateListNonNull<T, TResult>(this IEnumerable<T> aSource, Func<T, TResult> aSelector) where TResult : class
+    {
+        List<TResult> lResult = new List<TResult>();
+        foreach (T lItem in aSource)
+        {
+            TResult lValue = aSelector(lItem);
+            UnityEngine.Object lUnityObject = lValue as UnityEngine.Object;
+            if (lValue != null && (!(lValue is UnityEngine.Object) || lUnityObject != null))
+            {
+                lResult.Add(lValue);
+            }
+        }
+        return lResult;
+    }
+
+    /// <summary>
+    /// Calls aAction on every element that passes aCondition. The elements are read from a copy,
+    /// so aAction may change the collection.
+    /// </summary>
+    public static void ForAll<T>(this IEnumerable<T> aSource, Func<T, bool> aCondition, Action<T> aAction)
+    {
+        foreach (T lItem in new List<T>(aSource))
+        {
+            if (aCondition(lItem))
+            {
+                aAction(lItem);
+            }
+        }
+    }
+
+    public static bool IsNullOrEmpty<T>(this ICollection<T> aCollection)
+    {
+        return aCollection == null || aCollection.Count == 0;
+    }
+}

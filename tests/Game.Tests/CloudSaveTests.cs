@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BelmeZa;
+using GameSparks.Core;
+using GooglePlayGames;
+using Snowstorm.Serialization.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game kept in the cloud: CloudManager over the GameSparks controller and the service stand-in,
+/// and the save-choice popup's model that compares the local save with the cloud one.
+/// </summary>
+public class CloudSaveTests : IDisposable
+{
+    private const string Collectibles = "{\"collectible\":[]}";
+
+    private readonly string m_PreviousDataPath = Application.persistentDataPath;
+    private readonly string m_PreviousResources = Resources.Folder;
+    private readonly string m_TempPath = Path.Combine(Path.GetTempPath(), "cloud-" + Guid.NewGuid().ToString("N"));
+
+    public CloudSaveTests()
+    {
+        Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        GSServer.Instance = new GSServer();
+        GS.Reset();
+        PlayGamesPlatform.Instance.SignIn("Alice", "token");
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        GS.Reset();
+        PlayGamesPlatform.Instance.SignOut();
+        Application.persistentDataPath = m_PreviousDataPath;
+        Resources.Folder = m_PreviousResources;
+        if (Directory.Exists(m_TempPath))
+            Directory.Delete(m_TempPath, true);
+    }
+
+    /// <summary>The game started on a device (its own data folder) signed in to Google Play as Alice.</summary>
+    private SaveModule StartOn(string aDevice)
+    {
+        Application.persistentDataPath = Path.Combine(m_TempPath, aDevice);
+        GS.Reset();
+        GS.SetDeviceId(aDevice);
+        return SaveTests.Start();
+    }
+
+    /// <summary>Opens the save-choice popup's model and returns the cloud statuses it reported.</summary>
+    private static List<CloudSavePopupModel.ECloudDataStatus> FetchChoice(out CloudSavePopupModel aModel)
+    {
+        var statuses = new List<CloudSavePopupModel.ECloudDataStatus>();
+        aModel = new GameObject("PopupCloudSave").AddComponent<CloudSavePopupModel>();
+        aModel.CloudProcessCompleted += statuses.Add;
+        aModel.FetchRequiredData();
+        return statuses;
+    }
+
+    [Fact]
+    public void SaveIsPushedFromOneDeviceAndPulledIntoTheLocalSlotOnAnother()
+    {
+        SaveModule save = StartOn("phone");
+        save.SelectSaveState(0);
+        save.LoadSaveState(0);
+        save.ActiveSaveState.UserLevel = 4;
+        save.ActiveSaveState.SoftCurrency = 500;
+        bool? pushed = null;
+        MonoSingleton<CloudManager>.Instance.ForceSaveToCloud(0, Json.ToJson(save.ActiveSaveState, false, true) + ";;;" + Collectibles, ok => pushed = ok);
+        Assert.True(pushed);
+        Assert.True(MonoSingleton<CloudManager>.Instance.LastSuccessfulSaveTimestamp > 0);
+
+        save = StartOn("tablet");
+        CloudSavePopupModel model;
+        List<CloudSavePopupModel.ECloudDataStatus> statuses = FetchChoice(out model);
+
+        Assert.Equal(new[] { CloudSavePopupModel.ECloudDataStatus.CloudDataFound }, statuses);
+        Assert.True(model.IsLocalNewGame);
+        Assert.Equal(500, model.CloudSaveState.SoftCurrency);
+        Assert.Equal(Collectibles, model.CloudCollectiblesString);
+
+        // Choosing the cloud save: it goes into the first slot, which then loads.
+        save.InjectSaveState(0, model.CloudSaveStateString);
+        save.LoadSaveState(0);
+        Assert.False(save.IsNewSaveState);
+        Assert.Equal(4, save.ActiveSaveState.UserLevel);
+    }
+
+    [Fact]
+    public void ChoiceReportsNoCloudDataOrAnErrorAndATemporaryShutDownKeepsTheSetting()
+    {
+        SaveModule save = StartOn("phone");
+        CloudSavePopupModel model;
+        Assert.Equal(new[] { CloudSavePopupModel.ECloudDataStatus.NoCloudData }, FetchChoice(out model));
+
+        GSServer.Instance.IsReachable = false;
+        GS.Reset();
+        Assert.Equal(new[] { CloudSavePopupModel.ECloudDataStatus.ErrorEncountered }, FetchChoice(out model));
+
+        CloudManager cloud = MonoSingleton<CloudManager>.Instance;
+        cloud.DisableCloudSave(true);
+        bool? pushed = null;
+        cloud.ForceSaveToCloud(0, "{}", ok => pushed = ok);
+        EngineLoop.Run(100, () => pushed.HasValue);
+        Assert.True(pushed);
+        Assert.True(cloud.IsCloudSavingEnabled);
+        Assert.True(cloud.IsTemporaryShutDown);
+        Assert.Equal(0, cloud.LastSuccessfulSaveTimestamp);
+    }
+}
