@@ -4,7 +4,6 @@ using UnityEngine;
 using com.garrarel.conman.inventory.staff.task;
 using BelmeZa;
 using DG.Tweening;
-using com.garrarel.conman.inventory.notification;
 using allalor.conman.input;
 using com.garrarel.conman.inventory.staff;
 using allalor.localization.driver.messaging;

@@ -5,9 +5,7 @@ using BelmeZa.Extension.Dotnet;
 using com.garrarel.conman.vip.type;
 
 using com.garrarel.conman.buff.type;
-using AllalorTools.FMath;
 using com.garrarel.conman;
-using BelmeZa.Extension.Unity.Component;
 
 using Random = UnityEngine.Random;
 

@@ -74,6 +74,14 @@ public class CollectibleModule : AbstractModule<CollectibleModule>
         }
     }
 
+    /// <summary>
+    /// The owned collectibles' data as saved (the loot shop adds unowned ones with zero copies).
+    /// </summary>
+    public List<CollectibleData> CollectibleDataList
+    {
+        get { return mSaveData.CollectibleList; }
+    }
+
     #region Module
     protected override void OnModuleReady()
     {

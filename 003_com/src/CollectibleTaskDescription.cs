@@ -505,7 +505,7 @@ public class CollectibleTaskDescription : MonoBehaviour
 	{
 		if (mPlayerCurrency == null)
 		{
-			mPlayerCurrency = MonoSingleton<InventoryModule>.Instance.GetCurrency(ECurrencyType.RealCurrency);
+			mPlayerCurrency = MonoSingleton<InventoryModule>.Instance.GetCurrency(ECurrencyType.Real);
 		}
 
 		if (mPlayerCurrency == null)

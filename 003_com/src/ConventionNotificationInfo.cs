@@ -2,7 +2,6 @@ using System;
 using com.garrarel.conman.dialog.type;
 using Allalor;
 using Allalor.ConMan;
-using Allalor.ConMan.Template;
 using BelmeZa;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using com.garrarel.conman.booth.type;
 using com.garrarel.conman.buff.type;
 using BelmeZa;
-using BelmeZa.Extension.Unity.UnityObjectExtension;
+using BelmeZa.Extension.Unity;
 
 public class DecorationController : BoothController
 {

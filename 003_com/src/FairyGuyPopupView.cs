@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.garrarel.conman.crowd;
 using com.garrarel.conman.inventory;
 using com.garrarel.conman.inventory.superfan;
-using com.garrarel.conman.player;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using BelmeZa;
-using allalor.conman.common;
 using Allalor.ConMan.Tutorial;
 using com.garrarel.conman.booth.type;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Snowstorm.Template;
 using BelmeZa;
 using com.garrarel.conman.buff.type;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.garrarel.conman.character.type;
 using com.garrarel.conman.convention.karen.configuration;
 using com.garrarel.conman.gameevent.specialization;
-using com.garrarel.conman.resource;
 using allalor.conman.ai;
 using Allalor.ConMan.Tutorial;
 using BelmeZa;

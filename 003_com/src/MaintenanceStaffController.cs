@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using allalor.conman.input;
 using BelmeZa;
-using g_api;
-using com.garrarel.conman.inventory.floor_object;
 using com.garrarel.conman.inventory.staff.maintenance.configuration;
 using com.garrarel.conman.inventory.staff.task;
 

@@ -1,6 +1,5 @@
 using System;
 using com.garrarel.conman.dialog.type;
-using com.garrarel.conman.common.config;
 using allalor.conman.input;
 using allalor.localization.driver.messaging;
 using BelmeZa;

@@ -3,7 +3,6 @@ using com.garrarel.conman.inventory.staff.promo.configuration;
 using com.garrarel.conman.inventory.staff.task;
 using BelmeZa;
 using UnityEngine;
-using TemplateManager = com.garrarel.conman.applicationmanagement.TemplateManager;
 
 /// <summary>
 /// Promo staff run two kinds of task: surveying attendees who are not leaving, and wandering until

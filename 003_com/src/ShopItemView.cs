@@ -2,7 +2,7 @@ using com.garrarel.conman.collectible.type;
 using com.garrarel.conman.shop.bundle;
 using com.garrarel.conman.shop.type.item;
 using BelmeZa;
-using BelmeZa.Dotnet.Extension;
+using BelmeZa.Extension.Dotnet;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Allalor.ConMan.EnumExtension;
 using Allalor.ConMan.Tutorial;
 using BelmeZa;
 using System.Collections;
@@ -8,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Assertions;
 using com.garrarel.conman.shop.configuration;
-using Allalor.ConMan.PointerUtils;
 
 public class ShopModule : ConfigurableModule<ShopModule, ShopConfiguration>
 {

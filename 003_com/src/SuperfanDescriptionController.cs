@@ -142,7 +142,7 @@ public class SuperfanDescriptionController : BaseController
 		}
 		// Price and balance are read at confirm time, not when the dialog opened.
 		int fullHealPrice = Superfan.Health.FullHealPrice;
-		Currency hardcurrency = InventoryModule.Instance.GetCurrency(ECurrencyType.HardCurrency);
+		Currency hardcurrency = InventoryModule.Instance.GetCurrency(ECurrencyType.Hard);
 		
 		if (hardcurrency.Quantity < fullHealPrice)
 		{

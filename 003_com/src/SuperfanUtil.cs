@@ -1,7 +1,6 @@
 using com.garrarel.conman;
 using com.garrarel.conman.inventory.superfan;
 using com.garrarel.conman.inventory.superfan.configuration;
-using com.garrarel.conman.storeiap;
 using Allalor.ConMan.Tutorial;
 using BelmeZa;
 using System.Collections.Generic;

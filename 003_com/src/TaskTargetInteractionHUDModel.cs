@@ -21,7 +21,7 @@ public class TaskTargetInteractionHUDModel : BaseModel
         get
         {
             // True when the balance exactly equals the cost, e.g. 10 held minus 10 cost is 0.
-            return InventoryModule.Instance.GetCurrency(ECurrencyType.HardCurrency).Quantity - SpeedUpCost >= 0;
+            return InventoryModule.Instance.GetCurrency(ECurrencyType.Hard).Quantity - SpeedUpCost >= 0;
         }
     }
 

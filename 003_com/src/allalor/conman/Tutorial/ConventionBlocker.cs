@@ -1,4 +1,3 @@
-using allalor.core.framework.model.component.activity;
 using BelmeZa;
 using UnityEngine;
 

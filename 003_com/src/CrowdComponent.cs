@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using com.garrarel.conman.character.type;
+using BelmeZa.Extension.Dotnet;
+using BelmeZa;
+using UnityEngine;
+
+/// <summary>
+/// Holds every character of the convention floor: the attendees, the staff, the superfans, the
+/// event characters (troublemakers, sick guys, Marco and Polo, Karen, Jerry, the fairy guy) and the
+/// containers they are parented to. Spawns them, keeps their lists and relays the crowd events
+/// (fan appeared, capacity full, maintenance and vomit clean-up completed, staff tasks).
+/// </summary>
+public class CrowdComponent : MonoBehaviour
+{
+    public static CrowdComponent Instance { get; private set; }
+
+    public ConventionComponent ConventionComponent;
+
+    public GameObject VIPContainer;
+    public GameObject AlienContainer;
+    public GameObject CrittersContainer;
+    public GameObject StaffContainer;
+    public GameObject AttendantContainer;
+
+    public GameObject m_MaintenanceStaffPrefab;
+    public GameObject m_SecurityStaffPrefab;
+    public GameObject m_PromoStaffPrefab;
+    public GameObject m_TroubleMakerPrefab;
+    public GameObject m_SickGuyPrefab;
+    public GameObject m_SuperfanPrefab;
+    public GameObject m_MarcoPoloPrefab;
+    public GameObject m_JerryPrefab;
+
+    /// <summary>
+    /// Number of attendees past which the convention counts as full.
+    /// </summary>
+    public int m_AttendanceCap = 100;
+
+    public KarenController Karen;
+    public JerryController Jerry;
+    public FairyGuyController FairyGuy;
+
+    public readonly List<AttendantController> Attendees = new List<AttendantController>();
+    public readonly List<AbstractStaffController> StaffList = new List<AbstractStaffController>();
+    public readonly List<TroubleMakerController> TroubleMakerList = new List<TroubleMakerController>();
+    public readonly List<SickGuyController> SickGuyList = new List<SickGuyController>();
+    public readonly List<SuperfanController> SuperfanControllerList = new List<SuperfanController>();
+
+    public event Action<ConventionFloorObject, ETasks> FacilityMaintenanceCompleted;
+    public event Action<VomitController> VomitCleanUpCompleted;
+    public event Action CapacityFullRequested;
+    public event Action FanAppeared;
+    public event Action<AbstractStaffController, ETasks> OnTaskCompleted;
+
+    /// <summary>
+    /// When set (cheat), no attendee is spawned past the cap; otherwise the cap only raises
+    /// CapacityFullRequested.
+    /// </summary>
+    public bool IsHardCapLimitForced { get; set; }
+
+    private bool mCapacityFullRaised;
+
+    public int AttendenceCount
+    {
+        get { return Attendees.Count; }
+    }
+
+    private void Awake()
+    {
+        Instance = this;
+        if (ConventionComponent == null)
+        {
+            ConventionComponent = GetComponent<ConventionComponent>();
+        }
+        if (MonoSingleton<InventoryModule>.IsInstantiated)
+        {
+            MonoSingleton<InventoryModule>.Instance.StaffMemberAdded += OnStaffMemberAdded;
+        }
+    }
+
+    private void Start()
+    {
+        if (Karen == null)
+        {
+            Karen = FindObjectOfType<KarenController>();
+        }
+        if (FairyGuy == null)
+        {
+            FairyGuy = FindObjectOfType<FairyGuyController>();
+        }
+        if (Jerry == null)
+        {
+            Jerry = FindObjectOfType<JerryController>();
+        }
+    }
+
+    private void Update()
+    {
+        // Characters destroy themselves when they leave the convention.
+        Attendees.RemoveAll(attendant => attendant == null);
+        StaffList.RemoveAll(staff => staff == null);
+        TroubleMakerList.RemoveAll(troubleMaker => troubleMaker == null);
+        SickGuyList.RemoveAll(sickGuy => sickGuy == null);
+        SuperfanControllerList.RemoveAll(superfan => superfan == null);
+        if (Attendees.Count < m_AttendanceCap)
+        {
+            mCapacityFullRaised = false;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (MonoSingleton<InventoryModule>.IsInstantiated)
+        {
+            MonoSingleton<InventoryModule>.Instance.StaffMemberAdded -= OnStaffMemberAdded;
+        }
+        FacilityMaintenanceCompleted = null;
+        VomitCleanUpCompleted = null;
+        CapacityFullRequested = null;
+        FanAppeared = null;
+        OnTaskCompleted = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+    }
+
+    #region Attendees
+
+    public AttendantController SpawnAttendant()
+    {
+        if (Attendees.Count >= m_AttendanceCap)
+        {
+            if (!mCapacityFullRaised)
+            {
+                mCapacityFullRaised = true;
+                CapacityFullRequested.Raise();
+            }
+            if (IsHardCapLimitForced)
+            {
+                return null;
+            }
+        }
+
+        GameObject prefab = (GameObject)MonoSingleton<ResourceModule>.Instance.Crowd.GetAttendantPrefab().target;
+        AttendantController attendant = Spawn<AttendantController>(prefab, AttendantContainer);
+        Attendees.Add(attendant);
+        return attendant;
+    }
+
+    /// <summary>
+    /// Spawns an attendant who is a fan of aTheme whatever the roll.
+    /// </summary>
+    public AttendantController SpawnFan(EBoothTheme aTheme)
+    {
+        GameObject prefab = (GameObject)MonoSingleton<ResourceModule>.Instance.Crowd.GetAttendantPrefab().target;
+        AttendantController attendant = Spawn<AttendantController>(prefab, AttendantContainer);
+        attendant.m_ForcedFan = true;
+        attendant.m_ForcedThemeFan = aTheme;
+        Attendees.Add(attendant);
+        FanAppeared.Raise();
+        return attendant;
+    }
+
+    #endregion
+
+    #region Event characters
+
+    public TroubleMakerController SpawnTroubleMaker(int aUniqueId)
+    {
+        TroubleMakerController troubleMaker = Spawn<TroubleMakerController>(m_TroubleMakerPrefab, AttendantContainer);
+        // -1 asks for a fresh id; a reload passes the saved one.
+        troubleMaker.UniqueId = aUniqueId < 0 ? SaveUtil.GetUniqueId() : aUniqueId;
+        TroubleMakerList.Add(troubleMaker);
+        return troubleMaker;
+    }
+
+    public void RemoveTroubleMaker(TroubleMakerController aTroubleMaker)
+    {
+        TroubleMakerList.Remove(aTroubleMaker);
+    }
+
+    public SickGuyController SpawnSickGuy(GameEvent5 aGameEvent)
+    {
+        SickGuyController sickGuy = Spawn<SickGuyController>(m_SickGuyPrefab, AttendantContainer);
+        sickGuy.GameEvent = aGameEvent;
+        sickGuy.UniqueId = SaveUtil.GetUniqueId();
+        SickGuyList.Add(sickGuy);
+        sickGuy.LeftConvention += () => SickGuyList.Remove(sickGuy);
+        return sickGuy;
+    }
+
+    public MarcoPoloController SpawnMarcoPolo(AbstractCharacter aCharacter)
+    {
+        MarcoPoloController marcoPolo = Spawn<MarcoPoloController>(m_MarcoPoloPrefab, AttendantContainer);
+        marcoPolo.Character = aCharacter;
+        return marcoPolo;
+    }
+
+    /// <summary>
+    /// Jerry is spawned once; later calls keep the one already on the floor.
+    /// </summary>
+    public void SpawnJerry()
+    {
+        if (Jerry != null)
+        {
+            return;
+        }
+        Jerry = Spawn<JerryController>(m_JerryPrefab, AttendantContainer);
+    }
+
+    public void SpawnSuperfanController(Superfan aSuperfan)
+    {
+        SuperfanController superfan = Spawn<SuperfanController>(m_SuperfanPrefab, VIPContainer);
+        superfan.Initialize(aSuperfan);
+        SuperfanControllerList.Add(superfan);
+    }
+
+    #endregion
+
+    #region Staff
+
+    public AbstractStaffController GetStaffById(int aStaffId)
+    {
+        return StaffList.Find(staff => staff.Properties.Id == aStaffId);
+    }
+
+    public List<AbstractStaffController> GetMaintenanceStaffList()
+    {
+        return StaffList.FindAll(staff => staff.Properties.Type == EStaffs.Maintenance);
+    }
+
+    public List<AbstractStaffController> GetSecurityStaffList()
+    {
+        return StaffList.FindAll(staff => staff.Properties.Type == EStaffs.Security);
+    }
+
+    public List<AbstractStaffController> GetPromoStaffList()
+    {
+        return StaffList.FindAll(staff => staff.Properties.Type == EStaffs.Promo);
+    }
+
+    /// <summary>
+    /// Cheat: every staff member ends its contract after its next task.
+    /// </summary>
+    public void SetAllStaffsRemainingTaskCountTo1()
+    {
+        StaffList.ForEach(staff => staff.Properties.RemainingTaskCount = 1);
+    }
+
+    /// <summary>
+    /// Called by a staff member when a task is assigned to it and again when the task ends.
+    /// </summary>
+    public void TaskWasAssigned(AbstractStaffController aStaff, ETasks aTask)
+    {
+        OnTaskCompleted.SafeInvokeExt(aStaff, aTask);
+    }
+
+    public void CompleteFacilityMaintenance(ConventionFloorObject aFloorObject, ETasks aTask)
+    {
+        FacilityMaintenanceCompleted.SafeInvokeExt(aFloorObject, aTask);
+    }
+
+    public void CompleteVomitCleanUp(VomitController aVomit)
+    {
+        VomitCleanUpCompleted.SafeInvokeExt(aVomit);
+    }
+
+    /// <summary>
+    /// A staff member hired in the inventory walks onto the floor.
+    /// </summary>
+    private void OnStaffMemberAdded(EStaffs aType, StaffMemberData aData, Action<int> aCallback)
+    {
+        GameObject prefab;
+        switch (aType)
+        {
+            case EStaffs.Maintenance: prefab = m_MaintenanceStaffPrefab; break;
+            case EStaffs.Security: prefab = m_SecurityStaffPrefab; break;
+            case EStaffs.Promo: prefab = m_PromoStaffPrefab; break;
+            default: return;
+        }
+        AbstractStaffController staff = Spawn<AbstractStaffController>(prefab, StaffContainer);
+        staff.Properties.Type = aType;
+        StaffList.Add(staff);
+        staff.Init(aData, aCallback);
+    }
+
+    #endregion
+
+    private T Spawn<T>(GameObject aPrefab, GameObject aContainer) where T : Component
+    {
+        GameObject instance = (GameObject)Instantiate(aPrefab);
+        Transform parent = aContainer != null ? aContainer.transform : transform;
+        instance.transform.SetParent(parent, false);
+        return instance.GetComponent<T>();
+    }
+}

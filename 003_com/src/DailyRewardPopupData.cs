@@ -1,0 +1,14 @@
+using com.garrarel.conman.reward.configuration;
+
+/// <summary>
+/// Shows the daily reward popup with the reward configuration that lists the days' rewards.
+/// </summary>
+public class DailyRewardPopupData : AbstractPopupData
+{
+    public RewardConfiguration RewardConfiguration;
+
+    public override EScreen GetPopupType()
+    {
+        return EScreen.PopupDailyReward;
+    }
+}
