@@ -27,6 +27,7 @@ public class AttendantController : AIController
     public TweetSender TweetSender;
     public ConventionAssetDetector ConventionAssetDetector;
     public ConventionAssetFinder ConventionAssetFinder;
+    public allalor.conman.input.ClickDetector ClickDetector;
 
     /// <summary>
     /// Hidden while the attendant sits inside a facility (toilet).
@@ -51,6 +52,11 @@ public class AttendantController : AIController
     /// Raised once the attendant has walked out of (or died in) the convention.
     /// </summary>
     public event Action<AttendantController> AttendantLeftConvention;
+
+    /// <summary>
+    /// Raised when the player taps the attendant.
+    /// </summary>
+    public event Action OnSelected;
 
     /// <summary>
     /// The alien that hit the attendant (read by the hit state).
@@ -79,6 +85,14 @@ public class AttendantController : AIController
     private bool mIsTutorialBlocked;
     private bool mHasLeftConvention;
 
+    /// <summary>
+    /// Hat party (GameEvent14): while it runs a tap hands the attendant one hat.
+    /// </summary>
+    private bool mIsInHatParty;
+    private bool mHasHat;
+    private GameObject mHatFeature;
+    private allalor.conman.input.EInputSelectionOrder mSelectionOrderBeforeHatParty;
+
     private AttendeeEnterConventionState mEnterState;
     private AttendantLeaveConventionState mLeaveState;
     private AttendantHitByAlienState mHitByAlienState;
@@ -102,6 +116,12 @@ public class AttendantController : AIController
         if (!TweetSender) TweetSender = GetComponent<TweetSender>();
         if (!ConventionAssetDetector) ConventionAssetDetector = GetComponent<ConventionAssetDetector>();
         if (!ConventionAssetFinder) ConventionAssetFinder = GetComponent<ConventionAssetFinder>();
+        if (!ClickDetector) ClickDetector = GetComponentInChildren<allalor.conman.input.ClickDetector>();
+
+        if (ClickDetector)
+        {
+            ClickDetector.OnTouchUpDetection += OnClicked;
+        }
 
         EnterConvention();
     }
@@ -109,7 +129,12 @@ public class AttendantController : AIController
     private void OnDestroy()
     {
         UnhookDetector();
+        if (ClickDetector)
+        {
+            ClickDetector.OnTouchUpDetection -= OnClicked;
+        }
         AttendantLeftConvention = null;
+        OnSelected = null;
     }
 
     /// <summary>
@@ -382,6 +407,87 @@ public class AttendantController : AIController
         if (Wallet.Spend(aBooth.Merchand.UnitPrice))
         {
             aBooth.Merchand.Sell();
+        }
+    }
+    #endregion
+
+    #region Hat party
+    /// <summary>
+    /// The hat party started: taps on the attendant now use the hat party selection order, and
+    /// the first tap gives it the party hat.
+    /// </summary>
+    public void StartHatParty()
+    {
+        if (mIsInHatParty)
+        {
+            return;
+        }
+
+        mIsInHatParty = true;
+        if (ClickDetector)
+        {
+            mSelectionOrderBeforeHatParty = ClickDetector.SelectionOrder;
+            ClickDetector.SelectionOrder = allalor.conman.input.EInputSelectionOrder.AttendantHatParty;
+        }
+    }
+
+    /// <summary>
+    /// The hat party is over: the hat comes off and taps go back to the usual order.
+    /// </summary>
+    public void EndHatParty()
+    {
+        if (!mIsInHatParty)
+        {
+            return;
+        }
+
+        mIsInHatParty = false;
+        mHasHat = false;
+        if (ClickDetector)
+        {
+            ClickDetector.SelectionOrder = mSelectionOrderBeforeHatParty;
+        }
+
+        if (mHatFeature != null)
+        {
+            mHatFeature.SetActive(false);
+            mHatFeature = null;
+        }
+    }
+
+    /// <summary>
+    /// Puts on the hat feature named by the party's settings and lets the party count the hat
+    /// (it spawns the rewards). One hat per attendant and party.
+    /// </summary>
+    private void ReceiveHat()
+    {
+        GameEvent14 lHatParty = MonoSingleton<GameEventModule>.Instance.GetFirstGameEvent<GameEvent14>();
+        if (lHatParty == null || !lHatParty.HatPartyIsActive)
+        {
+            return;
+        }
+
+        mHasHat = true;
+        Transform lHat = string.IsNullOrEmpty(lHatParty.Specialization.hatFeatureName) ? null : transform.Find(lHatParty.Specialization.hatFeatureName);
+        if (lHat != null)
+        {
+            mHatFeature = lHat.gameObject;
+            mHatFeature.SetActive(true);
+        }
+
+        lHatParty.GiveHat(this);
+    }
+
+    private void OnClicked(allalor.conman.input.TouchInfo aTouchInfo)
+    {
+        if (mIsInHatParty && !mHasHat)
+        {
+            ReceiveHat();
+        }
+
+        if (OnSelected != null)
+        {
+            OnSelected();
         }
     }
     #endregion

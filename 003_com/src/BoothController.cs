@@ -668,7 +668,7 @@ public class BoothController : MonoBehaviour
     }
     protected float GetBuffSum(EDecorationBuff aType, float aBase)
     {
-        return aBase + mBufferList.Sum(buffer => buffer.Type != aType ? 0.0f : buffer.Template.value);
+        return aBase + mBufferList.Sum(buffer => buffer.Type != aType ? 0.0f : (float)buffer.Template.value);
     }
 
     /// <summary>
@@ -684,7 +684,7 @@ public class BoothController : MonoBehaviour
     protected float GetBuffProduct(EDecorationBuff aType, float aBase)
     {
         var produce = aBase;
-        mBufferList.ForAll(buffer => buffer.Type == aType, buffer => produce *= buffer.Template.value);
+        mBufferList.ForAll(buffer => buffer.Type == aType, buffer => produce *= (float)buffer.Template.value);
         return produce;
     }
 
@@ -701,7 +701,7 @@ public class BoothController : MonoBehaviour
     protected float GetHighestBuff(EDecorationBuff aType, float aMinimum)
     {
         var value = aMinimum;
-        mBufferList.ForAll(buffer => buffer.Type == aType, buffer => value = Mathf.Max(value, buffer.Template.value));
+        mBufferList.ForAll(buffer => buffer.Type == aType, buffer => value = Mathf.Max(value, (float)buffer.Template.value));
         return value;
     }
 
@@ -718,7 +718,7 @@ public class BoothController : MonoBehaviour
     protected float GetLowestBuff(EDecorationBuff aType, float aMaximum)
     {
         var value = aMaximum;
-        mBufferList.ForAll(buffer => buffer.Type == aType, buffer => value = Mathf.Min(value, buffer.Template.value));
+        mBufferList.ForAll(buffer => buffer.Type == aType, buffer => value = Mathf.Min(value, (float)buffer.Template.value));
         return value;
     }
 

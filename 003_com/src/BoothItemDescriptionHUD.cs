@@ -36,7 +36,7 @@ public class BoothItemDescriptionHUD : ConventionFloorItemDescriptionHUD {
         if (m_IsInventory) {
             // Regular booths are labelled by their theme name and other types by their type name,
             // using the raw enum names.
-            if (aAbstractBooth.boothType == (byte)EBoothType.REGULAR) {
+            if (aAbstractBooth.boothType == (byte)EBoothType.Generic) {
                 m_BoothTypeLabel.text = ((EBoothTheme)aAbstractBooth.boothTheme).ToString ();
             } else {
                 m_BoothTypeLabel.text = ((EBoothType)aAbstractBooth.boothType).ToString ();

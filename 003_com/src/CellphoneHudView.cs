@@ -7,6 +7,7 @@ using UnityEngine;
 public class CellphoneHudView : MonoBehaviour
 {
 	public GameObject MissionsButton;
+	public RectTransform MissionNotification;
 
 	public void OnMissionsButtonClicked()
 	{

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using Debug = UnityEngine.Debug;
+using com.garrarel.conman.booth.type;
 
 /// <summary>
 /// Keeps every console cheat grouped by category and tracks which category page is showing. Cheats

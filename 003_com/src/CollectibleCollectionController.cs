@@ -45,7 +45,7 @@ public class CollectibleCollectionController : BaseController<CollectibleCollect
     {
         // Records which collectible the loot shop should feature before the shop opens.
         MonoSingleton<SaveModule>.Instance.ActiveSaveState.UserLootStoreItem = new GenericSaveState.LootStoreItemInfo("user", Model.TargetId, GenericSaveState.LootStoreItemType.Collectible);
-        MonoSingleton<ShopModule>.Instance.OpenShop(EShop.Lootpack);
+        MonoSingleton<ShopModule>.Instance.OpenShop(EShop.Collectibles);
     }
 
     private static void OnShopOpened()

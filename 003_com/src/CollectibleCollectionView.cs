@@ -240,7 +240,7 @@ public class CollectibleCollectionView : BaseView<CollectibleCollectionControlle
 
         // The row prefab data is preloaded after the previews so that rows can be made as soon as
         // the callback runs.
-        yield return CollectibleRowScrollList.PreloadRData(CollectibleRowRData);
+        yield return CollectibleRowScrollList.PreloadRData(new List<RData> { CollectibleRowRData });
 
         aCallback();
     }

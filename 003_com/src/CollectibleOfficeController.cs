@@ -166,7 +166,7 @@ public class CollectibleOfficeController : BaseController<CollectibleOfficeModel
         if (aSeries == 0)
         {
             var collectible = MonoSingleton<CollectibleModule>.Instance.GetUnlockedCollectible(aCollectible);
-            if (collectible == null || collectible.Type != ECollectibleType.Series)
+            if (collectible == null || !(collectible.Template is SeriesCollectible))
             {
                 return;
             }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using BelmeZa;
 using BelmeZa.Extension.Dotnet;
 using BelmeZa.UI;
@@ -53,7 +54,7 @@ public class CollectibleOfficeView : BaseView<CollectibleOfficeController>, IDra
 
         ConfigureBackgroundCamera();
 
-        mTaskCollectibleButtonById = TaskCollectibleButtonList.CreateDictionary(button => new KeyValuePair<int, TaskCollectibleButton>(button.TaskReferenceId, button));
+        mTaskCollectibleButtonById = TaskCollectibleButtonList.ToDictionary(button => button.TaskReferenceId);
 
         TaskDescription.Hide();
 

@@ -167,7 +167,7 @@ public class CollectibleTaskDescription : MonoBehaviour
 
 		SpecialConBagContainer.SetActive(true);
 		mSpecialConBagTimerRefresh = SpecialConBagTimerRefresh;
-		mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.GlobalDefault);
+		mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.General);
 	}
 	
 	/// <summary>

@@ -100,6 +100,14 @@ public class CollectibleTaskSystem
         return mTaskList.Find(task => task.Template.referenceId == aReferenceId && !task.IsCompleted);
     }
 
+    /// <summary>
+    /// The running task of the given kind, or null once it is complete (or none exists).
+    /// </summary>
+    public AbstractCollectibleTask GetTask(ECollectibleTask aType)
+    {
+        return mTaskList.Find(task => task.Type == aType && !task.IsCompleted);
+    }
+
     public void CompleteTask(int aReferenceId)
     {
         CompleteTask(aReferenceId, (int)ECollectibleCondition.Signed);

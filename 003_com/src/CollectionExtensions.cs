@@ -85,4 +85,55 @@ public static class CollectionExtensions
     {
         return aCollection == null || aCollection.Count == 0;
     }
+
+    /// <summary>
+    /// How many elements pass aCondition.
+    /// </summary>
+    public static int CountAll<T>(this IEnumerable<T> aSource, Func<T, bool> aCondition)
+    {
+        int lCount = 0;
+        foreach (T lItem in aSource)
+        {
+            if (aCondition(lItem))
+            {
+                lCount++;
+            }
+        }
+        return lCount;
+    }
+
+    /// <summary>
+    /// The first element that is a TResult, or null when none is.
+    /// </summary>
+    public static TResult FindAs<T, TResult>(this IEnumerable<T> aSource) where TResult : class, T
+    {
+        return aSource.FindAs<TResult>();
+    }
+
+    /// <summary>
+    /// The first element that is a TResult, or null when none is.
+    /// </summary>
+    public static TResult FindAs<TResult>(this System.Collections.IEnumerable aSource) where TResult : class
+    {
+        foreach (object lItem in aSource)
+        {
+            TResult lResult = lItem as TResult;
+            if (lResult != null)
+            {
+                return lResult;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Removes each element of aItems from aList (its first occurrence); the ones not in aList are skipped.
+    /// </summary>
+    public static void RemoveRange<T>(this List<T> aList, IEnumerable<T> aItems)
+    {
+        foreach (T lItem in aItems)
+        {
+            aList.Remove(lItem);
+        }
+    }
 }

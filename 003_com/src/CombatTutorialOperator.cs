@@ -186,7 +186,7 @@ public class CombatTutorialOperator : MonoSingleton<CombatTutorialOperator>
         // Relies on the earlier defense having dropped an orb. OrbDroppedBySuperfanDefense is 1,
         // so one should be active.
         AbstractCombatOrb combatOrb = MonoSingleton<CombatOrbOperator>.Instance.GetFirstActiveCombatOrb();
-        MonoSingleton<TutorialModule>.Instance.TutorialScreen.ShowTutorialPointer(combatOrb.gameObject, ETutorialPointerOrientation.SouthWest, Vector2.one * 50);
+        MonoSingleton<TutorialModule>.Instance.TutorialScreen.ShowTutorialPointer(combatOrb.gameObject, ETutorialPointerOrientation.SouthWest, Vector2.one * 50, 1.0f);
 
         // Wait until the orb is collected
         while (!combatOrb.IsCollected)
@@ -216,7 +216,7 @@ public class CombatTutorialOperator : MonoSingleton<CombatTutorialOperator>
 
         UnblockCombatInputs();
 
-        MonoSingleton<TutorialModule>.Instance.TutorialScreen.ShowTutorialPointer(combatOrb.gameObject, ETutorialPointerOrientation.SouthWest, Vector2.one * 50);
+        MonoSingleton<TutorialModule>.Instance.TutorialScreen.ShowTutorialPointer(combatOrb.gameObject, ETutorialPointerOrientation.SouthWest, Vector2.one * 50, 1.0f);
 
         // Wait until the orb is collected
         while (!combatOrb.IsCollected)

@@ -67,7 +67,7 @@ public class ConBagPopupModel : BaseModel
     }
 
     /// <summary>
-    /// Invalid entries act as bag separators; each one counts one bag as supplied, so rolling later
+    /// None entries act as bag separators; each one counts one bag as supplied, so rolling later
     /// starts after those bags. A trailing separator does not open an empty list.
     /// </summary>
     private void ParseForcedContent()
@@ -80,7 +80,7 @@ public class ConBagPopupModel : BaseModel
         {
             RewardData rewardData = mAllRewardDatas[i];
             
-            if (rewardData.Type == ERewardType.Invalid)
+            if (rewardData.Type == ERewardType.None)
             {
                 receivedGoldenBags++;
 
@@ -187,13 +187,13 @@ public class ConBagPopupModel : BaseModel
                 }
             }
                 
-            // Adapters may turn a reward Invalid, which drops it here after its icon was already
+            // Adapters may turn a reward None, which drops it here after its icon was already
             // cached.
             rewardData = RewardModule.AdaptSuperfanReward(rewardData);
             rewardData = RewardModule.AdaptDecorationBoothReward(rewardData);
             rewardData = RewardModule.AdaptCollectibleReward(rewardData);
             
-            if (rewardData.Type == ERewardType.Invalid)
+            if (rewardData.Type == ERewardType.None)
                 continue;
             
             analyticsReward.Add(rewardData);

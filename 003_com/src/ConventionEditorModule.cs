@@ -792,7 +792,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
 
         ConventionLevel conventionLevel = MonoSingleton<ConventionModule>.Instance.GetConventionLevels().Find(template => template.level == level);
         // Find returns null when no level entry matches, so this expects one entry per user level.
-        List<Reward> rewards = conventionLevel.unlockReward.FindAll(reward => reward.type == (int)ERewardType.booth);
+        List<Reward> rewards = conventionLevel.unlockReward.FindAll(reward => reward.type == (int)ERewardType.Decoration);
 
         if (rewards.Count <= 0)
             return;

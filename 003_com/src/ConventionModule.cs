@@ -23,9 +23,9 @@ public class ConventionModule : ConfigurableModule<ConventionModule, ConventionC
     public event Action HypeModified;
     public event Action LowHypeTweetRequested;
 
-    public ConventionConfiguration Configuration { get; private set; }
+    public com.garrarel.conman.convention.configuration.ConventionConfiguration Configuration { get; private set; }
 
-    public AttendeesConfiguration AttendeesConfiguration { get; private set; }
+    public com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration AttendeesConfiguration { get; private set; }
 
     public AttendeesConfiguration AttendeesOverride;
 
@@ -79,11 +79,11 @@ public class ConventionModule : ConfigurableModule<ConventionModule, ConventionC
     {
         Configuration = IsConfigurationOverride
             ? m_ConfigurationOverride.Data
-            : MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<ConventionConfiguration>();
+            : MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<com.garrarel.conman.convention.configuration.ConventionConfiguration>();
 
         AttendeesConfiguration = AttendeesOverride != null
             ? AttendeesOverride.Data
-            : MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<AttendeesConfiguration>();
+            : MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<com.garrarel.conman.convention.attendee.configuration.AttendeesConfiguration>();
 
         UnlockConfiguration = MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<UnlockConfiguration>();
         

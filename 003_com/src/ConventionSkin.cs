@@ -24,6 +24,8 @@ public abstract class ConventionSkin : MonoBehaviour
     public int InnerWallSafeZone;
     public int OuterWallSafeZone;
 
+    public ThemeResource Theme;
+
     protected Transform Container { get; private set; }
 
     public virtual void SetVisualContainer(Transform aTransform)

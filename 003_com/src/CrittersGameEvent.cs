@@ -1,3 +1,4 @@
+using BelmeZa;
 using UnityEngine;
 using com.garrarel.conman.gameevent.specialization;
 using allalor.localization.driver.messaging;

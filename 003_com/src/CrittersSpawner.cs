@@ -72,7 +72,7 @@ public class CrittersSpawner : MonoBehaviour
     
 	private IEnumerator SpawnCrittersCoroutine()
 	{
-		TimeContext timeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.DISPLAYED);
+		TimeContext timeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Convention);
 
 		for (;;)
 		{
@@ -113,7 +113,7 @@ public class CrittersSpawner : MonoBehaviour
 	private void OnBuffActivated(int aReferenceIdentifier, double aMultiplier)
 	{
 		// Every bin gets every buff event; only the critters buff pauses spawning.
-		if ((EBuff)aReferenceIdentifier != EBuff.CRITTERS)
+		if ((EBuff)aReferenceIdentifier != EBuff.Critters)
 			return;
 
 		mIsPausedByBuff = true;
@@ -121,7 +121,7 @@ public class CrittersSpawner : MonoBehaviour
 
 	private void OnBuffDeactivated(int aReferenceIdentifier)
 	{
-		if ((EBuff)aReferenceIdentifier != EBuff.CRITTERS)
+		if ((EBuff)aReferenceIdentifier != EBuff.Critters)
 			return;
 
 		mIsPausedByBuff = false;

@@ -5,7 +5,7 @@ using com.garrarel.conman.reward.configuration;
 /// </summary>
 public class DailyRewardPopupData : AbstractPopupData
 {
-    public RewardConfiguration RewardConfiguration;
+    public com.garrarel.conman.reward.configuration.RewardConfiguration RewardConfiguration;
 
     public override EScreen GetPopupType()
     {

@@ -80,7 +80,7 @@ public class DecorationController : BoothController
 			                   buffer.Initialize();
 			                   // Descriptions are appended to mBuffDescriptionList. This method
 			                   // does not clear that list.
-			                   mBuffDescriptionList.Add(new BuffDescription(buffer.Type, buffer.Template.value, buffer.Template.interval, buffer.Template.nameLocalizationId));
+			                   mBuffDescriptionList.Add(new BuffDescription(buffer.Type, (float)buffer.Template.value, buffer.Template.interval, buffer.Template.nameLocalizationId));
 		                   });
 		mBuffDescriptionUpToDate = true;
 	}

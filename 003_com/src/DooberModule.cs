@@ -25,7 +25,7 @@ public class DooberModule : ConfigurableModule<DooberModule, DooberConfiguration
 
 	private const float Collider = 0.82f;
 
-	public DooberConfiguration DooberConfiguration { get; private set; }
+	public com.garrarel.conman.doober.configuration.DooberConfiguration DooberConfiguration { get; private set; }
 
 	/// <summary>
 	/// Pickups still in the world; removed on collection or destruction.
@@ -90,7 +90,7 @@ public class DooberModule : ConfigurableModule<DooberModule, DooberConfiguration
 
 	protected override void OnTemplateFilesUpdated()
 	{
-		DooberConfiguration = IsConfigurationOverride ? m_ConfigurationOverride.Data : TemplateManager.Instance.GetFirstTemplate<DooberConfiguration>();
+		DooberConfiguration = IsConfigurationOverride ? m_ConfigurationOverride.Data : TemplateManager.Instance.GetFirstTemplate<com.garrarel.conman.doober.configuration.DooberConfiguration>();
 	}
 
 	protected override void OnSaveStateUnloaded()
@@ -565,7 +565,7 @@ break;
 				return gameEvent != null ? gameEvent.MedicationCounter.transform : mShowdownHudView.transform;
 			default:
 				string error = string.Format("Invalid Doober type '{0}'.", aDooberType);
-				Logger.Log(error, ELogLevel.ERROR);
+				Logger.Log(error, ELogLevel.Error);
 				return null;
 		}
 	}

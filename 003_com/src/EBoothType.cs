@@ -11,5 +11,6 @@ public enum EBoothType : byte
     GarbageBin,
     Toilet,
     Vip,
-    Decoration
+    Decoration,
+    Shelf
 }

@@ -11,5 +11,6 @@ public enum EBuff : byte
     CharismaticPost,
     StaffWorkSpeed,
     ExtraConBag,
-    NoGameEvent
+    NoGameEvent,
+    Critters
 }

@@ -29,5 +29,10 @@ public enum ETasks : byte {
 	ExorciseFlushtergeist,
 	ChaseAttendant,
 
-	EscortSurpriseVip = 19
+	EscortSurpriseVip = 19,
+
+	// Staff tasks listed by the tutorial's TargetStaffDependency (maintenance, promo, security), from 20 on.
+	GarbageTakeout, Repair, TicketCollection, ColorWall, GarbageCan, Recycle, PhysicalKeyboardPuzzle, FloorCleaning,
+	BordelAnvil, JerrySchedule, ArtistAutograph, FakeFirecracker, GooglyFill, ToastResharpening,
+	ShoplifterSearch, CamgoDemonstration, CamgoTakedown
 }

@@ -24,4 +24,11 @@ public enum ETutorial : byte
     Tutorial13Collectibles = 13,
 
     TutorialSpecialOffer = 100,
+
+    /// <summary>
+    /// Named by their callers (RewardSystem, EnemyMoveState); their tutorial numbers are not known here.
+    /// </summary>
+    Money,
+
+    CustomizeBooth,
 }

@@ -66,7 +66,7 @@ public class EconomyModule : ConfigurableModule<EconomyModule, EconomyConfigurat
 		mRepairCostExpression = new Expression(Configuration.speedUpRepairCostFormula);
 		mSuperfanHealingCostExpression = new Expression(Configuration.speedUpSuperfanHealingCostFormula);
 
-		mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.ConventionTime);
+		mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.Convention);
 
 		// Registered only after configuration and time context exist, because OnUpdate reads the
 		// time context.

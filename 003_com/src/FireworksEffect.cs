@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Allalor.Game.Data;
+using allalor.conman.facade;
 
 public class FireworksEffect : MonoBehaviour
 {
@@ -95,7 +97,7 @@ public class FireworksEffect : MonoBehaviour
 				//Instantiate the Gameobject as a particleSystem prefab and then send it into newFw until the next construction phase
 				ParticleSystem newFw = Instantiate(Resources.Load(fw) as ParticleSystem);
 				//Set the transform of this prefab to the corresponding index of the picked transform. 
-				newFw.transform.localScale *= BelmeZa.MonoSingleton<ConventionModule>.Instance.ActiveConvention.Theme.FireworkRatio;
+				newFw.transform.localScale *= BelmeZa.MonoSingleton<ConventionModule>.Instance.ActiveConventionSkin.Theme.FireworkRatio;
 				newFw.transform.position = fireWorkPoints [pickedNum].FirePos.transform.position;
 				// The 30-unit local z offset is added after the world position is set.
 				newFw.transform.localPosition += new Vector3(0, 0, 30);

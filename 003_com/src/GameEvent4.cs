@@ -148,7 +148,7 @@ public class GameEvent4 : AbstractGameEvent<LostAndFoundGameEvent>
 
 		mMarco.Controller.MarcoPoloEventEnded(mPlayerWon, true);
 		mMarco.GameEventEnded();
-		mPolo.Controller.MarcoPoloEventEnded(mPlayerWon);
+		mPolo.Controller.MarcoPoloEventEnded(mPlayerWon, false);
 		RaiseCompleted();
 	}
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using com.garrarel.conman.gameevent.specialization;
 using BelmeZa;
+using Snowstorm.Extensions;
 using UnityEngine;
 
 /// <summary>
@@ -434,7 +435,7 @@ public class GameEvent5 : AbstractGameEvent<RegurgitatorGameEvent>, IUpdatable
 
 	private void SpawnReward(Vector3 aPosition)
 	{
-		List<DooberCreationData> lFromLoot = ListExtensions.CreateListNonNull<int, DooberCreationData>(Specialization.collectionLootTableList, lootTableId =>
+		List<DooberCreationData> lFromLoot = CollectionExtensions.CreateListNonNull<int, DooberCreationData>(Specialization.collectionLootTableList, lootTableId =>
 		{
 			var lootTable = RewardModule.Instance.GetLootTableById(lootTableId);
 			RewardData reward = RewardUtil.GetRewardFromProbabilityList(lootTable.rewardList);

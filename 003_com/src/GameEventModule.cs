@@ -35,7 +35,7 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 	private int mCurrentHypeDifficulty;
 	private int mCurrentAttendantFlowDifficulty;
 
-	public GameEventConfiguration GameEventConfiguration { get; private set; }
+	public com.garrarel.conman.gameevent.configuration.GameEventConfiguration GameEventConfiguration { get; private set; }
 
 	public ConsoleLog Log { get; private set; }
 
@@ -57,7 +57,7 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 
 	protected override void OnTemplateFilesUpdated()
 	{
-		GameEventConfiguration = (IsConfigurationOverride) ? m_ConfigurationOverride.Data : TemplateManager.Instance.GetFirstTemplate<GameEventConfiguration>();
+		GameEventConfiguration = (IsConfigurationOverride) ? m_ConfigurationOverride.Data : TemplateManager.Instance.GetFirstTemplate<com.garrarel.conman.gameevent.configuration.GameEventConfiguration>();
 
 		if (SaveModule.Instance.IsSaveStateLoaded)
 		{

@@ -12,4 +12,14 @@ public static class GameObjectExtensions
         instance.name = aPrefab.name;
         return instance;
     }
+
+    /// <summary>
+    /// Like Instantiate, but the copy is named aName.
+    /// </summary>
+    public static GameObject InstantiateWithName(this GameObject aPrefab, string aName)
+    {
+        var instance = Object.Instantiate(aPrefab);
+        instance.name = aName;
+        return instance;
+    }
 }

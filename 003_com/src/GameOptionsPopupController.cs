@@ -180,7 +180,7 @@ public partial class GameOptionsPopupController : BasePopupController
 
         if (aIsSuccess)
         {
-            View.UpdateCloudSaveTimeLabel(MonoSingleton<CloudManager>.Instance.LastSuccessfulSaveTimestamp);
+            View.UpdateCloudSaveTimeLabel((long)MonoSingleton<CloudManager>.Instance.LastSuccessfulSaveTimestamp);
         }
         else
         {

@@ -98,7 +98,7 @@ public partial class GameOptionsPopupView : BasePopupView
         // The dropdown index is the ELanguage value, which matches the option values added in
         // OnStart.
         LanguageDropdown.SelectIndex((int)MonoSingleton<LocalizationDriver>.Instance.Language);
-        UpdateCloudSaveTimeLabel(MonoSingleton<CloudManager>.Instance.LastSuccessfulSaveTimestamp);
+        UpdateCloudSaveTimeLabel((long)MonoSingleton<CloudManager>.Instance.LastSuccessfulSaveTimestamp);
     }
 
     public override void OnModelUpdated(BaseModel aModel)

@@ -404,7 +404,7 @@ public class GarbageBin : BoothController, ITaskTarget
         // litter with a +50% buff becomes 15 of 30.
         float fullness = NormalizedFullness;
         
-        LitterCapacity = ((GarbageBinBooth) Template).litterCapacity *
+        LitterCapacity = (float)((GarbageBinBooth) Template).litterCapacity *
                          (1 + GetBuffMultiplier(EDecorationBuff.GarbageBinCapacity) / 100f);
 
         NormalizedFullness = fullness;

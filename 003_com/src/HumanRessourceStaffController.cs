@@ -129,7 +129,7 @@ public class HumanRessourceStaffController:BaseController<HumanRessourceStaffMod
 
 	public void AssignTask(ETasks aTask)
 	{
-		Model.mSelectedStaff.TryToAssignTask(aTask);
+		Model.mSelectedStaff.TryToAssignTask(aTask, null);
 
 		View.OnModelUpdated(Model);
 	}

@@ -83,13 +83,13 @@ public class HumanRessourceStaffSelectionController : BaseController<HumanRessou
 	private IEnumerator PreloadHumanResourcesMenu()
 	{
 		List<Coroutine> rdataList = new List<Coroutine>();
-		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Vip.GetMovieClipResource(EVip.Rapper).Load());
-		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Vip.GetMovieClipResource(EVip.SuperJumper).Load());
-		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Vip.GetMovieClipResource(EVip.Graffiti).Load());
+		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Vip.GetMovieClipResource(EVip.BrandaWhite).Load());
+		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Vip.GetMovieClipResource(EVip.TiffanyGiselle).Load());
+		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Vip.GetMovieClipResource(EVip.StutterDawes).Load());
 		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Staff.GetMovieClipResource().Load());
-		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(ESuperfan.BlackBelt, 0).Load());
-		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(ESuperfan.BreakDancer, 0).Load());
-		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(ESuperfan.Punk, 0).Load());
+		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(ESuperfan.LordOfTheSeth, 0).Load());
+		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(ESuperfan.RustyPants, 0).Load());
+		rdataList.Add(MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(ESuperfan.GlennSmeary, 0).Load());
 		
 		// Waits for every load to finish before the out animation begins.
 		yield return MultiRoutine.StartCoroutines(this, rdataList.ToArray());

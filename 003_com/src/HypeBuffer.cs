@@ -2,7 +2,7 @@ using BelmeZa;
 using UnityEngine;
 
 /// <summary>
-/// Adds Template.value of hype once per Template.interval, using community time.
+/// Adds Template.value of hype once per Template.interval, using convention time.
 /// </summary>
 public class HypeBuffer : AbstractDecorationBuffer, IUpdatable
 {
@@ -13,7 +13,7 @@ public class HypeBuffer : AbstractDecorationBuffer, IUpdatable
 	/// </summary>
 	private float mNextRefresh;
 
-	private TimeContext TimeContext => mTimeContext ?? (mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.Community));
+	private TimeContext TimeContext => mTimeContext ?? (mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.Convention));
 
 	public override void Initialize()
 	{
@@ -31,7 +31,7 @@ public class HypeBuffer : AbstractDecorationBuffer, IUpdatable
 		// The timer resets to the full interval, and any overshoot is discarded.
 		mNextRefresh = Template.interval;
 
-		ConventionModule.Instance.AffectHype(Template.value);
+		ConventionModule.Instance.AffectHype((float)Template.value);
 	}
 
 	private void OnDestroy()

@@ -12,6 +12,8 @@ using ScreenLayer = BelmeZa.ScreenManager.Layer;
 /// </summary>
 public interface IConManScreenManager 
 {
+    GameObject gameObject { get; }
+
     string CurrentResolution { get; }
 
     bool IsHdResolution { get; }

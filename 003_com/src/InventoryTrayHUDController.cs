@@ -136,13 +136,13 @@ public class InventoryTrayHUDController : BaseController<InventoryTrayHUDModel, 
     {
         List<Coroutine> rdataList = new List<Coroutine>
                                     {
-                                        ResourceModule.Instance.Vip.GetMovieClipResource(EVip.ADRIAN).Load(),
-                                        ResourceModule.Instance.Vip.GetMovieClipResource(EVip.NATASHA).Load(),
-                                        ResourceModule.Instance.Vip.GetMovieClipResource(EVip.STALKER_GIRL).Load(),
+                                        ResourceModule.Instance.Vip.GetMovieClipResource(EVip.BrandaWhite).Load(),
+                                        ResourceModule.Instance.Vip.GetMovieClipResource(EVip.TiffanyGiselle).Load(),
+                                        ResourceModule.Instance.Vip.GetMovieClipResource(EVip.StutterDawes).Load(),
                                         ResourceModule.Instance.Staff.GetMovieClipResource().Load(),
-                                        ResourceModule.Instance.Superfan.GetMovieClipResource(ESuperfan.FANAGIRL, 0).Load(),
-                                        ResourceModule.Instance.Superfan.GetMovieClipResource(ESuperfan.THE_HUNK, 0).Load(),
-                                        ResourceModule.Instance.Superfan.GetMovieClipResource(ESuperfan.SHY_BROTHER, 0).Load()
+                                        ResourceModule.Instance.Superfan.GetMovieClipResource(ESuperfan.LordOfTheSeth, 0).Load(),
+                                        ResourceModule.Instance.Superfan.GetMovieClipResource(ESuperfan.RustyPants, 0).Load(),
+                                        ResourceModule.Instance.Superfan.GetMovieClipResource(ESuperfan.GlennSmeary, 0).Load()
                                     };
         yield return MultiRoutine.StartCoroutines(this, rdataList.ToArray());
         ConManScreenManager.Instance.ShowScreen(EScreen.HumanRessource, PlayHumanRessourceAnimation);

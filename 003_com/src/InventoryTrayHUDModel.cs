@@ -41,17 +41,17 @@ public class InventoryTrayHUDModel : BaseModel
     // To init remote fields.
     public override void Initialize()
     {
-        // EXHIBITOR and REGULAR both go into the same booth list, so exhibitors and themed booths
-        // are stored together and split later by theme.
+        // None (exhibitor) and Generic (regular) share the booth list, so exhibitors and themed
+        // booths are stored together and split later by theme.
         mItemListPerType = new Dictionary<EBoothType, List<AbstractBooth>>
         {
-            { EBoothType.EXHIBITOR, mBoothItemList},
-            { EBoothType.REGULAR, mBoothItemList},
-            { EBoothType.FOOD, mFoodStandItemList},
-            { EBoothType.TRASHCAN, mTrashcanItemList},
-            { EBoothType.TOILET, mToiletItemList},
-            { EBoothType.VIP, mVIPItemList},
-            {EBoothType.DECO, mDecoItemList }
+            { EBoothType.None, mBoothItemList},
+            { EBoothType.Generic, mBoothItemList},
+            { EBoothType.Food, mFoodStandItemList},
+            { EBoothType.GarbageBin, mTrashcanItemList},
+            { EBoothType.Toilet, mToiletItemList},
+            { EBoothType.Vip, mVIPItemList},
+            {EBoothType.Decoration, mDecoItemList }
         };
 
         // Must run before FetchRequiredData and GetItemListForTab, which index these dictionaries
@@ -92,8 +92,8 @@ public class InventoryTrayHUDModel : BaseModel
         // afterwards are not seen for that theme.
         if (!mBoothListPerTheme.ContainsKey(aBoothTheme)) {
             // None reuses the Exhibitor list through recursion. Other themes keep only
-            // RegularBooth instances of that theme and exclude EXHIBITOR types.
-            mBoothListPerTheme.Add(aBoothTheme, aBoothTheme == EBoothTheme.None ? GetBoothListForTheme(EBoothTheme.Exhibitor) : mBoothItemList.FindAll(booth => booth is RegularBooth && booth.boothTheme == (byte)aBoothTheme && booth.boothType != (byte)EBoothType.EXHIBITOR));
+            // RegularBooth instances of that theme and exclude None (exhibitor) types.
+            mBoothListPerTheme.Add(aBoothTheme, aBoothTheme == EBoothTheme.None ? GetBoothListForTheme(EBoothTheme.Exhibitor) : mBoothItemList.FindAll(booth => booth is RegularBooth && booth.boothTheme == (byte)aBoothTheme && booth.boothType != (byte)EBoothType.None));
         }
 
         return mBoothListPerTheme[aBoothTheme];

@@ -218,7 +218,7 @@ public class ItemDescriptionPopupHUDView : BaseView
 
     private string GetLocalizedBoothTypeString(AbstractBooth aAbstractBooth)
     {
-        return ((EBoothType)aAbstractBooth.boothType) != EBoothType.Theme ?
+        return ((EBoothType)aAbstractBooth.boothType) != EBoothType.Generic ?
             LocalizationUtil.GetLocalizedBoothType((EBoothType)aAbstractBooth.boothType)
             : LocalizationUtil.GetLocalizedBoothTheme((EBoothTheme)aAbstractBooth.boothTheme);
     }

@@ -313,7 +313,7 @@ public class LevelEditorGrid : MonoBehaviour
             return;
         if (this.mNeedToHideEditionMenu)
         {
-            if (this.mConventionEditorModule.CurrentFloorObjectPlacementState == EFloorObjectPlacementState.PlacingNewObject)
+            if (this.mConventionEditorModule.CurrentFloorObjectPlacementState == ConventionEditorModule.EFloorObjectPlacementState.None)
                 this.mConventionEditorModule.ApplyValidPlacementColor();
             MonoSingleton<HUDManager>.Instance.HideHud(EScreen.HudFloorObjectEditionMenu);
             this.mNeedToHideEditionMenu = false;

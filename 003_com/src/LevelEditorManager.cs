@@ -1964,7 +1964,7 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
     {
         FloorExpansionAnalyticEvent analyticsEvent = new FloorExpansionAnalyticEvent
         {
-            ExpansionNumber = aExpansionNumber
+            ExpansionCount = aExpansionNumber
         };
         AnalyticsManager.Instance.LogEvent(analyticsEvent);
     }
@@ -1978,7 +1978,7 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
     /// </summary>
     private static void PlaySelectSound(BoothController aBoothController)
     {
-        if (aBoothController.IsVIP)
+        if (aBoothController.IsVipBooth)
         {
             VIPController vipController = ((VipBoothController)aBoothController).VIPSystem.AssignedVIP;
             if (vipController != null)

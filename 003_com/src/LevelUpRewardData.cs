@@ -4,14 +4,8 @@ using System.Collections;
 using allalor.localization.driver.messaging;
 using BelmeZa;
 using System.Collections.Generic;
-using com.garrarel.conman.superfan.constant;
-using com.garrarel.conman.superfan.type;
 using com.garrarel.conman.inventory.superfan.type.rank;
-using com.garrarel.conman.decoration.constant;
 using com.garrarel.conman.booth.type;
-using com.garrarel.conman.staff.constant;
-using com.garrarel.conman.inventory.bag.conbag.constant;
-using com.garrarel.conman.collectible.constant;
 using com.garrarel.conman.collectible.type;
 
 public class LevelUpRewardData : MonoBehaviour

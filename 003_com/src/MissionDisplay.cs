@@ -228,7 +228,7 @@ public class MissionDisplay : MonoBehaviour
         }
 
         // During the day-4 mission tutorial only the first card, index 0, can be skipped.
-        if (TutorialModule.Instance.IsTutorialActive(ETutorial.MissionDiscoveryDay4) && mMissionIndex != 0)
+        if (TutorialModule.Instance.IsTutorialActive(ETutorial.Tutorial6Missions) && mMissionIndex != 0)
         {
             return;
         }

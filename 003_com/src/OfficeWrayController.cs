@@ -43,7 +43,7 @@ public class OfficeWrayController : MonoBehaviour, IUpdatable
 		mContainer = ContainerList.Random();
 		mContainer.SetActive(true);
 		
-		mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.GlobalDefault);
+		mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.General);
 
 		MonoSingleton<UpdateManager>.Instance.Register(this);
     }

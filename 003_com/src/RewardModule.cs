@@ -316,7 +316,7 @@ public class RewardModule : ConfigurableModule<RewardModule, RewardConfiguration
                 break;
 
             default:
-                this.Log.Log("Unsupported Reward Type '" + aRewardData.Type + "'.", ELogLevel.Warn);
+                this.Log.Log("Unsupported Reward Type '" + aRewardData.Type + "'.", ELogLevel.Warning);
                 break;
         }
 
@@ -1123,6 +1123,18 @@ public class RewardModule : ConfigurableModule<RewardModule, RewardConfiguration
         }
 
         return false;
+    }
+
+    /// <summary>
+    /// Shows the daily reward popup with the reward configuration; aPopupClosedCallback runs when it closes.
+    /// </summary>
+    public void ShowDailyRewardPopup(Action<PopupResponse> aPopupClosedCallback)
+    {
+        MonoSingleton<PopupManager>.Instance.ShowPopup(new DailyRewardPopupData
+        {
+            RewardConfiguration = this.Configuration,
+            PopupClosedCallback = aPopupClosedCallback
+        });
     }
 
     private IEnumerator CheckForDailyRewardNotification()

@@ -558,9 +558,9 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 
 	private void SetBuyButtonCurrencyIcon(ECurrencyType aCurrencyType)
 	{
-		// Real-money and invalid currencies show no currency icon, because the localized price
+		// Real-money and None currencies show no currency icon, because the localized price
 		// string already carries its symbol.
-		if (aCurrencyType == ECurrencyType.Real || aCurrencyType == ECurrencyType.Invalid)
+		if (aCurrencyType == ECurrencyType.Real || aCurrencyType == ECurrencyType.None)
 		{
 			if (m_BuyButtonCurrencyIconContainer != null)
 			{
@@ -750,13 +750,13 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 		SpecialConBagTimer.text = GetSpecialConBagTimer();
 		SpecialConBagContainer.SetActive(true);
 		mSpecialConBagTimerRefresh = 1f;
-		mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Persistent);
+		mTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.General);
 		MonoSingleton<UpdateManager>.Instance.Register(this);
 	}
 
 	public void OnUpdate()
 	{
-		// The countdown text refreshes roughly once per second, using the persistent time
+		// The countdown text refreshes roughly once per second, using the general time
 		// context's delta time.
 		mSpecialConBagTimerRefresh -= mTimeContext.DeltaTime;
 		if (!(mSpecialConBagTimerRefresh > 0f))

@@ -177,7 +177,7 @@ public class ShopPopupView : BasePopupView, IUpdatable
         // The item template must be loaded before the scroll list preloads from it.
         _coroutineList.Add(mShopItemRData.Load());
 
-        _coroutineList.Add(m_ItemScrollList.PreloadRData(mShopItemRData));
+        _coroutineList.Add(m_ItemScrollList.PreloadRData(new List<RData> { mShopItemRData }));
 
         // Entries are only built once every load has finished, because they use the loaded RData.
         yield return MultiRoutine.StartCoroutines(this, _coroutineList.ToArray());
@@ -208,13 +208,13 @@ public class ShopPopupView : BasePopupView, IUpdatable
         {
             List<InAppShopItem> inAppShopItemList = ShopModule.Instance.GetInAppShopItemList(ShopModule.Instance.GetHardCurrencyShopId());
 
-            // An empty list from the campaign shop id falls back to HardCurrency_2, and that id is
-            // stored for later calls.
+            // An empty list from the campaign shop id falls back to the default shop HardCurrency
+            // (id 2), and that id is stored for later calls.
             if (inAppShopItemList.Count == 0)
             {
                 //Returns default value shop for hard currency shop id. Null safe valeu when shopItemList is empty.
-                ShopModule.Instance.OverrideHardCurrencyShopIdFromCampaign((int)EShop.HardCurrency_2);
-                inAppShopItemList = ShopModule.Instance.GetInAppShopItemList(EShop.HardCurrency_2);
+                ShopModule.Instance.OverrideHardCurrencyShopIdFromCampaign((int)EShop.HardCurrency);
+                inAppShopItemList = ShopModule.Instance.GetInAppShopItemList(EShop.HardCurrency);
             }
 
             // With no items at all the scroll list is hidden and nothing else is set up.
@@ -238,7 +238,7 @@ public class ShopPopupView : BasePopupView, IUpdatable
         else
         {
             mTimerRefresh = TimerRefresh;
-            mTimeContext = TimeModule.Instance.GetTimeContext();
+            mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.General);
 
             // The shop is fetched once and kept, so later rebuilds reuse the same items and their
             // enabled flags.

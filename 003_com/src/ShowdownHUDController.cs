@@ -222,7 +222,7 @@ public class ShowdownHUDController : BaseController<ShowdownHUDModel, ShowdownHU
         {
             return;
         }
-        ShopModule.Instance.OpenShop(EShop.CashShop);
+        ShopModule.Instance.OpenShop(EShop.SoftCurrency);
     }
 
     public void OnHardCurrencyButtonClicked()
@@ -231,7 +231,7 @@ public class ShowdownHUDController : BaseController<ShowdownHUDModel, ShowdownHU
         {
             return;
         }
-        ShopModule.Instance.OpenShop(EShop.HardCurrencyShop);
+        ShopModule.Instance.OpenShop(EShop.HardCurrency);
     }
 
     public void OnConBagButtonClicked()
@@ -240,7 +240,7 @@ public class ShowdownHUDController : BaseController<ShowdownHUDModel, ShowdownHU
         {
             return;
         }
-        ShopModule.Instance.OpenShop(EShop.ConBags);
+        ShopModule.Instance.OpenShop(EShop.ConBag);
     }
 
     public void OnCollectibleShopButtonClicked()
@@ -249,7 +249,7 @@ public class ShowdownHUDController : BaseController<ShowdownHUDModel, ShowdownHU
         {
             return;
         }
-        ShopModule.Instance.OpenShop(EShop.CollectibleShop);
+        ShopModule.Instance.OpenShop(EShop.Collectibles);
     }
 
 

@@ -489,7 +489,7 @@ public class LeaderboardController : MonoBehaviour
             bool isSuccess = false;
             ILeaderboard leaderboard = Social.CreateLeaderboard();
             leaderboard.id = aLeaderboardIds[i];
-            leaderboard.range = new Range(1, 1);
+            leaderboard.range = new UnityEngine.SocialPlatforms.Range(1, 1);
             leaderboard.LoadScores(delegate (bool b)
             {
                 isSuccess = true;

@@ -133,7 +133,7 @@ public class SuperfanCombatAssignmentPopupView : BasePopupView
 		// instantiate rdata.target directly and need it loaded.
 		yield return PreloadSuperfanIcon();
 		
-		yield return SuperfanScrollList.PreloadRData( m_SuperfanSelectionPreviewRData );
+		yield return SuperfanScrollList.PreloadRData( new List<RData> { m_SuperfanSelectionPreviewRData } );
 
 		// this little loop is because VirtualScrollList.Awake is called in frame t+1 and there's no way to avoid that, so we have to wait for this method to be called to fill our list
 		while ( !SuperfanScrollList.IsReady )

@@ -1,3 +1,4 @@
+using BelmeZa;
 using System.Collections;
 using System.Linq;
 using UnityEngine;

@@ -171,7 +171,7 @@ public class SuperfanDescriptionController : BaseController
 	public void OnGetMoreTokenButtonClicked()
 	{
 		RemoveScreen();
-		ShopModule.Instance.OpenShop(EShop.SuperfanOption);
+		ShopModule.Instance.OpenShop(EShop.Collectibles);
 	}
 
 	public void OnDetailsButtonClicked()

@@ -2,7 +2,7 @@ using BelmeZa;
 using UnityEngine;
 
 /// <summary>
-/// Every Template.interval of community time, restores Template.value health to each superfan
+/// Every Template.interval of convention time, restores Template.value health to each superfan
 /// within Radius.
 /// </summary>
 public class SuperfanHealingBuffer : AbstractDecorationBuffer, IUpdatable
@@ -14,7 +14,7 @@ public class SuperfanHealingBuffer : AbstractDecorationBuffer, IUpdatable
 	/// </summary>
 	private float mNextRefresh;
 
-	private TimeContext TimeContext => mTimeContext ?? (mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.Community));
+	private TimeContext TimeContext => mTimeContext ?? (mTimeContext = TimeModule.Instance.GetTimeContext(ETimeContext.Convention));
 
 	public override void Initialize()
 	{
@@ -50,7 +50,7 @@ public class SuperfanHealingBuffer : AbstractDecorationBuffer, IUpdatable
 	{
 		CrowdComponent.Instance.SuperfanControllerList
 		              .ForAll(superfan => TestDistance(superfan.transform),
-		                      superfan => { superfan.Health.RestoreHealth(Template.value); });
+		                      superfan => { superfan.Health.RestoreHealth((float)Template.value); });
 	}
 
 	/// <summary>

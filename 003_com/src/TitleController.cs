@@ -215,7 +215,7 @@ public class TitleController : BaseController<TitleModel, TitleView>
         SaveModule.Instance.SaveStateLoaded += OnSaveStateReady;
         SaveModule.Instance.SelectSaveState(0);
         
-        Logger.Log("TitleController: LoadingSaveState");
+        Logger.Log("TitleController: LoadingSaveState", ELogLevel.Info);
         SaveModule.Instance.LoadSaveState(0);
     }
 

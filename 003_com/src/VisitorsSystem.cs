@@ -59,7 +59,7 @@ public class VisitorsSystem : MonoBehaviour, IUpdatable
 
 		// Only the first call fetches the context; OnUpdate reads it, so this must run before any
 		// update.
-		sTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.MainLogic);
+		sTimeContext = MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Convention);
 	}
 
 	private void Start()

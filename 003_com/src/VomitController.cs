@@ -78,7 +78,7 @@ public class VomitController : MonoBehaviour, ITaskTarget, IUpdatable
 	    mClickDetector = GetComponent<ClickDetector>();
 
 	    mTimeContext =
-		   MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.ConventionGameplay);
+		   MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Convention);
         
 	    HookClickDetector();
 	    State = EState.Loading;

@@ -233,6 +233,12 @@ public sealed class Debug
         s_Logger.Log(DECLARING_TYPE, Level.Debug, new LogMessageWithContext(aMessage, aContext), null);
     }
 
+    [Conditional("LOG_DEBUG"), Conditional("LOG_INFO"), Conditional("LOG_ALL")]
+    public static void LogFormat(string aFormat, params object[] aArgs)
+    {
+        s_Logger.Log(DECLARING_TYPE, Level.Debug, string.Format(aFormat, aArgs), null);
+    }
+
     /// <summary>
     /// Errors and exceptions survive every LOG_* symbol, so they are the last output to disappear
     /// when logging is reduced.

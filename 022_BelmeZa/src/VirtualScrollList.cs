@@ -41,6 +41,18 @@ namespace BelmeZa
             return ScrollListController.GetItemAt(aIndex);
         }
 
+        /// <summary>
+        /// Every item's metadata in fill order, in a new list: changing the list leaves the items unchanged.
+        /// </summary>
+        public virtual List<IVirtualScrollItemMetaData> GetMetaDataList() {
+            IVirtualScrollListController lController = ScrollListController;
+            List<IVirtualScrollItemMetaData> lMetaDataList = new List<IVirtualScrollItemMetaData>(lController.Count);
+            for (int i = 0; i < lController.Count; i++) {
+                lMetaDataList.Add(lController[i]);
+            }
+            return lMetaDataList;
+        }
+
         public virtual void AddItem(IVirtualScrollEntry aModel) {
             ScrollListController.AddItem(aModel);
         }

@@ -152,6 +152,7 @@ namespace UnityEngine
             m_Components.Add(c);
         }
 
+        private readonly List<Type> m_Adding = new List<Type>();
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
@@ -162,9 +163,12 @@ namespace UnityEngine
                 ReplaceTransform(rt);
                 return rt;
             }
+            // Two components that require each other (a controller and its view) are each added once.
+            m_Adding.Add(componentType);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                    if (t != null && GetComponent(t) == null && !m_Adding.Any(t.IsAssignableFrom)) AddComponent(t);
+            m_Adding.Remove(componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
             AttachComponent(c);
             EngineLoop.ComponentAdded(c);

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using com.garrarel.conman.card;
-using com.garrarel.conman.registry;
-using com.garrarel.conman.room;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Card = com.garrarel.conman.card.Card;
 using System.Text.RegularExpressions;
 using com.garrarel.conman.shop.bundle;
 

@@ -343,7 +343,32 @@ namespace SkinAnimations
 
         //-----alien 12 punch
         [Animation("fight/12punch", "", "", reverseOutAnimation: false)]
-        FightOneTwoPunch
+        FightOneTwoPunch,
+
+        // Office idle extras played by OfficeWrayController; each is a single clip that returns to idle.
+        [Animation("applebank", "", "", reverseOutAnimation: false)]
+        WrayAppleBank,
+
+        [Animation("bankgems", "", "", reverseOutAnimation: false)]
+        WrayBankGems,
+
+        [Animation("generic02", "", "", reverseOutAnimation: false)]
+        WrayGeneric02,
+
+        [Animation("lookatphone", "", "", reverseOutAnimation: false)]
+        Wray_LookAtPhone,
+
+        [Animation("brushfur", "", "", reverseOutAnimation: false)]
+        Wray_BrushFur,
+
+        [Animation("wiggleears", "", "", reverseOutAnimation: false)]
+        Wray_WiggleEars,
+
+        [Animation("danceyay", "", "", reverseOutAnimation: false)]
+        Wray_DanceYay,
+
+        [Animation("takeacandyfrombag", "", "", reverseOutAnimation: false)]
+        Wray_TakeACandyFromBag
 
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections;
-using com.garrarel.conman.faction.attendant;
 using UnityEngine;
 
 

@@ -1,4 +1,3 @@
-using com.garrarel.conman.buffs;
 using BelmeZa;
 using UnityEngine;
 

@@ -72,7 +72,7 @@ namespace Allalor.ConMan.Tutorial
             // next launch. Without targeting, all of them launch in the same frame.
             for (int i = 0; i < QuantityToSpawn; ++i)
             {
-                GameEvent2 troubleMakerEvent = (GameEvent2)MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(EGameEvent.TroubleMaker);
+                GameEvent2 troubleMakerEvent = (GameEvent2)MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(EGameEvent.GameEvent2);
                 if (TargetSpawnedElements)
                 {
                     // wait until trouble maker component's init

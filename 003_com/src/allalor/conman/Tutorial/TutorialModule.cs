@@ -76,7 +76,7 @@ namespace Allalor.ConMan.Tutorial
         protected override void OnTemplateFilesUpdated()
         {
             Configuration = !IsConfigurationOverride
-                ? MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<TutorialConfiguration>()
+                ? MonoSingleton<TemplateManager>.Instance.GetFirstTemplate<global::com.garrarel.conman.tutorial.configuration.TutorialConfiguration>()
                 : m_ConfigurationOverride.Data;
         }
         protected override void OnSaveStateUnloaded()

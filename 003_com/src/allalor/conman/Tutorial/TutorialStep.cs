@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Allalor.ConMan.Tutorial;
 using System;
 using System.Linq;
+using BelmeZa;
 using allalor.conman.input;
 using Label = allalor.localization.driver.messaging.LocalizationId;
 
@@ -35,7 +36,7 @@ namespace Allalor.ConMan.Tutorial
         public bool ShowRadialMenuOptions;
         public bool BlockRadialMenu;
         public ETutorialInventoryRadialMenuAction InventoryRadialMenuAction = ETutorialInventoryRadialMenuAction.None;
-        public EInventoryTrayTab InventoryTrayTabToOpen = EInventoryTrayTab.MegaMenuTab;
+        public EInventoryTrayTab InventoryTrayTabToOpen = EInventoryTrayTab.None;
         public EBoothTheme InventoryTrayBoothTheme = EBoothTheme.None;
         public bool DisplayText;
         public bool UseLocalizeText = true;
@@ -219,7 +220,7 @@ namespace Allalor.ConMan.Tutorial
             {
                 case ETutorialInventoryRadialMenuAction.Open:
                     {
-                        if (this.InventoryTrayTabToOpen != EInventoryTrayTab.MegaMenuTab)
+                        if (this.InventoryTrayTabToOpen != EInventoryTrayTab.None)
                         {
                             MonoSingleton<TutorialModule>.Instance.InventoryTrayHUDController.OpenCustomizationMenu(this.InventoryTrayTabToOpen, this.InventoryTrayBoothTheme);
                         }

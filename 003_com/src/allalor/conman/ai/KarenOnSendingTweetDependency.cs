@@ -18,16 +18,16 @@ namespace allalor.conman.ai
 		{
 			base.Initialize(aStateMachineGraph);
 			mKarenController = (KarenController)mStateMachineGraph.Controller;
-			mKarenController.SendingTip += OnSendingTip;
+			mKarenController.GivingTip += OnSendingTip;
 		}
 		
 		/// <summary>
-		/// Detaches the handler added in Initialize, so a later SendingTip on the same controller
+		/// Detaches the handler added in Initialize, so a later GivingTip on the same controller
 		/// no longer marks this dependency satisfied.
 		/// </summary>
 		public override void Uninitialize()
 		{
-			mKarenController.SendingTip -= OnSendingTip;
+			mKarenController.GivingTip -= OnSendingTip;
 		}
 		
 		private void OnSendingTip()

@@ -20,7 +20,7 @@ namespace allalor.conman.ai
 			IsStateReadyToEnd = false;
 			
 			mKarenController = (KarenController)mStateMachineGraph.Controller;
-			mKarenController.RewardSystem.AddCollectableReward(mKarenController.CollectableLootList, OnRewardBubbleCollected);
+			mKarenController.DisplayRewardBubble(OnRewardBubbleCollected);
 		}
 
 		/// <summary>
@@ -38,13 +38,9 @@ namespace allalor.conman.ai
 		
 		private void OnRewardBubbleCollected()
 		{
-			// The tip dialog opens before the optional callback runs, and the state becomes ready
-			// to end only after both.
+			// LaunchTipDialog opens the tip dialog and then runs the optional tip callback, and the
+			// state becomes ready to end only after both.
 			mKarenController.LaunchTipDialog();
-			if (mKarenController.GiveTipCallback != null)
-			{
-				mKarenController.GiveTipCallback();
-			}
 			
 			IsStateReadyToEnd = true;
 		}

@@ -6,7 +6,7 @@ namespace allalor.common.log
     /// Logging for the allalor/Snowstorm libraries: formats the message like string.Format and
     /// hands it to the game's log (global::Debug, which writes through log4net).
     /// </summary>
-    public static class Log
+    public static partial class Log
     {
         public static void Debug(string format, params object[] args)
         {

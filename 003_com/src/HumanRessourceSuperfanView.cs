@@ -1,0 +1,22 @@
+using BelmeZa;
+using UnityEngine;
+
+/// <summary>
+/// Superfan tab of the human resources screen (EScreen.HumanRessourceSuperfan). Opened from a
+/// superfan's description HUD on the convention floor, it shows that superfan in its info panel.
+/// </summary>
+public class HumanRessourceSuperfanView : MonoBehaviour
+{
+	public SuperfanInfoPanel m_SuperfanInfoPanel;
+
+	/// <summary>
+	/// Shows the superfan the player came from on the convention floor. A locked superfan shows
+	/// rank 0, an unlocked one Rank + 1.
+	/// </summary>
+	public void SelectSuperFanFromConvention(ESuperfan aSuperfanId)
+	{
+		Superfan lSuperfan = MonoSingleton<SuperfanModule>.Instance.GetSuperfan(aSuperfanId);
+		int lRank = lSuperfan == null || !lSuperfan.Progression.IsUnlocked ? 0 : lSuperfan.Progression.Rank + 1;
+		m_SuperfanInfoPanel.Show(lSuperfan, lRank);
+	}
+}
