@@ -5,9 +5,9 @@ using BelmeZa;
 /// Logic side of a screen: the UIScreen the screen manager shows, with its view and model on the
 /// same game object.
 /// Awake: the view is found, then OnAwake. InitInfos (from ShowScreen) may come next.
-/// Start: CreateModel, the view is initialized, OnStart, InitializeModel (the model is initialized
-/// and handed to the view), then the model fetches its data and OnModelReady follows. A screen
-/// without a model gets OnModelReady at once.
+/// Start: CreateModel, InitializeModel (the model is initialized and handed to the view, whose
+/// RegisterEvents may listen to it), the view is initialized, OnStart, then the model fetches its
+/// data and OnModelReady follows. A screen without a model gets OnModelReady at once.
 /// </summary>
 public abstract class BaseController : UIScreen
 {
@@ -35,6 +35,7 @@ public abstract class BaseController : UIScreen
 		mIsStarted = true;
 
 		CreateModel();
+		InitializeModel();
 
 		if (mView != null)
 		{
@@ -47,8 +48,6 @@ public abstract class BaseController : UIScreen
 		{
 			mModel.ModelReady += OnModelReady;
 		}
-
-		InitializeModel();
 
 		if (mModel != null)
 		{

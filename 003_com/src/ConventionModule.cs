@@ -61,7 +61,7 @@ public class ConventionModule : ConfigurableModule<ConventionModule, ConventionC
 
     protected override void Destroy()
     {
-        if (!MonoSingleton<ConventionModule>.IsInstantiated)
+        if (!MonoSingleton<SaveModule>.IsInstantiated)
         {
             return;
         }

@@ -111,7 +111,7 @@ public class GameVersionChecker : MonoBehaviour
             if (mStateHandled != null) { mStateHandled(this); }
             return;
         }
-        // Secondary opens the store and shows the popup again two seconds later, so the player is
+        // Accept opens the store and shows the popup again two seconds later, so the player is
         // asked once more on returning; any other answer continues into the game.
         if (aPopupResponse == EPopupResponse.Accept)
         {

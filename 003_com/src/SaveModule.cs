@@ -69,6 +69,7 @@ public partial class SaveModule : MonoSingleton<SaveModule>
                 GetSaveStateStream(index).Load();
             }
         }
+        Debug.Log("SaveModule: " + savesCount + " save slots read from " + Application.persistentDataPath + ".");
         aCallback();
     }
 
@@ -125,6 +126,7 @@ public partial class SaveModule : MonoSingleton<SaveModule>
         ActiveSaveState = activeSaveState;
         SaveStateLoading.Raise(activeSaveState);
         IsSaveStateLoaded = true;
+        Debug.Log("SaveModule: slot " + aSaveStateIndex + " loaded (" + (IsNewSaveState ? "a new game" : "the saved game") + ").");
         SaveStateLoaded.Raise(activeSaveState);
     }
 

@@ -6,6 +6,7 @@ using GameSparks.Core;
 using GooglePlayGames;
 using Snowstorm.Serialization.Json;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -31,6 +32,7 @@ public class CloudSaveTests : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
+        SaveTests.ForgetScreenManager();
         GS.Reset();
         PlayGamesPlatform.Instance.SignOut();
         Application.persistentDataPath = m_PreviousDataPath;
@@ -85,6 +87,93 @@ public class CloudSaveTests : IDisposable
         save.LoadSaveState(0);
         Assert.False(save.IsNewSaveState);
         Assert.Equal(4, save.ActiveSaveState.UserLevel);
+    }
+
+    /// <summary>The save-choice popup as its prefab carries it, with the question popup its answers confirm through.</summary>
+    private static void AddChoicePopup()
+    {
+        GameScreens.AddQuestionPopup(EScreen.PopupGenericQuestionLoading);
+        GameScreens.AddScreen(EScreen.PopupCloudSave, ELayer.ScreenPopup, aPrefab =>
+        {
+            CloudSavePopupView view = aPrefab.GetComponent<CloudSavePopupView>();
+            view.TitleLabel = GameScreens.Child<Text>(aPrefab, "Title");
+            view.CloudSaveDisplay = GameScreens.Child<CloudSaveDisplay>(aPrefab, "Cloud");
+            GameObject cloud = view.CloudSaveDisplay.gameObject;
+            view.CloudSaveDisplay.SyncingContainer = new GameObject("Syncing");
+            view.CloudSaveDisplay.SyncingContainer.transform.SetParent(cloud.transform, false);
+            view.CloudSaveDisplay.SyncProgressLabel = GameScreens.Child<Text>(cloud, "Progress");
+            view.CloudSaveDisplay.RetryContainer = GameScreens.Child<Text>(cloud, "RetryContainer").gameObject;
+            view.CloudSaveDisplay.RetryLabel = GameScreens.Child<Text>(cloud, "RetryLabel");
+            view.CloudSaveDisplay.RetryButton = GameScreens.Child<ButtonIgloo>(cloud, "Retry");
+            view.CloudSaveDisplay.SaveGameDisplay = SaveDisplay(cloud);
+            view.CloudSaveDisplay.CloudContainer = view.CloudSaveDisplay.SaveGameDisplay.gameObject;
+            view.CloudSaveButton = GameScreens.Child<ButtonIgloo>(aPrefab, "UseCloud");
+            view.RetryCloudButton = GameScreens.Child<ButtonIgloo>(aPrefab, "RetryCloud");
+            view.NewGameLabel = GameScreens.Child<Text>(aPrefab, "NewGame");
+            view.NewGameContainer = view.NewGameLabel.gameObject;
+            view.NewGameButton = GameScreens.Child<ButtonIgloo>(aPrefab, "NewGameButton");
+            view.LocalSaveDisplay = SaveDisplay(aPrefab);
+            view.LocalSaveContainer = view.LocalSaveDisplay.gameObject;
+            view.LocalSaveButton = GameScreens.Child<ButtonIgloo>(aPrefab, "UseLocal");
+        }, typeof(CloudSavePopupController), typeof(CloudSavePopupView));
+    }
+
+    private static SaveGameDisplay SaveDisplay(GameObject aParent)
+    {
+        SaveGameDisplay display = GameScreens.Child<SaveGameDisplay>(aParent, "SaveDisplay");
+        display.LevelLabel = GameScreens.Child<Text>(display.gameObject, "Level");
+        display.ExperienceSlider = GameScreens.Child<ImageIgloo>(display.gameObject, "Experience");
+        display.LastSaveLabel = GameScreens.Child<Text>(display.gameObject, "LastSave");
+        display.SaveTimeLabel = GameScreens.Child<Text>(display.gameObject, "SaveTime");
+        display.SoftCurrencyLabel = GameScreens.Child<Text>(display.gameObject, "Soft");
+        display.HardCurrencyLabel = GameScreens.Child<Text>(display.gameObject, "Hard");
+        return display;
+    }
+
+    /// <summary>Opens the choice popup as the title's flow does, taps one side and confirms; returns the answer.</summary>
+    private static PopupResponse Choose(Func<CloudSavePopupView, ButtonIgloo> aSide, out CloudSavePopupView aView)
+    {
+        PopupResponse response = null;
+        MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupCloudSave, (Action<PopupResponse>)(r => response = r));
+        CloudSavePopupView view = aView = GameScreens.WaitShown(EScreen.PopupCloudSave).GetComponent<CloudSavePopupView>();
+        EngineLoop.Run(100, () => view.CloudSaveDisplay.CloudContainer.activeSelf && !view.CloudSaveDisplay.SyncingContainer.activeSelf);
+        // Pressed through their click events: ButtonIgloo's fast-click guard (GlobalCooldown) is
+        // process-wide while each test restarts the clock, so a tap could fall in another test's window.
+        aSide(view).onClick.Invoke();
+        GameScreens.WaitShown(EScreen.PopupGenericQuestionLoading).GetComponent<GenericQuestionPopupView>().AcceptButton.onClick.Invoke();
+        EngineLoop.Run(100, () => response != null);
+        return response;
+    }
+
+    [Fact]
+    public void ChoicePopupShowsBothSavesAndEachConfirmedAnswerPicksItsSide()
+    {
+        SaveModule save = StartOn("phone");
+        save.SelectSaveState(0);
+        save.LoadSaveState(0);
+        save.ActiveSaveState.UserLevel = 4;
+        MonoSingleton<CloudManager>.Instance.ForceSaveToCloud(0, Json.ToJson(save.ActiveSaveState, false, true), ok => { });
+
+        // The other device has its own game at level 2.
+        Application.persistentDataPath = Path.Combine(m_TempPath, "tablet");
+        GS.Reset();
+        GS.SetDeviceId("tablet");
+        GameScreens.Start();
+        save = SaveTests.Boot(null);
+        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 2 }, false, true));
+        AddChoicePopup();
+
+        CloudSavePopupView view;
+        PopupResponse local = Choose(v => v.LocalSaveButton, out view);
+        Assert.True(local == EPopupResponse.Negative);
+        Assert.True(MonoSingleton<CloudManager>.Instance.IsCloudSavingEnabled);
+        PopupResponse cloud = Choose(v => v.CloudSaveButton, out view);
+        Assert.Equal("2", view.LocalSaveDisplay.LevelLabel.text);
+        Assert.Equal("4", view.CloudSaveDisplay.SaveGameDisplay.LevelLabel.text);
+        Assert.True(cloud == EPopupResponse.Positive);
+        Assert.Equal(4, Json.FromJson<GenericSaveState>(((CloudSavePopupController)cloud.PopupController).CloudSaveStateString).UserLevel);
+
+        Assert.Null(GameScreens.Shown(EScreen.PopupCloudSave));
     }
 
     [Fact]

@@ -6,7 +6,11 @@ using BelmeZa;
 using com.garrarel.snowstorm.versioning.census;
 using Snowstorm.Serialization.Json;
 using UnityEngine;
+using UnityEngine.UI;
+using BelmeZa.CommonInterface.RData;
 using Xunit;
+using com.garrarel.conman.mission.group;
+using com.garrarel.conman.mission.type;
 using SnowstormTemplateManager = com.garrarel.snowstorm.template.TemplateManager;
 
 /// <summary>
@@ -29,6 +33,7 @@ public class SaveTests : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
+        ForgetScreenManager();
         Application.persistentDataPath = m_PreviousDataPath;
         Resources.Folder = m_PreviousResources;
         if (Directory.Exists(m_DataPath))
@@ -63,6 +68,15 @@ public class SaveTests : IDisposable
         return save;
     }
 
+    /// <summary>
+    /// ConManScreenManager keeps its instance in its own static field (not cleared with the engine),
+    /// so a later game start in the same process would reach this test's destroyed manager.
+    /// </summary>
+    internal static void ForgetScreenManager()
+    {
+        typeof(ConManScreenManager).GetField("sInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+    }
+
     /// <summary>A module, as every AbstractModule is: counts the save states unloaded under it.</summary>
     public class UnloadProbeModule : AbstractModule<UnloadProbeModule>
     {
@@ -88,7 +102,7 @@ public class SaveTests : IDisposable
         foreach (Type module in aModules)
             new GameObject(module.Name).AddComponent(module);
         var ready = (Action)typeof(ApplicationManager).GetField("ApplicationReady", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
-        ready();
+        if (ready != null) ready();
         MonoSingleton<TimeModule>.Instance.InitializeServerTime();
     }
 
@@ -106,44 +120,175 @@ public class SaveTests : IDisposable
         return aSave.ActiveSaveState;
     }
 
-    [Fact]
-    public void RunningGameIsSavedAndLoadedBackWithItsBoothsCurrenciesLevelAndMissions()
+    /// <summary>
+    /// The game as the title starts it on a fresh engine: the modules launched and ready, the
+    /// templates' first loading (aTemplatesLoaded runs first among its listeners), then the
+    /// title's OpenSaveStates loading step.
+    /// </summary>
+    internal static SaveModule Boot(Action aTemplatesLoaded, params Type[] aModules)
     {
-        SaveModule save = Start();
-        ReadyModules(typeof(TimeModule));
-        Play(save, 0);
-        int boothId = SaveUtil.GetUniqueId();
-        // TimeModule writes the times; the modules that keep booths, currencies, level and
-        // missions are not in the build yet, so this plays their part of the save.
-        save.SaveStateSaving += state =>
+        Singleton<CensusCache>.Instance.Clear();
+        Singleton<SnowstormTemplateManager>.Instance.TemplateCache.Cache.Clear();
+        new GameObject("ProfileManager").AddComponent<ProfileManager>();
+        TemplateManager templates = MonoSingleton<TemplateManager>.Instance;
+        templates.OfflineModePath = "Templates";
+        templates.OfflineCensusVersion = 1;
+        templates.IsOfflineMode = true;
+        bool loaded = false;
+        templates.OnTemplateFilesUpdated += code => { if (aTemplatesLoaded != null) aTemplatesLoaded(); loaded = true; };
+        SaveModule save = new GameObject("SaveModule").AddComponent<SaveModule>();
+        ReadyModules(aModules);
+
+        templates.OnTemplateCensusUpdated += code => templates.FetchOfflineTemplates();
+        templates.FetchOfflineTemplateCensus();
+        EngineLoop.Run(300, () => loaded);
+        var steps = new StepRecorder();
+        new OpenSaveStatesLoadingStep(steps, 5).Execute();
+        Assert.Equal(new[] { "0.5", "1", "Success" }, steps.Reports);
+        return save;
+    }
+
+    /// <summary>A save slot renderer's prefab, registered where the save selection screen loads it.</summary>
+    private static void RegisterSlotPrefab<TRenderer>(string aName, Action<TRenderer> aBuild) where TRenderer : AbstractSaveStateRenderer
+    {
+        using (EngineLoop.AssetScope())
         {
-            state.BoothList = new List<BoothData> { new BoothData { UniqueId = boothId, ReferenceIdentifier = 42, GridX = 3, GridZ = 4, IsBuilt = true } };
-            state.SoftCurrency = 1234;
-            state.HardCurrency = 56;
-            state.UserLevel = 7;
-            state.MissionList = new List<MissionData> { new MissionData { ReferenceIdentifier = 5, Progress = 2, Target = 3 } };
-        };
+            GameObject prefab = new GameObject(aName);
+            aBuild(prefab.AddComponent<TRenderer>());
+            Resources.Register("Prefabs/Screens/Main/Save/" + aName, prefab);
+        }
+        RDataDictionary.AddValue("save-slot-" + aName, new RDataValue("Prefabs/Screens/Main/Save", aName, typeof(GameObject).AssemblyQualifiedName, RDataValueType.Resources));
+    }
+
+    [Fact]
+    public void SaveSelectionListsEachSlotWithTheRendererOfItsKindAndChoosingOneLoadsItAndLaunchesTheConvention()
+    {
+        GameScreens.Start();
+        Directory.CreateDirectory(m_DataPath);
+        File.WriteAllText(SlotFile(2), "damaged");
+        SaveModule save = Boot(null, typeof(TimeModule), typeof(ConventionModule));
+        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 6, SoftCurrency = 77 }, false, true));
+
+        RegisterSlotPrefab<GenericSaveStateRenderer>("SaveStateGeneric", r =>
+        {
+            r.m_SaveStateButton = GameScreens.Child<ButtonIgloo>(r.gameObject, "Button");
+            r.m_ConventionNameLabel = GameScreens.Child<Text>(r.gameObject, "Name");
+            r.m_UserLevelLabel = GameScreens.Child<Text>(r.gameObject, "Level");
+        });
+        RegisterSlotPrefab<EmptySaveStateRenderer>("SaveStateEmpty", r =>
+        {
+            r.m_SaveStateButton = GameScreens.Child<ButtonIgloo>(r.gameObject, "Button");
+            r.m_EmptyLabel = GameScreens.Child<Text>(r.gameObject, "Label");
+        });
+        RegisterSlotPrefab<UnreadableSaveStateRenderer>("SaveStateUnreadable", r => r.m_ErrorLabel = GameScreens.Child<Text>(r.gameObject, "Label"));
+        GameScreens.AddScreen(EScreen.TransitionDefault, ELayer.Transition, null, typeof(TestTransition));
+        GameScreens.AddScreen(EScreen.LoadingDefault, ELayer.Foreground, null);
+        GameScreens.AddScreen(EScreen.MainSaveSelector, ELayer.Main, aPrefab =>
+        {
+            SaveSelectionView view = aPrefab.GetComponent<SaveSelectionView>();
+            view.SaveStateContainerList = new List<GameObject>();
+            view.DeleteSaveStateButtonList = new List<ButtonIgloo>();
+            view.InjectSaveStateButtonList = new List<ButtonIgloo>();
+            for (int i = 0; i < 3; i++)
+            {
+                view.SaveStateContainerList.Add(GameScreens.Child<Transform>(aPrefab, "Slot" + i).gameObject);
+                view.DeleteSaveStateButtonList.Add(GameScreens.Child<ButtonIgloo>(aPrefab, "Delete" + i));
+                view.InjectSaveStateButtonList.Add(GameScreens.Child<ButtonIgloo>(aPrefab, "Inject" + i));
+            }
+            view.InjectionCloseButton = GameScreens.Child<ButtonIgloo>(aPrefab, "CloseInjection");
+            view.AttendeesTsunamiButton = GameScreens.Child<ButtonIgloo>(aPrefab, "Tsunami");
+            view.TutorialsButton = GameScreens.Child<ButtonIgloo>(aPrefab, "Tutorials");
+        }, typeof(SaveSelectionController), typeof(SaveSelectionView));
+
+        // The title opens the selector when its save-states button was pressed.
+        ConManScreenManager.Instance.ChangeScreen(EScreen.MainSaveSelector);
+        SaveSelectionView screen = GameScreens.WaitShown(EScreen.MainSaveSelector).GetComponent<SaveSelectionView>();
+
+        var renderers = screen.SaveStateContainerList.ConvertAll(c => c.GetComponentInChildren<AbstractSaveStateRenderer>());
+        var generic = Assert.IsType<GenericSaveStateRenderer>(renderers[0]);
+        Assert.Equal("Level 6", generic.m_UserLevelLabel.text);
+        Assert.Equal("Empty", Assert.IsType<EmptySaveStateRenderer>(renderers[1]).m_EmptyLabel.text);
+        Assert.Equal("Unreadable", Assert.IsType<UnreadableSaveStateRenderer>(renderers[2]).m_ErrorLabel.text);
+        Assert.Equal(new[] { true, false, true }, screen.DeleteSaveStateButtonList.ConvertAll(b => b.interactable).ToArray());
+
+        // Pressed through its click event: ButtonIgloo's fast-click guard (GlobalCooldown) is
+        // process-wide while each test restarts the clock, so a tap could fall in another test's window.
+        generic.m_SaveStateButton.onClick.Invoke();
+        Assert.True(save.IsSaveStateLoaded);
+        Assert.False(save.IsNewSaveState);
+        Assert.Equal(6, save.ActiveSaveState.UserLevel);
+        Assert.Same(save.GetSaveState(0), save.ActiveSaveState);
+        // The convention's level change starts with its transition. The test stops there: the
+        // convention scene's loading is not set up here, and a loading cut short would leave a
+        // screen load pending for the tests after it.
+        EngineLoop.Run(20, () => GameScreens.Shown(EScreen.TransitionDefault) != null);
+        Assert.NotNull(GameScreens.Shown(EScreen.TransitionDefault));
+    }
+
+    /// <summary>The title's side of a loading step: what it reported.</summary>
+    private class StepRecorder : ILoadingStepHandler
+    {
+        public readonly List<string> Reports = new List<string>();
+        public void OnLoadingStepProgress(AbstractLoadingStep aStep) { Reports.Add(aStep.Progress.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+        public void OnLoadingStepCompleted(AbstractLoadingStep aStep, TitleModel.ETitleStatusCode aCode) { Reports.Add(aStep.Progress.ToString(System.Globalization.CultureInfo.InvariantCulture)); Reports.Add(aCode.ToString()); }
+    }
+
+    /// <summary>Three missions (Mission1-3, objective 5) in the active mission group, as a template update brings them.</summary>
+    private static void AddMissionTemplates()
+    {
+        TemplateManager templates = MonoSingleton<TemplateManager>.Instance;
+        MissionGroup group = templates.GetTemplateList<MissionGroup>().Find(g => g.referenceId == 1);
+        for (int id = 1; id <= 3; id++)
+        {
+            Singleton<SnowstormTemplateManager>.Instance.TemplateCache.Cache.Put(new Mission { Id = "Mission0" + id, referenceId = id, objectiveFormula = "5" });
+            group.missionList.Add(new MissionProbability { missionReferenceId = id });
+        }
+    }
+
+    private static readonly Type[] PlayModules = { typeof(TimeModule), typeof(InventoryModule), typeof(MissionModule) };
+
+    [Fact]
+    public void RunningGameIsSavedAndLoadedBackWithItsCurrenciesLevelAndTheMissionsTheModuleAssigned()
+    {
+        EngineLoop.Reset();
+        SaveModule save = Boot(AddMissionTemplates, PlayModules);
+        // A level-2 game (missions start at level 2, MissionConfiguration) with no missions yet.
+        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 2, SoftCurrency = 1000, HardCurrency = 20 }, false, true));
+        Play(save, 0);
+        InventoryModule inventory = MonoSingleton<InventoryModule>.Instance;
+        MissionModule missions = MonoSingleton<MissionModule>.Instance;
+        Assert.True(missions.IsMissionsAvailable);
+        var assigned = new List<EMission>();
+        for (int i = 0; i < 3; i++) assigned.Add(missions.GetActiveMissionAtIndex(i).MissionId);
+        Assert.Equal(new[] { 1, 2, 3 }, assigned.ConvertAll(m => (int)m).ToArray().Sorted());
+        missions.GetActiveMissionAtIndex(1).SetProgressCount(2);
+        inventory.SoftCurrency.Add(234);
+        inventory.HardCurrency.Substract(4);
+        inventory.AddExperience(125);
         save.SaveCurrentState(true);
 
-        save = Start();
-        ReadyModules(typeof(TimeModule));
+        EngineLoop.Reset();
+        save = Boot(AddMissionTemplates, PlayModules);
         var order = new List<string>();
         save.SaveStateLoading += state => order.Add("loading " + state.SoftCurrency);
         save.SaveStateLoaded += state => order.Add("loaded " + state.UserLevel);
         GenericSaveState loaded = Play(save, 0);
+        inventory = MonoSingleton<InventoryModule>.Instance;
+        missions = MonoSingleton<MissionModule>.Instance;
 
         Assert.False(save.IsNewSaveState);
-        Assert.Equal(new[] { "loading 1234", "loaded 7" }, order);
-        BoothData booth = Assert.Single(loaded.BoothList);
-        Assert.Equal(new[] { boothId, 42, 3, 4 }, new[] { booth.UniqueId, booth.ReferenceIdentifier, booth.GridX, booth.GridZ });
-        Assert.True(booth.IsBuilt);
-        Assert.Equal(56, loaded.HardCurrency);
-        MissionData mission = Assert.Single(loaded.MissionList);
-        Assert.Equal(new[] { 5, 2, 3 }, new[] { mission.ReferenceIdentifier, mission.Progress, mission.Target });
+        Assert.Equal(new[] { "loading 1234", "loaded 2" }, order);
+        Assert.Equal(new[] { 1234, 16, 2 }, new[] { inventory.SoftCurrency.Quantity, inventory.HardCurrency.Quantity, inventory.UserLevel });
+        Assert.Equal(0.5f, inventory.CurrentLevelProgression, 3);
+        for (int i = 0; i < 3; i++)
+        {
+            AbstractMission mission = missions.GetActiveMissionAtIndex(i);
+            Assert.Equal(assigned[i], mission.MissionId);
+            Assert.Equal(new[] { i == 1 ? 2 : 0, 5 }, new[] { mission.ProgressCount, mission.ObjectiveCount });
+        }
         Assert.Equal(1, loaded.TotalSavesCount);
         Assert.InRange(loaded.StartTimestamp, ServerTime * 1000d, loaded.LastSaveTimestamp);
         Assert.InRange(loaded.LastSaveTimestamp, ServerTime * 1000d, ServerTime * 1000d + 60000);
-        Assert.Equal(boothId + 1, SaveUtil.GetUniqueId());
     }
 
     [Fact]

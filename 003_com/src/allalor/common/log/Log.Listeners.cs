@@ -32,7 +32,7 @@ namespace allalor.common.log
         }
 
         /// <summary>
-        /// Hands the message to every listener when its level is at least Level.
+        /// Hands the message to every listener when its level is at least Level; with no listener it goes to the game's log.
         /// </summary>
         private static void Write(string aMessage, LogLevel aLevel)
         {
@@ -41,6 +41,12 @@ namespace allalor.common.log
             for (int i = 0; i < sListenerList.Count; i++)
             {
                 sListenerList[i].Write(aMessage, aLevel);
+            }
+            if (sListenerList.Count == 0)
+            {
+                if (aLevel >= LogLevel.ERROR) global::Debug.LogError(aMessage);
+                else if (aLevel == LogLevel.WARNING) global::Debug.LogWarning(aMessage);
+                else global::Debug.Log(aMessage);
             }
         }
     }

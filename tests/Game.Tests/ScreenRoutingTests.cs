@@ -71,10 +71,11 @@ internal static class GameScreens
             screen.m_ScreenCameras = new List<Camera> { prefab.AddComponent<Camera>() };
             screen.m_DefaultLayer = Layer(aLayer);
             if (aBuild != null) aBuild(prefab);
-            Resources.Register("Screens/" + aType, prefab);
+            Resources.Register("Tests/Screens/" + aType, prefab);
         }
-        string guid = "screen-" + aType;
-        RDataDictionary.AddValue(guid, new RDataValue("Screens", aType.ToString(), typeof(GameObject).AssemblyQualifiedName, RDataValueType.Resources));
+        // Under a path of their own: the player's screens (and its cached loads) stay apart.
+        string guid = "test-screen-" + aType;
+        RDataDictionary.AddValue(guid, new RDataValue("Tests/Screens", aType.ToString(), typeof(GameObject).AssemblyQualifiedName, RDataValueType.Resources));
         Map.Add(new ScreenData { Type = aType, Layer = Layer(aLayer), Screen = new RData(guid) });
         return prefab;
     }
@@ -181,7 +182,6 @@ public class RoutedModel : BaseModel
 public class RoutedView : BaseView<RoutedController>
 {
     public readonly List<string> Calls = new List<string>();
-    public bool ConsumesBack;
 
     protected override void Destroy() { }
     protected override void Localize() { Calls.Add("Localize"); }
@@ -189,7 +189,6 @@ public class RoutedView : BaseView<RoutedController>
     public override void OnModelInitialized(BaseModel aModel) { Calls.Add("Initialized " + ((RoutedModel)aModel).Title); }
     public override void OnModelReady(BaseModel aModel) { Calls.Add("Ready " + Controller.Model.IsReady); }
     public override void OnModelUpdated(BaseModel aModel) { Calls.Add("Updated"); }
-    public override bool ExecuteBackButton() { return ConsumesBack || base.ExecuteBackButton(); }
 }
 
 public class RoutedController : BaseController<RoutedModel, RoutedView>
@@ -216,7 +215,7 @@ public class ScreenRoutingTests
 
         UIScreen title = GameScreens.Shown(EScreen.MainTitle);
         Assert.Equal("0 - Main", title.transform.parent.name);
-        Assert.Equal(new[] { "Localize", "OnStart", "Initialized Title", "Ready True" }, title.GetComponent<RoutedView>().Calls);
+        Assert.Equal(new[] { "Initialized Title", "Localize", "OnStart", "Ready True" }, title.GetComponent<RoutedView>().Calls);
 
         // Only a main-layer screen can become the current screen.
         Assert.Null(manager.ChangeScreen(EScreen.PopupGameOptions));
