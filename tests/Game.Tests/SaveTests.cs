@@ -94,7 +94,7 @@ public class SaveTests : IDisposable
     /// The modules once the application is ready and the server clock started, as after the boot
     /// (which itself is not run here).
     /// </summary>
-    private static void ReadyModules(params Type[] aModules)
+    internal static void ReadyModules(params Type[] aModules)
     {
         ApplicationManager manager = new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
         manager.enabled = false;

@@ -70,11 +70,11 @@ public class TemplateTests : IDisposable
     }
 
     [Fact]
-    public void ShippedTemplatesLoadOfflineAndAModuleConfigurationIsInjected()
+    public void ShippedTemplatesLoadOfflineCensusFirstAndAModuleReadsItsConfiguration()
     {
         TemplateManager manager = CreateTemplateManager();
-        var configuration = ScriptableObject.CreateInstance<global::MissionConfiguration>();
-        manager.OnTemplateFilesUpdated += code => configuration.InjectTemplates();
+        new GameObject("SaveModule").AddComponent<SaveModule>();
+        SaveTests.ReadyModules(typeof(MissionModule));
         int filesLoaded = 0;
         manager.OnTemplateSingleFileUpdated += () => filesLoaded++;
 
@@ -83,9 +83,9 @@ public class TemplateTests : IDisposable
         Assert.True(manager.IsTemplatesLoaded);
         Assert.False(manager.IsFirstTemplatesLoading);
         Assert.Equal(manager.CensusItemsCount, filesLoaded);
-        Assert.NotNull(configuration.Data);
-        Assert.Equal(3, configuration.Data.concurrentMissions);
-        Assert.Equal(1, configuration.Data.activeGroupReferenceId);
+        // The mission module read its configuration template when the files were loaded.
+        Assert.Equal(3, MissionModule.Instance.ActiveMissionsCount);
+        Assert.Equal(1, MissionModule.Instance.Configuration.activeGroupReferenceId);
     }
 
     [Fact]
