@@ -248,12 +248,14 @@ public class SaveTests : IDisposable
     private static readonly Type[] PlayModules = { typeof(TimeModule), typeof(InventoryModule), typeof(MissionModule) };
 
     [Fact]
-    public void RunningGameIsSavedAndLoadedBackWithItsCurrenciesLevelAndTheMissionsTheModuleAssigned()
+    public void RunningGameIsSavedAndLoadedBackWithItsBoothsCurrenciesLevelAndTheMissionsTheModuleAssigned()
     {
         EngineLoop.Reset();
         SaveModule save = Boot(AddMissionTemplates, PlayModules);
         // A level-2 game (missions start at level 2, MissionConfiguration) with no missions yet.
-        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 2, SoftCurrency = 1000, HardCurrency = 20 }, false, true));
+        // The booths as the convention's floor objects write them (the convention scene is art, not started here).
+        var booth = new BoothData { UniqueId = 7, ReferenceIdentifier = 1, GridX = 3, GridZ = 4, Rotation = 2, IsBuilt = true, NormalizedHealth = 0.5f, TotalSales = 9 };
+        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 2, SoftCurrency = 1000, HardCurrency = 20, BoothList = new List<BoothData> { booth } }, false, true));
         Play(save, 0);
         InventoryModule inventory = MonoSingleton<InventoryModule>.Instance;
         MissionModule missions = MonoSingleton<MissionModule>.Instance;
@@ -286,6 +288,8 @@ public class SaveTests : IDisposable
             Assert.Equal(assigned[i], mission.MissionId);
             Assert.Equal(new[] { i == 1 ? 2 : 0, 5 }, new[] { mission.ProgressCount, mission.ObjectiveCount });
         }
+        BoothData readBooth = Assert.Single(loaded.BoothList);
+        Assert.Equal((7, 1, 3, 4, 2, true, 0.5f, 9), (readBooth.UniqueId, readBooth.ReferenceIdentifier, (int)readBooth.GridX, (int)readBooth.GridZ, (int)readBooth.Rotation, readBooth.IsBuilt, readBooth.NormalizedHealth, readBooth.TotalSales));
         Assert.Equal(1, loaded.TotalSavesCount);
         Assert.InRange(loaded.StartTimestamp, ServerTime * 1000d, loaded.LastSaveTimestamp);
         Assert.InRange(loaded.LastSaveTimestamp, ServerTime * 1000d, ServerTime * 1000d + 60000);
