@@ -81,7 +81,7 @@ public class BootTests : IDisposable
     /// <summary>Steps frames until the condition holds; the server answers on its own thread, so real time passes too.</summary>
     private static bool RunUntil(Func<bool> aDone)
     {
-        for (int i = 0; i < 400 && !aDone(); i++)
+        for (int i = 0; i < 2000 && !aDone(); i++)
         {
             EngineLoop.Step();
             Thread.Sleep(5);

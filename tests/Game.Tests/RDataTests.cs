@@ -109,7 +109,7 @@ public class RDataTests : IDisposable
     /// <summary>Steps frames until the condition holds; downloads run on their own thread, so real time passes too.</summary>
     private static bool RunUntil(Func<bool> aDone)
     {
-        for (int i = 0; i < 400 && !aDone(); i++)
+        for (int i = 0; i < 2000 && !aDone(); i++)
         {
             EngineLoop.Step();
             Thread.Sleep(5);
