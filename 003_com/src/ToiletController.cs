@@ -542,9 +542,9 @@ public class ToiletController : BoothController, ITaskTarget
 
     private void OnBuffActivated(int aReferenceIdentifier, double aMultiplier)
     {
-        // While the Maintenance (janitor) buff is active, visits are dropped rather than deferred, so they never
+        // While the bladder-control buff is active, visits are dropped rather than deferred, so they never
         // count toward overflow.
-        if (aReferenceIdentifier == (int)EStaffs.Maintenance)
+        if (aReferenceIdentifier == (int)EBuff.BladderControl)
         {
             mIsPausedByBuff = true;
         }
@@ -552,7 +552,7 @@ public class ToiletController : BoothController, ITaskTarget
 
     private void OnBuffDeactivated(int aReferenceIdentifier)
     {
-        if (aReferenceIdentifier == (int)EStaffs.Maintenance)
+        if (aReferenceIdentifier == (int)EBuff.BladderControl)
         {
             mIsPausedByBuff = false;
         }

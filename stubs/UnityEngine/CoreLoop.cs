@@ -59,6 +59,8 @@ namespace UnityEngine
         private object m_Waiting;
         private float m_WaitUntil;
         internal bool m_EndOfFrame;
+        /// <summary>Ended by an exception: a coroutine waiting on it is never resumed, as in the engine.</summary>
+        internal bool m_Faulted;
         public bool IsDone { get; private set; }
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -85,7 +87,7 @@ namespace UnityEngine
                     case null: return true;
                     case WaitForSeconds w: return Time.time >= m_WaitUntil;
                     case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= m_WaitUntil;
-                    case Coroutine c: return c.IsDone;
+                    case Coroutine c: return c.IsDone && !c.m_Faulted;
                     case AsyncOperation op: return op.isDone;
                     default: return true;
                 }
@@ -99,7 +101,7 @@ namespace UnityEngine
                 IEnumerator top = m_Stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Stop(); return; }
+                catch (Exception e) { Debug.LogException(e); m_Faulted = true; Stop(); return; }
                 if (IsDone) return;
                 if (!moved) { m_Stack.Pop(); continue; }
                 object y = top.Current;
@@ -109,7 +111,7 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w: m_WaitUntil = Time.time + w.m_Seconds; return;
                     case WaitForSecondsRealtime w: m_WaitUntil = Time.realtimeSinceStartup + w.waitTime; return;
-                    case Coroutine c: if (c.IsDone) continue; return;
+                    case Coroutine c: if (c.IsDone && !c.m_Faulted) continue; return;
                     case IEnumerator nested: m_Waiting = null; m_Stack.Push(nested); continue;
                     default: return;
                 }

@@ -10,7 +10,8 @@ public class PlayerTests
     /// <summary>
     /// The furthest the start gets: the manager is ready with its modules, the GameMenu launcher opens
     /// the title, the title's intro event runs the six loading steps in order, the saves are read, slot 0
-    /// is loaded and the convention scene is launched behind the transition and the loading screen.
+    /// is loaded, the convention scene is launched behind the transition and the loading screen, and its
+    /// launcher loads the skin, shows the tutorial console and the dialog screen and turns the convention on.
     /// </summary>
     [Fact]
     public void PlayerGoesFromTheTitleThroughTheLoadingStepsToTheConventionScene()
@@ -34,7 +35,8 @@ public class PlayerTests
         Assert.Contains("Player: module ShopModule launched (ShopModule), ready.", log);
         Assert.Contains("Player: screen MainTitle shown.", log);
         string[] steps = { "1 of 6, TemplatesOfflineLoadingStep", "save slots read", "6 of 6, SocialAuthenticationLoadingStep",
-            "the 6 loading steps are done", "slot 0 loaded (a new game)", "screen TransitionDefault shown", "screen LoadingDefault shown", "Player: scene Convention loaded." };
+            "the 6 loading steps are done", "slot 0 loaded (a new game)", "screen TransitionDefault shown", "screen LoadingDefault shown", "Player: scene Convention loaded.",
+            "the convention skin is loaded", "the tutorial console is up", "screen DialogScreen shown", "the launcher turned the convention on" };
         int at = 0;
         foreach (string step in steps)
         {
