@@ -91,15 +91,7 @@ public static class CollectionExtensions
     /// </summary>
     public static int CountAll<T>(this IEnumerable<T> aSource, Func<T, bool> aCondition)
     {
-        int lCount = 0;
-        foreach (T lItem in aSource)
-        {
-            if (aCondition(lItem))
-            {
-                lCount++;
-            }
-        }
-        return lCount;
+        return System.Linq.Enumerable.Count(aSource, aCondition);
     }
 
     /// <summary>
@@ -115,15 +107,7 @@ public static class CollectionExtensions
     /// </summary>
     public static TResult FindAs<TResult>(this System.Collections.IEnumerable aSource) where TResult : class
     {
-        foreach (object lItem in aSource)
-        {
-            TResult lResult = lItem as TResult;
-            if (lResult != null)
-            {
-                return lResult;
-            }
-        }
-        return null;
+        return System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<TResult>(aSource));
     }
 
     /// <summary>

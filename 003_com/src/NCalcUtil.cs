@@ -20,15 +20,7 @@ public static class NCalcUtil
     /// </summary>
     public static int Evaluate(Expression aExpression, int aFallback = 0)
     {
-        object result = EvaluateOrNull(aExpression);
-        try
-        {
-            return result == null ? aFallback : Convert.ToInt32(result);
-        }
-        catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
-        {
-            return aFallback;
-        }
+        return EvaluateAs(aExpression, Convert.ToInt32, aFallback);
     }
 
     public static float EvaluateFloat(string aFormula, float aFallback = 0f)
@@ -40,10 +32,16 @@ public static class NCalcUtil
 
     public static float EvaluateFloat(Expression aExpression, float aFallback = 0f)
     {
+        return EvaluateAs(aExpression, Convert.ToSingle, aFallback);
+    }
+
+    /// <summary>The result converted to T; the fallback when there is none or it is no such number.</summary>
+    private static T EvaluateAs<T>(Expression aExpression, Func<object, T> aConvert, T aFallback)
+    {
         object result = EvaluateOrNull(aExpression);
         try
         {
-            return result == null ? aFallback : Convert.ToSingle(result);
+            return result == null ? aFallback : aConvert(result);
         }
         catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
         {
