@@ -298,12 +298,22 @@ namespace UnityEngine
             string key = Normalize(path);
             if (s_Registered.TryGetValue(key, out Object found) && found && systemTypeInstance.IsInstanceOfType(found)) return found;
             if (found is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
-            if (Folder == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-            string file = FindFile(key);
-            if (file == null) return null;
-            var asset = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
-            return asset;
+            string file = Folder == null || !systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? null : FindFile(key);
+            if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+            if (Missing == null) return null;
+            // A blank is kept per path and type: a booth's prefab and its preview share one path.
+            string blankKey = key + "|" + systemTypeInstance.FullName;
+            if (!s_Blanks.TryGetValue(blankKey, out Object blank) || !blank) s_Blanks[blankKey] = blank = Missing(key, systemTypeInstance);
+            return blank;
         }
+
+        /// <summary>
+        /// What the start gives for a path that the build carries no asset for (the art): a blank of the
+        /// asked type, kept for later loads of that path. Null: nothing.
+        /// </summary>
+        public static Func<string, Type, Object> Missing { get { return s_Missing; } set { s_Missing = value; s_Blanks.Clear(); } }
+        private static Func<string, Type, Object> s_Missing;
+        private static readonly Dictionary<string, Object> s_Blanks = new Dictionary<string, Object>();
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type)
