@@ -104,6 +104,19 @@ public class LocalizationTests : IDisposable
     }
 
     [Fact]
+    public void ShippedDataLoadsAsTheGameLoadsItAndAnswersTheCodesKeys()
+    {
+        string previous = Resources.Folder;
+        Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        LocalizationDriverExtension.LoadLocalization(null);
+        Resources.Folder = previous;
+
+        m_Driver.FailedResourceHandler = new RecordingHandler();
+        Assert.Equal(EAppStringId.Game_Version, m_Driver.GetString(ELocalizationSection.App, EAppStringId.Game_Version));
+        Assert.Equal(EUiStringId.Vip_Booth_Unlock_Text, m_Driver.GetString(EUiStringId.GetLocalizationId(EUiStringId.Vip_Booth_Unlock_Text)));
+    }
+
+    [Fact]
     public void PrefixRangesResourceIdsAndReverseGuidLookup()
     {
         m_Driver.AddSection(Section("items", ("a1", 1, "Sword"), ("a2", 2, "Swordfish"), ("a3", 3, "Shield"), ("a4", 4, "Axe")));
