@@ -395,7 +395,8 @@ public class AttendantController : AIController
     }
 
     /// <summary>
-    /// Pays the booth's unit price out of the wallet and makes the sale.
+    /// Pays the booth's unit price out of the wallet and makes the sale through the booth (its
+    /// count, log and broadcasts); a sale that earns money lifts the hype.
     /// </summary>
     public void BuyMerchandise(BoothController aBooth)
     {
@@ -404,9 +405,9 @@ public class AttendantController : AIController
             return;
         }
 
-        if (Wallet.Spend(aBooth.Merchand.UnitPrice))
+        if (Wallet.Spend(aBooth.Merchand.UnitPrice) && aBooth.SellObject() > 0)
         {
-            aBooth.Merchand.Sell();
+            MonoSingleton<ConventionModule>.Instance.AffectHypeWithSale();
         }
     }
     #endregion

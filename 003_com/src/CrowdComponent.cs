@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using com.garrarel.conman.character.type;
+using com.garrarel.conman.convention.attendee;
 using BelmeZa.Extension.Dotnet;
 using BelmeZa;
 using UnityEngine;
@@ -8,8 +9,9 @@ using UnityEngine;
 /// <summary>
 /// Holds every character of the convention floor: the attendees, the staff, the superfans, the
 /// event characters (troublemakers, sick guys, Marco and Polo, Karen, Jerry, the fairy guy) and the
-/// containers they are parented to. Spawns them, keeps their lists and relays the crowd events
-/// (fan appeared, capacity full, maintenance and vomit clean-up completed, staff tasks).
+/// containers they are parented to. Spawns them (the attendees flow lets attendants in over time by
+/// hype tier), keeps their lists and relays the crowd events (fan appeared, capacity full,
+/// maintenance and vomit clean-up completed, staff tasks).
 /// </summary>
 public class CrowdComponent : MonoBehaviour
 {
@@ -61,6 +63,11 @@ public class CrowdComponent : MonoBehaviour
 
     private bool mCapacityFullRaised;
 
+    /// <summary>
+    /// Convention seconds since the attendees flow last let someone in.
+    /// </summary>
+    private float mFlowElapsedTime;
+
     public int AttendenceCount
     {
         get { return Attendees.Count; }
@@ -107,6 +114,7 @@ public class CrowdComponent : MonoBehaviour
         {
             mCapacityFullRaised = false;
         }
+        UpdateAttendeesFlow();
     }
 
     private void OnDestroy()
@@ -161,6 +169,97 @@ public class CrowdComponent : MonoBehaviour
         Attendees.Add(attendant);
         FanAppeared.Raise();
         return attendant;
+    }
+
+    #endregion
+
+    #region Attendees flow
+
+    /// <summary>
+    /// The flow tier of the convention's hype: the first entry of attendeesFlowList (they run by
+    /// rising hype limit) whose limit the hype is under, the last one past them all; null without
+    /// entries.
+    /// </summary>
+    public AttendeesFlow CurrentAttendeesFlow
+    {
+        get
+        {
+            ConventionModule lConventionModule = MonoSingleton<ConventionModule>.Instance;
+            List<AttendeesFlow> lFlowList = lConventionModule.Configuration.attendeesFlowList;
+            if (lFlowList == null || lFlowList.Count == 0)
+            {
+                return null;
+            }
+            AttendeesFlow lFlow = lFlowList.Find(flow => lConventionModule.Hype < flow.hypeLimit);
+            return lFlow ?? lFlowList[lFlowList.Count - 1];
+        }
+    }
+
+    /// <summary>
+    /// While the convention runs, gives the tier's difficulty addition to the game events and, every
+    /// spawnInterval seconds of convention time (stopped by a pause), lets in one attendant or, at
+    /// groupSpawnPercentage percent, a group of minimumGroupMembers to maximumGroupMembers.
+    /// </summary>
+    private void UpdateAttendeesFlow()
+    {
+        if (!MonoSingleton<ConventionModule>.Instance.IsInConvention)
+        {
+            return;
+        }
+
+        AttendeesFlow lFlow = CurrentAttendeesFlow;
+        if (lFlow == null)
+        {
+            return;
+        }
+
+        MonoSingleton<GameEventModule>.Instance.SetCurrentAttendantFlowDifficulty(lFlow.difficultyAddition);
+
+        mFlowElapsedTime += MonoSingleton<TimeModule>.Instance.GetTimeContext(ETimeContext.Convention).DeltaTime;
+        if (mFlowElapsedTime < lFlow.spawnInterval)
+        {
+            return;
+        }
+
+        mFlowElapsedTime = 0f;
+        if (UnityEngine.Random.Range(0f, 100f) < lFlow.groupSpawnPercentage)
+        {
+            SpawnAttendantGroup(UnityEngine.Random.Range(lFlow.minimumGroupMembers, lFlow.maximumGroupMembers + 1));
+        }
+        else
+        {
+            SpawnAttendant();
+        }
+    }
+
+    /// <summary>
+    /// Lets in aCount attendants as one AttendantGroup, the first its leader; each member leaves the
+    /// group as it leaves the convention and the group goes with the last one. Stops where the cap
+    /// refuses one.
+    /// </summary>
+    private void SpawnAttendantGroup(int aCount)
+    {
+        AttendantGroup lGroup = null;
+        for (int i = 0; i < aCount; i++)
+        {
+            AttendantController lAttendant = SpawnAttendant();
+            if (lAttendant == null)
+            {
+                return;
+            }
+            if (lGroup == null)
+            {
+                lGroup = new GameObject("AttendantGroup").AddComponent<AttendantGroup>();
+                lGroup.transform.SetParent(transform, false);
+            }
+            GroupMember lMember = lAttendant.GetComponent<GroupMember>();
+            if (lMember == null)
+            {
+                lMember = lAttendant.gameObject.AddComponent<GroupMember>();
+            }
+            lGroup.AddMember(lMember);
+            lAttendant.AttendantLeftConvention += aAttendant => lGroup.RemoveMember(lMember);
+        }
     }
 
     #endregion

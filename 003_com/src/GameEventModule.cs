@@ -136,7 +136,7 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 		RefreshDifficultyLimit();
 
 		// Events are skipped entirely while the active events' summed difficulty already exceeds
-		// the level plus hype limit.
+		// the level, hype and attendant flow limit.
 		if (CurrentDifficulty > DifficultyLimit)
 		{
 			return;
@@ -336,7 +336,6 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 			return;
 		}
 		// Only the previous attendant flow contribution is swapped out of the limit.
-		// RefreshDifficultyLimit later overwrites the whole limit from level and hype alone.
 		DifficultyLimit -= mCurrentAttendantFlowDifficulty;
 		mCurrentAttendantFlowDifficulty = aDifficultyValue;
 		DifficultyLimit += mCurrentAttendantFlowDifficulty;
@@ -480,7 +479,7 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 
 	private void RefreshDifficultyLimit()
 	{
-		DifficultyLimit = mCurrentLevelDifficulty + mCurrentHypeDifficulty;
+		DifficultyLimit = mCurrentLevelDifficulty + mCurrentHypeDifficulty + mCurrentAttendantFlowDifficulty;
 	}
 
 	#endregion

@@ -206,7 +206,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The engine's part: the start (stubs/Player) or a test calls <see cref="Step"/> once a frame.
-    /// Order per frame: Start for new behaviours, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys.
+    /// Order per frame: Start for new behaviours, Update, coroutines, navigation agents' moves, LateUpdate, end-of-frame coroutines, destroys.
     /// </summary>
     public static class EngineLoop
     {
@@ -240,6 +240,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (IsRunning(mb)) Messages.Invoke(mb, "Update");
             StepCoroutines(false);
+            foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>()) agent.Move(Time.deltaTime);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (IsRunning(mb)) Messages.Invoke(mb, "LateUpdate");
             StepCoroutines(true);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): not the engine's code; written from what the game's scripts call.
-// Colliders as shapes and queries by plain geometry against them (boxes axis-aligned, spheres); no simulation. Navigation agents hold their settings and do not move.
+// Colliders as shapes and queries by plain geometry against them (boxes axis-aligned, spheres); no simulation. Navigation agents walk straight to their destination (no navigation mesh).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -126,7 +126,11 @@ namespace UnityEngine
         public static int pathfindingIterationsPerFrame { get; set; } = 100;
     }
 
-    /// <summary>No navigation mesh: SetDestination gives a straight, complete path at once, and the agent does not move by itself.</summary>
+    /// <summary>
+    /// No navigation mesh: SetDestination gives a straight, complete path at once; each frame (after the
+    /// Update calls, as the engine moves its agents) an enabled agent that is not stopped walks its
+    /// transform straight toward the destination at its speed and stops on it.
+    /// </summary>
     public partial class NavMeshAgent : Behaviour
     {
         private Vector3 m_Destination;
@@ -150,6 +154,15 @@ namespace UnityEngine
         }
         public void Stop() { IsStopped = true; }
         public void Resume() { IsStopped = false; }
+
+        internal void Move(float deltaTime)
+        {
+            if (!m_HasPath || IsStopped || !isActiveAndEnabled) { velocity = Vector3.zero; return; }
+            Vector3 toDestination = m_Destination - transform.position;
+            if (toDestination.magnitude <= speed * deltaTime) { transform.position = m_Destination; velocity = Vector3.zero; return; }
+            velocity = toDestination.normalized * speed;
+            transform.position += velocity * deltaTime;
+        }
     }
 
     public sealed class NavMeshObstacle : Behaviour
