@@ -172,8 +172,8 @@ public class TemplateTests : IDisposable
         Assert.Equal(10, manager.GetTemplateList<ConventionLevel>().Count);
         // ...by the type that derives from Template: all of them.
         List<AbstractBooth> booths = manager.GetTemplateListByType<AbstractBooth>();
-        Assert.Equal(new[] { 1, 2, 42 }, booths.ConvertAll(b => b.referenceId).ToArray().Sorted());
-        Assert.Null(manager.GetFirstTemplate<DecorationBooth>());
+        Assert.Equal(new[] { 1, 2, 10, 11, 30, 42 }, booths.ConvertAll(b => b.referenceId).ToArray().Sorted());
+        Assert.Null(manager.GetFirstTemplate<com.garrarel.conman.vip.type.Vip>());
     }
 
     [Fact]
