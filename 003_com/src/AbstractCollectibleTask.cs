@@ -2,7 +2,7 @@ using System;
 using com.garrarel.conman.collectible.task;
 
 /// <summary>
-/// A running collectible task (CollectibleTask4…9, one class per ECollectibleTask, named
+/// A running collectible task (CollectibleTask4…10, one class per ECollectibleTask, named
 /// "CollectibleTask" + its number). The subclass listens to the game for its kind of progress and
 /// calls IncrementProgress or SetProgress. Data.Condition is the condition the task's collectible has
 /// reached; progress counts towards the template's unlock target for that condition, and reaching

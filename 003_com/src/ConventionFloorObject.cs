@@ -418,6 +418,7 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 
 	private void RaiseBoothBuilt()
 	{
+		BelmeZa.Messenger.Broadcast(EMessengerMessage.BoothConstructionCompleted);
 		if (OnBoothBuilt != null)
 		{
 			OnBoothBuilt(this);

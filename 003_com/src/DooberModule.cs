@@ -438,6 +438,8 @@ public class DooberModule : ConfigurableModule<DooberModule, DooberConfiguration
 				rewardData.Type = ERewardType.Collectible;
 				rewardData.Quantity = aHudDoober.Quantity;
 				rewardData.SpecificId = dooberSaveData.SpecificId;
+				// A doober carries no condition: it is drawn here, as a con bag draws it.
+				MonoSingleton<CollectibleModule>.Instance.RandomizeCollectibleReward(rewardData);
 				MonoSingleton<RewardModule>.Instance.GiveReward(rewardData, false);
 				break;
 			case EDooberType.DamnBigCakeSlice:

@@ -266,7 +266,7 @@ public class ShopModule : ConfigurableModule<ShopModule, ShopConfiguration>
 
     private bool FindSkuInShop(EShop shop, string aProductId)
     {
-        var shopItems = GetInAppShopItemList(GetShopIdByType(shop));
+        var shopItems = GetInAppShopItemList(shop);
         for (int i = 0; i < shopItems.Count; i++)
         {
             if (shopItems[i].inAppSku == aProductId)
