@@ -18,20 +18,28 @@ public static class Program
             else if (args[i] == "--data") dataFolder = Path.GetFullPath(args[i + 1]);
         }
 
-        Application.persistentDataPath = dataFolder;
-        Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Assembly game = Assembly.Load("Game");
-
-        GameBoot.Prepare(game, () => BuildBootScene(game));
-        SceneManager.LoadScene("GameMenu");
-        EngineLoop.RunInitializeOnLoadMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
-
+        Start(dataFolder);
         Console.WriteLine("Player: the first scene is built; running frames.");
         int frames = RunFrames(maxFrames);
         if (!EngineLoop.QuitRequested) Application.Quit();
         GameBoot.Stop();
         Console.WriteLine("Player: stopped after " + frames + " frames.");
         return 0;
+    }
+
+    /// <summary>
+    /// What the engine does before the first frame: the data and Resources folders, the game's
+    /// assets and scenes (GameBoot), the first scene loaded and the after-scene-load methods run.
+    /// </summary>
+    public static void Start(string aDataFolder)
+    {
+        Application.persistentDataPath = aDataFolder;
+        Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Assembly game = Assembly.Load("Game");
+
+        GameBoot.Prepare(game, () => BuildBootScene(game));
+        SceneManager.LoadScene("GameMenu");
+        EngineLoop.RunInitializeOnLoadMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
     }
 
     /// <summary>

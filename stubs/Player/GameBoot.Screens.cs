@@ -1,0 +1,106 @@
+// The start's part in the game's real boot (stand-in for the engine's player): not the game's code.
+// The screen map asset of the screen manager: one blank screen prefab per EScreen whose controller
+// or view is in the build, with the game's components, on the layer of its EScreen category.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using BelmeZa;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static partial class GameBoot
+{
+    /// <summary>
+    /// The layer of each EScreen category; the enum groups its codes in ranges by category (the first
+    /// code of each). Main screens go through ChangeScreen (main layer only), popups through
+    /// PopupManager and HUDs and messaging through HUDManager, each on its map layer.
+    /// </summary>
+    private static readonly (int First, string Layer)[] ScreenLayers =
+    {
+        (10, "Background"), (20, "Main"), (50, "ScreenPopup"), (100, "HUD"), (150, "Dialog"),
+        (200, "Transition"), (210, "Foreground"), (250, "Cheat"), (255, "Foreground"),
+    };
+
+    /// <summary>The screens whose class the naming rule misses: the class the code shows them as.</summary>
+    private static readonly Dictionary<string, string> ScreenClasses = new Dictionary<string, string>
+    {
+        // The popup data's IsDuringLoading picks the loading variant of the same popup.
+        { "PopupGenericMessageLoading", "GenericMessagePopupController" },
+        { "PopupGenericQuestionLoading", "GenericQuestionPopupController" },
+        { "MainSaveSelector", "SaveSelectionController" },
+        // The staff tab is the staff selection; the staff details screen is cast to the staff controller.
+        { "HumanRessourceStaff", "HumanRessourceStaffSelectionController" },
+        { "HumanRessourceStaffDetails", "HumanRessourceStaffController" },
+        { "HudStaffInteraction", "TaskTargetInteractionHUDController" },
+        { "HudAssigmentTaskMenu", "TaskAssigmentMenuHUDController" },
+        { "TutorialConsole", "TutorialScreenController" },
+        { "TransitionCombatView", "CombatTransition" },
+        { "LoadingDefault", "UIScreenLoading" },
+    };
+
+    /// <summary>What a screen and its class share by the game's naming: the name without the category and role words.</summary>
+    private static string ScreenKey(string aName)
+    {
+        return Regex.Replace(aName, "^(Main|Debug)|Popup|HUD|Hud|Screen|Transition|Controller$", "");
+    }
+
+    /// <summary>
+    /// The screen map: each EScreen whose controller (a UIScreen or transition named after it) or
+    /// view (the controller's name with View, else the screen's) is in the build; the controller's
+    /// required components come with it.
+    /// </summary>
+    private static void SetUpScreenManager(Component aScreenManager)
+    {
+        var manager = (ScreenManager)aScreenManager;
+        manager.m_MainLayer = new ScreenManager.Layer(Layer("Main"));
+        manager.m_TransitionLayer = new ScreenManager.Layer(Layer("Transition"));
+        manager.m_LoadingLayer = new ScreenManager.Layer(Layer("Foreground"));
+        manager.m_DefaultScreenScene = new RData("", "GameMenu", typeof(Object));
+
+        Type mapType = s_Game.GetType("ScreenMap");
+        Type dataType = s_Game.GetType("ScreenData");
+        Type screenType = s_Game.GetType("EScreen");
+        if (mapType == null || dataType == null || screenType == null) return;
+        Type transition = s_Game.GetType("AbstractTransition");
+        Type[] types = s_Game.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericType).ToArray();
+        IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(dataType));
+        foreach (object screen in Enum.GetValues(screenType))
+        {
+            string name = screen.ToString();
+            int code = Convert.ToInt32(screen);
+            string layer = ScreenLayers.LastOrDefault(r => r.First <= code).Layer;
+            // The transition category's screens are transitions; the others are UIScreens.
+            Type kind = layer == "Transition" ? transition : typeof(UIScreen);
+            Type controller = ScreenClasses.TryGetValue(name, out string known)
+                ? GameType(known)
+                : types.FirstOrDefault(t => kind != null && kind.IsAssignableFrom(t) && ScreenKey(t.Name) == ScreenKey(name));
+            Type view = GameType(Regex.Replace(controller?.Name ?? name, "Controller$", "") + "View");
+            if (controller == null && view == null) continue;
+            AddScreen(list, dataType, screenType, name, layer, new[] { controller, view }.Where(t => t != null).Select(t => t.FullName).ToArray());
+        }
+        Set(aScreenManager, "m_ScreenMap", CreateAsset(mapType, asset => Set(asset, "m_ScreenDataList", list)));
+    }
+
+    private static Type GameType(string aName)
+    {
+        return s_Game.GetType(aName) ?? s_Game.GetType("BelmeZa." + aName);
+    }
+
+    private static void AddScreen(IList aList, Type aDataType, Type aScreenType, string aScreen, string aLayer, params string[] aComponents)
+    {
+        GameObject prefab = new GameObject(aScreen);
+        foreach (string component in aComponents) Add(prefab, component);
+        foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
+        UIScreen screen = prefab.GetComponent<UIScreen>() ?? prefab.AddComponent<UIScreen>();
+        screen.m_ScreenCameras = new List<Camera> { prefab.AddComponent<Camera>() };
+        screen.m_DefaultLayer = new ScreenManager.Layer(Layer(aLayer));
+
+        object data = Activator.CreateInstance(aDataType);
+        Set(data, "Type", Enum.Parse(aScreenType, aScreen));
+        Set(data, "Layer", new ScreenManager.Layer(Layer(aLayer)));
+        Set(data, "Screen", Register("Screens", aScreen, prefab));
+        aList.Add(data);
+    }
+}

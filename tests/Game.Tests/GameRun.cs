@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// The game started in-process as the start (stubs/Player) starts it, for tests that drive it
+/// through its own handlers: a fresh engine and data folder, Program.Start, then frames.
+/// </summary>
+internal static class GameRun
+{
+    private static string s_DataFolder;
+
+    /// <summary>
+    /// Boots through Program.Start; aSetUpServer may set the server stand-in (GameBoot.Server, e.g.
+    /// its versions) before the first frame.
+    /// </summary>
+    public static void Start(Action<GameServer> aSetUpServer = null)
+    {
+        EngineLoop.Reset();
+        // The screen manager's cached instance may be a destroyed one from an earlier test.
+        typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
+        Program.Start(s_DataFolder);
+        if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
+    }
+
+    /// <summary>
+    /// Runs frames, each followed by GameBoot.Watch as the start runs them, until the condition holds
+    /// or aMaxFrames pass; returns the condition. The server answers on its own thread, so real time passes too.
+    /// </summary>
+    public static bool Until(Func<bool> aCondition, int aMaxFrames)
+    {
+        for (int i = 0; i < aMaxFrames && !aCondition(); i++)
+        {
+            EngineLoop.Step();
+            GameBoot.Watch();
+            Thread.Sleep(2);
+        }
+        return aCondition();
+    }
+
+    /// <summary>Quits the game as the start does when its frames are over, stops the server and clears the engine.</summary>
+    public static void Stop()
+    {
+        if (s_DataFolder == null) return;
+        if (!EngineLoop.QuitRequested) Application.Quit();
+        GameBoot.Stop();
+        EngineLoop.Reset();
+        Directory.Delete(s_DataFolder, true);
+        s_DataFolder = null;
+    }
+}
