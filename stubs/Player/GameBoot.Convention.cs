@@ -84,7 +84,7 @@ public static partial class GameBoot
         { "WrayBooth", new[] { typeof(WrayBoothController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(DynamicRewardSystem) } },
         { "wray_booth", new[] { typeof(WrayBoothProperties) } },
         { "WrayPrefabRData", new[] { typeof(WrayController), typeof(AnimationSystem), typeof(TweetSender) } },
-        { "ConventionNotification", new[] { typeof(ConventionNotificationAlert) } },
+        { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
     };
 
@@ -123,7 +123,8 @@ public static partial class GameBoot
     /// </summary>
     private static GameObject BuildPrefab(string aName, IEnumerable<Type> aComponents)
     {
-        GameObject prefab = new GameObject(aName);
+        // A UI prefab lists RectTransform among its components: it stands in place of the transform.
+        GameObject prefab = new GameObject(aName, aComponents.Where(t => t == typeof(RectTransform)).ToArray());
         prefab.SetActive(false);
         foreach (Type component in aComponents) if (prefab.GetComponent(component) == null) prefab.AddComponent(component);
         Component[] parts = prefab.GetComponents<Component>();
@@ -236,6 +237,9 @@ public static partial class GameBoot
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC) });
         }
+        // The convention's notification manager stands in the scene on its own: it shows its console as the
+        // scene wakes, before the launcher turns the convention on.
+        new GameObject("ConventionNotificationManager").AddComponent<ConventionNotificationManager>();
         // The containers, and the NPCs who stand in the scene, found by the crowd when it starts.
         GameObject[] children = { crowd.VIPContainer = new GameObject("VIPContainer"), crowd.AlienContainer = new GameObject("AlienContainer"),
             crowd.CrittersContainer = new GameObject("CrittersContainer"), crowd.StaffContainer = new GameObject("StaffContainer"),
@@ -280,5 +284,28 @@ public static partial class GameBoot
         asset.name = aName;
         asset.library = library;
         return asset;
+    }
+
+    /// <summary>
+    /// The pieces a scroll list's prefab carries beside the list: its configuration, a 400 by 400 mask, and
+    /// the controller, viewport, item container, positioning, vertical scroller and clamping parts.
+    /// </summary>
+    private static void FillScrollList(VirtualScrollList aList)
+    {
+        GameObject root = aList.gameObject;
+        root.AddComponent<UnityEngine.UI.CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
+        GameObject mask = new GameObject("Mask", typeof(RectTransform));
+        ((RectTransform)mask.transform).sizeDelta = new Vector2(400, 400);
+        mask.transform.SetParent(root.transform, false);
+        GameObject functionalities = new GameObject("Functionalities");
+        functionalities.transform.SetParent(root.transform, false);
+        foreach (Type part in new[] { typeof(DefaultVirtualScrollListController), typeof(ScrollListViewport), typeof(VirtualScrollListItemContainer),
+            typeof(DefaultPositioningBehaviour), typeof(VirtualScrollerControllerVertical), typeof(FixedBoundsClampBehaviour) })
+            functionalities.AddComponent(part);
+        VirtualScrollListConfig config = root.AddComponent<VirtualScrollListConfig>();
+        config.m_CanvasTransform = root.transform as RectTransform;
+        config.m_Mask = mask;
+        config.m_FunctionalitiesContainer = functionalities;
+        config.m_FillDirection = VirtualScrollListEnum.EFillDirection.TopToBottom;
     }
 }

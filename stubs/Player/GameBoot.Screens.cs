@@ -90,9 +90,14 @@ public static partial class GameBoot
 
     private static void AddScreen(IList aList, Type aDataType, Type aScreenType, string aScreen, string aLayer, params string[] aComponents)
     {
-        GameObject prefab = new GameObject(aScreen);
+        // A screen is a canvas of the size of the screen.
+        GameObject prefab = new GameObject(aScreen, typeof(RectTransform), typeof(Canvas));
+        ((RectTransform)prefab.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         foreach (string component in aComponents) Add(prefab, component);
         foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
+        // The showdown HUD's hype gauge is a clip its prefab holds, set up on its first animation.
+        if (prefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
+            showdown.HypeAnimationContainer.AddComponent<BelmeZa.RuntimeMovieClip>().Init(BlankClips("hype").library, 0, 0, 0, autoPlay: false);
         UIScreen screen = prefab.GetComponent<UIScreen>() ?? prefab.AddComponent<UIScreen>();
         screen.m_ScreenCameras = new List<Camera> { prefab.AddComponent<Camera>() };
         screen.m_DefaultLayer = new ScreenManager.Layer(Layer(aLayer));
