@@ -27,6 +27,17 @@ internal static class GameRun
     }
 
     /// <summary>
+    /// Boots as Start does and runs frames until the convention is running (ConventionModule in the
+    /// convention), for the gameplay tests to drive it from there.
+    /// </summary>
+    public static void StartConvention()
+    {
+        Start();
+        if (!Until(() => BelmeZa.MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000))
+            throw new InvalidOperationException("The convention did not launch.");
+    }
+
+    /// <summary>
     /// Runs frames, each followed by GameBoot.Watch as the start runs them, until the condition holds
     /// or aMaxFrames pass; returns the condition. The server answers on its own thread, so real time passes too.
     /// </summary>
