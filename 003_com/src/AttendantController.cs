@@ -1,6 +1,7 @@
 using System;
 using allalor.conman.ai;
 using BelmeZa;
+using com.garrarel.conman.character.type;
 using com.garrarel.conman.convention.attendee;
 using GameEnums;
 using UnityEngine;
@@ -138,12 +139,17 @@ public class AttendantController : AIController
     }
 
     /// <summary>
-    /// Hands the attendee configuration to every component, rolls the wallet and starts the
+    /// Draws the attendant's look (a crowd character of the templates, on the shared crowd clip),
+    /// hands the attendee configuration to every component, rolls the wallet and starts the
     /// behaviour graph.
     /// </summary>
     private void EnterConvention()
     {
         var lConfiguration = MonoSingleton<ConventionModule>.Instance.AttendeesConfiguration;
+
+        var lCharacters = MonoSingleton<TemplateManager>.Instance.GetTemplateList<CrowdCharacter>();
+        Properties.Character = lCharacters[UnityEngine.Random.Range(0, lCharacters.Count)];
+        AnimationSystem.Initialize(MonoSingleton<ResourceModule>.Instance.Crowd.GetMovieClipResource(), Properties.Character);
 
         IsLeavingConvention = false;
         mHasLeftConvention = false;
@@ -244,14 +250,13 @@ public class AttendantController : AIController
 
     private static void AddTransition(State aFrom, State aTo, StateTransitionDependency aDependency)
     {
+        // The transition registers itself on aFrom.
         var lTransition = new StateTransition(aFrom, aTo);
 
         if (aDependency != null)
         {
             lTransition.AddDependency(aDependency);
         }
-
-        aFrom.AddTransition(lTransition);
     }
 
     /// <summary>
