@@ -96,11 +96,16 @@ public class ConventionMover : MonoBehaviour
     }
 
     #region Destinations
+    /// <summary>
+    /// A member of a group goes where its group takes it (GroupMember.FollowGroup); callers read
+    /// TargetDestination back.
+    /// </summary>
     public void SetDestination(Vector3 aWorldPosition, Action aArrivalCallback = null, float aRequiredDistance = 0f)
     {
         mChaseTarget = null;
         mChaseCallback = null;
-        Go(aWorldPosition, aArrivalCallback, aRequiredDistance);
+        GroupMember lMember = GetComponent<GroupMember>();
+        Go(lMember != null ? lMember.FollowGroup(aWorldPosition) : aWorldPosition, aArrivalCallback, aRequiredDistance);
     }
 
     private void Go(Vector3 aWorldPosition, Action aArrivalCallback, float aRequiredDistance)

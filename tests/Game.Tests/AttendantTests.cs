@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using allalor.conman.ai;
+using com.garrarel.conman.convention.attendee;
+using BelmeZa;
+using GameEnums;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Attendants in the running convention (GameRun.StartConvention): their behaviour graph, the
+/// crowd that lets them in, their visits and needs.
+/// </summary>
+public class AttendantTests : IDisposable
+{
+    public void Dispose() { GameRun.Stop(); }
+
+    private static CrowdComponent Crowd { get { return CrowdComponent.Instance; } }
+
+    private static State StateOf(AttendantController aAttendant)
+    {
+        return aAttendant.StateMachine.Graph.CurrentState;
+    }
+
+    /// <summary>The first attendant the flow lets in (one every few seconds at the new game's hype).</summary>
+    private static AttendantController FirstAttendant()
+    {
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count > 0 && Crowd.Attendees[0].StateMachine.Graph != null, 600));
+        return Crowd.Attendees[0];
+    }
+
+    /// <summary>
+    /// An attendant starts in the enter state, walking to the entrance door; arrived, it leaves that
+    /// state for looking around, and breaks off for food as soon as it is hungry.
+    /// </summary>
+    [Fact]
+    public void AnAttendantWalksInThenLooksAroundAndBreaksOffWhenHungry()
+    {
+        GameRun.StartConvention();
+        AttendantController lAttendant = FirstAttendant();
+
+        Assert.IsType<AttendeeEnterConventionState>(StateOf(lAttendant));
+        Assert.NotNull(lAttendant.Properties.Character);
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindInterestState, 900));
+        Assert.True(lAttendant.StateSystem.HasStatus(EStatus.ArrivedAtConvention));
+        Assert.True(Vector3.Distance(lAttendant.transform.position, ConventionEditorModule.Instance.EntranceDoorPosition) < 2f);
+
+        // The tutorial's own hook makes it hungry at once.
+        lAttendant.BodyMonitor.ForceHungry();
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindFoodState, 3));
+    }
+
+    /// <summary>AND, OR, NOT and XOR over two status conditions of a running attendant.</summary>
+    [Fact]
+    public void CompositeDependenciesCombineTheirConditions()
+    {
+        GameRun.StartConvention();
+        AttendantController lAttendant = FirstAttendant();
+        var lHungry = new AttendantHasStatusDependency(EStatus.Hungry);
+        var lBroke = new AttendantHasStatusDependency(EStatus.Broke);
+        var lAnd = new ST_AND_Dependency(lHungry, lBroke);
+        var lOr = new ST_OR_Dependency(new List<StateTransitionDependency> { lHungry, lBroke });
+        var lNot = new ST_NOT_Dependency(lHungry);
+        var lXor = new ST_XOR_Dependency { Dependency1 = lHungry, Dependency2 = lBroke };
+        foreach (StateTransitionDependency lDependency in new StateTransitionDependency[] { lAnd, lOr, lNot, lXor })
+            lDependency.Initialize(lAttendant.StateMachine.Graph);
+
+        Assert.Equal(new[] { false, false, true, false }, new[] { lAnd.Verify(), lOr.Verify(), lNot.Verify(), lXor.Verify() });
+        lAttendant.StateSystem.AddStatus(EStatus.Hungry);
+        Assert.Equal(new[] { false, true, false, true }, new[] { lAnd.Verify(), lOr.Verify(), lNot.Verify(), lXor.Verify() });
+        lAttendant.StateSystem.AddStatus(EStatus.Broke);
+        Assert.Equal(new[] { true, true, false, false }, new[] { lAnd.Verify(), lOr.Verify(), lNot.Verify(), lXor.Verify() });
+    }
+
+    /// <summary>
+    /// The flow lets attendants in every spawnInterval seconds of its hype tier (6 s under 50 hype,
+    /// 3 s from 150).
+    /// </summary>
+    [Fact]
+    public void TheFlowLetsAttendantsInAtTheHypeTiersInterval()
+    {
+        GameRun.StartConvention();
+        ConventionModule lConvention = ConventionModule.Instance;
+        List<AttendeesFlow> lTiers = lConvention.Configuration.attendeesFlowList;
+        lTiers.ForEach(tier => tier.groupSpawnPercentage = 0);
+
+        Assert.Equal(6f, SecondsBetweenTwoArrivals(10), 1);
+        Assert.Equal(3f, SecondsBetweenTwoArrivals(lConvention.MaximumHype - 1), 1);
+    }
+
+    private static float SecondsBetweenTwoArrivals(float aHype)
+    {
+        ConventionModule.Instance.Hype = aHype;
+        int lCount = Crowd.Attendees.Count;
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count > lCount, 400));
+        float lStart = Time.time;
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count > lCount + 1, 400));
+        return Time.time - lStart;
+    }
+
+    /// <summary>
+    /// A group comes in with a leader; each new destination the leader takes while wandering is
+    /// handed to its free followers, who walk to their spot around it.
+    /// </summary>
+    [Fact]
+    public void AGroupsFollowersWalkWhereItsLeaderGoes()
+    {
+        GameRun.StartConvention();
+        ConventionModule.Instance.Configuration.attendeesFlowList.ForEach(tier => { tier.groupSpawnPercentage = 100; tier.minimumGroupMembers = 3; tier.maximumGroupMembers = 3; });
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count >= 3, 600));
+        AttendantGroup lGroup = Crowd.Attendees[0].GetComponent<GroupMember>().Group as AttendantGroup;
+        Assert.Equal(3, lGroup.MemberList.Count);
+        AttendantController lLeader = lGroup.MemberList.Single(member => member.IsLeader).GetComponent<AttendantController>();
+        AttendantController[] lFollowers = lGroup.MemberList.Where(member => !member.IsLeader).Select(member => member.GetComponent<AttendantController>()).ToArray();
+
+        Assert.True(GameRun.Until(() => lGroup.MemberList.All(member => member.GetComponent<AttendantController>().StateMachine.Graph != null), 3));
+        Assert.True(GameRun.Until(() => StateOf(lLeader) is AttendantFindInterestState && lFollowers.All(f => StateOf(f) is AttendantFindInterestState), 900));
+        Vector3 lLeaderDestination = lLeader.ConventionMover.TargetDestination;
+        Assert.True(GameRun.Until(() => lLeader.ConventionMover.TargetDestination != lLeaderDestination, 900));
+        GameRun.Until(() => false, 2);
+        foreach (AttendantController lFollower in lFollowers.Where(f => StateOf(f) is AttendantFindInterestState))
+            Assert.True(Vector3.Distance(lFollower.ConventionMover.TargetDestination, lLeader.ConventionMover.TargetDestination) <= lFollower.GetComponent<GroupMember>().FollowerSpreadRadius + 0.01f);
+    }
+
+    /// <summary>
+    /// Past the attendance cap the crowd raises CapacityFullRequested once; with the hard cap
+    /// forced (cheat) nobody more comes in.
+    /// </summary>
+    [Fact]
+    public void TheAttendanceCapRaisesCapacityFullOnceAndTheHardCapHoldsTheCrowd()
+    {
+        GameRun.StartConvention();
+        ConventionModule.Instance.Configuration.attendeesFlowList.ForEach(tier => tier.groupSpawnPercentage = 0);
+        Crowd.m_AttendanceCap = 2;
+        Crowd.IsHardCapLimitForced = true;
+        int lRaised = 0;
+        Crowd.CapacityFullRequested += () => lRaised++;
+
+        Assert.True(GameRun.Until(() => lRaised > 0, 900));
+        GameRun.Until(() => false, 600);
+        Assert.Equal(1, lRaised);
+        Assert.Equal(2, Crowd.Attendees.Count);
+    }
+}
