@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using allalor.conman.ai;
 using com.garrarel.conman.convention.attendee;
+using Snowstorm.Serialization.Json;
 using BelmeZa;
 using GameEnums;
 using UnityEngine;
@@ -141,5 +142,52 @@ public class AttendantTests : IDisposable
         GameRun.Until(() => false, 600);
         Assert.Equal(1, lRaised);
         Assert.Equal(2, Crowd.Attendees.Count);
+    }
+
+    /// <summary>
+    /// A saved game of a level-2 player (booths sell from level 2, UnlockConfiguration) with a booth of
+    /// the templates built on the floor beside the starter booth: the
+    /// running game's slot with the booth added, written back (SaveModule.InjectSaveState) and loaded
+    /// by a restart, as a player's saved game is; returns the booth as the convention set it up.
+    /// </summary>
+    internal static BoothController RestartWithBooth(int aReferenceId, int aGridX, int aGridZ)
+    {
+        GameRun.StartConvention();
+        SaveModule lSave = MonoSingleton<SaveModule>.Instance;
+        lSave.SaveCurrentState(true);
+        GenericSaveState lState = lSave.ActiveSaveState;
+        lState.UserLevel = 2;
+        lState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = aReferenceId, GridX = (byte)aGridX, GridZ = (byte)aGridZ, IsBuilt = true, NormalizedHealth = 1 });
+        lSave.InjectSaveState(0, Json.ToJson(lState, false, true));
+        GameRun.RestartConvention();
+        return Crowd.ConventionComponent.Booths.Single(booth => booth.Template.referenceId == aReferenceId);
+    }
+
+    private const int ComicStand = 1;
+
+    /// <summary>
+    /// An attendant with money for one purchase (the wallet formulas set to the comic stand's
+    /// price; needs held off) picks the stand of its interest (exhibitors), walks to it, buys (its
+    /// wallet pays, the booth counts the sale), and broke, walks out of the convention.
+    /// </summary>
+    [Fact]
+    public void AnAttendantBuysAtTheBoothOfItsInterestThenLeavesBroke()
+    {
+        BoothController lStand = RestartWithBooth(ComicStand, 10, 10);
+        var lConfiguration = ConventionModule.Instance.AttendeesConfiguration;
+        lConfiguration.walletMinimumFormula = lConfiguration.walletMaximumFormula = lStand.Merchand.UnitPrice.ToString();
+        lConfiguration.hungerIncreasePerSecond = lConfiguration.bladderIncreasePerSecond = 0;
+        AttendantController lAttendant = FirstAttendant();
+        bool lLeft = false;
+        lAttendant.AttendantLeftConvention += aAttendant => lLeft = true;
+
+        Assert.True(GameRun.Until(() => lAttendant.Visitor.VisitingBooth == lStand, 1500));
+        Assert.Contains(lAttendant.Properties.FanThemeList, theme => theme.Theme == lStand.BoothTheme);
+        int lSales = lStand.SaveData.TotalSales;
+        Assert.True(GameRun.Until(() => lAttendant.Wallet.m_Currency == 0, 900));
+        Assert.Equal(lSales + 1, lStand.SaveData.TotalSales);
+        Assert.True(GameRun.Until(() => lAttendant.StateSystem.HasStatus(EStatus.Broke), 3));
+        Assert.True(GameRun.Until(() => lLeft, 1500));
+        Assert.True(lAttendant == null);
     }
 }

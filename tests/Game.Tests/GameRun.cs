@@ -16,12 +16,12 @@ internal static class GameRun
     /// Boots through Program.Start; aSetUpServer may set the server stand-in (GameBoot.Server, e.g.
     /// its versions) before the first frame.
     /// </summary>
-    public static void Start(Action<GameServer> aSetUpServer = null)
+    public static void Start(Action<GameServer> aSetUpServer = null, string aDataFolder = null)
     {
         EngineLoop.Reset();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
+        s_DataFolder = aDataFolder ?? Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
     }
@@ -30,9 +30,9 @@ internal static class GameRun
     /// Boots as Start does and runs frames until the convention is running (ConventionModule in the
     /// convention), for the gameplay tests to drive it from there.
     /// </summary>
-    public static void StartConvention()
+    public static void StartConvention(string aDataFolder = null)
     {
-        Start();
+        Start(null, aDataFolder);
         if (!Until(() => BelmeZa.MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000))
             throw new InvalidOperationException("The convention did not launch.");
     }
@@ -50,6 +50,16 @@ internal static class GameRun
             Thread.Sleep(2);
         }
         return aCondition();
+    }
+
+    /// <summary>Quits the game as Stop does, keeping its data folder, and starts it again on it into the running convention.</summary>
+    public static void RestartConvention()
+    {
+        string lDataFolder = s_DataFolder;
+        if (!EngineLoop.QuitRequested) Application.Quit();
+        GameBoot.Stop();
+        EngineLoop.Reset();
+        StartConvention(lDataFolder);
     }
 
     /// <summary>Quits the game as the start does when its frames are over, stops the server and clears the engine.</summary>
