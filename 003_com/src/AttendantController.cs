@@ -231,10 +231,14 @@ public class AttendantController : AIController
         AddTransition(lReachInterestState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
         AddTransition(lVisitingState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
 
-        AddTransition(lFindFoodState, lSatisfyHungerState, new AttendantHasReachedInterestPointDependency());
+        // The search picks the facility; the satisfying state walks there itself, and a facility
+        // lost on the way (full, removed) sends the attendant searching again.
+        AddTransition(lFindFoodState, lSatisfyHungerState, new AttendantHasInterestPointDependency());
         AddTransition(lSatisfyHungerState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasStatusDependency(EStatus.Hungry)));
-        AddTransition(lFindBathroomState, lEmptyBladderState, new AttendantHasReachedInterestPointDependency());
+        AddTransition(lSatisfyHungerState, lFindFoodState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
+        AddTransition(lFindBathroomState, lEmptyBladderState, new AttendantHasInterestPointDependency());
         AddTransition(lEmptyBladderState, lFindInterestState, new ST_NOT_Dependency(new AttendantHasStatusDependency(EStatus.NeedToPee)));
+        AddTransition(lEmptyBladderState, lFindBathroomState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
         AddTransition(lFeverModeState, lFindInterestState, new ST_NOT_Dependency(new IsFeverModeActiveDependency()));
 
         // States that end by themselves go back to looking around once ready.

@@ -88,6 +88,10 @@ public static partial class GameBoot
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
         { "RegularBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
         { "comic_stand", new[] { typeof(BoothProperties) } },
+        { "FoodBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
+        { "hotdog_stand", new[] { typeof(FoodBoothProperties) } },
+        { "ToiletBooth", new[] { typeof(ToiletController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
+        { "toilets", new[] { typeof(ToiletsBoothProperties) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>

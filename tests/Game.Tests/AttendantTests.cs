@@ -152,18 +152,25 @@ public class AttendantTests : IDisposable
     /// </summary>
     internal static BoothController RestartWithBooth(int aReferenceId, int aGridX, int aGridZ)
     {
+        return RestartWithBooths((aReferenceId, aGridX, aGridZ))[0];
+    }
+
+    /// <summary>RestartWithBooth for several booths, returned in the order given.</summary>
+    internal static BoothController[] RestartWithBooths(params (int ReferenceId, int GridX, int GridZ)[] aBooths)
+    {
         GameRun.StartConvention();
         SaveModule lSave = MonoSingleton<SaveModule>.Instance;
         lSave.SaveCurrentState(true);
         GenericSaveState lState = lSave.ActiveSaveState;
         lState.UserLevel = 2;
-        lState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = aReferenceId, GridX = (byte)aGridX, GridZ = (byte)aGridZ, IsBuilt = true, NormalizedHealth = 1 });
+        foreach (var lBooth in aBooths)
+            lState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = lBooth.ReferenceId, GridX = (byte)lBooth.GridX, GridZ = (byte)lBooth.GridZ, IsBuilt = true, NormalizedHealth = 1 });
         lSave.InjectSaveState(0, Json.ToJson(lState, false, true));
         GameRun.RestartConvention();
-        return Crowd.ConventionComponent.Booths.Single(booth => booth.Template.referenceId == aReferenceId);
+        return aBooths.Select(booth => Crowd.ConventionComponent.Booths.Single(b => b.Template.referenceId == booth.ReferenceId)).ToArray();
     }
 
-    private const int ComicStand = 1;
+    private const int ComicStand = 1, HotDogStand = 2, Toilets = 11;
 
     /// <summary>
     /// An attendant with money for one purchase (the wallet formulas set to the comic stand's
@@ -189,5 +196,37 @@ public class AttendantTests : IDisposable
         Assert.True(GameRun.Until(() => lAttendant.StateSystem.HasStatus(EStatus.Broke), 3));
         Assert.True(GameRun.Until(() => lLeft, 1500));
         Assert.True(lAttendant == null);
+    }
+
+    /// <summary>
+    /// Hungry, an attendant goes to the food stand and eats there (hunger reset, a meal sold);
+    /// needing the toilet, it goes to the toilets and comes out relieved (the toilets count the visit).
+    /// </summary>
+    [Fact]
+    public void HungerAndBladderLeadToTheFoodStandAndTheToilets()
+    {
+        BoothController[] lBooths = RestartWithBooths((HotDogStand, 10, 10), (Toilets, 20, 10));
+        BoothController lFood = lBooths[0];
+        ToiletController lToilets = (ToiletController)lBooths[1];
+        AttendantController lAttendant = FirstAttendant();
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindInterestState, 900));
+
+        // The tutorial's own hooks raise its needs at once.
+        lAttendant.BodyMonitor.ForceHungry();
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantSatisfyHungerState, 10));
+        Assert.Same(lFood, lAttendant.Visitor.VisitingBooth);
+        int lSales = lFood.SaveData.TotalSales;
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindInterestState, 900));
+        Assert.Equal(1, lAttendant.Visitor.mEatenMealCount);
+        Assert.Equal(lSales + 1, lFood.SaveData.TotalSales);
+        Assert.False(lAttendant.BodyMonitor.IsHungry);
+
+        lAttendant.BodyMonitor.ForceBladderCritical();
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantEmptyBladderState, 10));
+        Assert.Same(lToilets, lAttendant.Visitor.VisitingBooth);
+        double lVisits = lToilets.CurrentVisitCount;
+        Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindInterestState, 900));
+        Assert.False(lAttendant.BodyMonitor.IsBladderCritical);
+        Assert.Equal(lVisits + 1, lToilets.CurrentVisitCount);
     }
 }
