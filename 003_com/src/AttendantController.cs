@@ -241,13 +241,15 @@ public class AttendantController : AIController
         AddTransition(lEmptyBladderState, lFindBathroomState, new ST_NOT_Dependency(new AttendantHasInterestPointDependency()));
         AddTransition(lFeverModeState, lFindInterestState, new ST_NOT_Dependency(new IsFeverModeActiveDependency()));
 
-        // States that end by themselves go back to looking around once ready.
-        State[] lReactionStates = { mSeeSurpriseVipState, mGarbageIrritationState };
+        // States that end by themselves go back to looking around once ready; the irritation
+        // (nothing to play) goes back at once.
+        State[] lReactionStates = { mSeeSurpriseVipState, mSeeVomitState };
         foreach (State lState in lReactionStates)
         {
             lState.IsWaitingForForcedExit = true;
             AddTransition(lState, lFindInterestState, null);
         }
+        AddTransition(mGarbageIrritationState, lFindInterestState, null);
 
         return lGraph;
     }

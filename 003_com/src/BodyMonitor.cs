@@ -4,7 +4,9 @@ using UnityEngine;
 /// Hunger and bladder of one attendant (an attendant component). Both rise each second of
 /// convention time by the attendee configuration's rates; past the action threshold the attendant
 /// is hungry / needs to pee (critical), at the maximum it is starving / can no longer hold it
-/// (full). IsPaused freezes both, IsHungerPaused and IsBladderPaused one each.
+/// (full). IsPaused freezes both, IsHungerPaused and IsBladderPaused one each. Every
+/// litterIncreaseInterval seconds the attendant also throws litterIncreaseValue of litter into the
+/// closest bin that is not full.
 /// </summary>
 public class BodyMonitor : MonoBehaviour, IAttendantComponent
 {
@@ -21,6 +23,9 @@ public class BodyMonitor : MonoBehaviour, IAttendantComponent
     private float mMaximumBladder;
     private float mBladderThreshold;
     private float mBladderPerSecond;
+    private float mLitterValue;
+    private float mLitterInterval;
+    private float mLitterElapsed;
     private bool mIsInConvention;
     private TimeContext mTimeContext;
 
@@ -51,6 +56,37 @@ public class BodyMonitor : MonoBehaviour, IAttendantComponent
         if (!IsBladderPaused)
         {
             Bladder = Mathf.Min(Bladder + mBladderPerSecond * lDeltaTime, mMaximumBladder);
+        }
+
+        mLitterElapsed += lDeltaTime;
+        if (mLitterInterval > 0f && mLitterElapsed >= mLitterInterval)
+        {
+            mLitterElapsed = 0f;
+            ThrowLitter();
+        }
+    }
+
+    /// <summary>
+    /// Into the closest of the convention's available bins (built, not full); with none the litter
+    /// is lost.
+    /// </summary>
+    private void ThrowLitter()
+    {
+        GarbageBin lClosest = null;
+        float lClosestDistance = float.MaxValue;
+        foreach (GarbageBin lBin in BelmeZa.MonoSingleton<ConventionEditorModule>.Instance.AvailableTrashCanObjectList)
+        {
+            float lDistance = lBin != null ? (lBin.transform.position - transform.position).sqrMagnitude : float.MaxValue;
+            if (lDistance < lClosestDistance)
+            {
+                lClosestDistance = lDistance;
+                lClosest = lBin;
+            }
+        }
+
+        if (lClosest != null)
+        {
+            lClosest.AddLitterQuantity(mLitterValue);
         }
     }
 
@@ -99,6 +135,9 @@ public class BodyMonitor : MonoBehaviour, IAttendantComponent
         mMaximumBladder = (float) aConfiguration.maximumBladderValue;
         mBladderThreshold = (float) aConfiguration.bladderActionThreshold;
         mBladderPerSecond = (float) aConfiguration.bladderIncreasePerSecond;
+        mLitterValue = (float) aConfiguration.litterIncreaseValue;
+        mLitterInterval = (float) aConfiguration.litterIncreaseInterval;
+        mLitterElapsed = 0f;
 
         Hunger = Random.Range((float) aConfiguration.minimumStartingHungerValue, (float) aConfiguration.maximumStartingHungerValue);
         Bladder = Random.Range((float) aConfiguration.minimumStartingBladderValue, (float) aConfiguration.maximumStartingBladderValue);

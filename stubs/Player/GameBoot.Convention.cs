@@ -92,12 +92,18 @@ public static partial class GameBoot
         { "hotdog_stand", new[] { typeof(FoodBoothProperties) } },
         { "ToiletBooth", new[] { typeof(ToiletController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
         { "toilets", new[] { typeof(ToiletsBoothProperties) } },
+        { "GarbageBooth", new[] { typeof(GarbageBin), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem), typeof(GarbageBinEffect) } },
+        { "garbage_bin", new[] { typeof(GarbageBoothProperties) } },
+        { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
+        { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
     private static readonly (string Path, string Name, Type Type)[] PathAssets =
     {
         ("Prefabs/ConventionNotifications", "ConventionNotification", typeof(GameObject)),
+        ("Prefabs/vfx", "vfx_vomit_puddle", typeof(GameObject)),
+        ("Prefabs/NPC", "SurpriseVip", typeof(GameObject)),
     };
 
     /// <summary>
@@ -119,6 +125,7 @@ public static partial class GameBoot
             if (aType != typeof(GameObject) && aType != typeof(Object) && !typeof(Component).IsAssignableFrom(aType)) return null;
             GameObject prefab = BuildPrefab(name, PrefabComponents.TryGetValue(name, out Type[] components) ? components : new Type[0]);
             if (prefab.GetComponent<BoothProperties>() is BoothProperties properties) FillBoothProperties(properties);
+            if (PrefabFills.TryGetValue(name, out Action<GameObject> fill)) fill(prefab);
             return typeof(Component).IsAssignableFrom(aType) ? prefab.GetComponent(aType) ?? prefab.AddComponent(aType) : prefab;
         }
     }

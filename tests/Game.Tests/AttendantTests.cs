@@ -8,6 +8,7 @@ using BelmeZa;
 using GameEnums;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Attendants in the running convention (GameRun.StartConvention): their behaviour graph, the
@@ -170,7 +171,7 @@ public class AttendantTests : IDisposable
         return aBooths.Select(booth => Crowd.ConventionComponent.Booths.Single(b => b.Template.referenceId == booth.ReferenceId)).ToArray();
     }
 
-    private const int ComicStand = 1, HotDogStand = 2, Toilets = 11;
+    private const int ComicStand = 1, HotDogStand = 2, GarbageBinBooth = 10, Toilets = 11;
 
     /// <summary>
     /// An attendant with money for one purchase (the wallet formulas set to the comic stand's
@@ -228,5 +229,27 @@ public class AttendantTests : IDisposable
         Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindInterestState, 900));
         Assert.False(lAttendant.BodyMonitor.IsBladderCritical);
         Assert.Equal(lVisits + 1, lToilets.CurrentVisitCount);
+    }
+
+    /// <summary>
+    /// The attendants' litter fills the garbage bin beside the stand they visit (its maintenance is
+    /// called for); near the full bin they smell its odour and leave annoyed, and the critters that
+    /// crawl out of it make them panic.
+    /// </summary>
+    [Fact]
+    public void LitterFillsTheBinWhoseOdourAndCrittersDriveAttendantsOut()
+    {
+        GarbageBin lBin = (GarbageBin)RestartWithBooths((ComicStand, 10, 10), (GarbageBinBooth, 14, 10))[1];
+        // Attendants litter every second instead of every ten.
+        ConventionModule.Instance.AttendeesConfiguration.litterIncreaseInterval = 1;
+
+        Assert.True(GameRun.Until(() => lBin.IsFull, 1800));
+        Assert.True(lBin.RequireMaintenance);
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.Annoyed) && attendant.IsLeavingConvention), 1800));
+
+        // The tutorial's hook lets the critters out without their two-minute wait.
+        lBin.ForceSpawnCritters();
+        Assert.True(GameRun.Until(() => Object.FindObjectsOfType<CritterController>().Length > 0, 60));
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.Panic) && attendant.IsLeavingConvention), 1800));
     }
 }
