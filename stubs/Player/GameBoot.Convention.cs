@@ -245,7 +245,7 @@ public static partial class GameBoot
             crowd.m_SecurityStaffPrefab = BuildPrefab("SecurityStaff", new[] { typeof(SecurityStaffController), typeof(SimpleTimer) });
             crowd.m_PromoStaffPrefab = BuildPrefab("PromoStaff", new[] { typeof(PromoStaffController), typeof(SimpleTimer) });
             crowd.m_TroubleMakerPrefab = BuildPrefab("TroubleMaker", new[] { typeof(TroubleMakerController), typeof(TroubleMakerPulsator) });
-            crowd.m_SickGuyPrefab = BuildPrefab("SickGuy", new[] { typeof(SickGuyController) });
+            crowd.m_SickGuyPrefab = BuildPrefab("SickGuy", new[] { typeof(SickGuyController), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController) });
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC) });

@@ -1,0 +1,52 @@
+using System;
+using System.Linq;
+using BelmeZa;
+using com.garrarel.conman.gameevent.specialization;
+using GameEnums;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The convention's event characters in the running convention (GameRun.StartConvention), each
+/// spawned by its game event (launched through GameEventModule as the random draw and the cheat
+/// console launch them) or its caller, up to its end state.
+/// </summary>
+public class NpcTests : IDisposable
+{
+    public void Dispose() { GameRun.Stop(); }
+
+    private static CrowdComponent Crowd { get { return CrowdComponent.Instance; } }
+
+    /// <summary>Once a few attendants are in the running convention, the event launched.</summary>
+    private static T Launch<T>(EGameEvent aEvent) where T : AbstractGameEvent
+    {
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count >= 3, 900));
+        return Assert.IsType<T>(MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(aEvent, false, true));
+    }
+
+    /// <summary>
+    /// The sick guy spawned by his event vomits (puddles, up to the event's limit); attendants who
+    /// see a puddle turn nauseous; when the event's time is up he leaves and the event completes.
+    /// </summary>
+    [Fact]
+    public void TheSickGuyVomitsAttendantsTurnNauseousAndHeLeavesWhenTheEventEnds()
+    {
+        GameRun.StartConvention();
+        // The event lasts 40 s instead of 90.
+        TemplateManager.Instance.GetFirstTemplate<RegurgitatorGameEvent>().eventDuration = 40;
+        GameEvent5 lEvent = Launch<GameEvent5>(EGameEvent.GameEvent5);
+        bool lCompleted = false, lLeft = false;
+        lEvent.Completed += aEvent => lCompleted = true;
+        Assert.True(GameRun.Until(() => lEvent.SickGuyController != null, 60));
+        SickGuyController lSickGuy = lEvent.SickGuyController;
+        Assert.Contains(lSickGuy, Crowd.SickGuyList);
+        lSickGuy.LeftConvention += () => lLeft = true;
+
+        Assert.True(GameRun.Until(() => Object.FindObjectsOfType<VomitController>().Length > 0, 900));
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.Nauseous)), 900));
+        Assert.True(GameRun.Until(() => lLeft, 1500));
+        Assert.True(lCompleted);
+        Assert.InRange(Object.FindObjectsOfType<VomitController>().Length, 1, lEvent.Specialization.maximumVomitPuddles);
+    }
+}
