@@ -252,4 +252,30 @@ public class AttendantTests : IDisposable
         Assert.True(GameRun.Until(() => Object.FindObjectsOfType<CritterController>().Length > 0, 60));
         Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.Panic) && attendant.IsLeavingConvention), 1800));
     }
+
+    /// <summary>
+    /// Fever mode (started as the starter booth's fever button does) draws the attendants around
+    /// the starter booth to cheer near it; when it ends they go back to looking around.
+    /// </summary>
+    [Fact]
+    public void FeverModeDrawsTheAttendantsNearTheStarterBoothUntilItEnds()
+    {
+        BoothController lStand = RestartWithBooth(ComicStand, 14, 17);
+        WrayBoothController lStarter = ConventionEditorModule.Instance.WrayBooth;
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.Visitor.VisitingBooth == lStand
+            && Vector3.Distance(attendant.transform.position, lStarter.transform.position) < lStarter.InterestRadius), 1800));
+
+        FeverModeActivator lActivator = MonoSingleton<BuffModule>.Instance.WrayBoothFeverModeActivator;
+        lActivator.SetReady();
+        lActivator.ActivateFeverMode();
+        Assert.True(MonoSingleton<BuffModule>.Instance.FeverModeController.IsFeverModeActive);
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => StateOf(attendant) is AttendantFeverModeState), 10));
+        AttendantController lFan = Crowd.Attendees.First(attendant => StateOf(attendant) is AttendantFeverModeState);
+        Assert.True(lFan.StateSystem.HasStatus(EStatus.Fever));
+        Assert.True(GameRun.Until(() => Vector3.Distance(lFan.transform.position, lStarter.transform.position) <= 7f, 300));
+
+        Assert.True(GameRun.Until(() => !MonoSingleton<BuffModule>.Instance.FeverModeController.IsFeverModeActive, 1200));
+        Assert.True(GameRun.Until(() => !(StateOf(lFan) is AttendantFeverModeState), 3));
+        Assert.False(lFan.StateSystem.HasStatus(EStatus.Fever));
+    }
 }
