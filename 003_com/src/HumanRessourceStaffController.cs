@@ -145,6 +145,19 @@ public class HumanRessourceStaffController:BaseController<HumanRessourceStaffMod
 		ShopUtil.ShopClosed -= OnShopClosed;
 	}
  
+	/// <summary>
+	/// The screen opens on the type (and member) it was shown with: its tab, the model's data and
+	/// the list of hired members.
+	/// </summary>
+	protected override void InitializeModel()
+	{
+		base.InitializeModel();
+		HumanRessourceStaffData lData = (HumanRessourceStaffData)mScreenData;
+		mSelectedTab = (byte)lData.Type;
+		Model.Data = lData;
+		View.PopulateStaffScrollList(lData.Id);
+	}
+
 	protected override void OnModelUpdated()
 	{
 		View.OnModelUpdated(Model);

@@ -116,6 +116,26 @@ public class HumanRessourceStaffView : BaseView
         }
     }
 
+    /// <summary>
+    /// The hire button: nothing with no open job; short of the hiring currency, the popup shows the
+    /// missing amount (as the rush does); otherwise the controller hires.
+    /// </summary>
+    public void OnHireButtonClicked()
+    {
+        var lModel = (HumanRessourceStaffModel) Controller.Model;
+        if (lModel.OwnedStaffCount >= lModel.AvailableStaffCount)
+        {
+            return;
+        }
+        Currency lCurrency = InventoryModule.Instance.GetCurrency(lModel.StaffHiringCostCurrency);
+        if (!lCurrency.IsEnoughFund(lModel.StaffHiringCost))
+        {
+            PopupManager.Instance.ShowNotEnoughCurrencyPopup(lModel.StaffHiringCostCurrency, lModel.StaffHiringCost - lCurrency.Quantity);
+            return;
+        }
+        Controller.HireStaff();
+    }
+
     public void UpdateDisplay(EDisplays aDisplay)
     {
         mDisplay = aDisplay;
@@ -201,8 +221,8 @@ public class HumanRessourceStaffView : BaseView
 
         SetText(m_NavigationMenuStaffJobNameText, GetStaffTypeString(lModel.Data.Type));
         SetText(m_HiringCostText, LocalizationUtil.Format(lModel.StaffHiringCost));
-        SetText(m_AvailableJobsText, LocalizationUtil.Format(lModel.AvailableStaffCount));
-        SetActive(m_HireButton, lModel.AvailableStaffCount > 0);
+        SetText(m_AvailableJobsText, LocalizationUtil.Format(lModel.AvailableStaffCount - lModel.OwnedStaffCount));
+        SetActive(m_HireButton, lModel.AvailableStaffCount > lModel.OwnedStaffCount);
         RefreshSelectedStaff();
     }
     #endregion

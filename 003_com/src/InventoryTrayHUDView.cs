@@ -430,7 +430,9 @@ public class InventoryTrayHUDView : BaseView
         {
             EScreen hudItemDescriptionPopup = EScreen.HudItemDescriptionPopup;
             UIScreen itemDescriptionPopupUIScreen = HUDManager.Instance.GetHudScreen(hudItemDescriptionPopup);
-            mItemDescriptionPopupHUDController = itemDescriptionPopupUIScreen.gameObject.GetComponent<ItemDescriptionPopupHUDController>();
+            // As the controller's lookup: the popup HUD may not be displayed yet.
+            if (itemDescriptionPopupUIScreen != null)
+                mItemDescriptionPopupHUDController = itemDescriptionPopupUIScreen.gameObject.GetComponent<ItemDescriptionPopupHUDController>();
         }
 
         if (mItemDescriptionPopupHUDController != null)

@@ -76,6 +76,9 @@ public class VipModule : AbstractModule<VipModule>
 
     protected override void OnTemplateFilesUpdated()
     {
+        // The templates may be updated more than once (offline, then from the server): each update starts anew.
+        mVipTemplateList.Clear();
+        mReferenceIdToTemplateMap.Clear();
         List<Vip> vipTemplateList = TemplateManager.Instance.GetTemplateList<Vip>();
         for (int i = 0, count = vipTemplateList.Count; i < count; i++)
         {

@@ -236,6 +236,7 @@ public static partial class GameBoot
             crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController) });
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC) });
+            FillStaffPrefabs(crowd);
         }
         // The convention's notification manager stands in the scene on its own: it shows its console as the
         // scene wakes, before the launcher turns the convention on.
