@@ -84,6 +84,10 @@ public class CrowdComponent : MonoBehaviour
         {
             MonoSingleton<InventoryModule>.Instance.StaffMemberAdded += OnStaffMemberAdded;
         }
+        if (MonoSingleton<ConventionModule>.IsInstantiated)
+        {
+            MonoSingleton<ConventionModule>.Instance.ConventionLaunched += SpawnHiredStaff;
+        }
     }
 
     private void Start()
@@ -122,6 +126,10 @@ public class CrowdComponent : MonoBehaviour
         if (MonoSingleton<InventoryModule>.IsInstantiated)
         {
             MonoSingleton<InventoryModule>.Instance.StaffMemberAdded -= OnStaffMemberAdded;
+        }
+        if (MonoSingleton<ConventionModule>.IsInstantiated)
+        {
+            MonoSingleton<ConventionModule>.Instance.ConventionLaunched -= SpawnHiredStaff;
         }
         FacilityMaintenanceCompleted = null;
         VomitCleanUpCompleted = null;
@@ -383,6 +391,62 @@ public class CrowdComponent : MonoBehaviour
         staff.Properties.Type = aType;
         StaffList.Add(staff);
         staff.Init(aData, aCallback);
+    }
+
+    /// <summary>
+    /// The staff of the save walk onto the floor when the convention launches (its booths are then
+    /// in place), each back on the task it had.
+    /// </summary>
+    private void SpawnHiredStaff()
+    {
+        InventoryModule inventory = MonoSingleton<InventoryModule>.Instance;
+        SpawnHiredStaff(EStaffs.Maintenance, inventory.OwnedMaintenanceStaffMemberList());
+        SpawnHiredStaff(EStaffs.Security, inventory.OwnedSecurityStaffMemberList());
+        SpawnHiredStaff(EStaffs.Promo, inventory.OwnedPromoStaffMemberList());
+    }
+
+    private void SpawnHiredStaff(EStaffs aType, List<StaffMember> aMemberList)
+    {
+        foreach (StaffMember member in aMemberList)
+        {
+            StaffTaskData task = MonoSingleton<InventoryModule>.Instance.ActiveTaskList.Find(data => data.StaffMemberUniqueId == member.Id);
+            ConventionFloorObject target = task == null ? null : MonoSingleton<ConventionEditorModule>.Instance.ConventionFloorObjectList.Find(item => item.UniqueId == task.TargetUniqueId);
+            if (task != null && task.TargetUniqueId >= 0 && target == null)
+            {
+                // Its target is gone: the task is dropped and the member wanders.
+                MonoSingleton<InventoryModule>.Instance.RemoveActiveTask(member.Id);
+                task = null;
+            }
+            OnStaffMemberAdded(aType, member.ToData(), task == null ? null : (Action<int>)(id => ResumeTask(GetStaffById(id), task, target)));
+        }
+    }
+
+    /// <summary>
+    /// A task that ended while the game was closed ends now, its target (garbage bin, toilets)
+    /// cleared; one still running goes on at its target for the time it has left.
+    /// </summary>
+    private void ResumeTask(AbstractStaffController aStaff, StaffTaskData aTask, ConventionFloorObject aTarget)
+    {
+        GarbageBin garbageBin = aTarget != null ? aTarget.GetComponent<GarbageBin>() : null;
+        ToiletController toilet = aTarget != null ? aTarget.GetComponent<ToiletController>() : null;
+        double now = MonoSingleton<TimeModule>.Instance.ServerTimestamp;
+        if (aTask.IsCompleted || aTask.EndTimestamp <= now)
+        {
+            aTask.IsCompleted = true;
+            aStaff.TryToAssignCompletedTask(aTask, garbageBin != null ? garbageBin.OnMaintenanceDone : toilet != null ? toilet.OnMaintenanceDone : (Action)null);
+            return;
+        }
+
+        if (garbageBin != null) garbageBin.GetCleaned((MaintenanceStaffController)aStaff);
+        else if (toilet != null) toilet.GetCleaned((MaintenanceStaffController)aStaff, aTask);
+        else aStaff.TryToAssignTask((ETasks)aTask.ReferenceIdentifier, null);
+        if (aStaff.TaskSystem.AssignedTask == null || aStaff.TaskSystem.SimpleTimer == null)
+        {
+            return;
+        }
+        aStaff.TaskSystem.AssignedTaskData.StartTimestamp = aTask.StartTimestamp;
+        aStaff.TaskSystem.AssignedTaskData.EndTimestamp = aTask.EndTimestamp;
+        aStaff.TaskSystem.SimpleTimer.SetTimeLeft((float)((aTask.EndTimestamp - now) / 1000));
     }
 
     #endregion

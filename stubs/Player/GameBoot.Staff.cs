@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static partial class GameBoot
 {
@@ -20,11 +21,19 @@ public static partial class GameBoot
             foreach (Type part in parts) aPrefab.AddComponent(part);
     }
 
-    /// <summary>A staff prefab's properties hold the empty task list the engine loads for a serialized list.</summary>
+    /// <summary>
+    /// A staff prefab's properties hold the empty task list the engine loads for a serialized list;
+    /// its task timer is a prefab of its own (a blank with the timer).
+    /// </summary>
     private static void FillStaffPrefabs(CrowdComponent aCrowd)
     {
+        GameObject timer = BuildPrefab("SimpleTimer", new[] { typeof(SimpleTimer) });
         foreach (GameObject prefab in new[] { aCrowd.m_MaintenanceStaffPrefab, aCrowd.m_SecurityStaffPrefab, aCrowd.m_PromoStaffPrefab })
+        {
             prefab.GetComponent<StaffProperties>().AvailableTaskList = new List<int>();
+            Object.Destroy(prefab.GetComponent<AbstractStaffController>().m_SimpleTimer);
+            prefab.GetComponent<AbstractStaffController>().m_SimpleTimer = timer;
+        }
     }
 
     /// <summary>The superfan module's prefab of one superfan: a blank with the superfan's components.</summary>

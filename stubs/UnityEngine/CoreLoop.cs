@@ -260,7 +260,9 @@ namespace UnityEngine
         /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_SceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            // Objects made while others are destroyed (a singleton asked for in an OnDestroy) go too.
+            for (int pass = 0; pass < 4; pass++)
+                foreach (GameObject go in GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray()) DestroyNow(go);
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
             GameObject.s_SceneObjects.Clear();
             QuitRequested = false;

@@ -18,10 +18,15 @@ internal static class GameRun
     /// </summary>
     public static void Start(Action<GameServer> aSetUpServer = null)
     {
+        Start(aSetUpServer, Directory.CreateTempSubdirectory("gamerun").FullName);
+    }
+
+    private static void Start(Action<GameServer> aSetUpServer, string aDataFolder)
+    {
         EngineLoop.Reset();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
+        s_DataFolder = aDataFolder;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
     }
@@ -33,6 +38,23 @@ internal static class GameRun
     public static void StartConvention()
     {
         Start();
+        UntilConvention();
+    }
+
+    /// <summary>
+    /// Quits as Stop does but keeps the data folder, then starts again on it into the running
+    /// convention (the player's next session); aSetUpServer as for Start (e.g. its clock offset).
+    /// </summary>
+    public static void RestartConvention(Action<GameServer> aSetUpServer = null)
+    {
+        if (!EngineLoop.QuitRequested) Application.Quit();
+        GameBoot.Stop();
+        Start(aSetUpServer, s_DataFolder);
+        UntilConvention();
+    }
+
+    private static void UntilConvention()
+    {
         if (!Until(() => BelmeZa.MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000))
             throw new InvalidOperationException("The convention did not launch.");
     }

@@ -173,7 +173,7 @@ public class TemplateTests : IDisposable
         // ...by the type that derives from Template: all of them.
         List<AbstractBooth> booths = manager.GetTemplateListByType<AbstractBooth>();
         Assert.Equal(new[] { 1, 2, 10, 11, 30, 42 }, booths.ConvertAll(b => b.referenceId).ToArray().Sorted());
-        Assert.Null(manager.GetFirstTemplate<com.garrarel.conman.vip.type.Vip>());
+        Assert.Equal(1, manager.GetFirstTemplate<com.garrarel.conman.vip.type.Vip>().referenceId);
     }
 
     [Fact]
