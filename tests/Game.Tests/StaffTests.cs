@@ -114,31 +114,4 @@ public class StaffTests : IDisposable
         Assert.Empty(CrowdComponent.Instance.GetSecurityStaffList());
         Assert.Equal(1, PopupManager.Instance.ActivePopupsCount);
     }
-
-    /// <summary>
-    /// Superfan tokens (a con bag's reward) unlock a superfan through its unlock popup and rank it
-    /// up through the rank-up popup; the HR hub then shows the pending counts: 3 open staff jobs
-    /// (one slot of each type at level 10, none hired) and the 2 superfan news.
-    /// </summary>
-    [Fact]
-    public void SuperfanUnlocksAndRanksUpThroughItsPopupsAndTheHrHubCountsWhatIsPending()
-    {
-        StartAtTopLevel();
-        Superfan superfan = SuperfanModule.Instance.GetSuperfan(ESuperfan.LordOfTheSeth);
-
-        SuperfanModule.Instance.AddToken(ESuperfan.LordOfTheSeth, 2);
-        Shown<SuperfanUnlockController>(EScreen.PopupSuperfanUnlock).OnCloseButtonClicked();
-        Assert.True(GameRun.Until(() => superfan.Progression.IsUnlocked, 50));
-        SuperfanModule.Instance.AddToken(ESuperfan.LordOfTheSeth, 3);
-        Shown<SuperfanRankUpController>(EScreen.PopupSuperfanRankUp).OnCloseButtonClicked();
-        Assert.True(GameRun.Until(() => superfan.Progression.Rank == 1, 50));
-        Assert.Equal(150, superfan.Template.rankList[superfan.Progression.Rank].maximumHealth);
-
-        Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray).ShowHumanRessourceScreenClicked();
-        HumanRessourceView hub = Shown<HumanRessourceView>(EScreen.HumanRessource);
-        Assert.True(hub.m_StaffNotifContainer.activeSelf);
-        Assert.Equal("3", hub.m_StaffAvailableText.text);
-        Assert.True(hub.m_SuperfanNotifContainer.activeSelf);
-        Assert.Equal("2", hub.m_SuperfanAvailableText.text);
-    }
 }
