@@ -278,4 +278,24 @@ public class AttendantTests : IDisposable
         Assert.True(GameRun.Until(() => !(StateOf(lFan) is AttendantFeverModeState), 3));
         Assert.False(lFan.StateSystem.HasStatus(EStatus.Fever));
     }
+
+    /// <summary>
+    /// The surprise guest (his event launched as the random draw and the cheat console launch it)
+    /// pulses around him: attendants nearby stop to take his picture, which the event counts, once
+    /// each, then go back to looking around.
+    /// </summary>
+    [Fact]
+    public void AttendantsNearTheSurpriseGuestTakeHisPictureOnceThenGoOn()
+    {
+        GameRun.StartConvention();
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count >= 3, 900));
+        GameEvent7 lEvent = (GameEvent7)MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(EGameEvent.GameEvent7, false, true);
+
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.TakenPictureOfSurpriseVip)), 1800));
+        AttendantController lFan = Crowd.Attendees.First(attendant => attendant.StateSystem.HasStatus(EStatus.TakenPictureOfSurpriseVip));
+        Assert.True(((SurpriseVipData)lEvent.ToSaveData()).PictureTaken > 0);
+        Assert.True(GameRun.Until(() => StateOf(lFan) is AttendantFindInterestState, 300));
+        lFan.HandleSurpriseVipPulse(lEvent.SurpriseVip);
+        Assert.IsType<AttendantFindInterestState>(StateOf(lFan));
+    }
 }
