@@ -22,7 +22,7 @@ public class AttendantTests : IDisposable
 
     private static State StateOf(AttendantController aAttendant)
     {
-        return aAttendant.StateMachine.Graph.CurrentState;
+        return aAttendant.StateMachine.Graph?.CurrentState;
     }
 
     /// <summary>The first attendant the flow lets in (one every few seconds at the new game's hype).</summary>

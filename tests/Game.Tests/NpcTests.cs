@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BelmeZa;
 using com.garrarel.conman.gameevent.specialization;
+using allalor.conman.ai;
 using GameEnums;
 using UnityEngine;
 using Xunit;
@@ -48,5 +49,33 @@ public class NpcTests : IDisposable
         Assert.True(GameRun.Until(() => lLeft, 1500));
         Assert.True(lCompleted);
         Assert.InRange(Object.FindObjectsOfType<VomitController>().Length, 1, lEvent.Specialization.maximumVomitPuddles);
+    }
+
+    /// <summary>
+    /// The troublemaker spawned by his event chases attendants and disturbs them: a disturbed one
+    /// loses patience and walks out; when the event's time is up he is kicked out and the event
+    /// completes.
+    /// </summary>
+    [Fact]
+    public void TheTroublemakerDisturbsAttendantsWhoLeaveAndIsKickedOutAtTheEventsEnd()
+    {
+        GameRun.StartConvention();
+        // The event lasts 30 s instead of 60.
+        TemplateManager.Instance.GetFirstTemplate<TroublemakerGameEvent>().eventDuration = 30;
+        GameEvent2 lEvent = Launch<GameEvent2>(EGameEvent.GameEvent2);
+        bool lCompleted = false;
+        lEvent.Completed += aEvent => lCompleted = true;
+        TroubleMakerController lTroubleMaker = lEvent.TroubleMaker;
+        Assert.Contains(lTroubleMaker, Crowd.TroubleMakerList);
+
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateMachine.Graph?.CurrentState is AttendantDisturbedState), 900));
+        AttendantController lDisturbed = Crowd.Attendees.First(attendant => attendant.StateMachine.Graph?.CurrentState is AttendantDisturbedState);
+        Assert.Same(lTroubleMaker, lDisturbed.troublemaker);
+        Assert.True(GameRun.Until(() => lDisturbed == null || lDisturbed.IsLeavingConvention, 300));
+
+        Assert.True(GameRun.Until(() => lCompleted, 900));
+        Assert.True(lTroubleMaker.IsArrested);
+        Assert.IsType<TroublemakerGetKickedOutState>(lTroubleMaker.StateMachine.Graph.CurrentState);
+        Assert.True(GameRun.Until(() => !Crowd.TroubleMakerList.Contains(lTroubleMaker), 60));
     }
 }
