@@ -78,4 +78,35 @@ public class NpcTests : IDisposable
         Assert.IsType<TroublemakerGetKickedOutState>(lTroubleMaker.StateMachine.Graph.CurrentState);
         Assert.True(GameRun.Until(() => !Crowd.TroubleMakerList.Contains(lTroubleMaker), 60));
     }
+
+    /// <summary>The alert a character raises (its ConventionNotificationAlert), tapped as a player taps it.</summary>
+    private static void TapAlertOn(GameObject aTarget)
+    {
+        ConventionNotificationManager.Instance.ActiveNotifications.First(alert => alert.Info.NotificationTarget == aTarget).m_NotificationButton.onClick.Invoke();
+    }
+
+    /// <summary>
+    /// The fairy guy wanders and, with an ad to offer, raises its alert; tapped, it opens the ad
+    /// popup (the convention paused); the ad service has no ad, so the popup closes with no reward
+    /// and the fairy guy keeps offering it.
+    /// </summary>
+    [Fact]
+    public void TheFairyGuyOffersAnAdThatTheAdServiceCannotShow()
+    {
+        GameRun.StartConvention();
+        FairyGuyController lFairyGuy = Crowd.FairyGuy;
+        Assert.True(GameRun.Until(() => lFairyGuy.StateMachine.Graph?.CurrentState is FairyGuyAdState, 60));
+        Vector3 lStart = lFairyGuy.transform.position;
+        Assert.True(GameRun.Until(() => lFairyGuy.transform.position != lStart, 60));
+
+        TapAlertOn(lFairyGuy.gameObject);
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<FairyGuyPopupController>() != null && ConventionModule.Instance.IsConventionPaused, 120));
+        Object.FindObjectOfType<FairyGuyPopupController>().OnPlayAdButtonClicked();
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<FairyGuyPopupController>() == null, 120));
+
+        Assert.False(ConventionModule.Instance.IsConventionPaused);
+        Assert.False(lFairyGuy.RewardSystem.IsWaitingRewardCollection);
+        Assert.Equal(0, lFairyGuy.Data.AdViewCountOnLastDate);
+        Assert.IsType<FairyGuyAdState>(lFairyGuy.StateMachine.Graph.CurrentState);
+    }
 }
