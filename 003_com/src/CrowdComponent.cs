@@ -104,6 +104,12 @@ public class CrowdComponent : MonoBehaviour
         {
             Jerry = FindObjectOfType<JerryController>();
         }
+        // Jerry comes with the missions (MissionModule spawns him when they unlock); a game loaded
+        // with them unlocked has him from the start.
+        if (MonoSingleton<MissionModule>.IsInstantiated && MonoSingleton<MissionModule>.Instance.IsMissionsAvailable)
+        {
+            SpawnJerry();
+        }
     }
 
     private void Update()

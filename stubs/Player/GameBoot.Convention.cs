@@ -95,6 +95,7 @@ public static partial class GameBoot
         { "GarbageBooth", new[] { typeof(GarbageBin), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem), typeof(GarbageBinEffect) } },
         { "garbage_bin", new[] { typeof(GarbageBoothProperties) } },
         { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
+        { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
         { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
     };
 
@@ -104,6 +105,7 @@ public static partial class GameBoot
         ("Prefabs/ConventionNotifications", "ConventionNotification", typeof(GameObject)),
         ("Prefabs/vfx", "vfx_vomit_puddle", typeof(GameObject)),
         ("Prefabs/NPC", "SurpriseVip", typeof(GameObject)),
+        ("Prefabs/Screens/HUD/HatPartyEvent", "HatPartyTimer", typeof(GameObject)),
     };
 
     /// <summary>

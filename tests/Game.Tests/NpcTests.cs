@@ -3,6 +3,7 @@ using System.Linq;
 using BelmeZa;
 using com.garrarel.conman.gameevent.specialization;
 using allalor.conman.ai;
+using allalor.conman.input;
 using GameEnums;
 using UnityEngine;
 using Xunit;
@@ -108,5 +109,43 @@ public class NpcTests : IDisposable
         Assert.False(lFairyGuy.RewardSystem.IsWaitingRewardCollection);
         Assert.Equal(0, lFairyGuy.Data.AdViewCountOnLastDate);
         Assert.IsType<FairyGuyAdState>(lFairyGuy.StateMachine.Graph.CurrentState);
+    }
+
+    /// <summary>
+    /// Jerry comes onto the floor when the missions unlock (level 2); his hat party (its event)
+    /// raises his alert; tapped, the party starts for every attendant (a tap on one now hands it a
+    /// hat); when the party's time is up it ends for them and the event completes. The game loaded
+    /// again has him on the floor from the start.
+    /// </summary>
+    [Fact]
+    public void JerryArrivesWithTheMissionsAndThrowsHisHatParty()
+    {
+        GameRun.StartConvention();
+        Assert.Null(Crowd.Jerry);
+        // Experience as the game grants it, enough for level 2.
+        MonoSingleton<InventoryModule>.Instance.AddExperience(TemplateManager.Instance.GetTemplateList<com.garrarel.conman.convention.level.ConventionLevel>().Find(level => level.level == 1).requiredExperienceForLevelUp);
+        Assert.True(GameRun.Until(() => Crowd.Jerry != null, 10));
+        JerryController lJerry = Crowd.Jerry;
+        Vector3 lStart = lJerry.transform.position;
+        Assert.True(GameRun.Until(() => lJerry.transform.position != lStart, 60));
+
+        // The party lasts 10 s instead of 120.
+        TemplateManager.Instance.GetFirstTemplate<JerryLansingsHatPartyGameEvent>().completionTimeLimit = 10;
+        Assert.True(GameRun.Until(() => Crowd.Attendees.Count >= 2 && Crowd.Attendees.All(attendant => attendant.StateMachine.Graph != null), 900));
+        GameEvent14 lEvent = Assert.IsType<GameEvent14>(MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(EGameEvent.GameEvent14, false, true));
+        bool lCompleted = false;
+        lEvent.Completed += aEvent => lCompleted = true;
+        Assert.True(GameRun.Until(() => ConventionNotificationManager.Instance.ActiveNotifications.Any(alert => alert.Info.NotificationTarget == lJerry.gameObject), 60));
+        AttendantController lAttendant = Crowd.Attendees[0];
+        EInputSelectionOrder lOrder = lAttendant.ClickDetector.SelectionOrder;
+        TapAlertOn(lJerry.gameObject);
+        Assert.True(lEvent.HatPartyIsActive);
+        Assert.True(GameRun.Until(() => lAttendant.ClickDetector.SelectionOrder == EInputSelectionOrder.AttendantHatParty, 2));
+        Assert.True(GameRun.Until(() => lCompleted, 600));
+        Assert.False(lEvent.HatPartyIsActive);
+        Assert.Equal(lOrder, lAttendant.ClickDetector.SelectionOrder);
+
+        GameRun.RestartConvention();
+        Assert.NotNull(Crowd.Jerry);
     }
 }
