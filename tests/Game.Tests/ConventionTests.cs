@@ -18,7 +18,6 @@ public class ConventionTests : System.IDisposable
         ConventionFloorObject starter = Assert.Single(ConventionEditorModule.Instance.ConventionFloorObjectList);
         Assert.Equal(42, starter.Template.referenceId);
         Assert.True(starter.IsBuilt);
-        Assert.NotNull(HUDManager.Instance.GetHudScreen(EScreen.HudShowdown));
-        Assert.NotNull(HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray));
+        Assert.True(GameRun.Until(() => HUDManager.Instance.GetHudScreen(EScreen.HudShowdown) != null && HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray) != null, 100));
     }
 }
