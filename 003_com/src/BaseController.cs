@@ -4,7 +4,7 @@ using BelmeZa;
 /// <summary>
 /// Logic side of a screen: the UIScreen the screen manager shows, with its view and model on the
 /// same game object.
-/// Awake: the view is found, then OnAwake. InitInfos (from ShowScreen) may come next.
+/// Awake: the view is found and linked to this controller, then OnAwake. InitInfos (from ShowScreen) may come next.
 /// Start: CreateModel, InitializeModel (the model is initialized and handed to the view, whose
 /// RegisterEvents may listen to it), the view is initialized, OnStart, then the model fetches its
 /// data and OnModelReady follows. A screen without a model gets OnModelReady at once.
@@ -27,6 +27,11 @@ public abstract class BaseController : UIScreen
 	protected void Awake()
 	{
 		mView = GetComponent<BaseView>();
+		// The view knows its controller at once: a screen's loaded callback may drive it before Start.
+		if (mView != null)
+		{
+			mView.LinkController(this);
+		}
 		OnAwake();
 	}
 

@@ -25,6 +25,14 @@ public abstract class BaseView : MonoBehaviour, IBackButtonManagable
 	}
 
 	/// <summary>
+	/// Called by the controller when it wakes.
+	/// </summary>
+	public void LinkController(BaseController aController)
+	{
+		mController = aController;
+	}
+
+	/// <summary>
 	/// Called by the controller when it starts.
 	/// </summary>
 	public void InitializeView(BaseController aController)

@@ -409,6 +409,12 @@ public class ConventionComponent : AbstractConventionComponent
 			break;
 		}
 		ConventionEditorModule.Instance.AddNewConventionObjectFromSave(container, aBoothData);
+		// The bank holds the saved sales again, then what the booth sold while the game was away.
+		if (boothController.Merchand != null)
+		{
+			boothController.SetupOriginalBank();
+			boothController.CalculateOfflineSale();
+		}
 	}
 
 	public void AddBoothToListDelegate(BoothController aBooth)

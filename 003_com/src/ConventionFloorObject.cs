@@ -203,7 +203,8 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 
 	#region Input and selection
 	/// <summary>
-	/// Routes taps on the booth's click detectors to OnClicked and lets its collision detectors
+	/// Routes presses on the booth's click detectors to OnClicked (the editor selects on the press and
+	/// shows its menu on the release) and lets its collision detectors
 	/// report overlaps here. Done once; the booth properties must be fetched before.
 	/// </summary>
 	private void HookInput()
@@ -220,7 +221,7 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 			foreach (ClickDetector detector in properties.ClickDetectorsList)
 			{
 				detector.SetTargetObject(gameObject);
-				detector.OnTouchUpDetection += OnTouchUp;
+				detector.OnTouchDownDetection += OnTouchDown;
 			}
 		}
 		if (properties.CollisionDetectorsList != null)
@@ -232,7 +233,7 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 		}
 	}
 
-	private void OnTouchUp(TouchInfo aTouchInfo)
+	private void OnTouchDown(TouchInfo aTouchInfo)
 	{
 		RaiseOnClicked();
 	}

@@ -111,8 +111,17 @@ public class FloorObjectEditionMenuController : BaseController<FloorObjectEditio
         OnBuyItemClicked?.Invoke();
     }
 
+    /// <summary>
+    /// The info panel shows only the cancel button: there it goes back to the selection.
+    /// </summary>
     public void OnCancelButtonClicked()
     {
+        if (CurrentEditorState == EditModeState.Info)
+        {
+            OnBackButtonClicked();
+            return;
+        }
+
         OnCancelBuyClicked?.Invoke();
     }
 
@@ -151,6 +160,23 @@ public class FloorObjectEditionMenuController : BaseController<FloorObjectEditio
     public void OnSpeedUpFeverModeButtonClicked()
     {
         AskConfirmation(EditModeState.ConfirmSpeedFeverMode);
+    }
+
+    /// <summary>
+    /// The Wray booth's fever mode button: it starts the fever mode once its cooldown is over, and
+    /// asks to rush the cooldown before.
+    /// </summary>
+    public void OnFeverModeButtonClicked()
+    {
+        FeverModeActivator lActivator = MonoSingleton<BuffModule>.Instance.WrayBoothFeverModeActivator;
+        if (!lActivator.IsFeverModeAvailable)
+        {
+            OnSpeedUpFeverModeButtonClicked();
+            return;
+        }
+
+        lActivator.ActivateFeverMode();
+        MonoSingleton<ConventionEditorModule>.Instance.UnselectCurrentObject();
     }
 
     private void AskConfirmation(EditModeState aConfirmationState)

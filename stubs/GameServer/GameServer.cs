@@ -27,6 +27,8 @@ public sealed class GameServer : IDisposable
     public string CurrentVersion { get; set; } = "1.0.0";
     public string MinimumVersion { get; set; } = "1.0.0";
     public string Keywords { get; set; } = "";
+    /// <summary>How far the server's clock runs ahead of this machine's (a test's time away from the game).</summary>
+    public TimeSpan ClockOffset { get; set; }
     /// <summary>Folder served under /content; the status names it as the content host.</summary>
     public string ContentFolder { get; set; }
 
@@ -88,7 +90,7 @@ public sealed class GameServer : IDisposable
     /// <summary>The keys are the ones GameStatusData maps; serverTime is in Unix seconds.</summary>
     public string StatusJson()
     {
-        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        long now = (DateTimeOffset.UtcNow + ClockOffset).ToUnixTimeSeconds();
         string host = ContentFolder != null ? BaseUrl + "/content" : BaseUrl;
         return string.Format(CultureInfo.InvariantCulture,
             "{{\"censusVersion\":{0},\"bundlesVersion\":{1},\"currentVersion\":\"{2}\",\"minimumVersion\":\"{3}\"," +

@@ -86,12 +86,30 @@ public static partial class GameBoot
         { "WrayPrefabRData", new[] { typeof(WrayController), typeof(AnimationSystem), typeof(TweetSender) } },
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
+        { "RegularBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(HealthRegeneration), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
+        { "FoodBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(HealthRegeneration), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
+        { "ToiletBooth", new[] { typeof(ToiletController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem) } },
+        { "GarbageBooth", new[] { typeof(GarbageBin), typeof(ConventionFloorObject), typeof(PointsOfInterestHandler) } },
+        { "VipBooth", new[] { typeof(VipBoothController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(QueueController), typeof(VIPSystem), typeof(Merchand), typeof(RewardSystem) } },
+        { "DecorationBooth", new[] { typeof(DecorationController), typeof(ConventionFloorObject), typeof(Health) } },
+        { "comic_stand", new[] { typeof(BoothProperties) } },
+        { "hotdog_stand", new[] { typeof(FoodBoothProperties) } },
+        { "garbage_bin", new[] { typeof(GarbageBoothProperties) } },
+        { "toilets", new[] { typeof(ToiletsBoothProperties) } },
+        { "potted_plant", new[] { typeof(DecorationBoothProperties) } },
+        { "ConstructionWall", new[] { typeof(ConstructionWall) } },
+        { "RepairWall", new[] { typeof(RepairWall) } },
+        { "m_SelectionFloorArrowRdata", new[] { typeof(FloorObjectArrowScaler) } },
+        { "m_ItemButtonRData", new[] { typeof(RectTransform), typeof(InventoryTrayItemView), typeof(UnityEngine.UI.Button) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
     private static readonly (string Path, string Name, Type Type)[] PathAssets =
     {
         ("Prefabs/ConventionNotifications", "ConventionNotification", typeof(GameObject)),
+        ("Prefabs/Common/Convention/Construction", "ConstructionWall", typeof(GameObject)),
+        ("Prefabs/Common/Convention/Construction", "ConstructionRoof", typeof(GameObject)),
+        ("Prefabs/Common/Convention/Construction", "RepairWall", typeof(GameObject)),
     };
 
     /// <summary>
@@ -113,13 +131,14 @@ public static partial class GameBoot
             if (aType != typeof(GameObject) && aType != typeof(Object) && !typeof(Component).IsAssignableFrom(aType)) return null;
             GameObject prefab = BuildPrefab(name, PrefabComponents.TryGetValue(name, out Type[] components) ? components : new Type[0]);
             if (prefab.GetComponent<BoothProperties>() is BoothProperties properties) FillBoothProperties(properties);
+            FillFloorPrefab(prefab);
             return typeof(Component).IsAssignableFrom(aType) ? prefab.GetComponent(aType) ?? prefab.AddComponent(aType) : prefab;
         }
     }
 
     /// <summary>
     /// A blank prefab with the game's components: links between its own parts first (a booth's health,
-    /// a character's animation system), then blanks for the rest; a click detector gets a box collider.
+    /// a character's animation system; a transform field gets a child of its own), then blanks for the rest; a click detector gets a box collider.
     /// </summary>
     private static GameObject BuildPrefab(string aName, IEnumerable<Type> aComponents)
     {
@@ -130,7 +149,7 @@ public static partial class GameBoot
         Component[] parts = prefab.GetComponents<Component>();
         foreach (Component part in parts)
             foreach (FieldInfo field in SerializedFields(part).Where(f => f.GetValue(part) == null))
-                if (parts.FirstOrDefault(field.FieldType.IsInstanceOfType) is Component link) field.SetValue(part, link);
+                if (parts.FirstOrDefault(p => !(p is Transform) && field.FieldType.IsInstanceOfType(p)) is Component link) field.SetValue(part, link);
         foreach (Component part in parts) FillBlanks(part, 2);
         if (prefab.GetComponent<allalor.conman.input.ClickDetector>() != null && prefab.GetComponent<Collider>() == null)
             prefab.AddComponent<BoxCollider>();
@@ -139,8 +158,8 @@ public static partial class GameBoot
     }
 
     /// <summary>
-    /// A booth's look: 4 by 4 cells, one click detector and one collision detector (each with a box
-    /// collider of the booth's size) and one point of interest at its entrance.
+    /// A booth's look: 4 by 4 cells around its middle, one click detector and one collision detector (on a
+    /// trigger box of the booth's size) and one point of interest at its entrance.
     /// </summary>
     private static void FillBoothProperties(BoothProperties aProperties)
     {
@@ -149,7 +168,8 @@ public static partial class GameBoot
         body.transform.SetParent(aProperties.transform, false);
         BoxCollider collider = body.AddComponent<BoxCollider>();
         collider.size = new Vector3(4, 2, 4);
-        collider.center = new Vector3(2, 1, 2);
+        collider.center = new Vector3(0, 1, 0);
+        collider.isTrigger = true;
         aProperties.ClickDetectorsList = new List<allalor.conman.input.ClickDetector> { body.AddComponent<allalor.conman.input.ClickDetector>() };
         aProperties.CollisionDetectorsList = new List<ConventionFloorObjectCollisionDetection> { body.AddComponent<ConventionFloorObjectCollisionDetection>() };
         aProperties.PointsOfInterestList = new[] { aProperties.Entrance };
@@ -211,6 +231,8 @@ public static partial class GameBoot
         cameraObject.transform.position = new Vector3(-560, 800, -560);
         SimpleRpgCamera camera = cameraObject.AddComponent<SimpleRpgCamera>();
         camera.Camera = cameraObject.AddComponent<Camera>();
+        // A narrow view from afar, as the game's distances (600 to 1800) call for: the floor fills the screen.
+        camera.Camera.fieldOfView = 2;
         camera.CameraTarget = cameraTarget;
         cameraTarget.m_SimpleCamera = camera;
         target.SetActive(true);

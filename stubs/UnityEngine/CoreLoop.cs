@@ -206,7 +206,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The engine's part: the start (stubs/Player) or a test calls <see cref="Step"/> once a frame.
-    /// Order per frame: Start for new behaviours, Update, coroutines, navigation agents' moves, LateUpdate, end-of-frame coroutines, destroys.
+    /// Order per frame: Start for new behaviours, invokes, trigger messages, Update, coroutines, navigation agents' moves, LateUpdate, end-of-frame coroutines, destroys.
     /// </summary>
     public static class EngineLoop
     {
@@ -237,6 +237,7 @@ namespace UnityEngine
             Time.BeginFrame(FrameDeltaTime);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray()) CallStart(mb);
             RunInvokes();
+            Physics.SendTriggerMessages();
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (IsRunning(mb)) Messages.Invoke(mb, "Update");
             StepCoroutines(false);
@@ -262,6 +263,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in GameObject.s_SceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
+            Physics.ResetTriggers();
             GameObject.s_SceneObjects.Clear();
             QuitRequested = false;
             Time.Reset();

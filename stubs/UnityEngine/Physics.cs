@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): not the engine's code; written from what the game's scripts call.
-// Colliders as shapes and queries by plain geometry against them (boxes axis-aligned, spheres); no simulation. Navigation agents walk straight to their destination (no navigation mesh).
+// Colliders as shapes and queries by plain geometry against them (boxes axis-aligned, spheres); no simulation, but
+// trigger messages for overlapping colliders. Navigation agents walk straight to their destination (no navigation mesh).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +10,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
         /// <summary>World-space axis-aligned box around the shape.</summary>
         internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal virtual bool IntersectRay(Ray ray, out float distance) { return RayBox(ray, WorldBounds, out distance); }
@@ -107,6 +109,47 @@ namespace UnityEngine
                     found = true;
                 }
             return found;
+        }
+
+        private static HashSet<(Collider, Collider)> s_TriggerPairs = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// Once a frame, before Update: OnTriggerEnter/OnTriggerExit(other) to the behaviours of both objects when
+        /// a pair of colliders on different objects, one of them a trigger, starts or stops overlapping (their
+        /// world boxes, touching faces apart). As in the engine, a collider turned off or destroyed inside a trigger sends no exit.
+        /// Every object counts as having a kinematic body.
+        /// </summary>
+        internal static void SendTriggerMessages()
+        {
+            Collider[] colliders = Candidates(AllLayers).ToArray();
+            var pairs = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Length; i++)
+                for (int j = i + 1; j < colliders.Length; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && Overlap(a.WorldBounds, b.WorldBounds))
+                        pairs.Add((a, b));
+                }
+            HashSet<(Collider, Collider)> previous = s_TriggerPairs;
+            s_TriggerPairs = pairs;
+            foreach (var pair in pairs.Where(p => !previous.Contains(p) && !previous.Contains((p.Item2, p.Item1))).ToList())
+                Send(pair, "OnTriggerEnter");
+            foreach (var pair in previous.Where(p => !pairs.Contains(p) && !pairs.Contains((p.Item2, p.Item1))).ToList())
+                if (colliders.Contains(pair.Item1) && colliders.Contains(pair.Item2)) Send(pair, "OnTriggerExit");
+        }
+
+        internal static void ResetTriggers() { s_TriggerPairs.Clear(); }
+
+        private static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 aMin = a.min, aMax = a.max, bMin = b.min, bMax = b.max;
+            return aMin.x < bMax.x && bMin.x < aMax.x && aMin.y < bMax.y && bMin.y < aMax.y && aMin.z < bMax.z && bMin.z < aMax.z;
+        }
+
+        private static void Send((Collider, Collider) aPair, string aMessage)
+        {
+            foreach (MonoBehaviour mb in aPair.Item1.GetComponents<MonoBehaviour>()) Messages.Invoke(mb, aMessage, aPair.Item2);
+            foreach (MonoBehaviour mb in aPair.Item2.GetComponents<MonoBehaviour>()) Messages.Invoke(mb, aMessage, aPair.Item1);
         }
 
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers)

@@ -13,27 +13,28 @@ internal static class GameRun
     private static string s_DataFolder;
 
     /// <summary>
-    /// Boots through Program.Start; aSetUpServer may set the server stand-in (GameBoot.Server, e.g.
-    /// its versions) before the first frame.
+    /// Boots through Program.Start (on a new data folder, or the current one on a restart);
+    /// aSetUpServer may set the server stand-in (GameBoot.Server, e.g. its versions) before the first frame.
     /// </summary>
     public static void Start(Action<GameServer> aSetUpServer = null)
     {
         EngineLoop.Reset();
+        Input.ResetState();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
+        s_DataFolder ??= Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
     }
 
     /// <summary>
     /// Boots as Start does and runs frames until the convention is running (ConventionModule in the
-    /// convention), for the gameplay tests to drive it from there.
+    /// convention, its HUDs up), for the gameplay tests to drive it from there.
     /// </summary>
     public static void StartConvention()
     {
         Start();
-        if (!Until(() => BelmeZa.MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000))
+        if (!Until(IsConventionRunning, 3000))
             throw new InvalidOperationException("The convention did not launch.");
     }
 
@@ -56,10 +57,34 @@ internal static class GameRun
     public static void Stop()
     {
         if (s_DataFolder == null) return;
+        Quit();
+        Directory.Delete(s_DataFolder, true);
+        s_DataFolder = null;
+    }
+
+    /// <summary>
+    /// Quits the game and starts it again on the same data folder into the convention; aSetUpServer
+    /// may set the new server stand-in (e.g. its clock) before the first frame.
+    /// </summary>
+    public static void Restart(Action<GameServer> aSetUpServer = null)
+    {
+        Quit();
+        Start(aSetUpServer);
+        if (!Until(IsConventionRunning, 3000))
+            throw new InvalidOperationException("The convention did not launch again.");
+    }
+
+    /// <summary>ConventionModule in the convention, and the convention's HUDs loaded (they may come a few frames later).</summary>
+    private static bool IsConventionRunning()
+    {
+        return BelmeZa.MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention
+            && HUDManager.Instance.GetHudScreen(EScreen.HudShowdown) != null && HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray) != null;
+    }
+
+    private static void Quit()
+    {
         if (!EngineLoop.QuitRequested) Application.Quit();
         GameBoot.Stop();
         EngineLoop.Reset();
-        Directory.Delete(s_DataFolder, true);
-        s_DataFolder = null;
     }
 }

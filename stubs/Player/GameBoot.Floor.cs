@@ -1,0 +1,122 @@
+// The start's part in the convention floor (stand-in for the engine's player): not the game's code. What the
+// convention scene and the floor screens' prefabs hold that a blank cannot give: the ground the floor is
+// touched on, the inventory tray's lists and the buttons' onClick links to the screens' public handlers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BelmeZa;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static partial class GameBoot
+{
+    /// <summary>
+    /// The convention scene's ground: a flat box under the whole floor (the largest the templates allow and
+    /// its safe zones), which the touches on the floor hit.
+    /// </summary>
+    private static void BuildGround(GameObject aConvention)
+    {
+        GameObject ground = new GameObject("Ground");
+        ground.transform.SetParent(aConvention.transform, false);
+        BoxCollider collider = ground.AddComponent<BoxCollider>();
+        collider.size = new Vector3(400, 0, 400);
+        collider.center = new Vector3(180, 0, 180);
+    }
+
+    /// <summary>The inventory tray's radial tabs, in the order its view scrolls to them.</summary>
+    private static readonly EInventoryTrayTab[] TrayTabs =
+    {
+        EInventoryTrayTab.Booth, EInventoryTrayTab.Food, EInventoryTrayTab.Trashcans, EInventoryTrayTab.Toilets,
+        EInventoryTrayTab.Vip, EInventoryTrayTab.Decoration,
+    };
+
+    /// <summary>
+    /// The floor screens' prefabs: the showdown HUD's hype frame; the tray's theme buttons (one per EBoothTheme before None),
+    /// its radial tabs with their icon (at the top of a circle of the menu's radius) and its horizontal item list.
+    /// </summary>
+    private static void FillFloorScreen(GameObject aPrefab)
+    {
+        // The showdown HUD's hype gauge sits in a frame of its own, which the edit mode hides.
+        if (aPrefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
+            ((Component)typeof(ShowdownHUDView).GetField("m_HypeGauge", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(showdown)).transform.SetParent(Child(aPrefab, "HypeFrame").transform, false);
+        InventoryTrayHUDView tray = aPrefab.GetComponent<InventoryTrayHUDView>();
+        if (tray == null) return;
+        foreach (EBoothTheme theme in Enum.GetValues(typeof(EBoothTheme)).Cast<EBoothTheme>().Where(t => t != EBoothTheme.None))
+            tray.m_ThemeButtonAnimatorList.Add(Child(tray.m_ThemeBtnContainer, theme.ToString()).AddComponent<Animator>());
+        foreach (EInventoryTrayTab tab in TrayTabs)
+        {
+            GameObject item = Child(tray.m_CustomizationMenu, tab.ToString());
+            item.AddComponent<RadialMenuItem>();
+            item.AddComponent<InventoryRadialButtonTabValue>().m_TabToOpenWhenClicked = tab;
+            tray.m_RadialMenuButtonList.Add(item.GetComponent<RadialMenuItem>());
+        }
+        InventoryRadialMenu menu = tray.m_InventoryRadialMenu;
+        menu.m_UpperPoint.transform.localPosition = new Vector3(0, 210, 0);
+        GameObject icon = Child(menu.gameObject, "Icon");
+        InventoryRadialMenuItemIcon iconPart = icon.AddComponent<InventoryRadialMenuItemIcon>();
+        iconPart.Face = Child(Child(icon, "Frame"), "Face").AddComponent<Image>();
+        iconPart.m_SelectedGlow = Child(icon, "SelectedGlow");
+        iconPart.NotificationIcon = Child(icon, "Notification");
+        icon.SetActive(false);
+        menu.m_IconPrefab = iconPart;
+        // The item list runs left to right.
+        VirtualScrollListConfig list = aPrefab.GetComponent<InventoryTrayHUDController>().m_ItemScrollList.GetComponent<VirtualScrollListConfig>();
+        list.m_FillDirection = VirtualScrollListEnum.EFillDirection.LeftToRight;
+        Object.DestroyImmediate(list.m_FunctionalitiesContainer.GetComponent<VirtualScrollerControllerVertical>());
+        list.m_FunctionalitiesContainer.AddComponent<VirtualScrollerControllerHorizontal>();
+    }
+
+    /// <summary>
+    /// The parts of the floor's prefabs: the four images of the selection arrows around a floor object, the
+    /// renderers of the construction and repair walls.
+    /// </summary>
+    private static void FillFloorPrefab(GameObject aPrefab)
+    {
+        if (aPrefab.GetComponent<FloorObjectArrowScaler>() is FloorObjectArrowScaler arrows)
+            foreach (Transform arrow in new[] { arrows.m_LeftArrow, arrows.m_RightArrow, arrows.m_TopArrow, arrows.m_DownArrow })
+                arrow.gameObject.AddComponent<ImageIgloo>();
+        if (aPrefab.GetComponent<ConstructionWall>() is ConstructionWall construction)
+            construction.renderer1 = Child(aPrefab, "Wall").AddComponent<MeshRenderer>();
+        if (aPrefab.GetComponent<RepairWall>() is RepairWall repair)
+        {
+            repair.renderer1 = Child(aPrefab, "Wall").AddComponent<MeshRenderer>();
+            repair.renderer2 = Child(aPrefab, "Tape").AddComponent<MeshRenderer>();
+        }
+        foreach (Renderer renderer in aPrefab.GetComponentsInChildren<Renderer>()) renderer.sharedMaterial = BlankMaterial(renderer.name);
+    }
+
+    private static GameObject Child(GameObject aParent, string aName)
+    {
+        GameObject child = new GameObject(aName, typeof(RectTransform));
+        child.transform.SetParent(aParent.transform, false);
+        return child;
+    }
+
+    /// <summary>
+    /// The onClick links the prefab's author sets on a loaded screen's buttons, to its controller's public
+    /// handlers: the floor object edition menu's buttons.
+    /// </summary>
+    private static void WireFloorScreen(RData aRData, UIScreen aScreen)
+    {
+        FloorObjectEditionMenuView menu = aScreen.GetComponent<FloorObjectEditionMenuView>();
+        if (menu == null) return;
+        FloorObjectEditionMenuController controller = aScreen.GetComponent<FloorObjectEditionMenuController>();
+        var links = new Dictionary<Button, Action>
+        {
+            { menu.m_BuyButton, controller.OnBuyButtonClicked },
+            { menu.m_CancelButton, controller.OnCancelButtonClicked },
+            { menu.m_RotateButton, controller.OnRotateButtonClicked },
+            { menu.m_InfoButton, controller.OnInfoButtonClicked },
+            { menu.m_SellButton, controller.OnSellButtonClicked },
+            { menu.m_ReturnToInventoryButton, controller.OnSellButtonClicked },
+            { menu.m_SpeedUpBuildingButton, controller.OnSpeedUpBuildingButtonClicked },
+            { menu.m_SpeedUpRepairButton, controller.OnSpeedUpRepairButtonClicked },
+            { menu.m_FeverModeButton, controller.OnFeverModeButtonClicked },
+            { menu.m_ConfirmationAcceptButton, controller.OnConfirmationAcceptClicked },
+            { menu.m_ConfirmationCancelButton, controller.OnConfirmationCancelClicked },
+        };
+        foreach (var link in links) link.Key.onClick.AddListener(new UnityEngine.Events.UnityAction(link.Value));
+    }
+}
