@@ -27,7 +27,7 @@ public sealed class GameServer : IDisposable
     public string CurrentVersion { get; set; } = "1.0.0";
     public string MinimumVersion { get; set; } = "1.0.0";
     public string Keywords { get; set; } = "";
-    /// <summary>Added to this machine's clock for the server time (a test's way to let time pass between two sessions).</summary>
+    /// <summary>How far the server's clock runs ahead of this machine's (a test's time away from the game).</summary>
     public TimeSpan ClockOffset { get; set; }
     /// <summary>Folder served under /content; the status names it as the content host.</summary>
     public string ContentFolder { get; set; }

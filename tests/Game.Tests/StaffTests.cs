@@ -76,7 +76,7 @@ public class StaffTests : IDisposable
         CrowdComponent.Instance.GetStaffById(staffId).TryToAssignTask(ETasks.ConductSurvey, null);
         SaveModule.Instance.SaveCurrentState(true);
 
-        GameRun.RestartConvention(aServer => aServer.ClockOffset = TimeSpan.FromHours(1));
+        GameRun.Restart(aServer => aServer.ClockOffset = TimeSpan.FromHours(1));
 
         AbstractStaffController staff = Assert.Single(CrowdComponent.Instance.GetPromoStaffList());
         Assert.Equal(staffId, staff.Properties.Id);
