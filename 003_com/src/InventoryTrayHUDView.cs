@@ -430,7 +430,10 @@ public class InventoryTrayHUDView : BaseView
         {
             EScreen hudItemDescriptionPopup = EScreen.HudItemDescriptionPopup;
             UIScreen itemDescriptionPopupUIScreen = HUDManager.Instance.GetHudScreen(hudItemDescriptionPopup);
-            mItemDescriptionPopupHUDController = itemDescriptionPopupUIScreen.gameObject.GetComponent<ItemDescriptionPopupHUDController>();
+            if (itemDescriptionPopupUIScreen != null)
+            {
+                mItemDescriptionPopupHUDController = itemDescriptionPopupUIScreen.gameObject.GetComponent<ItemDescriptionPopupHUDController>();
+            }
         }
 
         if (mItemDescriptionPopupHUDController != null)

@@ -120,14 +120,15 @@ namespace BelmeZa
         }
 
         /// <summary>
-        /// Plays an animation from its start: playTimes passes (0 or less: endlessly), or a single one when loop is
-        /// false. A positive duration (seconds) sets the speed so one pass lasts that long and locks it.
+        /// Plays an animation from its start: playTimes passes (0: endlessly; less than 0: the animation's own
+        /// count), or a single one when loop is false. A positive duration (seconds) sets the speed so one pass
+        /// lasts that long and locks it.
         /// </summary>
         public void GotoAndPlay(byte animDataId, float fadeInTime, float duration = -1f, int playTimes = -1, bool loop = true)
         {
             // fadeInTime blends from the previous pose, which only a renderer shows.
             Jump(animDataId, 0f, loop);
-            m_TotalPlayTimes = loop ? playTimes : 1;
+            m_TotalPlayTimes = !loop ? 1 : playTimes < 0 ? anim.playTimes : playTimes;
             isTimeScaleLocked = duration > 0f && anim.totalTimeMilSec > 0;
             if (isTimeScaleLocked) m_LockedTimeScale = anim.totalTimeMilSec / (duration * 1000f);
             m_Playing = true;
@@ -290,9 +291,16 @@ public class MovieClip : BelmeZa.MovieClipSkeleton
 namespace BelmeZa
 {
     /// <summary>A clip made in code: added with AddComponent, then given its library with Init.</summary>
-    public class RuntimeMovieClip : MovieClip
+    public class RuntimeMovieClip : MovieClip, ISerializationCallbackReceiver
     {
         readonly List<Action<RuntimeMovieClip>> m_WaitingForCreation = new List<Action<RuntimeMovieClip>>();
+
+        // The library, skeleton, skin and animation given to Init: a copy of a prefab's clip (Instantiate) is set
+        // up with them again, as the engine restores a clip saved in a prefab.
+        [SerializeField] MovieClipLibrary m_InitLibrary;
+        [SerializeField] byte m_InitSkeleton, m_InitSkin, m_InitAnim;
+        [SerializeField] bool m_InitLooping, m_InitAutoPlay;
+        [SerializeField] short m_InitPlayTimes;
 
         /// <summary>
         /// Sets the clip up on a skeleton and skin of the library; with an animation (not byte.MaxValue) and
@@ -305,6 +313,8 @@ namespace BelmeZa
                          bool buildMesh = true, bool buildChildren = true, bool autoDestroy = false)
         {
             // death, buildMesh and buildChildren only change what a renderer draws.
+            m_InitLibrary = library; m_InitSkeleton = skeletonDataId; m_InitSkin = skinDataId; m_InitAnim = animDataId;
+            m_InitLooping = looping; m_InitAutoPlay = autoPlay; m_InitPlayTimes = playTimes;
             Setup(library, skeletonDataId, skinDataId, featureDataMask);
             flipY = !lookingRight;
             if (!float.IsNaN(timeScale)) this.timeScale = timeScale;
@@ -313,6 +323,14 @@ namespace BelmeZa
             if (animDataId == byte.MaxValue) return;
             if (autoPlay) GotoAndPlay(animDataId, 0f, -1f, playTimes, looping);
             else GotoAndStop(animDataId, 0, 0f, 0f, -1f, looping);
+        }
+
+        public void OnBeforeSerialize() { }
+
+        public void OnAfterDeserialize()
+        {
+            if (m_InitLibrary != null && library == null)
+                Init(m_InitLibrary, m_InitSkeleton, m_InitSkin, m_InitAnim, looping: m_InitLooping, playTimes: m_InitPlayTimes, autoPlay: m_InitAutoPlay);
         }
 
         /// <summary>Calls back once the clip is created: now if it already is.</summary>
