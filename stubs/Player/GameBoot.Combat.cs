@@ -54,6 +54,9 @@ public static partial class GameBoot
         if (Resources.Load<GameObject>("Screens/TransitionCombatView") is GameObject transition && transition.GetComponent<CombatTransition>() is CombatTransition combatTransition)
             combatTransition.AnimationRendererContainer.AddComponent<RuntimeMovieClip>().Init(vfx.library, 0, 0, 0, autoPlay: false);
         BuildCombatProviderAssets(vfx);
+        // The combat HUD's actor overlay is a template, off until the HUD copies it for an actor.
+        if (Resources.Load<GameObject>("Screens/HudCombat") is GameObject hud && hud.GetComponent<CombatHUDController>() is CombatHUDController combatHud)
+            combatHud.CombatActorOverlayPrefab.gameObject.SetActive(false);
 
         foreach (var asset in CombatAssets) Asset(asset.Path, asset.Name, asset.Type);
         foreach (ECombatVfx effect in Enum.GetValues(typeof(ECombatVfx)))
@@ -181,14 +184,15 @@ public static partial class GameBoot
     }
 
     /// <summary>
-    /// The combat's scene: the view (with the crowd operator), players on the left (x -4) and enemies on the
-    /// right (x 4), one to three abreast 3 units apart, the cameras looking down from 20 units up, the power
-    /// meter in front (z -5), three drag lines.
+    /// The combat's scene, away from the convention's floor (at 1000, 0, 1000): the view (with the crowd
+    /// operator), players on the left (x -4) and enemies on the right (x 4), one to three abreast 3 units apart,
+    /// the cameras looking down from 20 units up, the power meter in front (z -5), three drag lines.
     /// </summary>
     private static GameObject BuildCombatView()
     {
         GameObject root = new GameObject("CombatView");
         root.SetActive(false);
+        root.transform.position = new Vector3(1000, 0, 1000);
         CombatView view = root.AddComponent<CombatView>();
         CombatCrowdOperator crowd = root.AddComponent<CombatCrowdOperator>();
         Transform Slot(string aName, float aX, float aZ)
