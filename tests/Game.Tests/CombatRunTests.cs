@@ -47,6 +47,25 @@ public class CombatRunTests : IDisposable
         return combat;
     }
 
+    private static PlayerCombatActorData Fan(int aId, float aSpeed, int aRank = 0, int aHealth = 100, int aStrength = 10)
+    {
+        return new PlayerCombatActorData { SuperfanId = (ESuperfan)aId, Rank = aRank, Health = aHealth, MaximumHealth = aHealth, Speed = aSpeed, Strength = aStrength, BlockMitigation = 0.5f, DefenseWindow = 1 };
+    }
+
+    private static EnemyCombatActorData Alien(EEnemy aId, float aSpeed, int aHealth = 60, int aStrength = 6)
+    {
+        return new EnemyCombatActorData { EnemyId = aId, Health = aHealth, MaximumHealth = aHealth, Speed = aSpeed, Strength = aStrength };
+    }
+
+    /// <summary>A combat of those teams, created by CombatModule.CreateCombat (a scripted combat), run until its loop runs.</summary>
+    private static Combat Fight(PlayerCombatActorData[] aFans, params EnemyCombatActorData[] aAliens)
+    {
+        var data = ScriptableObject.CreateInstance<CombatDataScriptable>();
+        data.CombatData = new CombatData { PlayerActorList = aFans.ToList(), EnemyActorList = aAliens.ToList() };
+        Assert.True(CombatModule.Instance.CreateCombat(new CombatParameters { ScriptedCombatData = data }));
+        return WaitForCombat();
+    }
+
     [Fact]
     public void AssignmentPopupLaunchesTheCombatOfTheAssignedSuperfansAgainstTheAlienGroup()
     {
@@ -70,5 +89,49 @@ public class CombatRunTests : IDisposable
         Assert.NotNull(HUDManager.Instance.GetHudScreen(EScreen.HudCombat));
         Assert.Equal(combat.PlayerTeam.MemberList.Count + combat.EnemyTeam.MemberList.Count, UnityEngine.Object.FindObjectsOfType<CombatActorOverlay>().Length);
         Assert.Equal(100, combat.PlayerTeam.MemberList[0].CurrentHealth);
+    }
+
+    /// <summary>
+    /// Each actor's speed bar fills in its speed (seconds) of combat time; the first filled acts first, and
+    /// one that fills while another acts waits its turn. Stopped combat time (time scale 0) holds every bar.
+    /// </summary>
+    [Fact]
+    public void SpeedBarsGiveTheTurnOrderInCombatTime()
+    {
+        GameRun.StartConvention();
+        Combat combat = Fight(new[] { Fan(101, 2) }, Alien(EEnemy.Corpolian, 1), Alien(EEnemy.Capuli, 3));
+        CombatTeamMember fan = combat.PlayerTeam.MemberList[0], fast = combat.EnemyTeam.MemberList[0], slow = combat.EnemyTeam.MemberList[1];
+
+        CombatTeamMember[] members = { fan, fast, slow };
+        float[] start = members.Select(m => m.NormalizedSpeed).ToArray();
+        CombatTimeOperator.Instance.TimeScale = 0;
+        GameRun.Until(() => false, 30);
+        Assert.Equal(start, members.Select(m => m.NormalizedSpeed).ToArray());
+
+        // Half a second of combat time (15 frames of 1/30 s) fills half of a second's bar.
+        CombatTimeOperator.Instance.TimeScale = 1;
+        GameRun.Until(() => false, 15);
+        Assert.Equal(new[] { 0.25f, 0.5f, 0.5f / 3 }, members.Select((m, i) => m.NormalizedSpeed - start[i]).ToArray(), new FloatComparer());
+
+        var order = new List<CombatTeamMember>();
+        GameRun.Until(() =>
+        {
+            foreach (CombatTeamMember m in members)
+                if (!m.IsCurrentFlowStage(ECombatTeamMemberFlowStage.FillingSpeedBar) && !order.Contains(m)) order.Add(m);
+            return order.Count == 3;
+        }, 120);
+        Assert.Equal(new[] { fast, fan, slow }, order);
+        // The superfan waits for the player's command; the slow alien waits while the fast one attacks.
+        Assert.True(fan.IsCurrentFlowStage(ECombatTeamMemberFlowStage.WaitingForInput));
+        Assert.True(fast.IsCurrentFlowStage(ECombatTeamMemberFlowStage.Attacking));
+        Assert.True(slow.IsCurrentFlowStage(ECombatTeamMemberFlowStage.ReadyToAttack));
+        Assert.True(GameRun.Until(() => slow.IsCurrentFlowStage(ECombatTeamMemberFlowStage.Attacking), 300));
+        Assert.True(fast.IsCurrentFlowStage(ECombatTeamMemberFlowStage.FillingSpeedBar));
+    }
+
+    private class FloatComparer : IEqualityComparer<float>
+    {
+        public bool Equals(float aX, float aY) { return Math.Abs(aX - aY) < 0.002f; }
+        public int GetHashCode(float aValue) { return 0; }
     }
 }
