@@ -129,6 +129,47 @@ public class CombatRunTests : IDisposable
         Assert.True(fast.IsCurrentFlowStage(ECombatTeamMemberFlowStage.FillingSpeedBar));
     }
 
+    /// <summary>A touch of the combat's floor at that world point (seen through the view's floor camera), for a frame.</summary>
+    private static void Touch(Vector3 aPoint, TouchPhase aPhase)
+    {
+        Input.SetTouches(new Touch { position = CombatView.Instance.CombatFloorCamera.WorldToScreenPoint(aPoint), phase = aPhase });
+        GameRun.Until(() => false, 1);
+        if (aPhase == TouchPhase.Ended) Input.SetTouches();
+    }
+
+    /// <summary>The player drags a finger from one actor (or the power meter) to another.</summary>
+    private static void Drag(Component aFrom, Component aTo)
+    {
+        Touch(aFrom.transform.position, TouchPhase.Began);
+        Touch(aTo.transform.position, TouchPhase.Moved);
+        Touch(aTo.transform.position, TouchPhase.Ended);
+    }
+
+    /// <summary>
+    /// The player drags a ready superfan onto an alien: its melee attack deals the superfan skill's damage
+    /// (str * 2 of strength 10); the ranged alien's attack deals its skill's (str + 2 of strength 6).
+    /// </summary>
+    [Fact]
+    public void MeleeAndRangedAttacksDealTheirFormulasDamage()
+    {
+        GameRun.StartConvention();
+        Combat combat = Fight(new[] { Fan(101, 1) }, Alien(EEnemy.Capuli, 1.5f));
+        CombatTeamMember fan = combat.PlayerTeam.MemberList[0], alien = combat.EnemyTeam.MemberList[0];
+        Assert.True(alien.IsRanged);
+        Assert.True(GameRun.Until(() => fan.IsEligibleForCommand, 60));
+
+        Drag(fan, alien);
+        Assert.True(fan.IsCurrentFlowStage(ECombatTeamMemberFlowStage.Attacking));
+        Assert.IsType<MeleeAttackActionData>(fan.ActionList.Single());
+        Assert.True(GameRun.Until(() => alien.CurrentHealth < 60, 120));
+        Assert.Equal(40, alien.CurrentHealth);
+
+        Assert.True(GameRun.Until(() => alien.IsCurrentFlowStage(ECombatTeamMemberFlowStage.Attacking), 300));
+        Assert.IsType<RangedAttackActionData>(alien.ActionList.Single());
+        Assert.True(GameRun.Until(() => fan.CurrentHealth < 100, 300));
+        Assert.Equal(92, fan.CurrentHealth);
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
         public bool Equals(float aX, float aY) { return Math.Abs(aX - aY) < 0.002f; }
