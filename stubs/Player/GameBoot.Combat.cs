@@ -63,7 +63,8 @@ public static partial class GameBoot
             if (effect != ECombatVfx.None && effect.GetAttributeExt<CombatVfxAttribute>() is CombatVfxAttribute attribute)
                 Asset(attribute.RDataPath, attribute.Name, typeof(GameObject));
         // Each superfan's clip and combat icon per rank, in its folder (Prefabs/Superfan/<reference>), and each
-        // enemy's clip and icon for its skin (Prefabs/Enemy/<reference>); the clips hold the combat's clips too.
+        // enemy's clip and icon for its skin (Prefabs/Enemy/<reference>); the clips hold the combat's clips and the
+        // effects' skeletons (the skills draw their missiles from the performer's clip) too.
         var characterRanks = Templates("Character*.json").Where(c => c.TryGetProperty("rank", out _))
             .ToDictionary(c => c.GetProperty("referenceId").GetInt32(), c => c.GetProperty("rank").GetInt32() + 1);
         foreach (JsonElement superfan in Templates("Superfan*.json").Where(s => s.TryGetProperty("rankList", out _)))
@@ -71,13 +72,13 @@ public static partial class GameBoot
             {
                 string name = superfan.GetProperty("referenceString").GetString(), folder = "Prefabs/Superfan/" + name;
                 int level = characterRanks.TryGetValue(rank.GetProperty("characterId").GetInt32(), out int l) ? l : 1;
-                Register(folder, name + "_level" + level, WithClips(BlankClips(name + "_level" + level), CombatActorClips()));
+                Register(folder, name + "_level" + level, CombatClips(name + "_level" + level));
                 Asset(folder, "icon_level" + level, typeof(GameObject));
             }
         foreach (JsonElement enemy in Templates("Enemy*.json"))
         {
             string name = enemy.GetProperty("referenceString").GetString(), skin = enemy.GetProperty("skin").GetString();
-            Register("Prefabs/Enemy/" + name, name + "_" + skin, WithClips(BlankClips(name + "_" + skin), CombatActorClips()));
+            Register("Prefabs/Enemy/" + name, name + "_" + skin, CombatClips(name + "_" + skin));
             Asset("Prefabs/Enemy/" + name, "icon_" + skin, typeof(GameObject));
         }
     }
@@ -92,6 +93,12 @@ public static partial class GameBoot
         BoxCollider collider = blocker.AddComponent<BoxCollider>();
         collider.size = new Vector3(200, 10, 200);
         blocker.AddComponent<Allalor.ConMan.Tutorial.ConventionBlocker>();
+    }
+
+    /// <summary>A character's clip (BlankClips) with the combat's clips and the effects' skeletons.</summary>
+    private static MovieClipAsset CombatClips(string aName)
+    {
+        return WithClips(WithSkeletons(BlankClips(aName), VfxSkeletons), CombatActorClips().Concat(VfxClips));
     }
 
     /// <summary>The combat's prefabs that the game loads by a path of its own.</summary>
@@ -236,17 +243,26 @@ public static partial class GameBoot
     /// <summary>A clip library without art: each skeleton with the default skin and every clip.</summary>
     private static MovieClipAsset ClipLibrary(string aName, string[] aSkeletons, string[] aClips)
     {
-        var library = new MovieClipLibrary();
-        library.skeletons.armatures = aSkeletons.Select(s => new ArmatureData { skins = new[] { new SkinData() } }).ToArray();
-        for (int i = 0; i < aSkeletons.Length; i++)
-        {
-            library.skeletons.lookup[aSkeletons[i]] = (byte)i;
-            library.skeletons.armatures[i].skinLookup["default"] = 0;
-        }
         MovieClipAsset asset = ScriptableObject.CreateInstance<MovieClipAsset>();
         asset.name = aName;
-        asset.library = library;
-        return WithClips(asset, aClips);
+        asset.library = new MovieClipLibrary();
+        return WithClips(WithSkeletons(asset, aSkeletons), aClips);
+    }
+
+    /// <summary>Adds those skeletons (with the default skin) to the library.</summary>
+    private static MovieClipAsset WithSkeletons(MovieClipAsset aAsset, IEnumerable<string> aSkeletons)
+    {
+        SkeletonLibrary skeletons = aAsset.library.skeletons;
+        var armatures = skeletons.armatures.ToList();
+        foreach (string skeleton in aSkeletons.Where(s => !skeletons.lookup.ContainsKey(s)))
+        {
+            skeletons.lookup[skeleton] = (byte)armatures.Count;
+            var armature = new ArmatureData { skins = new[] { new SkinData() } };
+            armature.skinLookup["default"] = 0;
+            armatures.Add(armature);
+        }
+        skeletons.armatures = armatures.ToArray();
+        return aAsset;
     }
 
     /// <summary>Adds those clips (a second long each, played once, or endlessly for a loop or an idle) to every skeleton of the library.</summary>

@@ -170,6 +170,46 @@ public class CombatRunTests : IDisposable
         Assert.Equal(92, fan.CurrentHealth);
     }
 
+    /// <summary>
+    /// The power meter filled (set up through its operator; a player fills it with orbs), the player drags it
+    /// onto a superfan, whose power ability then runs; returns once the superfan is back filling its bar.
+    /// </summary>
+    private static void Empower(CombatTeamMember aFan)
+    {
+        CombatPowerMeterOperator.Instance.IncreaseValue(CombatPowerMeterOperator.Instance.MaximumValue);
+        Drag(CombatView.Instance.CombatPowerMeter, aFan);
+        Assert.IsAssignableFrom<PowerAbilityData>(aFan.ActionList.Single());
+        Assert.True(GameRun.Until(() => aFan.IsCurrentFlowStage(ECombatTeamMemberFlowStage.FillingSpeedBar), 600));
+    }
+
+    /// <summary>
+    /// The shipped skills at rank 1 (their second entries), each given to a superfan by the power meter:
+    /// damage (lead storm: 3 hits of str, strength 10 raised to 12 by the power), heal (protexus maximus:
+    /// 40% of each superfan's maximum health), area (bomb blitz: str * 2 on every alien, in 3 missiles).
+    /// The buff and the debuffs are in EffectsTickSkipATurnAndSpeedUp.
+    /// </summary>
+    [Fact]
+    public void DamageHealAndAreaSkillsActAtTheSuperfansRank()
+    {
+        GameRun.StartConvention();
+        PlayerCombatActorData[] fans = { Fan(101, 1, 1), Fan(102, 1, 1), Fan(106, 1, 1) };
+        foreach (PlayerCombatActorData fan in fans) fan.Health = 50;
+        Combat combat = Fight(fans, Alien(EEnemy.Corpolian, 1000, 300), Alien(EEnemy.Capuli, 1000, 300));
+        List<CombatTeamMember> team = combat.PlayerTeam.MemberList, aliens = combat.EnemyTeam.MemberList;
+        Assert.True(GameRun.Until(() => team.All(m => m.IsEligibleForCommand), 60));
+
+        Empower(team[0]);
+        Assert.Equal(600 - 36, aliens.Sum(m => m.CurrentHealth));
+        CombatTeamMember hit = aliens.First(m => m.CurrentHealth < 300);
+
+        Empower(team[1]);
+        Assert.All(team, m => Assert.Equal(90, m.CurrentHealth));
+
+        Empower(team[2]);
+        Assert.Equal(300 - 36 - 24, hit.CurrentHealth);
+        Assert.Equal(300 - 24, aliens.Single(m => m != hit).CurrentHealth);
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
         public bool Equals(float aX, float aY) { return Math.Abs(aX - aY) < 0.002f; }
