@@ -105,6 +105,8 @@ public static partial class GameBoot
     private static readonly (string Path, string Name, Type Type)[] CombatAssets =
     {
         ("Prefabs/Enemy", "ConventionEnemy", typeof(GameObject)),
+        ("Prefabs/vfx", "vfx_poison", typeof(GameObject)),
+        ("Prefabs/vfx", "vfx_thunder_solo", typeof(GameObject)),
     };
 
     /// <summary>The combat module's values: selection ranges of 2 units, and the tutorial's and quick test's combat (one superfan against one enemy).</summary>

@@ -172,14 +172,14 @@ public class CombatRunTests : IDisposable
 
     /// <summary>
     /// The power meter filled (set up through its operator; a player fills it with orbs), the player drags it
-    /// onto a superfan, whose power ability then runs; returns once the superfan is back filling its bar.
+    /// onto a superfan, whose power ability then runs; with aWait, returns once the superfan is back filling its bar.
     /// </summary>
-    private static void Empower(CombatTeamMember aFan)
+    private static void Empower(CombatTeamMember aFan, bool aWait = true)
     {
         CombatPowerMeterOperator.Instance.IncreaseValue(CombatPowerMeterOperator.Instance.MaximumValue);
         Drag(CombatView.Instance.CombatPowerMeter, aFan);
         Assert.IsAssignableFrom<PowerAbilityData>(aFan.ActionList.Single());
-        Assert.True(GameRun.Until(() => aFan.IsCurrentFlowStage(ECombatTeamMemberFlowStage.FillingSpeedBar), 600));
+        Assert.True(!aWait || GameRun.Until(() => aFan.IsCurrentFlowStage(ECombatTeamMemberFlowStage.FillingSpeedBar), 600));
     }
 
     /// <summary>
@@ -210,9 +210,58 @@ public class CombatRunTests : IDisposable
         Assert.Equal(300 - 24, aliens.Single(m => m != hit).CurrentHealth);
     }
 
+    /// <summary>
+    /// The shipped buff and debuffs at rank 1, given by the power meter: mind choke paralyses the aliens for
+    /// 6 s (their bars hold, so the alien due at 8 s skips its turn until the paralysis ends); venom cleave
+    /// poisons them for 3 ticks of 20% of their maximum health, a second apart; thunder solo doubles the
+    /// superfans' speed (+100%) for 8 s.
+    /// </summary>
+    [Fact]
+    public void EffectsTickSkipATurnAndSpeedUp()
+    {
+        GameRun.StartConvention();
+        Combat combat = Fight(new[] { Fan(103, 1, 1), Fan(104, 1, 1), Fan(105, 1, 1) }, Alien(EEnemy.Corpolian, 8, 300, 1), Alien(EEnemy.Capuli, 1000, 300, 1));
+        List<CombatTeamMember> team = combat.PlayerTeam.MemberList;
+        CombatTeamMember alien = combat.EnemyTeam.MemberList[0], other = combat.EnemyTeam.MemberList[1];
+        Assert.True(GameRun.Until(() => team.All(m => m.IsEligibleForCommand), 60));
+
+        Empower(team[2]);
+        var alienSpeed = alien.GetComponent<CombatActorSpeedController>();
+        Assert.Equal(0, alienSpeed.Multiplier);
+        float held = alien.NormalizedSpeed;
+        GameRun.Until(() => false, 150);
+        Assert.Equal(held, alien.NormalizedSpeed);
+        Assert.All(team, m => Assert.Equal(100, m.CurrentHealth));
+        Assert.True(GameRun.Until(() => team.Any(m => m.CurrentHealth < 100), 300));
+        Assert.Equal(1, alienSpeed.Multiplier);
+
+        Empower(team[1], false);
+        var ticks = new List<(float Time, float Damage)>();
+        float health = other.CurrentHealth;
+        Assert.True(GameRun.Until(() =>
+        {
+            if (other.CurrentHealth < health) ticks.Add((Time.time, health - other.CurrentHealth));
+            health = other.CurrentHealth;
+            return ticks.Count > 0 && other.GetComponentInChildren<PoisonDebuff>() == null;
+        }, 600));
+        Assert.Equal(new[] { 60f, 60f, 60f }, ticks.Select(t => t.Damage));
+        Assert.Equal(new[] { 1f, 1f }, new[] { ticks[1].Time - ticks[0].Time, ticks[2].Time - ticks[1].Time }, new FloatComparer(0.05f));
+
+        Empower(team[0]);
+        float buffed = Time.time;
+        Assert.All(team, m => Assert.Equal(2, m.GetComponent<CombatActorSpeedController>().Multiplier));
+        float start = team[0].NormalizedSpeed;
+        GameRun.Until(() => false, 6);
+        Assert.Equal(0.4f, team[0].NormalizedSpeed - start, 3);
+        Assert.True(GameRun.Until(() => team[0].GetComponent<CombatActorSpeedController>().Multiplier == 1, 300));
+        Assert.Equal(8f, Time.time - buffed, 1);
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
-        public bool Equals(float aX, float aY) { return Math.Abs(aX - aY) < 0.002f; }
+        private readonly float mPrecision;
+        public FloatComparer(float aPrecision = 0.002f) { mPrecision = aPrecision; }
+        public bool Equals(float aX, float aY) { return Math.Abs(aX - aY) < mPrecision; }
         public int GetHashCode(float aValue) { return 0; }
     }
 }
