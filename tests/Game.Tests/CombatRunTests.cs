@@ -257,6 +257,29 @@ public class CombatRunTests : IDisposable
         Assert.Equal(8f, Time.time - buffed, 1);
     }
 
+    /// <summary>
+    /// An alien's attack opens the superfan's defense window; the player's touch on the superfan within it
+    /// blocks half of the damage (the superfan's 50% mitigation: 8 becomes 4); an attack let through deals all 8.
+    /// </summary>
+    [Fact]
+    public void TouchInTheDefenseWindowReducesTheDamage()
+    {
+        GameRun.StartConvention();
+        Combat combat = Fight(new[] { Fan(101, 1000) }, Alien(EEnemy.Corpolian, 1, 60, 6));
+        var fan = (PlayerCombatActor)combat.PlayerTeam.MemberList[0];
+
+        Assert.True(GameRun.Until(() => fan.IsDefenseWindowOpened, 120));
+        Touch(fan.transform.position, TouchPhase.Began);
+        Touch(fan.transform.position, TouchPhase.Ended);
+        Assert.True(fan.mDefenseController.IsDefenseSuccessful);
+        Assert.True(GameRun.Until(() => fan.CurrentHealth < 100, 120));
+        Assert.Equal(96, fan.CurrentHealth);
+
+        Assert.True(GameRun.Until(() => fan.CurrentHealth < 96, 300));
+        Assert.False(fan.mDefenseController.IsDefenseSuccessful);
+        Assert.Equal(88, fan.CurrentHealth);
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
         private readonly float mPrecision;
