@@ -162,9 +162,9 @@ public static partial class GameBoot
         provider.DamagePoisonIndicatorRData = Register(path, "DamagePoisonIndicator", BuildPrefab("DamagePoisonIndicator", new[] { typeof(RectTransform), typeof(BasicCombatIndicator) }));
         provider.BlockIndicatorRData = Register(path, "BlockIndicator", BuildPrefab("BlockIndicator", new[] { typeof(RectTransform), typeof(BasicCombatIndicator) }));
         provider.HealIndicatorRData = Register(path, "HealIndicator", BuildPrefab("HealIndicator", new[] { typeof(RectTransform), typeof(BasicCombatIndicator) }));
-        provider.PowerOrbSmallRData = Register(path, "PowerOrbSmall", BuildPrefab("PowerOrbSmall", new[] { typeof(PowerMeterCombatOrb) }));
-        provider.PowerOrbLargeRData = Register(path, "PowerOrbLarge", BuildPrefab("PowerOrbLarge", new[] { typeof(PowerMeterCombatOrb) }));
-        provider.HealingOrbRData = Register(path, "HealingOrb", BuildPrefab("HealingOrb", new[] { typeof(HealingCombatOrb) }));
+        provider.PowerOrbSmallRData = Register(path, "PowerOrbSmall", Orb<PowerMeterCombatOrb>(ECombatOrbType.PowerMeterSmall));
+        provider.PowerOrbLargeRData = Register(path, "PowerOrbLarge", Orb<PowerMeterCombatOrb>(ECombatOrbType.PowerMeterLarge));
+        provider.HealingOrbRData = Register(path, "HealingOrb", Orb<HealingCombatOrb>(ECombatOrbType.Healing));
         GameObject shield = new GameObject("DefenseShield");
         shield.SetActive(false);
         DefenseShieldVfx shieldVfx = shield.AddComponent<DefenseShieldVfx>();
@@ -173,6 +173,14 @@ public static partial class GameBoot
         shieldVfx.SkinName = "default";
         shield.SetActive(true);
         provider.DefenseShieldVfxRData = Register(path, "DefenseShield", shield);
+    }
+
+    /// <summary>An orb prefab of that kind.</summary>
+    private static GameObject Orb<T>(ECombatOrbType aType) where T : AbstractCombatOrb
+    {
+        GameObject orb = BuildPrefab(aType.ToString(), new[] { typeof(T) });
+        orb.GetComponent<T>().CombatOrbType = aType;
+        return orb;
     }
 
     /// <summary>

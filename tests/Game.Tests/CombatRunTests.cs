@@ -280,6 +280,52 @@ public class CombatRunTests : IDisposable
         Assert.Equal(88, fan.CurrentHealth);
     }
 
+    /// <summary>
+    /// Orbs appear on the board (one every 2 s of combat time); each tapped power orb adds its value to the
+    /// power meter, up to full. The full meter dragged onto the floor stays full; dragged onto a superfan it
+    /// is spent on the superfan's power ability.
+    /// </summary>
+    [Fact]
+    public void TappedOrbsFillThePowerMeterThatASuperfanSpends()
+    {
+        GameRun.StartConvention();
+        Combat combat = Fight(new[] { Fan(101, 1) }, Alien(EEnemy.Corpolian, 1000, 300));
+        var fan = (PlayerCombatActor)combat.PlayerTeam.MemberList[0];
+        CombatPowerMeterOperator meter = CombatPowerMeterOperator.Instance;
+        Assert.Equal(0, meter.CurrentValue);
+
+        PowerMeterCombatOrb first = null;
+        Assert.True(GameRun.Until(() => (first = UnityEngine.Object.FindObjectsOfType<PowerMeterCombatOrb>().FirstOrDefault(o => !o.IsCollected)) != null, 150));
+        first.OnPointerDown(null);
+        Assert.True(GameRun.Until(() => meter.CurrentValue > 0, 60));
+        Assert.Equal(first.Value, meter.CurrentValue);
+
+        int tapped = first.Value;
+        Assert.True(GameRun.Until(() =>
+        {
+            foreach (AbstractCombatOrb orb in UnityEngine.Object.FindObjectsOfType<AbstractCombatOrb>().Where(o => !o.IsCollected && !o.IsCollectionMissed))
+            {
+                if (orb is PowerMeterCombatOrb) tapped += orb.Value;
+                orb.OnPointerDown(null);
+            }
+            return meter.IsFull;
+        }, 3000));
+        Assert.True(tapped >= meter.MaximumValue);
+        Assert.Equal(meter.MaximumValue, meter.CurrentValue);
+
+        Touch(CombatView.Instance.CombatPowerMeter.transform.position, TouchPhase.Began);
+        Touch(fan.transform.position + new Vector3(0, 0, -4), TouchPhase.Moved);
+        Touch(fan.transform.position + new Vector3(0, 0, -4), TouchPhase.Ended);
+        Assert.True(meter.IsFull);
+        Assert.False(fan.GetComponent<CombatPowerAbilityController>().IsPowerAbilityActivated);
+
+        Assert.True(GameRun.Until(() => fan.IsEligibleForCommand, 60));
+        Drag(CombatView.Instance.CombatPowerMeter, fan);
+        Assert.Equal(0, meter.CurrentValue);
+        Assert.Equal(1, fan.PowerUsage);
+        Assert.IsType<LeadStormData>(fan.ActionList.Single());
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
         private readonly float mPrecision;
