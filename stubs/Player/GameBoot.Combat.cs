@@ -54,9 +54,15 @@ public static partial class GameBoot
         if (Resources.Load<GameObject>("Screens/TransitionCombatView") is GameObject transition && transition.GetComponent<CombatTransition>() is CombatTransition combatTransition)
             combatTransition.AnimationRendererContainer.AddComponent<RuntimeMovieClip>().Init(vfx.library, 0, 0, 0, autoPlay: false);
         BuildCombatProviderAssets(vfx);
-        // The combat HUD's actor overlay is a template, off until the HUD copies it for an actor.
+        // The combat HUD's actor overlay is a template, off until the HUD copies it for an actor; its forfeit
+        // button calls the combat module's ForfeitCombat (the listener its prefab holds, given as it is shown).
         if (Resources.Load<GameObject>("Screens/HudCombat") is GameObject hud && hud.GetComponent<CombatHUDController>() is CombatHUDController combatHud)
+        {
             combatHud.CombatActorOverlayPrefab.gameObject.SetActive(false);
+            Child<UnityEngine.UI.Button>(hud.transform, "ForfeitButton", Vector3.zero);
+            ScreenManager.OnScreenLoaded -= WireForfeitButton;
+            ScreenManager.OnScreenLoaded += WireForfeitButton;
+        }
 
         foreach (var asset in CombatAssets) Asset(asset.Path, asset.Name, asset.Type);
         foreach (ECombatVfx effect in Enum.GetValues(typeof(ECombatVfx)))
@@ -105,9 +111,16 @@ public static partial class GameBoot
     private static readonly (string Path, string Name, Type Type)[] CombatAssets =
     {
         ("Prefabs/Enemy", "ConventionEnemy", typeof(GameObject)),
+        ("Prefabs/Doobers", "DefaultDoober", typeof(GameObject)),
         ("Prefabs/vfx", "vfx_poison", typeof(GameObject)),
         ("Prefabs/vfx", "vfx_thunder_solo", typeof(GameObject)),
     };
+
+    private static void WireForfeitButton(RData aRData, UIScreen aScreen)
+    {
+        if (aScreen.GetComponent<CombatHUDController>() != null)
+            aScreen.transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(CombatModule.Instance.ForfeitCombat);
+    }
 
     /// <summary>The combat module's values: selection ranges of 2 units, and the tutorial's and quick test's combat (one superfan against one enemy).</summary>
     private static void BuildCombatModule(GameObject aPrefab)

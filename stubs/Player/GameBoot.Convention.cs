@@ -87,6 +87,7 @@ public static partial class GameBoot
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
         { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
+        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>

@@ -326,6 +326,93 @@ public class CombatRunTests : IDisposable
         Assert.IsType<LeadStormData>(fan.ActionList.Single());
     }
 
+    /// <summary>
+    /// The alien invasion's combat of those superfans from its popup, run until its loop runs; the combat's
+    /// outcome is kept as the combat module raises it.
+    /// </summary>
+    private Combat InvasionCombat(out EnemyGroup aGroup, params int[] aFans)
+    {
+        SuperfanCombatAssignmentPopupView view = OpenAssignmentPopup(out aGroup);
+        foreach (SuperfanSelectionEntry entry in UnityEngine.Object.FindObjectsOfType<SuperfanSelectionEntry>().Where(e => aFans.Contains((int)e.Superfan.Id)))
+            entry.OnPointerClick(null);
+        view.StartFightButton.onClick.Invoke();
+        CombatModule.Instance.CombatEnded += aOutcome => mOutcome = aOutcome;
+        return WaitForCombat();
+    }
+
+    private CombatOutcome mOutcome;
+
+    /// <summary>Runs frames until the combat's outcome is back in the convention (at most aFrames).</summary>
+    private bool Outcome(int aFrames)
+    {
+        return GameRun.Until(() => mOutcome != null && !CombatModule.Instance.IsInCombat, aFrames);
+    }
+
+    /// <summary>
+    /// The player sends each ready superfan at an alien until the aliens are knocked out: victory. Back in
+    /// the convention the alien group leaves (the invasion ends) and the victory's loot lands as doobers.
+    /// </summary>
+    [Fact]
+    public void VictoryEndsTheInvasionWithItsLoot()
+    {
+        GameRun.StartConvention();
+        Unlock(101, 102, 103);
+        Combat combat = InvasionCombat(out EnemyGroup group, 101, 102, 103);
+        for (int i = 0; i < 3000 && combat.EnemyTeam.MemberList.Any(m => !m.IsKnockedOut); i++)
+        {
+            CombatTeamMember fan = combat.PlayerTeam.MemberList.FirstOrDefault(m => m.IsEligibleForCommand);
+            if (fan != null) Drag(fan, combat.EnemyTeam.MemberList.First(m => !m.IsKnockedOut));
+            else GameRun.Until(() => false, 1);
+        }
+        Assert.Equal(0, UnityEngine.Object.FindObjectsOfType<Doober>().Length);
+        Assert.True(Outcome(600));
+
+        Assert.Equal(ECombatOutcomeType.Victory, mOutcome.OutcomeType);
+        Assert.All(mOutcome.EnemyOutcomeList, o => Assert.Equal(0, o.Health));
+        Assert.Null(HUDManager.Instance.GetHudScreen(EScreen.HudCombat));
+        Assert.True(group == null);
+        Assert.False(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent1));
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Doober>());
+    }
+
+    /// <summary>
+    /// The player lets the aliens knock the only superfan out: defeat, no loot (the invasion gives none for a
+    /// defeat); the superfan is knocked out in the convention too, and the aliens stay, free to be fought again.
+    /// </summary>
+    [Fact]
+    public void DefeatKnocksTheSuperfanOutAndTheAliensStay()
+    {
+        GameRun.StartConvention();
+        Unlock(101);
+        Combat combat = InvasionCombat(out EnemyGroup group, 101);
+        Assert.True(Outcome(3000));
+
+        Assert.Equal(ECombatOutcomeType.Defeat, mOutcome.OutcomeType);
+        // Knocked out (0), the superfan's health regenerates from zero in the convention.
+        Assert.Equal(0, mOutcome.SuperfanOutcomeList.Single().Health);
+        Superfan superfan = SuperfanModule.Instance.GetSuperfan((ESuperfan)101);
+        Assert.True(superfan.Health.Health <= superfan.Template.regenValue);
+        Assert.Equal(mOutcome.EnemyOutcomeList.Select(o => o.Health), group.MemberList.Select(m => m.GetComponent<EnemyController>().Health));
+        Assert.All(group.MemberList, m => Assert.False(m.GetComponent<EnemyController>().IsEngagedInCombat));
+        Assert.True(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent1));
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Doober>());
+    }
+
+    /// <summary>The combat HUD's forfeit button ends the combat at once with no outcome: the superfan keeps its health.</summary>
+    [Fact]
+    public void ForfeitEndsTheCombatWithoutOutcome()
+    {
+        GameRun.StartConvention();
+        Unlock(101);
+        Combat combat = InvasionCombat(out EnemyGroup group, 101);
+        HUDManager.Instance.GetHudScreen(EScreen.HudCombat).transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Outcome(300));
+
+        Assert.Equal(ECombatOutcomeType.None, mOutcome.OutcomeType);
+        Assert.Equal(100, SuperfanModule.Instance.GetSuperfan((ESuperfan)101).Health.Health);
+        Assert.All(group.MemberList, m => Assert.False(m.GetComponent<EnemyController>().IsEngagedInCombat));
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
         private readonly float mPrecision;
