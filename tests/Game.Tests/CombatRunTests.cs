@@ -413,6 +413,33 @@ public class CombatRunTests : IDisposable
         Assert.All(group.MemberList, m => Assert.False(m.GetComponent<EnemyController>().IsEngagedInCombat));
     }
 
+    /// <summary>
+    /// The tutorial's combat (the combat module's CombatDataScriptable, as the superfan selection launches it
+    /// in the combat tutorial): its teams and stats come from the data, not from the saved superfans; won, it
+    /// ends back in the convention.
+    /// </summary>
+    [Fact]
+    public void TutorialCombatRunsFromItsCombatData()
+    {
+        GameRun.StartConvention();
+        CombatData data = CombatModule.Instance.TutorialCombatData.CombatData;
+        CombatModule.Instance.CombatEnded += aOutcome => mOutcome = aOutcome;
+        Assert.True(CombatModule.Instance.CreateCombat(new CombatParameters { ScriptedCombatData = CombatModule.Instance.TutorialCombatData }));
+        Combat combat = WaitForCombat();
+        var fan = (PlayerCombatActor)combat.PlayerTeam.MemberList.Single();
+        var alien = (EnemyCombatActor)combat.EnemyTeam.MemberList.Single();
+        Assert.Equal(data.PlayerActorList[0].SuperfanId, fan.SuperfanId);
+        Assert.False(SuperfanModule.Instance.GetSuperfan(fan.SuperfanId).Progression.IsUnlocked);
+        Assert.Equal(data.EnemyActorList[0].EnemyId, alien.EnemyId);
+        Assert.Equal(data.EnemyActorList[0].Health, alien.CurrentHealth);
+
+        while (!alien.IsKnockedOut && GameRun.Until(() => fan.IsEligibleForCommand || alien.IsKnockedOut, 300))
+            if (!alien.IsKnockedOut) Drag(fan, alien);
+        Assert.True(Outcome(600));
+        Assert.Equal(ECombatOutcomeType.Victory, mOutcome.OutcomeType);
+        Assert.Null(HUDManager.Instance.GetHudScreen(EScreen.HudCombat));
+    }
+
     private class FloatComparer : IEqualityComparer<float>
     {
         private readonly float mPrecision;
