@@ -26,10 +26,16 @@ public class CombatRunTests : IDisposable
     {
         var invasion = (GameEvent1)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent1);
         Assert.NotNull(invasion);
-        ConventionNotificationAlert alert = null;
-        Assert.True(GameRun.Until(() => (alert = UnityEngine.Object.FindObjectsOfType<ConventionNotificationAlert>()
-            .FirstOrDefault(a => invasion.EnemyGroup.Notification != null && a.Info == invasion.EnemyGroup.Notification)) != null, 300));
+        Assert.True(GameRun.Until(() => invasion.EnemyGroup.Notification != null, 300));
         aGroup = invasion.EnemyGroup;
+        return TapAlert(aGroup);
+    }
+
+    /// <summary>The player taps the alert of the alien group, which opens the combat assignment popup.</summary>
+    private static SuperfanCombatAssignmentPopupView TapAlert(EnemyGroup aGroup)
+    {
+        ConventionNotificationAlert alert = null;
+        Assert.True(GameRun.Until(() => (alert = UnityEngine.Object.FindObjectsOfType<ConventionNotificationAlert>().FirstOrDefault(a => a.Info == aGroup.Notification)) != null, 30));
         alert.m_NotificationButton.onClick.Invoke();
         SuperfanCombatAssignmentPopupView view = null;
         Assert.True(GameRun.Until(() => (view = UnityEngine.Object.FindObjectOfType<SuperfanCombatAssignmentPopupView>()) != null
@@ -438,6 +444,27 @@ public class CombatRunTests : IDisposable
         Assert.True(Outcome(600));
         Assert.Equal(ECombatOutcomeType.Victory, mOutcome.OutcomeType);
         Assert.Null(HUDManager.Instance.GetHudScreen(EScreen.HudCombat));
+    }
+
+    /// <summary>
+    /// The popup closed with its close button starts no combat and the aliens can be tapped again; while a
+    /// combat runs, another one is refused.
+    /// </summary>
+    [Fact]
+    public void ClosedPopupStartsNoCombatAndASecondCombatIsRefused()
+    {
+        GameRun.StartConvention();
+        Unlock(101);
+        OpenAssignmentPopup(out EnemyGroup group).CloseButton.onClick.Invoke();
+        Assert.True(GameRun.Until(() => UnityEngine.Object.FindObjectOfType<SuperfanCombatAssignmentPopupView>() == null, 60));
+        Assert.False(CombatModule.Instance.IsInCombat);
+
+        SuperfanCombatAssignmentPopupView view = TapAlert(group);
+        UnityEngine.Object.FindObjectOfType<SuperfanSelectionEntry>().OnPointerClick(null);
+        view.StartFightButton.onClick.Invoke();
+        Combat combat = WaitForCombat();
+        Assert.False(CombatModule.Instance.CreateCombat(new CombatParameters { ScriptedCombatData = CombatModule.Instance.TutorialCombatData }));
+        Assert.Same(combat, CombatModule.Instance.CurrentCombat);
     }
 
     private class FloatComparer : IEqualityComparer<float>
