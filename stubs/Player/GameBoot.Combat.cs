@@ -12,7 +12,6 @@ using Allalor.ConMan.Superfans;
 using BelmeZa;
 using BelmeZa.Extension.Dotnet;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public static partial class GameBoot
 {
@@ -107,7 +106,7 @@ public static partial class GameBoot
         return WithClips(WithSkeletons(BlankClips(aName), VfxSkeletons), CombatActorClips().Concat(VfxClips));
     }
 
-    /// <summary>The combat's prefabs that the game loads by a path of its own.</summary>
+    /// <summary>The prefabs that the combat, its skills' effects and its loot load by a path of their own.</summary>
     private static readonly (string Path, string Name, Type Type)[] CombatAssets =
     {
         ("Prefabs/Enemy", "ConventionEnemy", typeof(GameObject)),
@@ -116,6 +115,7 @@ public static partial class GameBoot
         ("Prefabs/vfx", "vfx_thunder_solo", typeof(GameObject)),
     };
 
+    /// <summary>The combat HUD's forfeit button, as the HUD is shown, calls the combat module's ForfeitCombat.</summary>
     private static void WireForfeitButton(RData aRData, UIScreen aScreen)
     {
         if (aScreen.GetComponent<CombatHUDController>() != null)

@@ -21,6 +21,8 @@ internal static class GameRun
         EngineLoop.Reset();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // The RData cache (the assets loaded and their users) is the process's: a fresh start has none loaded.
+        ((System.Collections.IDictionary)typeof(BelmeZa.RDataDictionary).GetField("m_RDataInstances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
