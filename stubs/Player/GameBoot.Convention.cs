@@ -104,6 +104,8 @@ public static partial class GameBoot
         { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
         { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
         { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
+        { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
+        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
