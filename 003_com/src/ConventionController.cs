@@ -63,6 +63,8 @@ using UnityEngine;
 
 			m_ShowdownHUDComponent.DisplayHUD();
 			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudShowdown);
+			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudCellphone);
+			MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudItemDescriptionPopup);
 			mConventionEditorModule.DisplayHUD();
 			componentList.ForEachExt((AbstractConventionComponent component) => component.OnConventionReady());
 

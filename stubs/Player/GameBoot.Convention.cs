@@ -269,6 +269,7 @@ public static partial class GameBoot
         List<string> clips = typeof(SkinAnimations.EAnimations).GetFields(BindingFlags.Public | BindingFlags.Static)
             .Select(f => f.GetCustomAttribute<SkinAnimations.AnimationAttribute>()).Where(a => a != null)
             .SelectMany(a => a.GetAnimationList(new List<string>())).Distinct().ToList();
+        if (ClipNames.TryGetValue(aName, out (string[] Skeletons, string[] Clips) named)) { skeletons.AddRange(named.Skeletons); clips.AddRange(named.Clips); }
         var library = new MovieClipLibrary();
         var armatures = new List<ArmatureData>();
         foreach (string skeleton in skeletons.Distinct())

@@ -94,6 +94,7 @@ public static partial class GameBoot
         GameObject prefab = new GameObject(aScreen, typeof(RectTransform), typeof(Canvas));
         ((RectTransform)prefab.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         foreach (string component in aComponents) Add(prefab, component);
+        if (ScreenParts.TryGetValue(aScreen, out Type[] parts)) foreach (Type part in parts) prefab.AddComponent(part);
         foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
         // The showdown HUD's hype gauge is a clip its prefab holds, set up on its first animation.
         if (prefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)

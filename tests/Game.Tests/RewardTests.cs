@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using BelmeZa;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Rewards in the running convention (RewardModule): each reward type granted, the level-up
+/// popups, doobers, con bags, the daily reward and the special offer.
+/// </summary>
+public class RewardTests : IDisposable
+{
+    public void Dispose() { GameRun.Stop(); }
+
+    /// <summary>Runs frames until the screen of that type is shown and started.</summary>
+    internal static UIScreen Shown(EScreen aType, int aMaxFrames = 600)
+    {
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(aType) != null, aMaxFrames), aType + " not shown");
+        GameRun.Until(() => false, 2);
+        return ConManScreenManager.Instance.GetScreen(aType);
+    }
+
+    /// <summary>The running convention, its HUDs started (they start on their first frames).</summary>
+    internal static void Play()
+    {
+        GameRun.StartConvention();
+        GameRun.Until(() => false, 20);
+    }
+
+    internal static RewardData Reward(ERewardType aType, int aQuantity, int aSpecificId = 0)
+    {
+        return new RewardData { Type = aType, Quantity = aQuantity, SpecificId = aSpecificId };
+    }
+
+    /// <summary>
+    /// Currencies, a theme booth, a collectible and a cake slice are granted at once; experience past
+    /// a level queues the level-up popup, which shows the level's rewards (already given) and closes
+    /// back to the convention.
+    /// </summary>
+    [Fact]
+    public void EachRewardTypeIsGrantedAndTheLevelUpShowsItsRewards()
+    {
+        Play();
+        RewardModule rewards = RewardModule.Instance;
+        InventoryModule inventory = InventoryModule.Instance;
+        int soft = inventory.SoftCurrency.Quantity, hard = inventory.HardCurrency.Quantity;
+
+        rewards.GiveReward(Reward(ERewardType.SoftCurrency, 100));
+        rewards.GiveReward(Reward(ERewardType.HardCurrency, 5));
+        rewards.GiveReward(Reward(ERewardType.ThemeBooth, 2, 11));
+        rewards.GiveReward(new RewardData { Type = ERewardType.Collectible, Quantity = 1, SpecificId = 1, CustomizationId = (int)ECollectibleCondition.Mint });
+        rewards.GiveReward(Reward(ERewardType.DamnBigCakeSlice, 2));
+
+        Assert.Equal(soft + 100, inventory.SoftCurrency.Quantity);
+        Assert.Equal(hard + 5, inventory.HardCurrency.Quantity);
+        Assert.Equal(2, inventory.GetQuantityForInventoryItemId(11));
+        Assert.Equal((int)ECollectibleCondition.Mint, CollectibleModule.Instance.GetUnlockedCollectible(1).GetHighestCondition());
+        Assert.Equal(0.4, CollectibleModule.Instance.TaskSystem.GetTask(ECollectibleTask.BigDamnCake).Data.NormalizedProgress, 3);
+
+        // 250 experience reaches level 2, which gives 200 soft currency, and every level 100 more.
+        soft = inventory.SoftCurrency.Quantity;
+        rewards.GiveReward(Reward(ERewardType.Experience, 250));
+        Assert.Equal(2, inventory.UserLevel);
+        UIScreen popup = Shown(EScreen.PopupLevelUp);
+        Assert.Equal(soft + 300, inventory.SoftCurrency.Quantity);
+        Assert.Equal("2", popup.GetComponent<LevelUpPopupView>().m_LevelText.text);
+
+        bool closed = false;
+        rewards.LevelUpPopupsClosed += aIsParaCon => closed = true;
+        ((LevelUpPopupController)popup).OnCloseButtonClicked();
+        Assert.True(GameRun.Until(() => closed, 600));
+    }
+}
