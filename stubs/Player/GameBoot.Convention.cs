@@ -182,6 +182,7 @@ public static partial class GameBoot
     private static void RegisterAssets()
     {
         foreach (var asset in PathAssets) Asset(asset.Path, asset.Name, asset.Type);
+        RegisterRewardAssets();
         foreach (string container in new[] { "WrayBooth", "RegularBooth", "FoodBooth", "ToiletBooth", "GarbageBooth", "VipBooth", "DecorationBooth" })
             Asset("Prefabs/Booth", container, typeof(GameObject));
         string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");

@@ -22,6 +22,23 @@ public static partial class GameBoot
         { "PopupLevelUp", new[] { typeof(Animator) } },
     };
 
+    /// <summary>
+    /// The doobers (every type uses the default pickup and HUD copy): the pickup, tapped through its
+    /// sphere collider, with its sprite on a child, and the HUD copy with its image on a child.
+    /// </summary>
+    private static void RegisterRewardAssets()
+    {
+        GameObject doober = BuildPrefab("DefaultDoober", new[] { typeof(SpriteDoober), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) });
+        new GameObject("Sprite", typeof(SpriteRendererIgloo)).transform.SetParent(doober.transform, false);
+        GameObject hud = BuildPrefab("DefaultDooberHud", new[] { typeof(RectTransform), typeof(SpriteHudDoober) });
+        new GameObject("Image", typeof(RectTransform), typeof(ImageIgloo)).transform.SetParent(hud.transform, false);
+        foreach (GameObject prefab in new[] { doober, hud })
+        {
+            Resources.Register("Prefabs/Doobers/" + prefab.name, prefab);
+            Asset("Prefabs/Doobers", prefab.name, typeof(GameObject));
+        }
+    }
+
     /// <summary>A module prefab's inspector settings, once the module is on its prefab.</summary>
     private static void SetUpRewardModule(string aName, Component aModule)
     {

@@ -16,12 +16,12 @@ internal static class GameRun
     /// Boots through Program.Start; aSetUpServer may set the server stand-in (GameBoot.Server, e.g.
     /// its versions) before the first frame.
     /// </summary>
-    public static void Start(Action<GameServer> aSetUpServer = null)
+    public static void Start(Action<GameServer> aSetUpServer = null, string aDataFolder = null)
     {
         EngineLoop.Reset();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
+        s_DataFolder = aDataFolder ?? Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
     }
@@ -50,6 +50,20 @@ internal static class GameRun
             Thread.Sleep(2);
         }
         return aCondition();
+    }
+
+    /// <summary>
+    /// Quits the game as the start does and starts it again on the same data folder, into the running
+    /// convention (the player coming back).
+    /// </summary>
+    public static void Restart()
+    {
+        string lDataFolder = s_DataFolder;
+        if (!EngineLoop.QuitRequested) Application.Quit();
+        GameBoot.Stop();
+        Start(null, lDataFolder);
+        if (!Until(() => BelmeZa.MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000))
+            throw new InvalidOperationException("The convention did not launch.");
     }
 
     /// <summary>Quits the game as the start does when its frames are over, stops the server and clears the engine.</summary>

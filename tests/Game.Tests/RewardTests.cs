@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using BelmeZa;
+using com.garrarel.conman.doober;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -70,5 +71,44 @@ public class RewardTests : IDisposable
         rewards.LevelUpPopupsClosed += aIsParaCon => closed = true;
         ((LevelUpPopupController)popup).OnCloseButtonClicked();
         Assert.True(GameRun.Until(() => closed, 600));
+    }
+
+    /// <summary>Taps the screen at a point in the world, through the main camera, as a player does.</summary>
+    internal static void Tap(Vector3 aWorldPosition)
+    {
+        Vector3 lPoint = Camera.main.WorldToScreenPoint(aWorldPosition);
+        Input.SetTouches(new Touch { position = lPoint, phase = TouchPhase.Began });
+        GameRun.Until(() => false, 1);
+        Input.SetTouches(new Touch { position = lPoint, phase = TouchPhase.Ended });
+        GameRun.Until(() => false, 1);
+        Input.SetTouches();
+    }
+
+    /// <summary>
+    /// A doober lies on the floor, saved: it comes back after a restart; a tap collects it, it flies to
+    /// the HUD and gives its currency there, and leaves the save.
+    /// </summary>
+    [Fact]
+    public void ADooberIsSavedTappedAndFliesToTheHudWithItsReward()
+    {
+        Play();
+        Vector3 lFloor = CameraUtil.CameraTarget.transform.position;
+        DooberModule.Instance.SpawnDoober(lFloor, new DooberCreationData { Type = EDooberType.SoftCurrency, Quantity = 40 });
+        DooberSaveData lSaved = Assert.Single(SaveModule.Instance.ActiveSaveState.DooberList);
+        Assert.Equal(40, lSaved.Quantity);
+        // Written as a booth's reward bubble writes the doobers it spawns.
+        SaveModule.Instance.SaveCurrentState(true);
+
+        GameRun.Restart();
+        GameRun.Until(() => false, 60);
+        Doober lDoober = Assert.Single(Object.FindObjectsOfType<Doober>(), d => d.SaveData != null);
+        int lSoft = InventoryModule.Instance.SoftCurrency.Quantity;
+        Tap(lDoober.transform.position);
+        Assert.Equal(lSoft, InventoryModule.Instance.SoftCurrency.Quantity);
+        HudDoober lFlying = Object.FindObjectOfType<HudDoober>();
+        Assert.NotNull(lFlying);
+
+        Assert.True(GameRun.Until(() => InventoryModule.Instance.SoftCurrency.Quantity == lSoft + 40, 300));
+        Assert.Empty(SaveModule.Instance.ActiveSaveState.DooberList);
     }
 }
