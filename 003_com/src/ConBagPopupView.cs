@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Con bag popup: shows the rewards of the open bag one after the other (currencies and experience
-/// through the stacking target, the rest through the unique target), then tells the controller the
-/// bag is empty; once no bag is left the controller asks it to collect everything and close.
+/// through the stacking target, the rest through the unique target), giving each to the player as it
+/// flies off, then tells the controller the bag is empty; once no bag is left the controller asks it
+/// to collect everything and close.
 /// </summary>
 public class ConBagPopupView : BasePopupView
 {
@@ -48,6 +49,7 @@ public class ConBagPopupView : BasePopupView
                 yield return new WaitForSeconds(DelayBetweenRewards);
                 m_UniqueRewardsTarget.GiveRewardToUser();
             }
+            BelmeZa.MonoSingleton<RewardModule>.Instance.GiveReward(lReward);
         }
 
         Controller.OnConBagEmptied();

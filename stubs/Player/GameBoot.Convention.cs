@@ -86,6 +86,7 @@ public static partial class GameBoot
         { "WrayPrefabRData", new[] { typeof(WrayController), typeof(AnimationSystem), typeof(TweetSender) } },
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
+        { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>

@@ -3,6 +3,9 @@
 // the layers the game module closes before a queued popup, the skeletons and clips the popups play by name.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
 using BelmeZa;
 using UnityEngine;
 
@@ -37,6 +40,37 @@ public static partial class GameBoot
             Resources.Register("Prefabs/Doobers/" + prefab.name, prefab);
             Asset("Prefabs/Doobers", prefab.name, typeof(GameObject));
         }
+        // The collectibles: the used look's material, the mint sparkle and signed icon, and each
+        // collectible's preview (a texture) named after the shipped templates.
+        Asset("Prefabs/Collectible", "UsedMaterial", typeof(Material));
+        Asset("Prefabs/Collectible", "MintSparkle", typeof(GameObject));
+        Asset("Prefabs/Collectible", "SignedIcon", typeof(GameObject));
+        string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");
+        if (templates == null || !Directory.Exists(templates)) return;
+        foreach (string file in Directory.GetFiles(templates, "Collectible0*.json"))
+            using (JsonDocument collectible = JsonDocument.Parse(File.ReadAllText(file)))
+                if (collectible.RootElement.TryGetProperty("referenceString", out JsonElement name))
+                    Asset("Prefabs/Rewards/Collectible", name.GetString(), typeof(Texture2D));
+    }
+
+    /// <summary>A screen prefab's inspector settings, once its components are filled with blanks.</summary>
+    private static void SetUpRewardScreen(string aScreen, GameObject aPrefab)
+    {
+        // The showdown HUD's currency buttons animate their enabled and disabled states.
+        if (aPrefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
+            foreach (string button in new[] { "m_SoftCurrencyButton", "m_HardCurrencyButton", "m_ConBagButton" })
+                ((Component)typeof(ShowdownHUDView).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(showdown)).gameObject.AddComponent<Animator>();
+        // The con bag popup's layout: for each reward type the object shown in the middle (an image, a
+        // superfan button for tokens) and the anchor it flies to.
+        foreach (ConBagPopupConfiguration layout in aPrefab.GetComponentsInChildren<ConBagPopupConfiguration>(true))
+            foreach (ERewardType type in Enum.GetValues(typeof(ERewardType)))
+            {
+                GameObject center = new GameObject("Center" + type, typeof(RectTransform), type == ERewardType.SuperfanButton ? typeof(SuperfanButtonDisplayer) : typeof(UnityEngine.UI.RawImage));
+                GameObject anchor = new GameObject("Anchor" + type, typeof(RectTransform));
+                center.transform.SetParent(layout.transform, false);
+                anchor.transform.SetParent(layout.transform, false);
+                layout.m_RewardDetails.Add(new ConBagPopupRewardData { RewardType = type, CenterGameObject = center, FinalAnchorPoint = anchor.transform });
+            }
     }
 
     /// <summary>A module prefab's inspector settings, once the module is on its prefab.</summary>

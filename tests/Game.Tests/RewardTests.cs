@@ -111,4 +111,35 @@ public class RewardTests : IDisposable
         Assert.True(GameRun.Until(() => InventoryModule.Instance.SoftCurrency.Quantity == lSoft + 40, 300));
         Assert.Empty(SaveModule.Instance.ActiveSaveState.DooberList);
     }
+
+    /// <summary>
+    /// A golden con bag: its popup opens over the paused convention, rolls one reward per loot table
+    /// and gives them piece by piece, one after the other, then closes, clears the bag and resumes
+    /// the convention.
+    /// </summary>
+    [Fact]
+    public void AConBagOpensRewardByRewardInItsPopup()
+    {
+        Play();
+        InventoryModule lInventory = InventoryModule.Instance;
+        int lCurrencies = lInventory.SoftCurrency.Quantity + lInventory.HardCurrency.Quantity;
+        RewardModule.Instance.GiveReward(Reward(ERewardType.GoldenConBag, 1, 2));
+        Assert.Equal(2, Assert.Single(SaveModule.Instance.ActiveSaveState.UnopenedConBagList).ReferenceIdentifier);
+
+        ConBagPopupController lPopup = (ConBagPopupController)Shown(EScreen.PopupConBag);
+        Assert.True(ConventionModule.Instance.IsConventionPaused);
+        // Three loot tables, each reward split in pieces: the pieces come one by one.
+        var lGiven = new System.Collections.Generic.List<RewardData>();
+        RewardModule.Instance.OnRewardCollected += lGiven.Add;
+        Assert.True(GameRun.Until(() => lGiven.Count == 1, 600));
+        Assert.Equal(1, lGiven.Count);
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.PopupConBag) == null, 3000));
+        // The first table gives currency or experience, the second the theme booth 1 (the third, a
+        // collectible, is below its level and dropped).
+        Assert.Equal(1, lInventory.GetQuantityForInventoryItemId(1));
+        Assert.Equal(lCurrencies + lGiven.Where(r => r.Type == ERewardType.SoftCurrency || r.Type == ERewardType.HardCurrency).Sum(r => r.Quantity),
+            lInventory.SoftCurrency.Quantity + lInventory.HardCurrency.Quantity);
+        Assert.Empty(SaveModule.Instance.ActiveSaveState.UnopenedConBagList);
+        Assert.False(ConventionModule.Instance.IsConventionPaused);
+    }
 }
