@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using BelmeZa;
@@ -40,6 +41,13 @@ public static partial class GameBoot
             Resources.Register("Prefabs/Doobers/" + prefab.name, prefab);
             Asset("Prefabs/Doobers", prefab.name, typeof(GameObject));
         }
+        // The daily reward bar's day marker and the preview of the day's prize (one of each for every
+        // reward type).
+        foreach (GameObject prefab in new[] { BuildPrefab("DailyRewardMarker", new[] { typeof(RectTransform), typeof(ProgressBarConBag) }), BuildPrefab("DailyRewardPreview", new[] { typeof(RectTransform) }) })
+        {
+            Resources.Register("Prefabs/DailyReward/" + prefab.name, prefab);
+            Asset("Prefabs/DailyReward", prefab.name, typeof(GameObject));
+        }
         // The collectibles: the used look's material, the mint sparkle and signed icon, and each
         // collectible's preview (a texture) named after the shipped templates.
         Asset("Prefabs/Collectible", "UsedMaterial", typeof(Material));
@@ -60,6 +68,10 @@ public static partial class GameBoot
         if (aPrefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
             foreach (string button in new[] { "m_SoftCurrencyButton", "m_HardCurrencyButton", "m_ConBagButton" })
                 ((Component)typeof(ShowdownHUDView).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(showdown)).gameObject.AddComponent<Animator>();
+        // The daily reward popup's day markers and prize previews, by reward type.
+        if (aPrefab.GetComponent<DailyRewardPopupView>() is DailyRewardPopupView daily)
+            foreach (var (field, name) in new[] { ("m_ProgressBarRewardTypesRData", "DailyRewardMarker"), ("m_ProgressBarRewardTypesLargeRData", "DailyRewardPreview") })
+                Set(daily, field, Enum.GetValues(typeof(ERewardType)).Cast<object>().Select(t => new RData("Prefabs/DailyReward", name, typeof(GameObject))).ToArray());
         // The con bag popup's layout: for each reward type the object shown in the middle (an image, a
         // superfan button for tokens) and the anchor it flies to.
         foreach (ConBagPopupConfiguration layout in aPrefab.GetComponentsInChildren<ConBagPopupConfiguration>(true))

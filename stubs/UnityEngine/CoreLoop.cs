@@ -260,7 +260,13 @@ namespace UnityEngine
         /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_SceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            // Objects made while the others go (a singleton looked up in an OnDestroy) go as well.
+            for (int i = 0; i < 10; i++)
+            {
+                GameObject[] roots = GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray();
+                if (roots.Length == 0) break;
+                foreach (GameObject go in roots) DestroyNow(go);
+            }
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
             GameObject.s_SceneObjects.Clear();
             QuitRequested = false;

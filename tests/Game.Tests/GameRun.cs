@@ -21,6 +21,8 @@ internal static class GameRun
         EngineLoop.Reset();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // The loaded-asset cache may hold the assets of an earlier start: a new start loads afresh.
+        ((System.Collections.IDictionary)typeof(BelmeZa.RDataDictionary).GetField("m_RDataInstances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         s_DataFolder = aDataFolder ?? Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);

@@ -3,6 +3,7 @@ using System.Linq;
 using BelmeZa;
 using com.garrarel.conman.doober;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -141,5 +142,83 @@ public class RewardTests : IDisposable
             lInventory.SoftCurrency.Quantity + lInventory.HardCurrency.Quantity);
         Assert.Empty(SaveModule.Instance.ActiveSaveState.UnopenedConBagList);
         Assert.False(ConventionModule.Instance.IsConventionPaused);
+    }
+
+    /// <summary>
+    /// Comes back to the game (a restart on the saved game), taps Collect in the daily reward popup it
+    /// shows and taps the prize's doober; returns the soft currency it gave.
+    /// </summary>
+    private static int CollectTheDailyReward()
+    {
+        SaveModule.Instance.SaveCurrentState(true);
+        GameRun.Restart();
+        UIScreen lPopup = Shown(EScreen.PopupDailyReward);
+        int lSoft = InventoryModule.Instance.SoftCurrency.Quantity;
+        lPopup.GetComponentsInChildren<ButtonIgloo>(true).First(b => b.name == "m_CollectButton").onClick.Invoke();
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.PopupDailyReward) == null, 600));
+        GameRun.Until(() => false, 40);
+        Tap(Object.FindObjectsOfType<Doober>().Single(d => d.SaveData != null).transform.position);
+        Assert.True(GameRun.Until(() => InventoryModule.Instance.SoftCurrency.Quantity > lSoft, 300));
+        return InventoryModule.Instance.SoftCurrency.Quantity - lSoft;
+    }
+
+    /// <summary>
+    /// From level 4 the daily reward popup comes at each launch once a day has passed: the first
+    /// days' prizes in turn, and the first one again after a day missed.
+    /// </summary>
+    [Fact]
+    public void TheDailyRewardGoesOnOverConsecutiveDaysAndStartsOverAfterAMissedOne()
+    {
+        Play();
+        // Level 4, where the daily reward starts (experience given through the inventory).
+        InventoryModule.Instance.AddExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(4));
+
+        Assert.Equal(100, CollectTheDailyReward());
+        Assert.Equal(1, RewardModule.Instance.ContinuousDaysPlayed);
+        // A day passes.
+        RewardModule.Instance.LastDailyRewardTimestamp -= RewardModule.OneDay;
+        Assert.Equal(200, CollectTheDailyReward());
+        Assert.Equal(2, RewardModule.Instance.ContinuousDaysPlayed);
+        // Three days pass: a day was missed.
+        RewardModule.Instance.LastDailyRewardTimestamp -= 3.0 * RewardModule.OneDay;
+        Assert.Equal(100, CollectTheDailyReward());
+        Assert.Equal(1, RewardModule.Instance.ContinuousDaysPlayed);
+    }
+
+    /// <summary>
+    /// A day after the game's start the starter offer shows at launch, with the store's price; bought
+    /// and paid through the store, it gives its bundle and closes.
+    /// </summary>
+    [Fact]
+    public void TheStarterOfferComesADayAfterTheStartAndIsBoughtThroughTheStore()
+    {
+        // The store sells the offer: the billing stand-in, open with the offer's product.
+        BillingService.Reset();
+        BillingService.Open();
+        BillingService.SetProduct("starter_offer", 4.99m, "USD");
+        try
+        {
+            Play();
+            // The game was started two days ago.
+            SaveModule.Instance.ActiveSaveState.StartTimestamp -= 2.0 * RewardModule.OneDay;
+            SaveModule.Instance.SaveCurrentState(true);
+            GameRun.Restart();
+
+            SpecialOfferPopupView lOffer = Shown(EScreen.PopupSpecialOffer).GetComponent<SpecialOfferPopupView>();
+            Assert.Equal(ESpecialOfferType.NoobBooster, RewardModule.Instance.SpecialOfferType);
+            Assert.Equal("4.99 USD", lOffer.PriceLabel.text);
+            int lHard = InventoryModule.Instance.HardCurrency.Quantity;
+            lOffer.BuyButton.onClick.Invoke();
+            Assert.True(GameRun.Until(() => BillingService.WaitingPurchase == "starter_offer", 600));
+            Assert.True(BillingService.Pay());
+
+            Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.PopupSpecialOffer) == null, 60));
+            Assert.Equal(lHard + 50, InventoryModule.Instance.HardCurrency.Quantity);
+            Assert.Equal(2, Assert.Single(SaveModule.Instance.ActiveSaveState.UnopenedConBagList).ReferenceIdentifier);
+        }
+        finally
+        {
+            BillingService.Reset();
+        }
     }
 }
