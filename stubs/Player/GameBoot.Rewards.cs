@@ -48,6 +48,19 @@ public static partial class GameBoot
             Resources.Register("Prefabs/DailyReward/" + prefab.name, prefab);
             Asset("Prefabs/DailyReward", prefab.name, typeof(GameObject));
         }
+        // The shop's item (its icon containers are children of their own), the currency icons and each
+        // item's bundle icon named after the shipped shops.
+        GameObject shopItem = BuildPrefab("ShopItem", new[] { typeof(RectTransform), typeof(ShopItemView), typeof(Animator) });
+        foreach (FieldInfo field in SerializedFields(shopItem.GetComponent<ShopItemView>()).Where(f => f.FieldType == typeof(Transform)))
+        {
+            GameObject container = new GameObject(field.Name, typeof(RectTransform));
+            container.transform.SetParent(shopItem.transform, false);
+            field.SetValue(shopItem.GetComponent<ShopItemView>(), container.transform);
+        }
+        Resources.Register("Prefabs/Screens/Popup/ShopPopup/ShopItem", shopItem);
+        Asset("Prefabs/Screens/Popup/ShopPopup", "ShopItem", typeof(GameObject));
+        foreach (ECurrencyType currency in Enum.GetValues(typeof(ECurrencyType)))
+            Asset("Prefabs/Screens/Util", currency + "CurrencyIcon", typeof(GameObject));
         // The collectibles: the used look's material, the mint sparkle and signed icon, and each
         // collectible's preview (a texture) named after the shipped templates.
         Asset("Prefabs/Collectible", "UsedMaterial", typeof(Material));
@@ -55,6 +68,10 @@ public static partial class GameBoot
         Asset("Prefabs/Collectible", "SignedIcon", typeof(GameObject));
         string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");
         if (templates == null || !Directory.Exists(templates)) return;
+        foreach (string file in Directory.GetFiles(templates, "*Shop0*.json").Concat(Directory.GetFiles(templates, "InAppShop*.json")))
+            using (JsonDocument shop = JsonDocument.Parse(File.ReadAllText(file)))
+                foreach (JsonElement item in shop.RootElement.GetProperty("shopItemList").EnumerateArray())
+                    Asset("Prefabs/Screens/Popup/ShopPopup/BundleIcon", item.GetProperty("iconName").GetString(), typeof(GameObject));
         foreach (string file in Directory.GetFiles(templates, "Collectible0*.json"))
             using (JsonDocument collectible = JsonDocument.Parse(File.ReadAllText(file)))
                 if (collectible.RootElement.TryGetProperty("referenceString", out JsonElement name))
