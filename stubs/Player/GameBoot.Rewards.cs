@@ -61,6 +61,12 @@ public static partial class GameBoot
         Asset("Prefabs/Screens/Popup/ShopPopup", "ShopItem", typeof(GameObject));
         foreach (ECurrencyType currency in Enum.GetValues(typeof(ECurrencyType)))
             Asset("Prefabs/Screens/Util", currency + "CurrencyIcon", typeof(GameObject));
+        // The level-up popup's character clips.
+        Asset("MovieClips", "big_characters", typeof(MovieClipAsset));
+        // The reward icons, by reward kind.
+        foreach (ERewardType type in Enum.GetValues(typeof(ERewardType)))
+            if (RewardUtil.GetIconRData(typeof(ERewardType).GetField(type.ToString()).GetCustomAttribute<RewardAttribute>().UniqueName) is RData icon)
+                Asset(icon.path, icon.name, typeof(GameObject));
         // The collectibles: the used look's material, the mint sparkle and signed icon, and each
         // collectible's preview (a texture) named after the shipped templates.
         Asset("Prefabs/Collectible", "UsedMaterial", typeof(Material));
@@ -89,6 +95,16 @@ public static partial class GameBoot
         if (aPrefab.GetComponent<DailyRewardPopupView>() is DailyRewardPopupView daily)
             foreach (var (field, name) in new[] { ("m_ProgressBarRewardTypesRData", "DailyRewardMarker"), ("m_ProgressBarRewardTypesLargeRData", "DailyRewardPreview") })
                 Set(daily, field, Enum.GetValues(typeof(ERewardType)).Cast<object>().Select(t => new RData("Prefabs/DailyReward", name, typeof(GameObject))).ToArray());
+        // The mission popup's cards: three, the configuration's concurrent missions.
+        if (aPrefab.GetComponent<MissionPopupView>() is MissionPopupView missions)
+            missions.MissionDisplayList = Enumerable.Range(0, 3).Select(i =>
+            {
+                GameObject card = new GameObject("MissionDisplay" + i, typeof(RectTransform));
+                card.transform.SetParent(aPrefab.transform, false);
+                MissionDisplay display = card.AddComponent<MissionDisplay>();
+                FillBlanks(display, 2);
+                return display;
+            }).ToArray();
         // The con bag popup's layout: for each reward type the object shown in the middle (an image, a
         // superfan button for tokens) and the anchor it flies to.
         foreach (ConBagPopupConfiguration layout in aPrefab.GetComponentsInChildren<ConBagPopupConfiguration>(true))

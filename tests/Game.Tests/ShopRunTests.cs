@@ -20,7 +20,6 @@ public class ShopRunTests : IDisposable
         UIScreen lHud = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown);
         lHud.GetComponentsInChildren<ButtonIgloo>(true).First(b => b.name == aHudButton).onClick.Invoke();
         UIScreen lShop = RewardTests.Shown(EScreen.PopupShop);
-        GameRun.Until(() => false, 60);
         Assert.True(GameRun.Until(() => lShop.GetComponentsInChildren<ShopItemView>().Length > 0, 300));
         return lShop.GetComponentsInChildren<ShopItemView>();
     }
