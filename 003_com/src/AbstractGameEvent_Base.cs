@@ -6,9 +6,11 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every game event component (GameEvent1…N, created by GameEventModule on a game object
-/// named after the event). Initialize takes the event's template, loads its specialization, applies
-/// the save data of a resumed event and starts it; the event calls RaiseCompleted once it is over,
-/// after which the module destroys it.
+/// named after the event). Initialize takes the event's template, loads its specialization and
+/// applies the save data of a resumed event; the event starts on its first frame (Start), once its
+/// launcher has set it up and the module counts it, and only while a convention is running (one
+/// resumed from the save waits for the convention's launch). The event calls RaiseCompleted once it
+/// is over, after which the module destroys it.
 /// </summary>
 public abstract class AbstractGameEvent : MonoBehaviour
 {
@@ -42,7 +44,23 @@ public abstract class AbstractGameEvent : MonoBehaviour
 		{
 			ApplySaveData(aSaveStateData);
 		}
+	}
 
+	protected void Start()
+	{
+		if (ConventionModule.Instance.IsInConvention)
+		{
+			StartGameEvent();
+		}
+		else
+		{
+			ConventionModule.Instance.ConventionLaunched += OnConventionLaunched;
+		}
+	}
+
+	private void OnConventionLaunched()
+	{
+		ConventionModule.Instance.ConventionLaunched -= OnConventionLaunched;
 		StartGameEvent();
 	}
 
@@ -57,6 +75,10 @@ public abstract class AbstractGameEvent : MonoBehaviour
 
 	protected void OnDestroy()
 	{
+		if (ConventionModule.IsInstantiated)
+		{
+			ConventionModule.Instance.ConventionLaunched -= OnConventionLaunched;
+		}
 		Destroy();
 	}
 

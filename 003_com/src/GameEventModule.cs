@@ -35,6 +35,8 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 	private int mCurrentHypeDifficulty;
 	private int mCurrentAttendantFlowDifficulty;
 
+	private float mSecondsSinceLastEvent;
+
 	public com.garrarel.conman.gameevent.configuration.GameEventConfiguration GameEventConfiguration { get; private set; }
 
 	public ConsoleLog Log { get; private set; }
@@ -79,6 +81,27 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 
 		mActiveGameEventList.Clear();
 		mActiveGameEventMap.Clear();
+	}
+
+	/// <summary>
+	/// In the convention, a random game event is launched every secondsDelayBetweenEvents of
+	/// convention time (which stops while the convention is paused).
+	/// </summary>
+	private void Update()
+	{
+		if (!ConventionModule.IsInstantiated || !ConventionModule.Instance.IsInConvention)
+		{
+			return;
+		}
+
+		mSecondsSinceLastEvent += TimeModule.Instance.GetTimeContext(ETimeContext.Convention).DeltaTime;
+		if (mSecondsSinceLastEvent < GameEventConfiguration.secondsDelayBetweenEvents)
+		{
+			return;
+		}
+
+		mSecondsSinceLastEvent = 0f;
+		LaunchRandomGameEvent();
 	}
 
 	public bool IsEventInProgress()

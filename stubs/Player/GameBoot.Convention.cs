@@ -87,6 +87,10 @@ public static partial class GameBoot
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
         { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
+        { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
+        { "SickGuyCounter", new[] { typeof(RectTransform), typeof(SickGuyCounter) } },
+        { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
+        { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(RewardSystem) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>

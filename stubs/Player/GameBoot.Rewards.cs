@@ -61,6 +61,13 @@ public static partial class GameBoot
         Asset("Prefabs/Screens/Popup/ShopPopup", "ShopItem", typeof(GameObject));
         foreach (ECurrencyType currency in Enum.GetValues(typeof(ECurrencyType)))
             Asset("Prefabs/Screens/Util", currency + "CurrencyIcon", typeof(GameObject));
+        // The surprise VIP of its game event, the hat party's timer, the sick guy's medication counter,
+        // vomit puddle and healing effect.
+        Asset("Prefabs/NPC", "SurpriseVip", typeof(GameObject));
+        Asset("Prefabs/Screens/HUD/HatPartyEvent", "HatPartyTimer", typeof(GameObject));
+        Asset("Prefabs/Screens/HUD/SickGuyEvent", "SickGuyCounter", typeof(GameObject));
+        Asset("Prefabs/vfx", "vfx_vomit_puddle", typeof(GameObject));
+        Asset("Prefabs/vfx", "ui_vfx_healing", typeof(GameObject));
         // The level-up popup's character clips.
         Asset("MovieClips", "big_characters", typeof(MovieClipAsset));
         // The reward icons, by reward kind.
