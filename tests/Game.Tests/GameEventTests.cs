@@ -135,4 +135,18 @@ public class GameEventTests : IDisposable
         Assert.True(Ends(lEvent));
         Assert.False(lEvent.HatPartyIsActive);
     }
+
+    /// <summary>
+    /// An event that ends as it starts (haunted toilets with no toilet on the floor) leaves the
+    /// module: no longer active, its difficulty given back.
+    /// </summary>
+    [Fact]
+    public void AnEventEndingAsItStartsIsNoLongerActive()
+    {
+        int lDifficulty = GameEventModule.Instance.CurrentDifficulty;
+        GameEvent6 lEvent = Launch<GameEvent6>(EGameEvent.GameEvent6);
+        Assert.Contains(lEvent, mEnded);
+        Assert.False(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent6));
+        Assert.Equal(lDifficulty, GameEventModule.Instance.CurrentDifficulty);
+    }
 }
