@@ -1,6 +1,8 @@
 // The start's part in the game's real boot (stand-in for the engine's player): not the game's code.
-// What the prefabs' author sets in the inspector for rewards, the shop, missions and game events:
-// the layers the game module closes before a queued popup, the skeletons and clips the popups play by name.
+// The assets and inspector settings of rewards, the shop, missions and game events: the prefabs the
+// game loads by path (doobers, daily reward markers, shop items and icons, event characters and
+// counters, collectible previews), the popups' parts (con bag layout, mission cards, animators), the
+// layers the game module closes before a queued popup, the skeletons and clips the popups play by name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,12 +28,11 @@ public static partial class GameBoot
         { "PopupLevelUp", new[] { typeof(Animator) } },
     };
 
-    /// <summary>
-    /// The doobers (every type uses the default pickup and HUD copy): the pickup, tapped through its
-    /// sphere collider, with its sprite on a child, and the HUD copy with its image on a child.
-    /// </summary>
+    /// <summary>The prefabs and other assets of rewards, the shop and game events that the game loads by path.</summary>
     private static void RegisterRewardAssets()
     {
+        // The doobers (every type uses the default pickup and HUD copy): the pickup, tapped through its
+        // sphere collider, with its sprite on a child, and the HUD copy with its image on a child.
         GameObject doober = BuildPrefab("DefaultDoober", new[] { typeof(SpriteDoober), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) });
         new GameObject("Sprite", typeof(SpriteRendererIgloo)).transform.SetParent(doober.transform, false);
         GameObject hud = BuildPrefab("DefaultDooberHud", new[] { typeof(RectTransform), typeof(SpriteHudDoober) });
