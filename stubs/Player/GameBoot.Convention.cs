@@ -103,9 +103,11 @@ public static partial class GameBoot
         { "m_ItemButtonRData", new[] { typeof(RectTransform), typeof(InventoryTrayItemView), typeof(UnityEngine.UI.Button) } },
         { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
         { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
-        { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
+        { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector), typeof(RewardSystem) } },
         { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
         { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
+        { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
+        { "SickGuyCounter", new[] { typeof(RectTransform), typeof(SickGuyCounter) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
@@ -211,6 +213,7 @@ public static partial class GameBoot
     private static void RegisterAssets()
     {
         foreach (var asset in PathAssets) Asset(asset.Path, asset.Name, asset.Type);
+        RegisterRewardAssets();
         foreach (string container in new[] { "WrayBooth", "RegularBooth", "FoodBooth", "ToiletBooth", "GarbageBooth", "VipBooth", "DecorationBooth" })
             Asset("Prefabs/Booth", container, typeof(GameObject));
         string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");
@@ -301,6 +304,7 @@ public static partial class GameBoot
         List<string> clips = typeof(SkinAnimations.EAnimations).GetFields(BindingFlags.Public | BindingFlags.Static)
             .Select(f => f.GetCustomAttribute<SkinAnimations.AnimationAttribute>()).Where(a => a != null)
             .SelectMany(a => a.GetAnimationList(new List<string>())).Distinct().ToList();
+        if (ClipNames.TryGetValue(aName, out (string[] Skeletons, string[] Clips) named)) { skeletons.AddRange(named.Skeletons); clips.AddRange(named.Clips); }
         var library = new MovieClipLibrary();
         var armatures = new List<ArmatureData>();
         foreach (string skeleton in skeletons.Distinct())

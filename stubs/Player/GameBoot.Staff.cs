@@ -8,19 +8,6 @@ using Object = UnityEngine.Object;
 
 public static partial class GameBoot
 {
-    /// <summary>The engine components a screen prefab carries beside the game's, by screen.</summary>
-    private static readonly Dictionary<string, Type[]> ScreenParts = new Dictionary<string, Type[]>
-    {
-        { "HumanRessource", new[] { typeof(Animator) } },
-        { "HumanRessourceStaff", new[] { typeof(Animator) } },
-    };
-
-    private static void AddScreenParts(GameObject aPrefab, string aScreen)
-    {
-        if (ScreenParts.TryGetValue(aScreen, out Type[] parts))
-            foreach (Type part in parts) aPrefab.AddComponent(part);
-    }
-
     /// <summary>
     /// A staff prefab's properties hold the empty task list the engine loads for a serialized list;
     /// its task timer is a prefab of its own (a blank with the timer).

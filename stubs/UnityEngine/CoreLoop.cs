@@ -261,9 +261,13 @@ namespace UnityEngine
         /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
         public static void Reset()
         {
-            // Objects made while others are destroyed (a singleton asked for in an OnDestroy) go too.
-            for (int pass = 0; pass < 4; pass++)
-                foreach (GameObject go in GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray()) DestroyNow(go);
+            // Objects made while the others go (a singleton looked up in an OnDestroy) go as well.
+            for (int i = 0; i < 10; i++)
+            {
+                GameObject[] roots = GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray();
+                if (roots.Length == 0) break;
+                foreach (GameObject go in roots) DestroyNow(go);
+            }
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
             Physics.ResetTriggers();
             GameObject.s_SceneObjects.Clear();

@@ -233,7 +233,7 @@ public class SaveTests : IDisposable
         public void OnLoadingStepCompleted(AbstractLoadingStep aStep, TitleModel.ETitleStatusCode aCode) { Reports.Add(aStep.Progress.ToString(System.Globalization.CultureInfo.InvariantCulture)); Reports.Add(aCode.ToString()); }
     }
 
-    /// <summary>Three missions (Mission1-3, objective 5), the active mission group's only ones, as a template update brings them.</summary>
+    /// <summary>Three missions (Mission1-3, objective 5) as the active mission group's, as a template update brings them.</summary>
     private static void AddMissionTemplates()
     {
         TemplateManager templates = MonoSingleton<TemplateManager>.Instance;
