@@ -26,7 +26,7 @@ public class CombatRunTests : IDisposable
     {
         var invasion = (GameEvent1)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent1);
         Assert.NotNull(invasion);
-        Assert.True(GameRun.Until(() => invasion.EnemyGroup.Notification != null, 300));
+        Assert.True(GameRun.Until(() => invasion.EnemyGroup != null && invasion.EnemyGroup.Notification != null, 300));
         aGroup = invasion.EnemyGroup;
         return TapAlert(aGroup);
     }

@@ -24,7 +24,10 @@ public class NpcTests : IDisposable
     private static T Launch<T>(EGameEvent aEvent) where T : AbstractGameEvent
     {
         Assert.True(GameRun.Until(() => Crowd.Attendees.Count >= 3, 900));
-        return Assert.IsType<T>(MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(aEvent, false, true));
+        T lEvent = Assert.IsType<T>(MonoSingleton<GameEventModule>.Instance.LaunchGameEvent(aEvent, false, true));
+        // An event starts on its first frame.
+        GameRun.Until(() => false, 1);
+        return lEvent;
     }
 
     /// <summary>
