@@ -35,7 +35,8 @@ public class GroupMember : MonoBehaviour
     }
 
     /// <summary>
-    /// A follower of an attendant group that still has its leader, while the attendant is free.
+    /// A follower of an attendant group that still has its leader, while the attendant is free
+    /// (in, not visiting, busy or leaving; walking in, each member goes to the door itself).
     /// </summary>
     private bool IsFollowingAttendantGroup
     {
@@ -43,7 +44,8 @@ public class GroupMember : MonoBehaviour
         {
             AttendantController lAttendant = GetComponent<AttendantController>();
             return !IsLeader && Group is AttendantGroup && Group.MemberList.Exists(member => member != null && member.IsLeader)
-                   && lAttendant != null && !lAttendant.IsLeavingConvention && !lAttendant.StateSystem.HasStatus(EStatus.Busy)
+                   && lAttendant != null && lAttendant.StateSystem.HasStatus(EStatus.ArrivedAtConvention)
+                   && !lAttendant.IsLeavingConvention && !lAttendant.StateSystem.HasStatus(EStatus.Busy)
                    && lAttendant.Visitor.VisitingBooth == null && lAttendant.Visitor.VisitingSuperfan == null;
         }
     }

@@ -167,7 +167,7 @@ public class AttendantTests : IDisposable
         foreach (var lBooth in aBooths)
             lState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = lBooth.ReferenceId, GridX = (byte)lBooth.GridX, GridZ = (byte)lBooth.GridZ, IsBuilt = true, NormalizedHealth = 1 });
         lSave.InjectSaveState(0, Json.ToJson(lState, false, true));
-        GameRun.RestartConvention();
+        GameRun.Restart();
         return aBooths.Select(booth => Crowd.ConventionComponent.Booths.Single(b => b.Template.referenceId == booth.ReferenceId)).ToArray();
     }
 

@@ -145,7 +145,7 @@ public class NpcTests : IDisposable
         Assert.False(lEvent.HatPartyIsActive);
         Assert.Equal(lOrder, lAttendant.ClickDetector.SelectionOrder);
 
-        GameRun.RestartConvention();
+        GameRun.Restart();
         Assert.NotNull(Crowd.Jerry);
     }
 }
