@@ -110,6 +110,11 @@ public class CrowdComponent : MonoBehaviour
         {
             SpawnJerry();
         }
+        // The unlocked superfans walk the floor (SuperfanModule spawns one as it unlocks).
+        if (MonoSingleton<SuperfanModule>.IsInstantiated)
+        {
+            MonoSingleton<SuperfanModule>.Instance.GetUnlockedSuperfanList().ForEach(SpawnSuperfanController);
+        }
     }
 
     private void Update()

@@ -159,16 +159,28 @@ public class AttendantTests : IDisposable
     /// <summary>RestartWithBooth for several booths, returned in the order given.</summary>
     internal static BoothController[] RestartWithBooths(params (int ReferenceId, int GridX, int GridZ)[] aBooths)
     {
+        RestartWithSave(aState =>
+        {
+            aState.UserLevel = 2;
+            foreach (var lBooth in aBooths)
+                aState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = lBooth.ReferenceId, GridX = (byte)lBooth.GridX, GridZ = (byte)lBooth.GridZ, IsBuilt = true, NormalizedHealth = 1 });
+        });
+        return aBooths.Select(booth => Crowd.ConventionComponent.Booths.Single(b => b.Template.referenceId == booth.ReferenceId)).ToArray();
+    }
+
+    /// <summary>
+    /// A player's saved game: the running game's slot changed by aChange, written back
+    /// (SaveModule.InjectSaveState) and loaded by a restart.
+    /// </summary>
+    internal static void RestartWithSave(Action<GenericSaveState> aChange)
+    {
         GameRun.StartConvention();
         SaveModule lSave = MonoSingleton<SaveModule>.Instance;
         lSave.SaveCurrentState(true);
         GenericSaveState lState = lSave.ActiveSaveState;
-        lState.UserLevel = 2;
-        foreach (var lBooth in aBooths)
-            lState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = lBooth.ReferenceId, GridX = (byte)lBooth.GridX, GridZ = (byte)lBooth.GridZ, IsBuilt = true, NormalizedHealth = 1 });
+        aChange(lState);
         lSave.InjectSaveState(0, Json.ToJson(lState, false, true));
         GameRun.Restart();
-        return aBooths.Select(booth => Crowd.ConventionComponent.Booths.Single(b => b.Template.referenceId == booth.ReferenceId)).ToArray();
     }
 
     private const int ComicStand = 1, HotDogStand = 2, GarbageBinBooth = 10, Toilets = 11;
