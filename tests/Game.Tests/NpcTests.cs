@@ -148,4 +148,46 @@ public class NpcTests : IDisposable
         GameRun.Restart();
         Assert.NotNull(Crowd.Jerry);
     }
+
+    /// <summary>
+    /// Lost and found: Polo, the lost one, comes in first, Marco, who looks for him, after the
+    /// event's delay with his alert up; not found in time, both walk out and the event completes.
+    /// </summary>
+    [Fact]
+    public void MarcoAndPoloLeaveWhenPoloIsNotFoundInTime()
+    {
+        GameRun.StartConvention();
+        // The search lasts 10 s instead of 60.
+        TemplateManager.Instance.GetFirstTemplate<LostAndFoundGameEvent>().eventDuration = 10;
+        GameEvent4 lEvent = Launch<GameEvent4>(EGameEvent.GameEvent4);
+        bool lCompleted = false;
+        lEvent.Completed += aEvent => lCompleted = true;
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<MarcoPoloTarget>() != null, 10));
+        MarcoPoloTarget lPolo = Object.FindObjectOfType<MarcoPoloTarget>();
+        Assert.Null(Object.FindObjectOfType<MarcoPoloSearcher>());
+
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<MarcoPoloSearcher>() != null, 600));
+        MarcoPoloSearcher lMarco = Object.FindObjectOfType<MarcoPoloSearcher>();
+        Assert.Contains(ConventionNotificationManager.Instance.ActiveNotifications, alert => alert.Info.NotificationTarget == lMarco.gameObject);
+
+        Assert.True(GameRun.Until(() => lCompleted, 600));
+        Assert.True(GameRun.Until(() => lMarco == null && lPolo == null, 600));
+    }
+
+    /// <summary>
+    /// Karen's tip (its event) makes her stop and offer the tip's reward in her bubble.
+    /// </summary>
+    [Fact]
+    public void KarensTipMakesHerOfferItsReward()
+    {
+        GameRun.StartConvention();
+        KarenController lKaren = Crowd.Karen;
+        int lTips = 0;
+        lKaren.GivingTip += () => lTips++;
+        Launch<GameEvent3>(EGameEvent.GameEvent3);
+
+        Assert.Equal(1, lTips);
+        Assert.True(GameRun.Until(() => lKaren.StateMachine.Graph.CurrentState is KarenGiveTipState, 3));
+        Assert.True(lKaren.GetComponent<RewardSystem>().IsWaitingRewardCollection);
+    }
 }
