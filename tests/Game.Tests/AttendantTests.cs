@@ -288,7 +288,9 @@ public class AttendantTests : IDisposable
         Assert.True(GameRun.Until(() => Vector3.Distance(lFan.transform.position, lStarter.transform.position) <= 7f, 300));
 
         Assert.True(GameRun.Until(() => !MonoSingleton<BuffModule>.Instance.FeverModeController.IsFeverModeActive, 1200));
-        Assert.True(GameRun.Until(() => !(StateOf(lFan) is AttendantFeverModeState), 3));
+        // The fever's rewards may level the player up: the player closes the level-up popup, which pauses the convention.
+        if (Object.FindObjectOfType<LevelUpPopupController>() is LevelUpPopupController lLevelUp) lLevelUp.OnCloseButtonClicked();
+        Assert.True(GameRun.Until(() => !(StateOf(lFan) is AttendantFeverModeState), 300));
         Assert.False(lFan.StateSystem.HasStatus(EStatus.Fever));
     }
 
