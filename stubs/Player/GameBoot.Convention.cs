@@ -215,6 +215,7 @@ public static partial class GameBoot
         cameraTarget.m_SimpleCamera = camera;
         target.SetActive(true);
         cameraObject.SetActive(true);
+        BuildTutorialScene(cameraObject);
     }
 
     /// <summary>
