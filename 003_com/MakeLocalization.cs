@@ -50,6 +50,8 @@ foreach (string lKey in new[] { "UI_CONVENTION_LEVEL_UP_STAFF", "UI_CONVENTION_L
 Add(ELocalizationSection.Collectible, "COLLECTIBLES_COLLECTION_NORMAL_TITLE");
 Add(ELocalizationSection.Vip, "VIP_BRUISE_CAMP_BELL_NAME");
 Add(ELocalizationSection.Attendees, "attendee_name_1");
+// The step text of tutorial 1, whose asset the start (stubs/Player) stands in for.
+Add("Templates", "tutorial_01_tap_feed");
 
 LocalizationDriverAssembly.Initialize();
 var sections = new List<object>();

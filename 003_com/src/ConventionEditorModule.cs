@@ -580,6 +580,8 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
     {
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudShowdown, null);
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudInventoryTray, OnInventoryTrayHUDLoaded);
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudItemDescriptionPopup);
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudCellphone);
 
         LevelEditorGridInstance.Initialize();
     }

@@ -211,6 +211,7 @@ public static partial class GameBoot
         cameraObject.transform.position = new Vector3(-560, 800, -560);
         SimpleRpgCamera camera = cameraObject.AddComponent<SimpleRpgCamera>();
         camera.Camera = cameraObject.AddComponent<Camera>();
+        camera.Camera.fieldOfView = 0.5f;
         camera.CameraTarget = cameraTarget;
         cameraTarget.m_SimpleCamera = camera;
         target.SetActive(true);

@@ -100,6 +100,8 @@ public static partial class GameBoot
             showdown.HypeAnimationContainer.AddComponent<BelmeZa.RuntimeMovieClip>().Init(BlankClips("hype").library, 0, 0, 0, autoPlay: false);
         UIScreen screen = prefab.GetComponent<UIScreen>() ?? prefab.AddComponent<UIScreen>();
         screen.m_ScreenCameras = new List<Camera> { prefab.AddComponent<Camera>() };
+        // The canvas renders through the screen's camera.
+        prefab.GetComponent<Canvas>().worldCamera = screen.m_ScreenCameras[0];
         screen.m_DefaultLayer = new ScreenManager.Layer(Layer(aLayer));
 
         object data = Activator.CreateInstance(aDataType);

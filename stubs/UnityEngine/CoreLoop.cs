@@ -397,10 +397,11 @@ namespace UnityEngine
             if (obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
-                bool active = go.activeInHierarchy;
-                foreach (Transform t in Walk(go.transform).Reverse())
+                // As the engine does, an object's own components go before its children's (a view
+                // clearing its child list in OnDestroy still finds it), each told if it was active.
+                foreach (var (t, active) in Walk(go.transform).Select(t => (t, t.gameObject.activeInHierarchy)).ToList())
                 {
-                    foreach (Component c in t.gameObject.m_Components.ToArray()) DestroyComponent(c, active && t.gameObject.activeInHierarchy);
+                    foreach (Component c in t.gameObject.m_Components.ToArray()) DestroyComponent(c, active);
                     t.gameObject.OnDestroyNow();
                 }
                 go.transform.m_Parent?.m_Children.Remove(go.transform);

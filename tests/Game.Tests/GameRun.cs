@@ -18,12 +18,26 @@ internal static class GameRun
     /// </summary>
     public static void Start(Action<GameServer> aSetUpServer = null)
     {
+        Boot(Directory.CreateTempSubdirectory("gamerun").FullName, aSetUpServer);
+    }
+
+    private static void Boot(string aDataFolder, Action<GameServer> aSetUpServer)
+    {
         EngineLoop.Reset();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        s_DataFolder = Directory.CreateTempSubdirectory("gamerun").FullName;
+        s_DataFolder = aDataFolder;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
+    }
+
+    /// <summary>A player's restart: the game quits as Stop has it quit, and boots again on the same data folder.</summary>
+    public static void Restart(Action<GameServer> aSetUpServer = null)
+    {
+        string lFolder = s_DataFolder;
+        if (!EngineLoop.QuitRequested) Application.Quit();
+        GameBoot.Stop();
+        Boot(lFolder, aSetUpServer);
     }
 
     /// <summary>

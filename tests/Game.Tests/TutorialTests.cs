@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Allalor.ConMan.Tutorial;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -47,5 +48,81 @@ public class TutorialTests : IDisposable
         Assert.False(DialogModule.Instance.IsDialogActive);
         Assert.False(view.m_DialogContainer.activeSelf);
         Assert.False(ConventionModule.Instance.IsConventionPaused);
+    }
+
+    /// <summary>
+    /// Boots to the convention with the first tutorial let in: the shipped data keeps the tutorials off (the
+    /// configuration's and the template's switches) so that other runs start free, so the module's designer
+    /// switch takes the template in before the save loads and the configuration is turned on once read.
+    /// </summary>
+    private static TutorialModule StartWithTutorials(bool aIsRestart)
+    {
+        if (aIsRestart) GameRun.Restart(); else GameRun.Start();
+        GameRun.Until(() => MonoSingleton<TutorialModule>.IsInstantiated, 1000);
+        TutorialModule.Instance.IsIgnoringRequirements = true;
+        GameRun.Until(() => MonoSingleton<SaveModule>.IsInstantiated && SaveModule.Instance.IsSaveStateLoaded, 3000);
+        TutorialModule.Instance.Configuration.enabled = true;
+        Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000));
+        return TutorialModule.Instance;
+    }
+
+    private static void RunToStep(TutorialModule aTutorials, string aStep)
+    {
+        Assert.True(GameRun.Until(() => aTutorials.ScriptedTutorialAsset.CurrentStep.TutorialStepName == aStep, 600), "step " + aStep);
+    }
+
+    /// <summary>
+    /// A new game at level 1 starts tutorial 1 once the convention launches; its steps follow their
+    /// dependencies (spawn, camera focus, dialog, pointer, button click, reward, timer) with the HUD's other
+    /// buttons locked and saving held until the end, when its completion is saved and kept after a restart.
+    /// </summary>
+    [Fact]
+    public void FirstTutorialRunsItsStepsAndItsCompletionIsSaved()
+    {
+        TutorialModule tutorials = StartWithTutorials(false);
+        Assert.True(GameRun.Until(() => tutorials.IsTutorialActive(1), 100));
+        int saves = 0;
+        SaveModule.Instance.SaveStateSaving += aState => saves++;
+        ShowdownHUDView hud = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>();
+        ButtonIgloo feed = ButtonIgloo.GetButtonByUniqueId(GameBoot.TutorialFeedButtonId);
+        Assert.True(ButtonIgloo.IsLocked);
+        Assert.False(feed.interactable);
+
+        RunToStep(tutorials, "Dialog");
+        AttendantController attendant = tutorials.ScriptedTutorialAsset.TargetAttendant;
+        Assert.True(Vector3.Distance(CameraUtil.CameraTarget.transform.position, attendant.transform.position) < 2f);
+        Assert.True(DialogModule.Instance.IsDialogActive);
+        TapDialog();
+        TapDialog();
+
+        RunToStep(tutorials, "Click");
+        GameRun.Until(() => false, 5);
+        Assert.Same(hud, TutorialPointerUtil.Get(GameBoot.TutorialHypeGaugePointable).GetComponentInParent<ShowdownHUDView>());
+        Assert.Equal("tutorial_01_tap_feed", tutorials.TutorialScreen.TutorialStepText.text);
+        Assert.True(ConventionModule.Instance.IsConventionPaused);
+        Assert.True(tutorials.TutorialScreen.Blocker.activeSelf);
+        Assert.True(feed.interactable);
+        int soft = InventoryModule.Instance.SoftCurrency.Quantity;
+        GameScreens.Tap(feed);
+
+        RunToStep(tutorials, "Timer");
+        Assert.Equal(soft + 100, InventoryModule.Instance.SoftCurrency.Quantity);
+        Assert.False(ButtonIgloo.IsLocked);
+        Assert.False(tutorials.TutorialScreen.Blocker.activeSelf);
+        // The tap did what the button does: the feed popup (which pauses the convention too) is open; closed here.
+        TweeterFeedPopupView popup = null;
+        Assert.True(GameRun.Until(() => (popup = Object.FindObjectOfType<TweeterFeedPopupView>()) != null, 30));
+        GameRun.Until(() => false, 10); // past the buttons' shared cooldown
+        GameScreens.Tap(popup.m_CloseButton);
+        Assert.True(GameRun.Until(() => !ConventionModule.Instance.IsConventionPaused, 30));
+        Assert.Equal(0, saves);
+        Assert.True(GameRun.Until(() => !tutorials.IsTutorialActive(), 100));
+        Assert.True(tutorials.IsTutorialCompleted(1));
+        Assert.Equal(1, saves);
+
+        tutorials = StartWithTutorials(true);
+        Assert.True(tutorials.IsTutorialCompleted(1));
+        Assert.False(tutorials.IsTutorialIncoming(1));
+        Assert.False(GameRun.Until(() => tutorials.IsTutorialActive(), 30));
     }
 }
