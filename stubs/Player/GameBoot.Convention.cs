@@ -86,6 +86,8 @@ public static partial class GameBoot
         { "WrayPrefabRData", new[] { typeof(WrayController), typeof(AnimationSystem), typeof(TweetSender) } },
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
+        { "m_OriginalScrollItemRData", new[] { typeof(RectTransform), typeof(OriginalTweeterFeedScrollItem) } },
+        { "m_ReplyScrollItemRData", new[] { typeof(RectTransform), typeof(ReplyTweeterFeedScrollItem) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
@@ -216,7 +218,6 @@ public static partial class GameBoot
         cameraTarget.m_SimpleCamera = camera;
         target.SetActive(true);
         cameraObject.SetActive(true);
-        BuildTutorialScene(cameraObject);
     }
 
     /// <summary>

@@ -18,13 +18,17 @@ public static partial class GameBoot
     public const string TutorialHypeGaugePointable = "HudShowdown.HypeGauge";
 
     /// <summary>
-    /// The convention blocker under the main camera: a box collider around the camera, off until a tutorial
-    /// or a dialog turns it on, so that the camera's rays meet it before the floor.
+    /// The convention scene's parts of this area: the convention blocker under the main camera (a box collider
+    /// around the camera, off until a tutorial or a dialog turns it on, so that the camera's rays meet it before
+    /// the floor), and the convention's own feed account on the convention object.
     /// </summary>
-    private static void BuildTutorialScene(GameObject aCamera)
+    private static void BuildConventionParts(GameObject aConvention)
     {
+        GameObject account = new GameObject("ConventionTweetAccount");
+        account.transform.SetParent(aConvention.transform, false);
+        account.AddComponent<ConventionTweetAccount>();
         GameObject blocker = new GameObject("ConventionBlocker");
-        blocker.transform.SetParent(aCamera.transform, false);
+        blocker.transform.SetParent(Camera.main.transform, false);
         blocker.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
         blocker.AddComponent<ConventionBlocker>();
     }

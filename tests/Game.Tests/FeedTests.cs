@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using BelmeZa;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>The running convention's feed: tweets, What's New, notification alerts and the device's notifications.</summary>
+public class FeedTests : IDisposable
+{
+    public void Dispose()
+    {
+        EngineLoop.FrameDeltaTime = 1f / 30f;
+        GameRun.Stop();
+    }
+
+    private static ButtonIgloo FeedButton(ShowdownHUDView aHud)
+    {
+        return (ButtonIgloo)typeof(ShowdownHUDView).GetField("m_TweeterFeedButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(aHud);
+    }
+
+    /// <summary>
+    /// The hype stays at nothing past the configured time: the convention's account tweets about it (badge on
+    /// the HUD's feed button). When it falls again after a rise, the exclusive tweet is retweeted instead of
+    /// posted twice. The feed popup lists it with its retweet count, and closing the feed reads it.
+    /// </summary>
+    [Fact]
+    public void LowHypeIsTweetedByTheConventionRetweetedWhenItFallsAgainAndShownInTheFeed()
+    {
+        GameRun.StartConvention();
+        ConventionModule convention = ConventionModule.Instance;
+        TweetModule tweets = TweetModule.Instance;
+        ShowdownHUDView hud = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>();
+        int retweets = 0;
+        tweets.TweetRetweeted += aTweet => retweets++;
+        // Half a second of convention time a frame: the low-hype wait is two minutes.
+        EngineLoop.FrameDeltaTime = 0.5f;
+
+        // The attendees' disappointments bring the hype down to nothing (set through the convention's own call).
+        convention.AffectHype(-convention.Hype);
+        Assert.False(GameRun.Until(() => tweets.CurrentTweetList.Count > 0, 60));
+        Assert.True(GameRun.Until(() => tweets.CurrentTweetList.Count > 0, 300));
+        Tweet tweet = Assert.Single(tweets.CurrentTweetList);
+        Assert.Equal("tweet_01_message", tweet.Message);
+        Assert.Equal(EUiStringId.Conmunity_Feed_Reply__Name, tweet.AuthorName);
+        Assert.True(GameRun.Until(() => hud.TweetNotificationIcon.activeSelf, 5));
+        Assert.Equal("1", hud.TweetNotificationLabel.text);
+
+        convention.AffectHype(10);
+        convention.AffectHype(-10);
+        Assert.True(GameRun.Until(() => retweets == 1, 300));
+        Assert.Same(tweet, Assert.Single(tweets.CurrentTweetList));
+        Assert.Equal(1, tweet.RetweetCount);
+        Assert.Equal(new[] { tweet.Data }, SaveModule.Instance.ActiveSaveState.TweetList);
+
+        EngineLoop.FrameDeltaTime = 1f / 30f;
+        GameScreens.Tap(FeedButton(hud));
+        OriginalTweeterFeedScrollItem item = null;
+        Assert.True(GameRun.Until(() => (item = Object.FindObjectOfType<OriginalTweeterFeedScrollItem>()) != null, 60));
+        Assert.Equal("tweet_01_message", item.m_Message.text);
+        Assert.True(item.m_NotificationIcon.activeSelf);
+        Assert.True(convention.IsConventionPaused);
+
+        GameRun.Until(() => false, 10); // past the buttons' shared cooldown
+        GameScreens.Tap(Object.FindObjectOfType<TweeterFeedPopupView>().m_CloseButton);
+        Assert.True(GameRun.Until(() => !hud.TweetNotificationIcon.activeSelf, 30));
+        Assert.Empty(tweets.TweetNotificationList);
+        Assert.False(convention.IsConventionPaused);
+    }
+}
