@@ -67,4 +67,38 @@ public class FeedTests : IDisposable
         Assert.Empty(tweets.TweetNotificationList);
         Assert.False(convention.IsConventionPaused);
     }
+
+    /// <summary>
+    /// A returning player of level 4 whose device remembers What's New entry 1 as seen: the popup shows entry 2
+    /// only (entry 3's dates are over), and once closed, entry 2 is remembered and nothing shows at the next start.
+    /// </summary>
+    [Fact]
+    public void WhatsNewShowsOnlyUnseenEntriesAndRemembersTheLastSeen()
+    {
+        // Level 4, set through the inventory and saved as a level-up is.
+        GameRun.StartConvention();
+        InventoryModule.Instance.SetExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(4));
+        SaveModule.Instance.SaveCurrentState(true);
+        GameRun.Restart();
+        // The device's settings as an earlier version of the game left them, before the news is read.
+        GameRun.Until(() => MonoSingleton<SaveModule>.IsInstantiated, 1000);
+        SaveModule.Instance.UserSettings.SavedData.LatestWhatsNewEntryVersion = 1;
+
+        WhatsNewPopupView popup = null;
+        Assert.True(GameRun.Until(() => (popup = Object.FindObjectOfType<WhatsNewPopupView>()) != null && popup.MessageLabel.text != "", 3000));
+        Assert.Equal("whats_new_02_message", popup.MessageLabel.text);
+        Assert.Equal("whats_new_title", popup.TitleLabel.text);
+        Assert.False(popup.NextButton.gameObject.activeSelf);
+        Assert.Equal(new[] { true, false, false, false, false }, popup.NavigationDots.Select(d => d.activeSelf));
+        GameRun.Until(() => false, 10); // past the buttons' shared cooldown
+        GameScreens.Tap(popup.CloseButton);
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<WhatsNewPopupView>() == null, 30));
+        Assert.Equal(2, SaveModule.Instance.UserSettings.SavedData.LatestWhatsNewEntryVersion);
+
+        GameRun.Restart();
+        Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000));
+        Assert.Equal(2, SaveModule.Instance.UserSettings.SavedData.LatestWhatsNewEntryVersion);
+        Assert.False(NewsModule.Instance.IsWhatsNewPopupDisplayedToUser);
+        Assert.False(GameRun.Until(() => Object.FindObjectOfType<WhatsNewPopupView>() != null, 60));
+    }
 }
