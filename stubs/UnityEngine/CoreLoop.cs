@@ -206,7 +206,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The engine's part: the start (stubs/Player) or a test calls <see cref="Step"/> once a frame.
-    /// Order per frame: Start for new behaviours, Update, coroutines, navigation agents' moves, LateUpdate, end-of-frame coroutines, destroys.
+    /// Order per frame: Start for new behaviours, invokes, trigger messages, Update, coroutines, navigation agents' moves, LateUpdate, end-of-frame coroutines, destroys.
     /// </summary>
     public static class EngineLoop
     {
@@ -237,6 +237,7 @@ namespace UnityEngine
             Time.BeginFrame(FrameDeltaTime);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray()) CallStart(mb);
             RunInvokes();
+            Physics.SendTriggerMessages();
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (IsRunning(mb)) Messages.Invoke(mb, "Update");
             StepCoroutines(false);
@@ -260,8 +261,11 @@ namespace UnityEngine
         /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_SceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            // Objects made while others are destroyed (a singleton asked for in an OnDestroy) go too.
+            for (int pass = 0; pass < 4; pass++)
+                foreach (GameObject go in GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray()) DestroyNow(go);
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
+            Physics.ResetTriggers();
             GameObject.s_SceneObjects.Clear();
             QuitRequested = false;
             Time.Reset();

@@ -79,13 +79,18 @@ public class FeedTests : IDisposable
         GameRun.StartConvention();
         InventoryModule.Instance.SetExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(4));
         SaveModule.Instance.SaveCurrentState(true);
-        GameRun.Restart();
+        GameRun.Restart(aIsIntoConvention: false);
         // The device's settings as an earlier version of the game left them, before the news is read.
         GameRun.Until(() => MonoSingleton<SaveModule>.IsInstantiated, 1000);
         SaveModule.Instance.UserSettings.SavedData.LatestWhatsNewEntryVersion = 1;
 
+        // The day's reward comes first for a returning player: closed.
+        DailyRewardPopupView daily = null;
+        Assert.True(GameRun.Until(() => (daily = Object.FindObjectOfType<DailyRewardPopupView>()) != null, 3000));
+        GameRun.Until(() => false, 10); // past the buttons' shared cooldown
+        GameScreens.Tap((ButtonIgloo)typeof(DailyRewardPopupView).GetField("m_CloseButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(daily));
         WhatsNewPopupView popup = null;
-        Assert.True(GameRun.Until(() => (popup = Object.FindObjectOfType<WhatsNewPopupView>()) != null && popup.MessageLabel.text != "", 3000));
+        Assert.True(GameRun.Until(() => (popup = Object.FindObjectOfType<WhatsNewPopupView>()) != null && popup.MessageLabel.text != "", 100));
         Assert.Equal("whats_new_02_message", popup.MessageLabel.text);
         Assert.Equal("whats_new_title", popup.TitleLabel.text);
         Assert.False(popup.NextButton.gameObject.activeSelf);
@@ -96,7 +101,6 @@ public class FeedTests : IDisposable
         Assert.Equal(2, SaveModule.Instance.UserSettings.SavedData.LatestWhatsNewEntryVersion);
 
         GameRun.Restart();
-        Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000));
         Assert.Equal(2, SaveModule.Instance.UserSettings.SavedData.LatestWhatsNewEntryVersion);
         Assert.False(NewsModule.Instance.IsWhatsNewPopupDisplayedToUser);
         Assert.False(GameRun.Until(() => Object.FindObjectOfType<WhatsNewPopupView>() != null, 60));

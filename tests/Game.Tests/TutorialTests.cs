@@ -57,7 +57,7 @@ public class TutorialTests : IDisposable
     /// </summary>
     private static TutorialModule StartWithTutorials(bool aIsRestart)
     {
-        if (aIsRestart) GameRun.Restart(); else GameRun.Start();
+        if (aIsRestart) GameRun.Restart(aIsIntoConvention: false); else GameRun.Start();
         GameRun.Until(() => MonoSingleton<TutorialModule>.IsInstantiated, 1000);
         TutorialModule.Instance.IsIgnoringRequirements = true;
         GameRun.Until(() => MonoSingleton<SaveModule>.IsInstantiated && SaveModule.Instance.IsSaveStateLoaded, 3000);
