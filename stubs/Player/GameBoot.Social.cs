@@ -8,7 +8,10 @@ using UnityEngine;
 
 public static partial class GameBoot
 {
-    /// <summary>The What's New popup's five navigation dots (and their inactive marks), and the news images it loads.</summary>
+    /// <summary>
+    /// The What's New popup's five navigation dots (and their inactive marks), the inventory tray's badges, and
+    /// the news images the popup loads.
+    /// </summary>
     private static void BuildSocialAssets()
     {
         WhatsNewPopupView whatsNew = Resources.Load<GameObject>("Screens/PopupWhatsNew")?.GetComponent<WhatsNewPopupView>();
@@ -16,6 +19,14 @@ public static partial class GameBoot
         {
             whatsNew.NavigationDots = Enumerable.Range(0, 5).Select(i => Child(whatsNew.transform, "NavigationDot" + i)).ToArray();
             whatsNew.NavigationInactiveDots = Enumerable.Range(0, 5).Select(i => Child(whatsNew.transform, "NavigationInactiveDot" + i)).ToArray();
+        }
+        // The inventory tray's new-items badge (with its count) and staff badge, hidden until raised.
+        InventoryTrayHUDView tray = Resources.Load<GameObject>("Screens/HudInventoryTray")?.GetComponent<InventoryTrayHUDView>();
+        if (tray != null)
+        {
+            Child(tray.FloorObjectNotification.transform, "Count").AddComponent<UnityEngine.UI.Text>();
+            tray.FloorObjectNotification.SetActive(false);
+            tray.HumanResourceNotification.SetActive(false);
         }
         string news = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1", "NewsConfiguration.json");
         if (news == null || !File.Exists(news)) return;

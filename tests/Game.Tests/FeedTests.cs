@@ -105,4 +105,33 @@ public class FeedTests : IDisposable
         Assert.False(NewsModule.Instance.IsWhatsNewPopupDisplayedToUser);
         Assert.False(GameRun.Until(() => Object.FindObjectOfType<WhatsNewPopupView>() != null, 60));
     }
+
+    /// <summary>
+    /// A booth given by a reward raises the inventory tray's new-items badge (once per booth, kept in the
+    /// save) and a level that opens a staff slot raises its staff badge (kept too): both are back after a restart.
+    /// </summary>
+    [Fact]
+    public void NewBoothsAndStaffSlotsRaiseTheTrayBadgesKeptInTheSave()
+    {
+        GameRun.StartConvention();
+        InventoryTrayHUDView tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
+        Assert.False(tray.FloorObjectNotification.activeSelf);
+        Assert.False(tray.HumanResourceNotification.activeSelf);
+
+        // The comic book stand (booth 1) twice, as con bags give it.
+        RewardModule.Instance.GiveReward(new RewardData { Type = ERewardType.ThemeBooth, SpecificId = 1, Quantity = 1 });
+        RewardModule.Instance.GiveReward(new RewardData { Type = ERewardType.ThemeBooth, SpecificId = 1, Quantity = 1 });
+        Assert.True(GameRun.Until(() => tray.FloorObjectNotification.activeSelf, 5));
+        Assert.Equal("1", tray.FloorObjectNotification.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.Equal(1, Assert.Single(SaveModule.Instance.ActiveSaveState.NotificationDataList.OfType<FloorObjectNotificationData>()).ReferenceIdentifier);
+        // Level 3 opens the first maintenance staff slot (the experience set through the inventory).
+        InventoryModule.Instance.SetExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(3));
+        Assert.True(tray.HumanResourceNotification.activeSelf);
+        SaveModule.Instance.SaveCurrentState(true);
+
+        GameRun.Restart();
+        tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
+        Assert.True(GameRun.Until(() => tray.FloorObjectNotification.activeSelf, 5));
+        Assert.True(tray.HumanResourceNotification.activeSelf);
+    }
 }
