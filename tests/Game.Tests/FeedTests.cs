@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Area730.Notifications;
 using BelmeZa;
 using UnityEngine;
 using Xunit;
@@ -133,5 +134,39 @@ public class FeedTests : IDisposable
         tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
         Assert.True(GameRun.Until(() => tray.FloorObjectNotification.activeSelf, 5));
         Assert.True(tray.HumanResourceNotification.activeSelf);
+    }
+
+    /// <summary>
+    /// The device's reminders: from level 4 (and while the player keeps notifications on), leaving the game
+    /// schedules the away reminders of one and seven days; coming back cancels them; quitting schedules them again.
+    /// </summary>
+    [Fact]
+    public void RemindersAreScheduledOnPauseAndQuitAndClearedOnResume()
+    {
+        GameRun.StartConvention();
+        AndroidNotifications.Scheduled.Clear();
+
+        EngineLoop.SendApplicationPause(true);
+        Assert.Empty(AndroidNotifications.Scheduled);
+        EngineLoop.SendApplicationPause(false);
+
+        // Level 4 (the experience set through the inventory).
+        InventoryModule.Instance.SetExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(4));
+        EngineLoop.SendApplicationPause(true);
+        Assert.Equal(new[] { 4, 5 }, AndroidNotifications.Scheduled.Select(n => n.Id));
+        Assert.Equal(EAppStringId.Local_Notification_Away_24_Hours, AndroidNotifications.Scheduled[0].Title);
+        Assert.InRange(AndroidNotifications.Scheduled[1].Delay.TotalDays, 6.99, 7.5);
+        EngineLoop.SendApplicationPause(false);
+        Assert.Empty(AndroidNotifications.Scheduled);
+
+        // The player turned notifications off (the options' setting).
+        SaveModule.Instance.UserSettings.SavedData.IsNotifications = false;
+        EngineLoop.SendApplicationPause(true);
+        Assert.Empty(AndroidNotifications.Scheduled);
+        EngineLoop.SendApplicationPause(false);
+
+        SaveModule.Instance.UserSettings.SavedData.IsNotifications = true;
+        Application.Quit();
+        Assert.Equal(new[] { 4, 5 }, AndroidNotifications.Scheduled.Select(n => n.Id));
     }
 }
