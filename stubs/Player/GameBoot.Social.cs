@@ -4,13 +4,14 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using BelmeZa;
 using UnityEngine;
 
 public static partial class GameBoot
 {
     /// <summary>
-    /// The What's New popup's five navigation dots (and their inactive marks), the inventory tray's badges, and
-    /// the news images the popup loads.
+    /// The What's New popup's five navigation dots (and their inactive marks), the inventory tray's badges, the
+    /// showdown HUD's options button, and the images the help and What's New popups load.
     /// </summary>
     private static void BuildSocialAssets()
     {
@@ -28,6 +29,17 @@ public static partial class GameBoot
             tray.FloorObjectNotification.SetActive(false);
             tray.HumanResourceNotification.SetActive(false);
         }
+        // The showdown HUD's options button, linked to its view's handler once the HUD is loaded.
+        ShowdownHUDView showdown = Resources.Load<GameObject>("Screens/HudShowdown")?.GetComponent<ShowdownHUDView>();
+        if (showdown != null) Child(showdown.transform, "OptionButton").AddComponent<ButtonIgloo>();
+        ScreenManager.OnScreenLoaded -= WireSocialScreen;
+        ScreenManager.OnScreenLoaded += WireSocialScreen;
+        string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");
+        // The help pages' images.
+        if (templates != null && Directory.Exists(templates))
+            foreach (string file in Directory.GetFiles(templates, "HelpPage*.json"))
+                using (JsonDocument page = JsonDocument.Parse(File.ReadAllText(file)))
+                    Asset("Textures/Help", page.RootElement.GetProperty("image").GetString(), typeof(Texture2D));
         string news = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1", "NewsConfiguration.json");
         if (news == null || !File.Exists(news)) return;
         using (JsonDocument configuration = JsonDocument.Parse(File.ReadAllText(news)))
@@ -45,5 +57,12 @@ public static partial class GameBoot
         GameObject child = new GameObject(aName, typeof(RectTransform));
         child.transform.SetParent(aParent, false);
         return child;
+    }
+
+    /// <summary>The onClick link the prefab's author sets on a loaded screen's button: the showdown HUD's options button.</summary>
+    private static void WireSocialScreen(RData aRData, UIScreen aScreen)
+    {
+        if (aScreen.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
+            showdown.transform.Find("OptionButton").GetComponent<ButtonIgloo>().onClick.AddListener(showdown.OnOptionButtonClicked);
     }
 }

@@ -153,6 +153,27 @@ namespace UnityEngine
         }
 
         private readonly List<Type> m_Adding = new List<Type>();
+
+        /// <summary>
+        /// As the engine's serializer does for a new script: its serialized lists and arrays (public or
+        /// [SerializeField], of a type it serializes) left null by the script start empty.
+        /// </summary>
+        private static void CreateSerializedLists(Component aComponent)
+        {
+            for (Type t = aComponent.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) || field.IsNotSerialized || field.IsInitOnly || field.GetValue(aComponent) != null) continue;
+                    Type type = field.FieldType;
+                    Type element = type.IsArray && type.GetArrayRank() == 1 ? type.GetElementType()
+                        : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+                    bool isSerialized = element != null && !element.IsGenericType && !element.IsArray && (element.IsPrimitive || element.IsEnum || element == typeof(string)
+                        || typeof(Object).IsAssignableFrom(element) || (element.IsValueType && element.Namespace == "UnityEngine")
+                        || (!element.IsAbstract && element.IsDefined(typeof(SerializableAttribute), false)));
+                    if (!isSerialized) continue;
+                    field.SetValue(aComponent, type.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(type));
+                }
+        }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
@@ -170,6 +191,7 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null && !m_Adding.Any(t.IsAssignableFrom)) AddComponent(t);
             m_Adding.Remove(componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is MonoBehaviour) CreateSerializedLists(c);
             AttachComponent(c);
             EngineLoop.ComponentAdded(c);
             return c;
