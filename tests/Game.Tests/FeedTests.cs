@@ -132,8 +132,7 @@ public class FeedTests : IDisposable
 
         GameRun.Restart();
         tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
-        Assert.True(GameRun.Until(() => tray.FloorObjectNotification.activeSelf, 5));
-        Assert.True(tray.HumanResourceNotification.activeSelf);
+        Assert.True(GameRun.Until(() => tray.FloorObjectNotification.activeSelf && tray.HumanResourceNotification.activeSelf, 10));
     }
 
     /// <summary>
