@@ -65,4 +65,19 @@ public static partial class GameBoot
         if (aScreen.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
             showdown.transform.Find("OptionButton").GetComponent<ButtonIgloo>().onClick.AddListener(showdown.OnOptionButtonClicked);
     }
+
+    /// <summary>
+    /// The analytics service's settings asset: placeholder keys and the addresses of the game server on this
+    /// machine (the SDK's stand-in keeps the events it is given and sends nothing).
+    /// </summary>
+    private static DeltaDNAConfiguration BuildAnalyticsConfiguration()
+    {
+        return (DeltaDNAConfiguration)CreateAsset(typeof(DeltaDNAConfiguration), asset =>
+        {
+            Set(asset, "m_LiveEnvironmentKey", "live-environment-key");
+            Set(asset, "m_DevEnvironmentKey", "dev-environment-key");
+            Set(asset, "m_CollectURL", Server.BaseUrl + "/collect");
+            Set(asset, "m_EngageURL", Server.BaseUrl + "/engage");
+        });
+    }
 }
