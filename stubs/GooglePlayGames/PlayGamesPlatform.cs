@@ -1,14 +1,17 @@
 // Stand-in for the Google Play Games plugin: not its code; written from what the game's scripts call.
 using System;
 using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
     /// <summary>
     /// The Google Play Games platform. Nobody is signed in unless SignIn is called (by the start or a
-    /// test); the UI calls only count how often they were asked for.
+    /// test); the UI calls only count how often they were asked for. Activated, it is the engine's social
+    /// platform: its user's sign-in and its achievements and leaderboards answer as signed in or not.
     /// </summary>
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         private static PlayGamesPlatform s_Instance;
 
@@ -40,7 +43,59 @@ namespace GooglePlayGames
         public static PlayGamesPlatform Activate()
         {
             Instance.IsActive = true;
+            Social.Active = Instance;
             return Instance;
+        }
+
+        public ILocalUser localUser { get { return new PlayGamesUser(this); } }
+
+        /// <summary>Signed out, the reports fail; signed in, they are taken (nothing is kept).</summary>
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (callback != null) callback(IsAuthenticated());
+        }
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            if (callback != null) callback(IsAuthenticated());
+        }
+
+        /// <summary>No achievement is ever loaded.</summary>
+        public void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            if (callback != null) callback(new IAchievement[0]);
+        }
+
+        public ILeaderboard CreateLeaderboard()
+        {
+            return new PlayGamesLeaderboard(this);
+        }
+
+        /// <summary>The player as the platform knows it; signing in succeeds only when SignIn was called.</summary>
+        private sealed class PlayGamesUser : ILocalUser
+        {
+            private readonly PlayGamesPlatform m_Platform;
+            public PlayGamesUser(PlayGamesPlatform aPlatform) { m_Platform = aPlatform; }
+            public string userName { get { return m_Platform.GetUserDisplayName(); } }
+            public string id { get { return m_Platform.IsAuthenticated() ? m_Platform.GetUserDisplayName() : string.Empty; } }
+            public bool authenticated { get { return m_Platform.IsAuthenticated(); } }
+            public void Authenticate(Action<bool> callback) { if (callback != null) callback(m_Platform.IsAuthenticated()); }
+        }
+
+        /// <summary>A leaderboard whose scores load only when signed in, the player's score being 0.</summary>
+        private sealed class PlayGamesLeaderboard : ILeaderboard
+        {
+            private readonly PlayGamesPlatform m_Platform;
+            public PlayGamesLeaderboard(PlayGamesPlatform aPlatform) { m_Platform = aPlatform; }
+            public string id { get; set; }
+            public UnityEngine.SocialPlatforms.Range range { get; set; }
+            public IScore localUserScore { get { return new PlayGamesScore(); } }
+            public void LoadScores(Action<bool> callback) { if (callback != null) callback(m_Platform.IsAuthenticated()); }
+        }
+
+        private sealed class PlayGamesScore : IScore
+        {
+            public long value { get; set; }
         }
 
         /// <summary>Signs the player in as the given Google Play user (stand-in only).</summary>

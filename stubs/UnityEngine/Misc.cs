@@ -84,26 +84,41 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius) { }
     }
 
-    /// <summary>The engine's local platform: authentication succeeds, reported progress and scores are kept in memory.</summary>
+    /// <summary>
+    /// The social API: its calls go to the active platform (a plugin sets its own as Active when it is
+    /// activated); by default the engine's local platform, where authentication succeeds and reported progress
+    /// and scores are kept in memory.
+    /// </summary>
     public static class Social
     {
-        private static readonly LocalUser s_User = new LocalUser();
-        private static readonly Dictionary<string, double> s_Progress = new Dictionary<string, double>();
-        private static readonly Dictionary<string, long> s_Scores = new Dictionary<string, long>();
+        private static ISocialPlatform s_Active;
 
-        public static ILocalUser localUser { get { return s_User; } }
-        /// <summary>What Authenticate reports (default: success).</summary>
+        public static ISocialPlatform Active { get { return s_Active ?? (s_Active = new Local()); } set { s_Active = value; } }
+        public static ILocalUser localUser { get { return Active.localUser; } }
+        /// <summary>What the local platform's Authenticate reports (default: success).</summary>
         public static bool AuthenticationSucceeds { get; set; } = true;
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { s_Progress[achievementID] = progress; callback?.Invoke(true); }
-        public static void ReportScore(long score, string board, Action<bool> callback) { s_Scores[board] = score; callback?.Invoke(true); }
-        public static void LoadAchievements(Action<IAchievement[]> callback)
-        {
-            var list = new List<IAchievement>();
-            foreach (var p in s_Progress) list.Add(new Achievement { id = p.Key, percentCompleted = p.Value });
-            callback?.Invoke(list.ToArray());
-        }
-        public static ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+        public static void LoadAchievements(Action<IAchievement[]> callback) { Active.LoadAchievements(callback); }
+        public static ILeaderboard CreateLeaderboard() { return Active.CreateLeaderboard(); }
 
+        private sealed class Local : ISocialPlatform
+        {
+            private readonly LocalUser m_User = new LocalUser();
+            private readonly Dictionary<string, double> m_Progress = new Dictionary<string, double>();
+            private readonly Dictionary<string, long> m_Scores = new Dictionary<string, long>();
+
+            public ILocalUser localUser { get { return m_User; } }
+            public void ReportProgress(string achievementID, double progress, Action<bool> callback) { m_Progress[achievementID] = progress; callback?.Invoke(true); }
+            public void ReportScore(long score, string board, Action<bool> callback) { m_Scores[board] = score; callback?.Invoke(true); }
+            public void LoadAchievements(Action<IAchievement[]> callback)
+            {
+                var list = new List<IAchievement>();
+                foreach (var p in m_Progress) list.Add(new Achievement { id = p.Key, percentCompleted = p.Value });
+                callback?.Invoke(list.ToArray());
+            }
+            public ILeaderboard CreateLeaderboard() { return new Leaderboard(m_Scores); }
+        }
         private sealed class LocalUser : ILocalUser
         {
             public string userName { get { return authenticated ? "Local User" : ""; } }
@@ -122,12 +137,14 @@ namespace UnityEngine
         }
         private sealed class Leaderboard : ILeaderboard
         {
+            private readonly Dictionary<string, long> m_Scores;
+            public Leaderboard(Dictionary<string, long> scores) { m_Scores = scores; }
             public string id { get; set; }
             public SocialPlatforms.Range range { get; set; } = new SocialPlatforms.Range(1, 10);
             public IScore localUserScore { get; private set; } = new Score();
             public void LoadScores(Action<bool> callback)
             {
-                localUserScore = new Score { value = id != null && s_Scores.TryGetValue(id, out long v) ? v : 0 };
+                localUserScore = new Score { value = id != null && m_Scores.TryGetValue(id, out long v) ? v : 0 };
                 callback?.Invoke(true);
             }
         }
@@ -143,6 +160,16 @@ namespace UnityEngine.SocialPlatforms
         public int from;
         public int count;
         public Range(int fromValue, int valueCount) { from = fromValue; count = valueCount; }
+    }
+
+    /// <summary>A social platform: the engine's own, or a plugin's.</summary>
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ReportScore(long score, string board, Action<bool> callback);
+        void LoadAchievements(Action<IAchievement[]> callback);
+        ILeaderboard CreateLeaderboard();
     }
 
     public interface ILocalUser

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using BelmeZa;
 using DeltaDNA;
+using GooglePlayGames;
+using UnityEngine.SocialPlatforms;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -55,5 +57,34 @@ public class SocialTests : IDisposable
         VisitShop();
         Assert.Equal(new[] { "shopClosed" }, DDNA.Instance.RecordedEvents.Skip(recorded).Where(aEvent => aEvent.Name.StartsWith("shop")).Select(aEvent => aEvent.Name));
         Assert.Equal(3, AnalyticsManager.Instance.SavedData.ShopSoftCurrencyVisits);
+    }
+
+    /// <summary>
+    /// Nobody is signed in to the game service here: the loading step's sign-in fails once, the loading goes on
+    /// into the convention, and the leaderboards and achievements answer as for a player not signed in (no
+    /// score, no achievement tracked, their screens not shown).
+    /// </summary>
+    [Fact]
+    public void SignInFailsWithoutHoldingTheLoadingAndTheServicesAnswerNotSignedIn()
+    {
+        GameRun.Start();
+        Assert.True(GameRun.Until(() => MonoSingleton<SocialModule>.IsInstantiated, 1000));
+        int failed = 0, signedIn = 0;
+        SocialModule.Instance.UserNotAuthenticated += () => failed++;
+        SocialModule.Instance.UserAuthenticated += () => signedIn++;
+        Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000));
+
+        Assert.Equal(1, failed);
+        Assert.Equal(0, signedIn);
+        Assert.False(Social.localUser.authenticated);
+        LeaderboardController leaderboards = SocialModule.Instance.LeaderboardController;
+        AchievementController achievements = SocialModule.Instance.AchievementController;
+        Assert.Equal(0, leaderboards.GetLeaderboardScore(ELeaderboard.Visitors));
+        Assert.Null(achievements.GetAchievement(EAchievement.ReachLevel5));
+        leaderboards.ShowLeaderboard();
+        leaderboards.ShowLeaderboard(ELeaderboard.FeverModes, TimeScope.AllTime);
+        achievements.ShowAchievement();
+        Assert.Equal(0, PlayGamesPlatform.Instance.LeaderboardUIShown);
+        Assert.Equal(0, PlayGamesPlatform.Instance.AchievementsUIShown);
     }
 }
