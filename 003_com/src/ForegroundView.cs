@@ -16,7 +16,21 @@ public class ForegroundView : MonoBehaviour
 
 	public RectTransform m_CheatButton;
 
+	/// <summary>
+	/// The cheat console the cheat button hands to the cheat module.
+	/// </summary>
+	public CheatConsole m_CheatConsole;
+
 	private int mCornerIndex;
+
+	/// <summary>
+	/// The cheat button's handler: the first press binds the console to the cheat module, the next ones show
+	/// or hide it.
+	/// </summary>
+	public void OnCheatButtonClicked()
+	{
+		BelmeZa.MonoSingleton<CheatModule>.Instance.LoadCheatConsole(m_CheatConsole);
+	}
 
 	public void HideCheatButton()
 	{
