@@ -1,6 +1,6 @@
-// The start's part in the debug screens (stand-in for the engine's player): not the game's code. The foreground
-// screen's prefab as its author sets it: the cheat button linked to its view's handler, the cheat console's row
-// prefabs of each kind of cheat.
+// The start's part in the debug screens (stand-in for the engine's player): not the game's code. The debug
+// screens' prefabs as their author sets them: the foreground's cheat button linked to its view's handler, the cheat
+// console's row prefabs of each kind of cheat, the server selector's server map and languages.
 using System;
 using BelmeZa;
 using UnityEngine;
@@ -8,9 +8,26 @@ using UnityEngine.UI;
 
 public static partial class GameBoot
 {
-    /// <summary>The foreground's cheat button (a button, linked once the screen is loaded) and its console's rows.</summary>
+    /// <summary>
+    /// The foreground's cheat button (a button, linked once the screen is loaded) and its console's rows; the
+    /// server selector's links: the game's server map (a second server, DEV, on this machine's game server too)
+    /// and the languages of the build (English by default, French).
+    /// </summary>
     private static void BuildCheatAssets()
     {
+        ServerSelectorController selector = Resources.Load<GameObject>("Screens/DebugServerSelector")?.GetComponent<ServerSelectorController>();
+        ServerMap servers = (ServerMap)s_ManagerPrefab.GetComponent("GameStatusFetcher")?.GetType().GetField("ServerMap").GetValue(s_ManagerPrefab.GetComponent("GameStatusFetcher"));
+        if (selector != null && servers != null)
+        {
+            ServerEntry production = servers.ActiveServer;
+            Set(servers, "m_ServerList", new[] { production, new ServerEntry { m_Name = "DEV", m_Where2GoURL = production.m_Where2GoURL, m_Where2GoName = production.m_Where2GoName } });
+            selector.ServerMap = servers;
+            selector.LocalizationConfiguration = (LocalizationConfiguration)CreateAsset(typeof(LocalizationConfiguration), asset =>
+            {
+                ((LocalizationConfiguration)asset).m_AvailableLanguages.AddRange(new[] { ELanguage.English, ELanguage.French });
+                ((LocalizationConfiguration)asset).m_DefaultLanguage = ELanguage.English;
+            });
+        }
         ForegroundView foreground = Resources.Load<GameObject>("Screens/Foreground")?.GetComponent<ForegroundView>();
         if (foreground == null) return;
         foreground.m_CheatButton.gameObject.AddComponent<Button>();

@@ -92,4 +92,47 @@ public class CheatTests : IDisposable
         Click(foreground.m_CheatButton.GetComponent<Button>());
         Assert.True(console.gameObject.activeSelf);
     }
+
+    /// <summary>A tap on a game button, then ten frames (past the buttons' shared cooldown).</summary>
+    private static void Tap(ButtonIgloo aButton)
+    {
+        GameScreens.Tap(aButton);
+        GameRun.Until(() => false, 10);
+    }
+
+    /// <summary>
+    /// The debug server selector: its server button moves the game's server map to the next server (around
+    /// the list), its language button the game to the next language of the build, and play tells that the
+    /// choice is made.
+    /// </summary>
+    [Fact]
+    public void ServerSelectorPicksTheServerAndTheLanguage()
+    {
+        GameRun.StartConvention();
+        // The debug build's selector (nothing in the game's code shows it).
+        ConManScreenManager.Instance.ShowScreen(EScreen.DebugServerSelector);
+        ServerSelectorView view = null;
+        Assert.True(GameRun.Until(() => (view = Object.FindObjectOfType<ServerSelectorView>()) != null, 30));
+        GameRun.Until(() => false, 10);
+        ServerSelectorController selector = view.GetComponent<ServerSelectorController>();
+        ServerMap servers = Object.FindObjectOfType<GameStatusFetcher>().ServerMap;
+        Assert.Equal("PROD", view.ServerNameLabel.text);
+
+        Tap(view.ChangeServerButton);
+        Assert.Equal("DEV", view.ServerNameLabel.text);
+        Assert.Equal("DEV", servers.ActiveServer.m_Name);
+        Tap(view.ChangeServerButton);
+        Assert.Equal("PROD", servers.ActiveServer.m_Name);
+
+        Tap(view.ChangeLanguageButton);
+        Assert.Equal(ELanguage.French, LocalizationDriver.Instance.Language);
+        Assert.Equal("fr", allalor.localization.driver.LocalizationDriver.Instance.Language);
+        Tap(view.ChangeLanguageButton);
+        Assert.Equal(ELanguage.English, LocalizationDriver.Instance.Language);
+
+        int closed = 0;
+        selector.ServerSelectorClosed += aSelector => closed++;
+        Tap(view.PlayButton);
+        Assert.Equal(1, closed);
+    }
 }
