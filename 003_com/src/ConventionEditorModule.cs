@@ -582,6 +582,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudInventoryTray, OnInventoryTrayHUDLoaded);
         // The item description comes with them, hidden (once started) until an item is described.
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudItemDescriptionPopup, aScreen => MonoSingleton<ApplicationManager>.Instance.DelayCall(aScreen.GetComponent<ItemDescriptionPopupHUDController>().HidePopup));
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudCellphone);
 
         LevelEditorGridInstance.Initialize();
     }

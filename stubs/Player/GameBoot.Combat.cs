@@ -88,18 +88,6 @@ public static partial class GameBoot
         }
     }
 
-    /// <summary>
-    /// The convention scene's blocker: a collider over the whole floor (200 units square, 10 high) that takes
-    /// the taps while the combat or a tutorial blocks the convention.
-    /// </summary>
-    private static void BuildConventionBlocker()
-    {
-        GameObject blocker = new GameObject("ConventionBlocker");
-        BoxCollider collider = blocker.AddComponent<BoxCollider>();
-        collider.size = new Vector3(200, 10, 200);
-        blocker.AddComponent<Allalor.ConMan.Tutorial.ConventionBlocker>();
-    }
-
     /// <summary>A character's clip (BlankClips) with the combat's clips and the effects' skeletons.</summary>
     private static MovieClipAsset CombatClips(string aName)
     {

@@ -86,6 +86,8 @@ public static partial class GameBoot
         { "WrayPrefabRData", new[] { typeof(WrayController), typeof(AnimationSystem), typeof(TweetSender) } },
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
+        { "m_OriginalScrollItemRData", new[] { typeof(RectTransform), typeof(OriginalTweeterFeedScrollItem) } },
+        { "m_ReplyScrollItemRData", new[] { typeof(RectTransform), typeof(ReplyTweeterFeedScrollItem) } },
         { "RegularBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(HealthRegeneration), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
         { "FoodBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(HealthRegeneration), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
         { "ToiletBooth", new[] { typeof(ToiletController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem) } },

@@ -65,14 +65,15 @@ internal static class GameRun
     }
 
     /// <summary>
-    /// Quits the game and starts it again on the same data folder into the convention; aSetUpServer
-    /// may set the new server stand-in (e.g. its clock) before the first frame.
+    /// Quits the game and starts it again on the same data folder into the convention (or only to its
+    /// first frame, aIsIntoConvention false); aSetUpServer may set the new server stand-in (e.g. its
+    /// clock) before the first frame.
     /// </summary>
-    public static void Restart(Action<GameServer> aSetUpServer = null)
+    public static void Restart(Action<GameServer> aSetUpServer = null, bool aIsIntoConvention = true)
     {
         Quit();
         Start(aSetUpServer);
-        if (!Until(IsConventionRunning, 3000))
+        if (aIsIntoConvention && !Until(IsConventionRunning, 3000))
             throw new InvalidOperationException("The convention did not launch again.");
     }
 
