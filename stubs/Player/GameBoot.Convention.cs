@@ -171,6 +171,7 @@ public static partial class GameBoot
         collider.center = new Vector3(0, 1, 0);
         collider.isTrigger = true;
         aProperties.ClickDetectorsList = new List<allalor.conman.input.ClickDetector> { body.AddComponent<allalor.conman.input.ClickDetector>() };
+        aProperties.ClickDetectorsList[0].SelectionOrder = BoothSelectionOrder(aProperties);
         aProperties.CollisionDetectorsList = new List<ConventionFloorObjectCollisionDetection> { body.AddComponent<ConventionFloorObjectCollisionDetection>() };
         aProperties.PointsOfInterestList = new[] { aProperties.Entrance };
         aProperties.ObjectsHiddenInConstructionList = new GameObject[0];

@@ -14,15 +14,25 @@ public static partial class GameBoot
 {
     /// <summary>
     /// The convention scene's ground: a flat box under the whole floor (the largest the templates allow and
-    /// its safe zones), which the touches on the floor hit.
+    /// its safe zones), which the touches on the floor hit, on the project's Ground layer (8).
     /// </summary>
     private static void BuildGround(GameObject aConvention)
     {
-        GameObject ground = new GameObject("Ground");
+        LayerMask.DefineLayer(8, "Ground");
+        GameObject ground = new GameObject("Ground") { layer = 8 };
         ground.transform.SetParent(aConvention.transform, false);
         BoxCollider collider = ground.AddComponent<BoxCollider>();
         collider.size = new Vector3(400, 0, 400);
         collider.center = new Vector3(180, 0, 180);
+    }
+
+    /// <summary>A booth's selection order: facilities (food, bins, toilets), booths with a star or a VIP, other booths.</summary>
+    private static allalor.conman.input.EInputSelectionOrder BoothSelectionOrder(BoothProperties aProperties)
+    {
+        if (aProperties is FoodBoothProperties || aProperties is GarbageBoothProperties || aProperties is ToiletsBoothProperties)
+            return allalor.conman.input.EInputSelectionOrder.Facility;
+        return aProperties is WrayBoothProperties || aProperties is VipBoothProperties
+            ? allalor.conman.input.EInputSelectionOrder.InteractableBooth : allalor.conman.input.EInputSelectionOrder.Booth;
     }
 
     /// <summary>The inventory tray's radial tabs, in the order its view scrolls to them.</summary>

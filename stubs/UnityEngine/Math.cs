@@ -353,15 +353,24 @@ namespace UnityEngine
     {
         private int m_Mask;
 
-        private static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        private static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+            null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null };
 
         public int value { get { return m_Mask; } }
 
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int mask) { LayerMask m; m.m_Mask = mask; return m; }
 
-        // Only the engine's built-in layers are known; the game's own layer names give -1, as an undefined layer does.
+        // The engine's built-in layers and the project's own (its layer settings, given by the start); an undefined name gives -1.
         public static int NameToLayer(string layerName) { return layerName == null ? -1 : Array.IndexOf(s_Names, layerName); }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] ?? "" : ""; }
+
+        /// <summary>The project's layer settings: the name of one of the user layers (8 to 31), as the start sets it.</summary>
+        public static void DefineLayer(int layer, string layerName)
+        {
+            if (layer < 8 || layer >= s_Names.Length) throw new ArgumentOutOfRangeException(nameof(layer));
+            s_Names[layer] = layerName;
+        }
 
         public static int GetMask(params string[] layerNames)
         {

@@ -111,6 +111,19 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>Every hit along the ray (nearest first), as many as the array holds; returns their count.</summary>
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Candidates(layerMask))
+                if (c.IntersectRay(ray, out float d) && d <= maxDistance)
+                    hits.Add(new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c });
+            int n = 0;
+            foreach (RaycastHit hit in hits.OrderBy(h => h.distance))
+                if (n < results.Length) results[n++] = hit;
+            return n;
+        }
+
         private static HashSet<(Collider, Collider)> s_TriggerPairs = new HashSet<(Collider, Collider)>();
 
         /// <summary>

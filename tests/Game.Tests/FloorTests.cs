@@ -34,11 +34,11 @@ public class FloorTests : IDisposable
 
     private static void Frames(int aCount) { GameRun.Until(() => false, aCount); }
 
-    /// <summary>The point of the floor a finger aims at for a cell (the cell is the one it rounds up to).</summary>
+    /// <summary>
+    /// The point of the floor a finger aims at for a cell (the cell is the one it rounds up to); on a booth
+    /// standing there, the finger is on the booth.
+    /// </summary>
     private static Vector3 Floor(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 0, aCell.y - 0.5f); }
-
-    /// <summary>The point on top of a booth standing on a cell (its 2 units high box).</summary>
-    private static Vector3 Top(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 2, aCell.y - 0.5f); }
 
     private static void Touch(Vector3 aWorld, TouchPhase aPhase, float aUp = 0)
     {
@@ -65,10 +65,10 @@ public class FloorTests : IDisposable
         Frames(3);
     }
 
-    /// <summary>The selected booth pressed on its top and dragged to a cell.</summary>
+    /// <summary>The selected booth pressed and dragged to a cell.</summary>
     private static void MoveBooth(ConventionFloorObject aBooth, Vector2 aCell)
     {
-        Drag(Top(aBooth.GridPosition), Floor(aCell));
+        Drag(Floor(aBooth.GridPosition), Floor(aCell));
     }
 
     private static void Click(Button aButton)
@@ -91,8 +91,8 @@ public class FloorTests : IDisposable
         item.OnPointerDown(new PointerEventData(EventSystem.current));
         int count = Editor.ConventionFloorObjectList.Count;
         // The drag leaves the tray upward: the booth appears under the finger once it moves over the
-        // floor's front, and follows it to the cell.
-        Vector3 front = Floor(new Vector2(3, 11));
+        // floor (away from the cell), and follows it to the cell.
+        Vector3 front = Floor(new Vector2(aCell.x, aCell.y >= 8 ? aCell.y - 8 : aCell.y + 8));
         Touch(front, TouchPhase.Began);
         Touch(front, TouchPhase.Moved, 3);
         Touch(front, TouchPhase.Moved, 6);
@@ -146,5 +146,46 @@ public class FloorTests : IDisposable
         Click(Menu.m_CancelButton);
         Assert.Equal(2, Editor.ConventionFloorObjectList.Count);
         Assert.Equal(50, InventoryModule.Instance.SoftCurrency.Quantity);
+    }
+
+    /// <summary>
+    /// The starter booth tapped, dragged to another cell and turned with the rotate button, then let go with
+    /// a tap on the floor: it stays there and the save has it. Dragged onto a booth and let go, it goes back
+    /// to where its edit began. After a restart it stands where it was left.
+    /// </summary>
+    [Fact]
+    public void PlacedBoothIsMovedAndTurnedOrPutBack()
+    {
+        StartConvention();
+        ConventionFloorObject starter = Editor.ConventionFloorObjectList[0];
+        ConventionFloorObject stand = DragFromTray(ComicStand, new Vector2(5, 14));
+        Click(Menu.m_BuyButton);
+        Tap(Floor(new Vector2(3, 3)));
+
+        Tap(Floor(starter.GridPosition));
+        Assert.Equal(starter, Editor.SelectedObject);
+        Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
+        MoveBooth(starter, new Vector2(10, 8));
+        Click(Menu.m_RotateButton);
+        Tap(Floor(new Vector2(3, 3)));
+        Assert.Null(Editor.SelectedObject);
+        Assert.Equal(new Vector2(10, 8), starter.GridPosition);
+        Assert.Equal(1, starter.Rotation);
+        Assert.Equal(new Vector3(10, 0, 8), starter.transform.position);
+        Assert.Equal(10, Saved(starter).GridX);
+        Assert.Equal(1, Saved(starter).Rotation);
+
+        Tap(Floor(starter.GridPosition));
+        MoveBooth(starter, stand.GridPosition);
+        Assert.True(starter.IsCollidingWithOtherObject);
+        Tap(Floor(new Vector2(3, 3)));
+        Assert.Equal(new Vector2(10, 8), starter.GridPosition);
+        Assert.Equal(new Vector3(10, 0, 8), starter.transform.position);
+
+        GameRun.Restart();
+        starter = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == 42);
+        Assert.Equal(new Vector2(10, 8), starter.GridPosition);
+        Assert.Equal(1, starter.Rotation);
+        Assert.Equal(new Vector2(5, 14), Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == ComicStand).GridPosition);
     }
 }

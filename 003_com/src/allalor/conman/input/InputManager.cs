@@ -171,7 +171,7 @@ namespace allalor.conman.input
 		}
 
 		/// <summary>
-		/// Fills the hit and the objects of the highest unblocked selection order under the touch.
+		/// Fills the hits and the objects of the highest unblocked selection order under the touch.
 		/// </summary>
 		private void Raycast(TouchInfo aTouch)
 		{
@@ -181,14 +181,18 @@ namespace allalor.conman.input
 			aTouch.HighestSelectionOrder = EInputSelectionOrder.Untagged;
 
 			Camera camera = Camera.main;
-			RaycastHit hit;
-			if (camera == null || !Physics.Raycast(camera.ScreenPointToRay(aTouch.m_ScreenPosCur), out hit))
+			if (camera == null)
 			{
 				return;
 			}
+			// Every object along the ray is kept (nearest first); the nearest is the one touched.
+			aTouch.m_ObjectsHitCount = Physics.RaycastNonAlloc(camera.ScreenPointToRay(aTouch.m_ScreenPosCur), aTouch.m_ObjectsHit);
+			if (aTouch.m_ObjectsHitCount == 0)
+			{
+				return;
+			}
+			RaycastHit hit = aTouch.m_ObjectsHit[0];
 			aTouch.m_ObjectHit = hit;
-			aTouch.m_ObjectsHit[0] = hit;
-			aTouch.m_ObjectsHitCount = 1;
 
 			var detector = hit.collider.GetComponentInParent<ClickDetector>();
 			if (detector != null && !IsOrderBlocked(detector.SelectionOrder))
