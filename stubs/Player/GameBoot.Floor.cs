@@ -63,6 +63,9 @@ public static partial class GameBoot
             tray.m_RadialMenuButtonList.Add(item.GetComponent<RadialMenuItem>());
         }
         InventoryRadialMenu menu = tray.m_InventoryRadialMenu;
+        // A camera canvas draws it at a thousandth of a world unit per pixel (the menu's turning steps are
+        // in world units).
+        menu.transform.localScale = Vector3.one * 0.001f;
         menu.m_UpperPoint.transform.localPosition = new Vector3(0, 210, 0);
         GameObject icon = Child(menu.gameObject, "Icon");
         InventoryRadialMenuItemIcon iconPart = icon.AddComponent<InventoryRadialMenuItemIcon>();

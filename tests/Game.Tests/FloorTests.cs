@@ -15,6 +15,7 @@ using Object = UnityEngine.Object;
 public class FloorTests : IDisposable
 {
     private const int ComicStand = 1;
+    private const int HotDogStand = 2;
 
     public void Dispose() { GameRun.Stop(); }
 
@@ -71,20 +72,30 @@ public class FloorTests : IDisposable
         Drag(Floor(aBooth.GridPosition), Floor(aCell));
     }
 
+    /// <summary>A click on a button, and the quarter of a second the buttons then wait before taking the next.</summary>
     private static void Click(Button aButton)
     {
         aButton.OnPointerClick(new PointerEventData(EventSystem.current));
-        Frames(3);
+        Frames(8);
     }
 
     /// <summary>
     /// Opens the tray's building panel and presses the item of that booth, then drags from the tray up onto
     /// the floor and on to aCell, where the finger is lifted: the new booth, shown with the edit menu.
     /// </summary>
-    private static ConventionFloorObject DragFromTray(int aReferenceId, Vector2 aCell)
+    private static ConventionFloorObject DragFromTray(int aReferenceId, Vector2 aCell, EInventoryTrayTab aTab = EInventoryTrayTab.Booth)
     {
-        if (!Tray.IsBuildingPanelOpened()) Tray.GetComponent<InventoryTrayHUDView>().ShowCustomizationMenuClicked();
+        InventoryTrayHUDView tray = Tray.GetComponent<InventoryTrayHUDView>();
+        if (!Tray.IsBuildingPanelOpened()) tray.ShowCustomizationMenuClicked();
         Frames(5);
+        if (tray.m_CurrentTab != aTab)
+        {
+            // The tab's icon on the radial menu: the menu turns to it and opens it.
+            tray.m_InventoryRadialMenu.RadialMenuItemIconList.First(i => i.m_Owner.GetComponent<InventoryRadialButtonTabValue>().m_TabToOpenWhenClicked == aTab)
+                .OnPointerClick(new PointerEventData(EventSystem.current));
+            GameRun.Until(() => tray.m_CurrentTab == aTab, 100);
+            Frames(5);
+        }
         InventoryTrayItemView item = Tray.m_ItemScrollList.GetMetaDataList()
             .Where(m => ((InventoryTrayEntry)m.Entry).EntryData.AbstractBoothTemplate.referenceId == aReferenceId)
             .Select(m => (InventoryTrayItemView)m.Target).Single();
@@ -187,5 +198,43 @@ public class FloorTests : IDisposable
         Assert.Equal(new Vector2(10, 8), starter.GridPosition);
         Assert.Equal(1, starter.Rotation);
         Assert.Equal(new Vector2(5, 14), Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == ComicStand).GridPosition);
+    }
+
+    /// <summary>
+    /// A comic stand stays under construction, with its rush offered free under a minute, until its 30 s
+    /// are over; then it is open (a booth of the convention). A hot dog stand (2 min) rushed from the edit
+    /// menu costs 1 hard currency and opens at once.
+    /// </summary>
+    [Fact]
+    public void BoothIsBuiltWhenItsTimerEndsOrWhenRushed()
+    {
+        StartConvention();
+        ConventionFloorObject stand = DragFromTray(ComicStand, new Vector2(8, 8));
+        Click(Menu.m_BuyButton);
+        Assert.True(Menu.m_SpeedUpBuildingButton.gameObject.activeSelf);
+        Assert.Equal(EconomyModule.Instance.FreeText, Menu.m_SpeedUpBuildingButtonPriceText.text);
+        Frames(30);
+        Assert.False(stand.IsBuilt);
+        Assert.DoesNotContain(stand.BoothController, ConventionComponent.Instance.Booths);
+
+        // The rest of the 30 s passes (frames of a second).
+        EngineLoop.FrameDeltaTime = 1;
+        try { GameRun.Until(() => stand.IsBuilt, 40); }
+        finally { EngineLoop.FrameDeltaTime = 1f / 30f; }
+        Assert.True(stand.IsBuilt);
+        Assert.Contains(stand.BoothController, ConventionComponent.Instance.Booths);
+        Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
+        Tap(Floor(new Vector2(3, 3)));
+
+        ConventionFloorObject food = DragFromTray(HotDogStand, new Vector2(8, 14), EInventoryTrayTab.Food);
+        Click(Menu.m_BuyButton);
+        Assert.Equal("1", Menu.m_SpeedUpBuildingButtonPriceText.text);
+        Click(Menu.m_SpeedUpBuildingButton);
+        Assert.Equal(EditModeState.ConfirmSpeedBuilding, Editor.CurrentEditorState);
+        Click(Menu.m_ConfirmationAcceptButton);
+        Assert.True(food.IsBuilt);
+        Assert.Equal(19, InventoryModule.Instance.HardCurrency.Quantity);
+        Assert.Equal(650, InventoryModule.Instance.SoftCurrency.Quantity);
+        Assert.True(Saved(food).IsBuilt);
     }
 }
