@@ -115,6 +115,24 @@ public class FloorTests : IDisposable
         return Editor.ConventionFloorObjectList.Last();
     }
 
+    /// <summary>A comic stand bought on a cell and rushed (free under a minute): built, and let go.</summary>
+    private static ConventionFloorObject BuildStand(Vector2 aCell)
+    {
+        ConventionFloorObject stand = DragFromTray(ComicStand, aCell);
+        Click(Menu.m_BuyButton);
+        Click(Menu.m_SpeedUpBuildingButton);
+        Click(Menu.m_ConfirmationAcceptButton);
+        return stand;
+    }
+
+    /// <summary>Frames of a second each, for time to pass.</summary>
+    private static void Seconds(int aCount)
+    {
+        EngineLoop.FrameDeltaTime = 1;
+        try { Frames(aCount); }
+        finally { EngineLoop.FrameDeltaTime = 1f / 30f; }
+    }
+
     private static BoothData Saved(ConventionFloorObject aObject)
     {
         return SaveModule.Instance.ActiveSaveState.BoothList.Single(b => b.UniqueId == aObject.UniqueId);
@@ -217,10 +235,7 @@ public class FloorTests : IDisposable
         Assert.False(stand.IsBuilt);
         Assert.DoesNotContain(stand.BoothController, ConventionComponent.Instance.Booths);
 
-        // The rest of the 30 s passes (frames of a second).
-        EngineLoop.FrameDeltaTime = 1;
-        try { GameRun.Until(() => stand.IsBuilt, 40); }
-        finally { EngineLoop.FrameDeltaTime = 1f / 30f; }
+        Seconds(30);
         Assert.True(stand.IsBuilt);
         Assert.Contains(stand.BoothController, ConventionComponent.Instance.Booths);
         Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
@@ -236,5 +251,37 @@ public class FloorTests : IDisposable
         Assert.Equal(19, InventoryModule.Instance.HardCurrency.Quantity);
         Assert.Equal(650, InventoryModule.Instance.SoftCurrency.Quantity);
         Assert.True(Saved(food).IsBuilt);
+    }
+
+    /// <summary>
+    /// A built stand hit for 30 of its 100 health (as an alien's attack hits it) goes into repair: its
+    /// health climbs back 10 every 5 s, the save holding the repair's 15 s. The rest of the repair, free
+    /// under a minute, is rushed from the edit menu.
+    /// </summary>
+    [Fact]
+    public void DamagedBoothRegainsItsHealthOverTheRepairOrWhenRushed()
+    {
+        StartConvention();
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Assert.True(stand.IsBuilt);
+        Tap(Floor(new Vector2(3, 3)));
+
+        stand.BoothController.ReceiveDamages(30);
+        Assert.Equal(70, stand.BoothController.Health.CurrentHealth, 0);
+        Assert.True(stand.IsInRepair);
+        Assert.Equal(15000, Saved(stand).RepairEndTimestamp - Saved(stand).RepairStartTimestamp);
+        Assert.Equal(0.7f, Saved(stand).NormalizedHealth);
+        Seconds(5);
+        Assert.InRange(stand.BoothController.Health.CurrentHealth, 78, 82);
+
+        Tap(Floor(stand.GridPosition));
+        Assert.Equal(EditModeState.SpeedRepair, Editor.CurrentEditorState);
+        Assert.Equal(EconomyModule.Instance.FreeText, Menu.m_SpeedUpRepairButtonPriceText.text);
+        Click(Menu.m_SpeedUpRepairButton);
+        Click(Menu.m_ConfirmationAcceptButton);
+        Assert.False(stand.IsInRepair);
+        Assert.Equal(100, stand.BoothController.Health.CurrentHealth);
+        Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
+        Assert.Equal(20, InventoryModule.Instance.HardCurrency.Quantity);
     }
 }
