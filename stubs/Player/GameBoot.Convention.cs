@@ -98,6 +98,8 @@ public static partial class GameBoot
         { "toilets", new[] { typeof(ToiletsBoothProperties) } },
         { "potted_plant", new[] { typeof(DecorationBoothProperties) } },
         { "ConstructionWall", new[] { typeof(ConstructionWall) } },
+        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider), typeof(SpriteRendererIgloo) } },
+        { "DefaultDooberHud", new[] { typeof(RectTransform), typeof(SpriteHudDoober), typeof(ImageIgloo) } },
         { "RepairWall", new[] { typeof(RepairWall) } },
         { "m_SelectionFloorArrowRdata", new[] { typeof(FloorObjectArrowScaler) } },
         { "m_ItemButtonRData", new[] { typeof(RectTransform), typeof(InventoryTrayItemView), typeof(UnityEngine.UI.Button) } },
@@ -110,6 +112,8 @@ public static partial class GameBoot
         ("Prefabs/Common/Convention/Construction", "ConstructionWall", typeof(GameObject)),
         ("Prefabs/Common/Convention/Construction", "ConstructionRoof", typeof(GameObject)),
         ("Prefabs/Common/Convention/Construction", "RepairWall", typeof(GameObject)),
+        ("Prefabs/Doobers", "DefaultDoober", typeof(GameObject)),
+        ("Prefabs/Doobers", "DefaultDooberHud", typeof(GameObject)),
     };
 
     /// <summary>

@@ -43,7 +43,7 @@ public static partial class GameBoot
     };
 
     /// <summary>
-    /// The floor screens' prefabs: the showdown HUD's hype frame; the tray's theme buttons (one per EBoothTheme before None),
+    /// The floor screens' prefabs: the showdown HUD's hype frame; the level-up popup's animator; the tray's theme buttons (one per EBoothTheme before None),
     /// its radial tabs with their icon (at the top of a circle of the menu's radius) and its horizontal item list.
     /// </summary>
     private static void FillFloorScreen(GameObject aPrefab)
@@ -51,6 +51,12 @@ public static partial class GameBoot
         // The showdown HUD's hype gauge sits in a frame of its own, which the edit mode hides.
         if (aPrefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
             ((Component)typeof(ShowdownHUDView).GetField("m_HypeGauge", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(showdown)).transform.SetParent(Child(aPrefab, "HypeFrame").transform, false);
+        // The level-up popup's animator, with the close animation its view waits for (half a second).
+        if (aPrefab.GetComponent<LevelUpPopupView>() != null)
+        {
+            string close = (string)typeof(LevelUpPopupView).GetField("CLOSE_ANIMATION_NAME", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            aPrefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = close, length = 0.5f } } };
+        }
         InventoryTrayHUDView tray = aPrefab.GetComponent<InventoryTrayHUDView>();
         if (tray == null) return;
         foreach (EBoothTheme theme in Enum.GetValues(typeof(EBoothTheme)).Cast<EBoothTheme>().Where(t => t != EBoothTheme.None))

@@ -258,10 +258,14 @@ namespace UnityEngine
             return n;
         }
 
-        /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
+        /// <summary>
+        /// Removes every object, those made while others were removed too, and resets the clock: a fresh
+        /// engine (used between tests).
+        /// </summary>
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_SceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            for (int pass = 0; pass < 8 && GameObject.s_SceneObjects.Any(go => !go.m_Destroyed); pass++)
+                foreach (GameObject go in GameObject.s_SceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
             Physics.ResetTriggers();
             GameObject.s_SceneObjects.Clear();

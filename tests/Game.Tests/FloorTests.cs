@@ -119,18 +119,35 @@ public class FloorTests : IDisposable
     private static ConventionFloorObject BuildStand(Vector2 aCell)
     {
         ConventionFloorObject stand = DragFromTray(ComicStand, aCell);
+        Frames(30);
         Click(Menu.m_BuyButton);
         Click(Menu.m_SpeedUpBuildingButton);
         Click(Menu.m_ConfirmationAcceptButton);
         return stand;
     }
 
-    /// <summary>Frames of a second each, for time to pass.</summary>
-    private static void Seconds(int aCount)
+    /// <summary>Frames of a second each, for time to pass (until the condition holds, when one is given).</summary>
+    private static bool Seconds(int aCount, Func<bool> aUntil = null)
     {
         EngineLoop.FrameDeltaTime = 1;
-        try { Frames(aCount); }
+        try { return GameRun.Until(aUntil ?? (() => false), aCount); }
         finally { EngineLoop.FrameDeltaTime = 1f / 30f; }
+    }
+
+    /// <summary>
+    /// The player's experience raised to a level (as playing would), and each level's popup closed with
+    /// its close button.
+    /// </summary>
+    private static void ReachLevel(int aLevel)
+    {
+        while (InventoryModule.Instance.UserLevel < aLevel) InventoryModule.Instance.AddExperience(100);
+        LevelUpPopupController popup = null;
+        while (GameRun.Until(() => (popup = Object.FindObjectOfType<LevelUpPopupController>()) != null, 60))
+        {
+            Frames(2);
+            popup.OnCloseButtonClicked();
+            GameRun.Until(() => popup == null, 60);
+        }
     }
 
     private static BoothData Saved(ConventionFloorObject aObject)
@@ -283,5 +300,41 @@ public class FloorTests : IDisposable
         Assert.Equal(100, stand.BoothController.Health.CurrentHealth);
         Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
         Assert.Equal(20, InventoryModule.Instance.HardCurrency.Quantity);
+    }
+
+    /// <summary>
+    /// At level 2 a built stand sells to attendants (as their visits buy): 5 a sale into its bank, which
+    /// stops at 20 sales. A tap on the stand collects the bank with its reward. After 10.5 minutes away
+    /// (a restart with the clock ahead) the bank holds the 10 sales made meanwhile.
+    /// </summary>
+    [Fact]
+    public void BoothSellsIntoACappedBankCollectedWithATapAndSellsWhileAway()
+    {
+        StartConvention();
+        ReachLevel(2);
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Tap(Floor(new Vector2(3, 3)));
+        // Enough attendants come in with money for more than 20 sales; each buys till its wallet is empty.
+        Seconds(300, () => CrowdComponent.Instance.Attendees.Sum(a => a.Wallet.m_Currency) > 150);
+
+        Merchand merchand = stand.BoothController.Merchand;
+        foreach (AttendantController attendant in CrowdComponent.Instance.Attendees.ToList())
+            while (attendant.Wallet.m_Currency >= 5) attendant.BuyMerchandise(stand.BoothController);
+        Assert.Equal(100, merchand.Bank);
+        Assert.Equal(20, stand.BoothController.SaveData.TotalSales);
+        Assert.True(stand.BoothController.RewardSystem.IsWaitingRewardCollection);
+
+        int soft = InventoryModule.Instance.SoftCurrency.Quantity;
+        Tap(Floor(stand.GridPosition));
+        Assert.Equal(0, merchand.Bank);
+        Assert.Null(Editor.SelectedObject);
+        // The bank and the stand's reward come as pickups, collected by themselves after 8 s.
+        Assert.True(Seconds(20, () => InventoryModule.Instance.SoftCurrency.Quantity >= soft + 100));
+        Assert.Equal(0, Saved(stand).TotalSales);
+
+        GameRun.Restart(aServer => aServer.ClockOffset = TimeSpan.FromSeconds(630));
+        stand = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == ComicStand);
+        Assert.Equal(10, stand.BoothController.SaveData.TotalSales);
+        Assert.Equal(50, stand.BoothController.Merchand.Bank);
     }
 }

@@ -22,6 +22,8 @@ internal static class GameRun
         Input.ResetState();
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // So is the buttons' click cooldown, timed on a clock that starts again.
+        typeof(GlobalCooldown).GetField("sCooldownEndTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, float.MinValue);
         s_DataFolder ??= Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);

@@ -233,11 +233,12 @@ public class SaveTests : IDisposable
         public void OnLoadingStepCompleted(AbstractLoadingStep aStep, TitleModel.ETitleStatusCode aCode) { Reports.Add(aStep.Progress.ToString(System.Globalization.CultureInfo.InvariantCulture)); Reports.Add(aCode.ToString()); }
     }
 
-    /// <summary>Three missions (Mission1-3, objective 5) in the active mission group, as a template update brings them.</summary>
+    /// <summary>Three missions (Mission1-3, objective 5), the active mission group's only ones, as a template update brings them.</summary>
     private static void AddMissionTemplates()
     {
         TemplateManager templates = MonoSingleton<TemplateManager>.Instance;
         MissionGroup group = templates.GetTemplateList<MissionGroup>().Find(g => g.referenceId == 1);
+        group.missionList.Clear();
         for (int id = 1; id <= 3; id++)
         {
             Singleton<SnowstormTemplateManager>.Instance.TemplateCache.Cache.Put(new Mission { Id = "Mission0" + id, referenceId = id, objectiveFormula = "5" });
