@@ -16,6 +16,8 @@ public class FloorTests : IDisposable
 {
     private const int ComicStand = 1;
     private const int HotDogStand = 2;
+    private const int Toilets = 11;
+    private const int PottedPlant = 30;
 
     public void Dispose() { GameRun.Stop(); }
 
@@ -56,14 +58,14 @@ public class FloorTests : IDisposable
         Frames(3);
     }
 
-    /// <summary>A press on a point dragged to another, then released there.</summary>
+    /// <summary>A press on a point dragged to another, then released there (and what follows it settles).</summary>
     private static void Drag(Vector3 aFrom, Vector3 aTo)
     {
         Touch(aFrom, TouchPhase.Began);
         Touch(aTo, TouchPhase.Moved);
         Touch(aTo, TouchPhase.Ended);
         Input.SetTouches();
-        Frames(3);
+        Frames(15);
     }
 
     /// <summary>The selected booth pressed and dragged to a cell.</summary>
@@ -115,10 +117,10 @@ public class FloorTests : IDisposable
         return Editor.ConventionFloorObjectList.Last();
     }
 
-    /// <summary>A comic stand bought on a cell and rushed (free under a minute): built, and let go.</summary>
-    private static ConventionFloorObject BuildStand(Vector2 aCell)
+    /// <summary>A booth (a comic stand) bought on a cell and rushed (free under a minute): built, and let go.</summary>
+    private static ConventionFloorObject BuildStand(Vector2 aCell, int aReferenceId = ComicStand, EInventoryTrayTab aTab = EInventoryTrayTab.Booth)
     {
-        ConventionFloorObject stand = DragFromTray(ComicStand, aCell);
+        ConventionFloorObject stand = DragFromTray(aReferenceId, aCell, aTab);
         Frames(30);
         Click(Menu.m_BuyButton);
         Click(Menu.m_SpeedUpBuildingButton);
@@ -336,5 +338,40 @@ public class FloorTests : IDisposable
         stand = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == ComicStand);
         Assert.Equal(10, stand.BoothController.SaveData.TotalSales);
         Assert.Equal(50, stand.BoothController.Merchand.Bank);
+    }
+
+    /// <summary>
+    /// A potted plant (a level 4 decoration the player got as a reward) placed 4 cells from a comic stand
+    /// and a toilet buffs them once built: the stand earns 10% more and repairs 50% faster, attracts one
+    /// more attendant (its exhibitor theme), the toilet takes one more visitor, and the hype rises 1 every
+    /// 10 s. Moved out of reach, the stand loses its buffs.
+    /// </summary>
+    [Fact]
+    public void DecorationBuffsTheBoothsAroundIt()
+    {
+        StartConvention();
+        ReachLevel(4);
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        ConventionFloorObject toilet = BuildStand(new Vector2(14, 12), Toilets, EInventoryTrayTab.Toilets);
+        RewardModule.Instance.GiveReward(new RewardData { Type = ERewardType.Decoration, Quantity = 1, SpecificId = PottedPlant }, false);
+        ConventionFloorObject plant = BuildStand(new Vector2(10, 12), PottedPlant, EInventoryTrayTab.Decoration);
+        Assert.True(plant.IsBuilt);
+        Assert.Equal(0, InventoryModule.Instance.GetQuantityForInventoryItemId(PottedPlant));
+
+        BoothController booth = stand.BoothController;
+        Assert.Equal(new[] { EDecorationBuff.ExtraConCash, EDecorationBuff.RepairSpeed, EDecorationBuff.AttractAttendee },
+            booth.GetActiveBuffDescriptionList().Select(d => d.Type).OrderBy(t => t));
+        Assert.Equal(1.5f, stand.ConstructionAndRepair.ProgressBuff);
+        Assert.Equal(1, booth.InterestBuff);
+        Assert.Equal(1, toilet.BoothController.VisitorsSystem.CapacityBuff);
+        float hype = ConventionModule.Instance.Hype;
+        Seconds(20);
+        Assert.Equal(hype + 2, ConventionModule.Instance.Hype, 1);
+
+        Tap(Floor(stand.GridPosition));
+        MoveBooth(stand, new Vector2(4, 4));
+        Tap(Floor(new Vector2(3, 14)));
+        Assert.Empty(booth.GetActiveBuffDescriptionList());
+        Assert.Equal(1f, stand.ConstructionAndRepair.ProgressBuff);
     }
 }
