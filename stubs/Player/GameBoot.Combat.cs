@@ -38,10 +38,6 @@ public static partial class GameBoot
         GameObject superfans = Resources.Load<GameObject>("Modules/SuperfanModule");
         if (superfans != null && superfans.GetComponent<SuperfanModule>() is SuperfanModule superfanModule && superfanModule.SuperfanPrefab == null)
             superfanModule.SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(Superfan) });
-        // The screens and popups that the game module closes before the superfan selection (main and popup layers).
-        GameObject game = Resources.Load<GameObject>("Modules/GameModule");
-        if (game != null && game.GetComponent<GameModule>() is GameModule gameModule && gameModule.ClosableLayers == null)
-            gameModule.ClosableLayers = new[] { new ScreenManager.Layer(Layer("Main")), new ScreenManager.Layer(Layer("ScreenPopup")) };
         // The tutorial console's blocker is an image (the combat exposes the tutorial's blocker as it starts).
         if (Resources.Load<GameObject>("Screens/TutorialConsole") is GameObject console && console.GetComponent<TutorialScreenController>() is TutorialScreenController tutorial
             && tutorial.Blocker != null && tutorial.Blocker.GetComponent<ImageIgloo>() == null)

@@ -100,6 +100,8 @@ public static partial class GameBoot
         { "toilets", new[] { typeof(ToiletsBoothProperties) } },
         { "potted_plant", new[] { typeof(DecorationBoothProperties) } },
         { "ConstructionWall", new[] { typeof(ConstructionWall) } },
+        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider), typeof(SpriteRendererIgloo) } },
+        { "DefaultDooberHud", new[] { typeof(RectTransform), typeof(SpriteHudDoober), typeof(ImageIgloo) } },
         { "RepairWall", new[] { typeof(RepairWall) } },
         { "m_SelectionFloorArrowRdata", new[] { typeof(FloorObjectArrowScaler) } },
         { "m_ItemButtonRData", new[] { typeof(RectTransform), typeof(InventoryTrayItemView), typeof(UnityEngine.UI.Button) } },
@@ -184,6 +186,7 @@ public static partial class GameBoot
         collider.center = new Vector3(0, 1, 0);
         collider.isTrigger = true;
         aProperties.ClickDetectorsList = new List<allalor.conman.input.ClickDetector> { body.AddComponent<allalor.conman.input.ClickDetector>() };
+        aProperties.ClickDetectorsList[0].SelectionOrder = BoothSelectionOrder(aProperties);
         aProperties.CollisionDetectorsList = new List<ConventionFloorObjectCollisionDetection> { body.AddComponent<ConventionFloorObjectCollisionDetection>() };
         aProperties.PointsOfInterestList = new[] { aProperties.Entrance };
         aProperties.ObjectsHiddenInConstructionList = new GameObject[0];

@@ -35,8 +35,7 @@ public static partial class GameBoot
 
     /// <summary>
     /// What the tutorials find on the screens (the showdown HUD's feed button by its unique id, its hype gauge as
-    /// a pointer target of tutorial 1), the console's blocker image, the asset "Tutorials/Tutorial1", the characters' clips (dialogs) and the game
-    /// module's closable layers.
+    /// a pointer target of tutorial 1), the console's blocker image, the asset "Tutorials/Tutorial1", the characters' clips (dialogs).
     /// </summary>
     private static void BuildTutorialAssets()
     {
@@ -65,9 +64,6 @@ public static partial class GameBoot
                 using (JsonDocument character = JsonDocument.Parse(File.ReadAllText(file)))
                     if (character.RootElement.TryGetProperty("assetPath", out JsonElement path) && character.RootElement.TryGetProperty("assetName", out JsonElement name))
                         Asset(path.GetString(), name.GetString(), typeof(BelmeZa.MovieClipAsset));
-        // The layers the game module closes before it shows a queued system (a tutorial, a dialog, a popup): the popups'.
-        GameModule game = Resources.Load<GameObject>("Modules/GameModule")?.GetComponent<GameModule>();
-        if (game != null) game.ClosableLayers = new[] { new BelmeZa.ScreenManager.Layer(Layer("ScreenPopup")) };
     }
 
     private static object Field(object aTarget, string aName)

@@ -258,7 +258,10 @@ namespace UnityEngine
             return n;
         }
 
-        /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
+        /// <summary>
+        /// Removes every object, those made while others were removed too, and resets the clock: a fresh
+        /// engine (used between tests).
+        /// </summary>
         public static void Reset()
         {
             // Objects made while the others go (a singleton looked up in an OnDestroy) go as well.

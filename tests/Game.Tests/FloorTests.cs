@@ -15,6 +15,9 @@ using Object = UnityEngine.Object;
 public class FloorTests : IDisposable
 {
     private const int ComicStand = 1;
+    private const int HotDogStand = 2;
+    private const int Toilets = 11;
+    private const int PottedPlant = 30;
 
     public void Dispose() { GameRun.Stop(); }
 
@@ -34,11 +37,11 @@ public class FloorTests : IDisposable
 
     private static void Frames(int aCount) { GameRun.Until(() => false, aCount); }
 
-    /// <summary>The point of the floor a finger aims at for a cell (the cell is the one it rounds up to).</summary>
+    /// <summary>
+    /// The point of the floor a finger aims at for a cell (the cell is the one it rounds up to); on a booth
+    /// standing there, the finger is on the booth.
+    /// </summary>
     private static Vector3 Floor(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 0, aCell.y - 0.5f); }
-
-    /// <summary>The point on top of a booth standing on a cell (its 2 units high box).</summary>
-    private static Vector3 Top(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 2, aCell.y - 0.5f); }
 
     private static void Touch(Vector3 aWorld, TouchPhase aPhase, float aUp = 0)
     {
@@ -55,44 +58,54 @@ public class FloorTests : IDisposable
         Frames(3);
     }
 
-    /// <summary>A press on a point dragged to another, then released there.</summary>
+    /// <summary>A press on a point dragged to another, then released there (and what follows it settles).</summary>
     private static void Drag(Vector3 aFrom, Vector3 aTo)
     {
         Touch(aFrom, TouchPhase.Began);
         Touch(aTo, TouchPhase.Moved);
         Touch(aTo, TouchPhase.Ended);
         Input.SetTouches();
-        Frames(3);
+        Frames(15);
     }
 
-    /// <summary>The selected booth pressed on its top and dragged to a cell.</summary>
+    /// <summary>The selected booth pressed and dragged to a cell.</summary>
     private static void MoveBooth(ConventionFloorObject aBooth, Vector2 aCell)
     {
-        Drag(Top(aBooth.GridPosition), Floor(aCell));
+        Drag(Floor(aBooth.GridPosition), Floor(aCell));
     }
 
+    /// <summary>A click on a button, and the quarter of a second the buttons then wait before taking the next.</summary>
     private static void Click(Button aButton)
     {
         aButton.OnPointerClick(new PointerEventData(EventSystem.current));
-        Frames(3);
+        Frames(8);
     }
 
     /// <summary>
     /// Opens the tray's building panel and presses the item of that booth, then drags from the tray up onto
     /// the floor and on to aCell, where the finger is lifted: the new booth, shown with the edit menu.
     /// </summary>
-    private static ConventionFloorObject DragFromTray(int aReferenceId, Vector2 aCell)
+    private static ConventionFloorObject DragFromTray(int aReferenceId, Vector2 aCell, EInventoryTrayTab aTab = EInventoryTrayTab.Booth)
     {
-        if (!Tray.IsBuildingPanelOpened()) Tray.GetComponent<InventoryTrayHUDView>().ShowCustomizationMenuClicked();
+        InventoryTrayHUDView tray = Tray.GetComponent<InventoryTrayHUDView>();
+        if (!Tray.IsBuildingPanelOpened()) tray.ShowCustomizationMenuClicked();
         Frames(5);
+        if (tray.m_CurrentTab != aTab)
+        {
+            // The tab's icon on the radial menu: the menu turns to it and opens it.
+            tray.m_InventoryRadialMenu.RadialMenuItemIconList.First(i => i.m_Owner.GetComponent<InventoryRadialButtonTabValue>().m_TabToOpenWhenClicked == aTab)
+                .OnPointerClick(new PointerEventData(EventSystem.current));
+            GameRun.Until(() => tray.m_CurrentTab == aTab, 100);
+            Frames(5);
+        }
         InventoryTrayItemView item = Tray.m_ItemScrollList.GetMetaDataList()
             .Where(m => ((InventoryTrayEntry)m.Entry).EntryData.AbstractBoothTemplate.referenceId == aReferenceId)
             .Select(m => (InventoryTrayItemView)m.Target).Single();
         item.OnPointerDown(new PointerEventData(EventSystem.current));
         int count = Editor.ConventionFloorObjectList.Count;
         // The drag leaves the tray upward: the booth appears under the finger once it moves over the
-        // floor's front, and follows it to the cell.
-        Vector3 front = Floor(new Vector2(3, 11));
+        // floor (away from the cell), and follows it to the cell.
+        Vector3 front = Floor(new Vector2(aCell.x, aCell.y >= 8 ? aCell.y - 8 : aCell.y + 8));
         Touch(front, TouchPhase.Began);
         Touch(front, TouchPhase.Moved, 3);
         Touch(front, TouchPhase.Moved, 6);
@@ -102,6 +115,41 @@ public class FloorTests : IDisposable
         Input.SetTouches();
         Frames(3);
         return Editor.ConventionFloorObjectList.Last();
+    }
+
+    /// <summary>A booth (a comic stand) bought on a cell and rushed (free under a minute): built, and let go.</summary>
+    private static ConventionFloorObject BuildStand(Vector2 aCell, int aReferenceId = ComicStand, EInventoryTrayTab aTab = EInventoryTrayTab.Booth)
+    {
+        ConventionFloorObject stand = DragFromTray(aReferenceId, aCell, aTab);
+        Frames(30);
+        Click(Menu.m_BuyButton);
+        Click(Menu.m_SpeedUpBuildingButton);
+        Click(Menu.m_ConfirmationAcceptButton);
+        return stand;
+    }
+
+    /// <summary>Frames of a second each, for time to pass (until the condition holds, when one is given).</summary>
+    private static bool Seconds(int aCount, Func<bool> aUntil = null)
+    {
+        EngineLoop.FrameDeltaTime = 1;
+        try { return GameRun.Until(aUntil ?? (() => false), aCount); }
+        finally { EngineLoop.FrameDeltaTime = 1f / 30f; }
+    }
+
+    /// <summary>
+    /// The player's experience raised to a level (as playing would), and each level's popup closed with
+    /// its close button.
+    /// </summary>
+    private static void ReachLevel(int aLevel)
+    {
+        while (InventoryModule.Instance.UserLevel < aLevel) InventoryModule.Instance.AddExperience(100);
+        LevelUpPopupController popup = null;
+        while (GameRun.Until(() => (popup = Object.FindObjectOfType<LevelUpPopupController>()) != null, 60))
+        {
+            Frames(2);
+            popup.OnCloseButtonClicked();
+            GameRun.Until(() => popup == null, 60);
+        }
     }
 
     private static BoothData Saved(ConventionFloorObject aObject)
@@ -146,5 +194,184 @@ public class FloorTests : IDisposable
         Click(Menu.m_CancelButton);
         Assert.Equal(2, Editor.ConventionFloorObjectList.Count);
         Assert.Equal(50, InventoryModule.Instance.SoftCurrency.Quantity);
+    }
+
+    /// <summary>
+    /// The starter booth tapped, dragged to another cell and turned with the rotate button, then let go with
+    /// a tap on the floor: it stays there and the save has it. Dragged onto a booth and let go, it goes back
+    /// to where its edit began. After a restart it stands where it was left.
+    /// </summary>
+    [Fact]
+    public void PlacedBoothIsMovedAndTurnedOrPutBack()
+    {
+        StartConvention();
+        ConventionFloorObject starter = Editor.ConventionFloorObjectList[0];
+        ConventionFloorObject stand = DragFromTray(ComicStand, new Vector2(5, 14));
+        Click(Menu.m_BuyButton);
+        Tap(Floor(new Vector2(3, 3)));
+
+        Tap(Floor(starter.GridPosition));
+        Assert.Equal(starter, Editor.SelectedObject);
+        Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
+        MoveBooth(starter, new Vector2(10, 8));
+        Click(Menu.m_RotateButton);
+        Tap(Floor(new Vector2(3, 3)));
+        Assert.Null(Editor.SelectedObject);
+        Assert.Equal(new Vector2(10, 8), starter.GridPosition);
+        Assert.Equal(1, starter.Rotation);
+        Assert.Equal(new Vector3(10, 0, 8), starter.transform.position);
+        Assert.Equal(10, Saved(starter).GridX);
+        Assert.Equal(1, Saved(starter).Rotation);
+
+        Tap(Floor(starter.GridPosition));
+        MoveBooth(starter, stand.GridPosition);
+        Assert.True(starter.IsCollidingWithOtherObject);
+        Tap(Floor(new Vector2(3, 3)));
+        Assert.Equal(new Vector2(10, 8), starter.GridPosition);
+        Assert.Equal(new Vector3(10, 0, 8), starter.transform.position);
+
+        GameRun.Restart();
+        starter = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == 42);
+        Assert.Equal(new Vector2(10, 8), starter.GridPosition);
+        Assert.Equal(1, starter.Rotation);
+        Assert.Equal(new Vector2(5, 14), Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == ComicStand).GridPosition);
+    }
+
+    /// <summary>
+    /// A comic stand stays under construction, with its rush offered free under a minute, until its 30 s
+    /// are over; then it is open (a booth of the convention). A hot dog stand (2 min) rushed from the edit
+    /// menu costs 1 hard currency and opens at once.
+    /// </summary>
+    [Fact]
+    public void BoothIsBuiltWhenItsTimerEndsOrWhenRushed()
+    {
+        StartConvention();
+        ConventionFloorObject stand = DragFromTray(ComicStand, new Vector2(8, 8));
+        Click(Menu.m_BuyButton);
+        Assert.True(Menu.m_SpeedUpBuildingButton.gameObject.activeSelf);
+        Assert.Equal(EconomyModule.Instance.FreeText, Menu.m_SpeedUpBuildingButtonPriceText.text);
+        Frames(30);
+        Assert.False(stand.IsBuilt);
+        Assert.DoesNotContain(stand.BoothController, ConventionComponent.Instance.Booths);
+
+        Seconds(30);
+        Assert.True(stand.IsBuilt);
+        Assert.Contains(stand.BoothController, ConventionComponent.Instance.Booths);
+        Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
+        Tap(Floor(new Vector2(3, 3)));
+
+        ConventionFloorObject food = DragFromTray(HotDogStand, new Vector2(8, 14), EInventoryTrayTab.Food);
+        Click(Menu.m_BuyButton);
+        Assert.Equal("1", Menu.m_SpeedUpBuildingButtonPriceText.text);
+        Click(Menu.m_SpeedUpBuildingButton);
+        Assert.Equal(EditModeState.ConfirmSpeedBuilding, Editor.CurrentEditorState);
+        Click(Menu.m_ConfirmationAcceptButton);
+        Assert.True(food.IsBuilt);
+        Assert.Equal(19, InventoryModule.Instance.HardCurrency.Quantity);
+        Assert.Equal(650, InventoryModule.Instance.SoftCurrency.Quantity);
+        Assert.True(Saved(food).IsBuilt);
+    }
+
+    /// <summary>
+    /// A built stand hit for 30 of its 100 health (as an alien's attack hits it) goes into repair: its
+    /// health climbs back 10 every 5 s, the save holding the repair's 15 s. The rest of the repair, free
+    /// under a minute, is rushed from the edit menu.
+    /// </summary>
+    [Fact]
+    public void DamagedBoothRegainsItsHealthOverTheRepairOrWhenRushed()
+    {
+        StartConvention();
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Assert.True(stand.IsBuilt);
+        Tap(Floor(new Vector2(3, 3)));
+
+        stand.BoothController.ReceiveDamages(30);
+        Assert.Equal(70, stand.BoothController.Health.CurrentHealth, 0);
+        Assert.True(stand.IsInRepair);
+        Assert.Equal(15000, Saved(stand).RepairEndTimestamp - Saved(stand).RepairStartTimestamp);
+        Assert.Equal(0.7f, Saved(stand).NormalizedHealth);
+        Seconds(5);
+        Assert.InRange(stand.BoothController.Health.CurrentHealth, 78, 82);
+
+        Tap(Floor(stand.GridPosition));
+        Assert.Equal(EditModeState.SpeedRepair, Editor.CurrentEditorState);
+        Assert.Equal(EconomyModule.Instance.FreeText, Menu.m_SpeedUpRepairButtonPriceText.text);
+        Click(Menu.m_SpeedUpRepairButton);
+        Click(Menu.m_ConfirmationAcceptButton);
+        Assert.False(stand.IsInRepair);
+        Assert.Equal(100, stand.BoothController.Health.CurrentHealth);
+        Assert.Equal(EditModeState.Selected, Editor.CurrentEditorState);
+        Assert.Equal(20, InventoryModule.Instance.HardCurrency.Quantity);
+    }
+
+    /// <summary>
+    /// At level 2 a built stand sells to attendants (as their visits buy): 5 a sale into its bank, which
+    /// stops at 20 sales. A tap on the stand collects the bank with its reward. After 10.5 minutes away
+    /// (a restart with the clock ahead) the bank holds the 10 sales made meanwhile.
+    /// </summary>
+    [Fact]
+    public void BoothSellsIntoACappedBankCollectedWithATapAndSellsWhileAway()
+    {
+        StartConvention();
+        ReachLevel(2);
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Tap(Floor(new Vector2(3, 3)));
+        // Enough attendants come in with money for more than 20 sales; each buys till its wallet is empty.
+        Seconds(300, () => CrowdComponent.Instance.Attendees.Sum(a => a.Wallet.m_Currency) > 150);
+
+        Merchand merchand = stand.BoothController.Merchand;
+        foreach (AttendantController attendant in CrowdComponent.Instance.Attendees.ToList())
+            while (attendant.Wallet.m_Currency >= 5) attendant.BuyMerchandise(stand.BoothController);
+        Assert.Equal(100, merchand.Bank);
+        Assert.Equal(20, stand.BoothController.SaveData.TotalSales);
+        Assert.True(stand.BoothController.RewardSystem.IsWaitingRewardCollection);
+
+        int soft = InventoryModule.Instance.SoftCurrency.Quantity;
+        Tap(Floor(stand.GridPosition));
+        Assert.Equal(0, merchand.Bank);
+        Assert.Null(Editor.SelectedObject);
+        // The bank and the stand's reward come as pickups, collected by themselves after 8 s.
+        Assert.True(Seconds(20, () => InventoryModule.Instance.SoftCurrency.Quantity >= soft + 100));
+        Assert.Equal(0, Saved(stand).TotalSales);
+
+        GameRun.Restart(aServer => aServer.ClockOffset = TimeSpan.FromSeconds(630));
+        stand = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == ComicStand);
+        Assert.Equal(10, stand.BoothController.SaveData.TotalSales);
+        Assert.Equal(50, stand.BoothController.Merchand.Bank);
+    }
+
+    /// <summary>
+    /// A potted plant (a level 4 decoration the player got as a reward) placed 4 cells from a comic stand
+    /// and a toilet buffs them once built: the stand earns 10% more and repairs 50% faster, attracts one
+    /// more attendant (its exhibitor theme), the toilet takes one more visitor, and the hype rises 1 every
+    /// 10 s. Moved out of reach, the stand loses its buffs.
+    /// </summary>
+    [Fact]
+    public void DecorationBuffsTheBoothsAroundIt()
+    {
+        StartConvention();
+        ReachLevel(4);
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        ConventionFloorObject toilet = BuildStand(new Vector2(14, 12), Toilets, EInventoryTrayTab.Toilets);
+        RewardModule.Instance.GiveReward(new RewardData { Type = ERewardType.Decoration, Quantity = 1, SpecificId = PottedPlant }, false);
+        ConventionFloorObject plant = BuildStand(new Vector2(10, 12), PottedPlant, EInventoryTrayTab.Decoration);
+        Assert.True(plant.IsBuilt);
+        Assert.Equal(0, InventoryModule.Instance.GetQuantityForInventoryItemId(PottedPlant));
+
+        BoothController booth = stand.BoothController;
+        Assert.Equal(new[] { EDecorationBuff.ExtraConCash, EDecorationBuff.RepairSpeed, EDecorationBuff.AttractAttendee },
+            booth.GetActiveBuffDescriptionList().Select(d => d.Type).OrderBy(t => t));
+        Assert.Equal(1.5f, stand.ConstructionAndRepair.ProgressBuff);
+        Assert.Equal(1, booth.InterestBuff);
+        Assert.Equal(1, toilet.BoothController.VisitorsSystem.CapacityBuff);
+        float hype = ConventionModule.Instance.Hype;
+        Seconds(20);
+        Assert.Equal(hype + 2, ConventionModule.Instance.Hype, 1);
+
+        Tap(Floor(stand.GridPosition));
+        MoveBooth(stand, new Vector2(4, 4));
+        Tap(Floor(new Vector2(3, 14)));
+        Assert.Empty(booth.GetActiveBuffDescriptionList());
+        Assert.Equal(1f, stand.ConstructionAndRepair.ProgressBuff);
     }
 }

@@ -24,6 +24,8 @@ internal static class GameRun
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         // The RData cache (the assets loaded and their users) is the process's: a fresh start has none loaded.
         ((System.Collections.IDictionary)typeof(BelmeZa.RDataDictionary).GetField("m_RDataInstances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        // So is the buttons' click cooldown, timed on a clock that starts again.
+        typeof(GlobalCooldown).GetField("sCooldownEndTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, float.MinValue);
         s_DataFolder ??= Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
