@@ -94,7 +94,6 @@ public static partial class GameBoot
     private static readonly (string Path, string Name, Type Type)[] CombatAssets =
     {
         ("Prefabs/Enemy", "ConventionEnemy", typeof(GameObject)),
-        ("Prefabs/Doobers", "DefaultDoober", typeof(GameObject)),
         ("Prefabs/vfx", "vfx_poison", typeof(GameObject)),
         ("Prefabs/vfx", "vfx_thunder_solo", typeof(GameObject)),
     };

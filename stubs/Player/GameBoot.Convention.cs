@@ -100,8 +100,6 @@ public static partial class GameBoot
         { "toilets", new[] { typeof(ToiletsBoothProperties) } },
         { "potted_plant", new[] { typeof(DecorationBoothProperties) } },
         { "ConstructionWall", new[] { typeof(ConstructionWall) } },
-        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider), typeof(SpriteRendererIgloo) } },
-        { "DefaultDooberHud", new[] { typeof(RectTransform), typeof(SpriteHudDoober), typeof(ImageIgloo) } },
         { "RepairWall", new[] { typeof(RepairWall) } },
         { "m_SelectionFloorArrowRdata", new[] { typeof(FloorObjectArrowScaler) } },
         { "m_ItemButtonRData", new[] { typeof(RectTransform), typeof(InventoryTrayItemView), typeof(UnityEngine.UI.Button) } },
@@ -109,7 +107,6 @@ public static partial class GameBoot
         { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
         { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector), typeof(RewardSystem) } },
         { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
-        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
         { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
         { "SickGuyCounter", new[] { typeof(RectTransform), typeof(SickGuyCounter) } },
     };
