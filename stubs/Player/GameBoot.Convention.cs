@@ -104,6 +104,7 @@ public static partial class GameBoot
         { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
         { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
         { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
+        { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
@@ -116,6 +117,11 @@ public static partial class GameBoot
         ("Prefabs/vfx", "vfx_vomit_puddle", typeof(GameObject)),
         ("Prefabs/NPC", "SurpriseVip", typeof(GameObject)),
         ("Prefabs/Screens/HUD/HatPartyEvent", "HatPartyTimer", typeof(GameObject)),
+        ("Prefabs/Screens/Util", "SoftCurrencyIcon", typeof(GameObject)),
+        ("Prefabs/Screens/Util", "HardCurrencyIcon", typeof(GameObject)),
+        ("Prefabs/Staff/Maintenance", "staff_Icon", typeof(GameObject)),
+        ("Prefabs/Staff/Promo", "staff_Icon", typeof(GameObject)),
+        ("Prefabs/Staff/Security", "staff_Icon", typeof(GameObject)),
     };
 
     /// <summary>
@@ -139,6 +145,7 @@ public static partial class GameBoot
             if (prefab.GetComponent<BoothProperties>() is BoothProperties properties) FillBoothProperties(properties);
             FillFloorPrefab(prefab);
             if (PrefabFills.TryGetValue(name, out Action<GameObject> fill)) fill(prefab);
+            FillTaskTargetPrefab(prefab);
             return typeof(Component).IsAssignableFrom(aType) ? prefab.GetComponent(aType) ?? prefab.AddComponent(aType) : prefab;
         }
     }
@@ -260,7 +267,7 @@ public static partial class GameBoot
             crowd.m_MaintenanceStaffPrefab = BuildPrefab("MaintenanceStaff", new[] { typeof(MaintenanceStaffController), typeof(SimpleTimer) });
             crowd.m_SecurityStaffPrefab = BuildPrefab("SecurityStaff", new[] { typeof(SecurityStaffController), typeof(SimpleTimer) });
             crowd.m_PromoStaffPrefab = BuildPrefab("PromoStaff", new[] { typeof(PromoStaffController), typeof(SimpleTimer) });
-            crowd.m_TroubleMakerPrefab = BuildPrefab("TroubleMaker", new[] { typeof(TroubleMakerController), typeof(TroubleMakerPulsator) });
+            crowd.m_TroubleMakerPrefab = BuildPrefab("TroubleMaker", new[] { typeof(TroubleMakerController), typeof(TroubleMakerPulsator), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_SickGuyPrefab = BuildPrefab("SickGuy", new[] { typeof(SickGuyController), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController) });
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });

@@ -97,6 +97,7 @@ public static partial class GameBoot
         AddScreenParts(prefab, aScreen);
         foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
         FillFloorScreen(prefab);
+        FillStaffScreen(prefab);
         // The showdown HUD's hype gauge is a clip its prefab holds, set up on its first animation.
         if (prefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
             showdown.HypeAnimationContainer.AddComponent<BelmeZa.RuntimeMovieClip>().Init(BlankClips("hype").library, 0, 0, 0, autoPlay: false);

@@ -19,9 +19,9 @@ public class FloorTests : IDisposable
     public void Dispose() { GameRun.Stop(); }
 
     #region Driving the game
-    private static ConventionEditorModule Editor { get { return ConventionEditorModule.Instance; } }
+    internal static ConventionEditorModule Editor { get { return ConventionEditorModule.Instance; } }
 
-    private static FloorObjectEditionMenuView Menu { get { return Object.FindObjectOfType<FloorObjectEditionMenuView>(); } }
+    internal static FloorObjectEditionMenuView Menu { get { return Object.FindObjectOfType<FloorObjectEditionMenuView>(); } }
 
     private static InventoryTrayHUDController Tray { get { return (InventoryTrayHUDController)HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray); } }
 
@@ -32,22 +32,22 @@ public class FloorTests : IDisposable
         GameRun.Until(() => false, 100);
     }
 
-    private static void Frames(int aCount) { GameRun.Until(() => false, aCount); }
+    internal static void Frames(int aCount) { GameRun.Until(() => false, aCount); }
 
     /// <summary>The point of the floor a finger aims at for a cell (the cell is the one it rounds up to).</summary>
-    private static Vector3 Floor(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 0, aCell.y - 0.5f); }
+    internal static Vector3 Floor(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 0, aCell.y - 0.5f); }
 
     /// <summary>The point on top of a booth standing on a cell (its 2 units high box).</summary>
-    private static Vector3 Top(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 2, aCell.y - 0.5f); }
+    internal static Vector3 Top(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 2, aCell.y - 0.5f); }
 
-    private static void Touch(Vector3 aWorld, TouchPhase aPhase, float aUp = 0)
+    internal static void Touch(Vector3 aWorld, TouchPhase aPhase, float aUp = 0)
     {
         Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(aWorld) + new Vector3(0, aUp, 0), phase = aPhase });
         Frames(1);
     }
 
     /// <summary>A press and a release on a point.</summary>
-    private static void Tap(Vector3 aWorld)
+    internal static void Tap(Vector3 aWorld)
     {
         Touch(aWorld, TouchPhase.Began);
         Touch(aWorld, TouchPhase.Ended);
@@ -71,7 +71,7 @@ public class FloorTests : IDisposable
         Drag(Top(aBooth.GridPosition), Floor(aCell));
     }
 
-    private static void Click(Button aButton)
+    internal static void Click(Button aButton)
     {
         aButton.OnPointerClick(new PointerEventData(EventSystem.current));
         Frames(3);
@@ -81,7 +81,7 @@ public class FloorTests : IDisposable
     /// Opens the tray's building panel and presses the item of that booth, then drags from the tray up onto
     /// the floor and on to aCell, where the finger is lifted: the new booth, shown with the edit menu.
     /// </summary>
-    private static ConventionFloorObject DragFromTray(int aReferenceId, Vector2 aCell)
+    internal static ConventionFloorObject DragFromTray(int aReferenceId, Vector2 aCell)
     {
         if (!Tray.IsBuildingPanelOpened()) Tray.GetComponent<InventoryTrayHUDView>().ShowCustomizationMenuClicked();
         Frames(5);

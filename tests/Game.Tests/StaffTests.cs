@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BelmeZa;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,49 @@ public class StaffTests : IDisposable
     {
         GameRun.StartConvention();
         InventoryModule.Instance.SetExperience(100000);
+    }
+
+    private static CrowdComponent Crowd { get { return CrowdComponent.Instance; } }
+
+    /// <summary>
+    /// Opens the tray's building panel on that tab, drags the booth from it to the cell and buys it; once
+    /// its construction is over, the booth on the floor.
+    /// </summary>
+    private static ConventionFloorObject Build(EInventoryTrayTab aTab, int aReferenceId, Vector2 aCell)
+    {
+        InventoryTrayHUDView tray = Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray);
+        tray.ShowCustomizationMenuClicked();
+        FloorTests.Frames(5);
+        RadialMenuItem tab = tray.m_RadialMenuButtonList.Single(i => i.GetComponent<InventoryRadialButtonTabValue>().m_TabToOpenWhenClicked == aTab);
+        tab.OnClick(tab);
+        ConventionFloorObject booth = FloorTests.DragFromTray(aReferenceId, aCell);
+        FloorTests.Click(FloorTests.Menu.m_BuyButton);
+        FloorTests.Tap(FloorTests.Floor(new Vector2(3, 3)));
+        Assert.True(GameRun.Until(() => booth.IsBuilt, 1200));
+        return booth;
+    }
+
+    /// <summary>A tap on a task target: the task assignment menu it opens.</summary>
+    private static TaskAssigmentMenuHUDController TaskMenuOf(Vector3 aTarget)
+    {
+        FloorTests.Tap(aTarget);
+        Assert.True(GameRun.Until(() => HUDManager.Instance.GetHudScreen(EScreen.HudAssigmentTaskMenu) != null, 30));
+        FloorTests.Frames(3);
+        return (TaskAssigmentMenuHUDController)HUDManager.Instance.GetHudScreen(EScreen.HudAssigmentTaskMenu);
+    }
+
+    /// <summary>Presses the member's button in the menu's list.</summary>
+    private static void Pick(TaskAssigmentMenuHUDController aMenu, AbstractStaffController aStaff)
+    {
+        TaskAssigmentMenuButton button = aMenu.View.m_TaskAssigmentMenuScrollList.GetMetaDataList()
+            .Select(m => ((TaskAssigmentMenuItem)m.Target).m_Button).Single(b => b.StaffData == aStaff);
+        button.GetComponent<ButtonIgloo>().onClick.Invoke();
+        FloorTests.Frames(3);
+    }
+
+    private static ETasks TaskOf(AbstractStaffController aStaff)
+    {
+        return (ETasks)aStaff.TaskSystem.AssignedTask.referenceId;
     }
 
     /// <summary>The HR hub's staff tab, then the card of that staff type: its detail screen.</summary>
@@ -113,5 +157,103 @@ public class StaffTests : IDisposable
         details.OnHireButtonClicked();
         Assert.Empty(CrowdComponent.Instance.GetSecurityStaffList());
         Assert.Equal(1, PopupManager.Instance.ActivePopupsCount);
+    }
+
+    /// <summary>
+    /// A garbage bin and toilets bought from the tray. The full bin tapped opens the task menu, whose
+    /// hire button hires a maintenance member straight onto emptying it: emptied when the task ends.
+    /// The overflowing toilets tapped list that member, picked to unclog them; tapped again while he
+    /// runs there, they show the rush (free under a minute), which ends the task at once. Haunted (the
+    /// haunted toilets event), they are exorcised by the member picked again.
+    /// </summary>
+    [Fact]
+    public void MaintenanceTasksFromTheTaskMenuEmptyTheBinAndUnclogAndExorciseTheToilets()
+    {
+        StartAtTopLevel();
+        FloorTests.Frames(100);
+        ConventionFloorObject bin = Build(EInventoryTrayTab.Trashcans, 10, new Vector2(8, 8));
+        ConventionFloorObject toiletsBooth = Build(EInventoryTrayTab.Toilets, 11, new Vector2(8, 14));
+        // Attendees fill the bin with their garbage; the test fills it at once.
+        GarbageBin garbageBin = bin.GetComponent<GarbageBin>();
+        garbageBin.SetLitterQuantity(garbageBin.LitterCapacity);
+
+        TaskMenuOf(FloorTests.Top(bin.GridPosition)).View.OnHireButtonClicked();
+        AbstractStaffController staff = Assert.Single(Crowd.GetMaintenanceStaffList());
+        Assert.Equal(ETasks.EmptyGarbageBinLevel1, TaskOf(staff));
+        Assert.True(GameRun.Until(() => staff.TaskSystem.AssignedTask == null, 1200));
+        Assert.Equal(0, garbageBin.LitterQuantity);
+        Assert.False(garbageBin.RequireMaintenance);
+
+        // Visits overflow the toilets by chance; the test overflows them at once.
+        ToiletController toilets = toiletsBooth.GetComponent<ToiletController>();
+        toilets.OverFlow();
+        Pick(TaskMenuOf(FloorTests.Top(toiletsBooth.GridPosition)), staff);
+        Assert.Equal(ETasks.CleaningToiletLevel1, TaskOf(staff));
+        FloorTests.Tap(FloorTests.Top(toiletsBooth.GridPosition));
+        TaskTargetInteractionHUDView rush = Shown<TaskTargetInteractionHUDView>(EScreen.HudStaffInteraction);
+        rush.RushTaskButton.onClick.Invoke();
+        rush.ConfirmationRushTaskButton.onClick.Invoke();
+        Assert.Null(staff.TaskSystem.AssignedTask);
+        Assert.False(toilets.IsToiletOverflowing);
+
+        GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent6, false, true);
+        Assert.True(toilets.IsFlushtergeistIn);
+        Pick(TaskMenuOf(FloorTests.Top(toiletsBooth.GridPosition)), staff);
+        Assert.Equal(ETasks.ExorciseFlushtergeist, TaskOf(staff));
+        Assert.True(GameRun.Until(() => !toilets.IsFlushtergeistIn, 1200));
+    }
+
+    /// <summary>
+    /// The sick guy's vomit and a troublemaker, each tapped for the task menu: the maintenance member
+    /// picked cleans the puddle, which goes; the security member picked chases the troublemaker, who
+    /// is arrested and leaves the convention.
+    /// </summary>
+    [Fact]
+    public void VomitAndTroublemakerAreClearedByTheMembersPickedInTheTaskMenu()
+    {
+        StartAtTopLevel();
+        AbstractStaffController janitor = Crowd.GetStaffById(InventoryModule.Instance.AddMaintenanceStaff());
+        AbstractStaffController guard = Crowd.GetStaffById(InventoryModule.Instance.AddSecurityStaff());
+        var sickGuy = (GameEvent5)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent5, false, true);
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<VomitController>() != null, 900));
+        VomitController vomit = Object.FindObjectOfType<VomitController>();
+        // A puddle calls for the menu once the sick guy's medicine is out, which his start dialog
+        // (none shipped) begins.
+        sickGuy.StartSpawningMedication();
+        Pick(TaskMenuOf(vomit.transform.position), janitor);
+        Assert.Equal(ETasks.CleaningVomit, TaskOf(janitor));
+        Assert.True(GameRun.Until(() => vomit == null, 900));
+        Assert.Null(janitor.TaskSystem.AssignedTask);
+
+        TroubleMakerController troubleMaker = ((GameEvent2)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent2, false, true)).TroubleMaker;
+        // He is tapped once out on the floor (the entrance's safe zone takes the touches there).
+        Assert.True(GameRun.Until(() => Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(troubleMaker.transform.position)), out RaycastHit hit)
+            && hit.collider.gameObject == troubleMaker.gameObject, 600));
+        Pick(TaskMenuOf(troubleMaker.transform.position), guard);
+        Assert.Equal(ETasks.ChaseAttendant, TaskOf(guard));
+        Assert.True(GameRun.Until(() => guard.TaskSystem.AssignedTask == null, 900));
+        Assert.True(troubleMaker.IsArrested);
+        Assert.True(GameRun.Until(() => !Crowd.TroubleMakerList.Contains(troubleMaker), 900));
+    }
+
+    /// <summary>
+    /// A promo member sent on the sci-fi fan bus from the staff screen: when the task ends the bus
+    /// sets off, and its passengers arrive as sci-fi fans.
+    /// </summary>
+    [Fact]
+    public void FanBusBringsFansOfItsThemeWhenTheTaskEnds()
+    {
+        StartAtTopLevel();
+        HumanRessourceStaffController details = OpenStaffDetails(aTabs => aTabs.OnPromoTabClicked());
+        details.GetComponent<HumanRessourceStaffView>().OnHireButtonClicked();
+        AbstractStaffController staff = Assert.Single(Crowd.GetPromoStaffList());
+        int fans = 0;
+        Crowd.FanAppeared += () => fans++;
+
+        details.AssignTask(ETasks.FanBusScifi);
+        Assert.Equal(ETasks.FanBusScifi, TaskOf(staff));
+        Assert.True(GameRun.Until(() => fans == 5, 2100));
+        Assert.Null(staff.TaskSystem.AssignedTask);
+        Assert.Equal(5, Crowd.Attendees.Count(a => a.m_ForcedFan && a.m_ForcedThemeFan == EBoothTheme.SciFi));
     }
 }
