@@ -105,6 +105,8 @@ public static partial class GameBoot
         { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
         { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
         { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
+        { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
+        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
