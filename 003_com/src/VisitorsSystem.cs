@@ -147,8 +147,8 @@ public class VisitorsSystem : MonoBehaviour, IUpdatable
 
 	public void CancelAllVisitors()
 	{
-		// RemoveVisitor edits VisitorList while ForEach walks it.
-		VisitorList.ForEach(RemoveVisitor);
+		// RemoveVisitor edits VisitorList, so a copy is walked.
+		new List<Visitor>(VisitorList).ForEach(RemoveVisitor);
 		VisitorList.Clear();
 	}
 

@@ -107,6 +107,8 @@ public static partial class GameBoot
         { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
         { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
         { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
+        { "vip_booth", new[] { typeof(VipBoothProperties) } },
+        { "VipPrefabRData", new[] { typeof(VIPController), typeof(SimpleTimer) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
@@ -147,7 +149,7 @@ public static partial class GameBoot
             if (prefab.GetComponent<BoothProperties>() is BoothProperties properties) FillBoothProperties(properties);
             FillFloorPrefab(prefab);
             if (PrefabFills.TryGetValue(name, out Action<GameObject> fill)) fill(prefab);
-            FillTaskTargetPrefab(prefab);
+            FillStaffAreaPrefab(prefab);
             return typeof(Component).IsAssignableFrom(aType) ? prefab.GetComponent(aType) ?? prefab.AddComponent(aType) : prefab;
         }
     }
@@ -218,6 +220,7 @@ public static partial class GameBoot
     private static void RegisterAssets()
     {
         foreach (var asset in PathAssets) Asset(asset.Path, asset.Name, asset.Type);
+        RegisterVipAssets();
         foreach (string container in new[] { "WrayBooth", "RegularBooth", "FoodBooth", "ToiletBooth", "GarbageBooth", "VipBooth", "DecorationBooth" })
             Asset("Prefabs/Booth", container, typeof(GameObject));
         string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");

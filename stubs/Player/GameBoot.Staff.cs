@@ -1,9 +1,11 @@
 // The start's part for the staff, VIPs and superfans (stand-in for the engine's player): not the game's code.
 // What their prefabs' authors set: the human resources screens' animators, the staff prefabs' serialized
-// lists (empty, as the engine loads them), the superfan module's superfan prefab, the task targets' parts.
+// lists (empty, as the engine loads them), the superfan module's superfan prefab, the parts of the task targets and VIPs.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using BelmeZa;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -46,18 +48,41 @@ public static partial class GameBoot
     }
 
     /// <summary>
-    /// The task targets' parts: the garbage bin's visitors (who throw their garbage in it); the vomit
-    /// puddle's clip (in, loop, out).
+    /// The parts of the staff area's prefabs: the garbage bin's visitors (who throw their garbage in
+    /// it); the vomit puddle's clip (in, loop, out); the VIP booth look's line of 4 queue spots from its
+    /// entrance; the VIP's toggled parts (none).
     /// </summary>
-    private static void FillTaskTargetPrefab(GameObject aPrefab)
+    private static void FillStaffAreaPrefab(GameObject aPrefab)
     {
         if (aPrefab.GetComponent<GarbageBin>() != null) aPrefab.AddComponent<VisitorsSystem>();
         if (aPrefab.GetComponent<VomitController>() != null)
         {
             GameObject clip = new GameObject("Clip");
             clip.transform.SetParent(aPrefab.transform, false);
-            clip.AddComponent<RuntimeMovieClip>().Init(VfxClips(aPrefab.name, "in", "loop", "out"), 0, autoPlay: false);
+            clip.AddComponent<RuntimeMovieClip>().Init(ClipLibrary(aPrefab.name, new[] { aPrefab.name }, new[] { "in", "loop", "out" }).library, 0, autoPlay: false);
         }
+        if (aPrefab.GetComponent<VipBoothProperties>() is VipBoothProperties vipBooth)
+            vipBooth.QueueSpotList = Enumerable.Range(0, 4).Select(i =>
+            {
+                QueueSpot spot = new GameObject("QueueSpot" + i).AddComponent<QueueSpot>();
+                spot.transform.SetParent(vipBooth.Entrance, false);
+                spot.transform.localPosition = new Vector3(0, 0, -i);
+                return spot;
+            }).ToList();
+        if (aPrefab.GetComponent<VIPController>() is VIPController vip) vip.m_ToggleableComponents = new GameObject[0];
+    }
+
+    /// <summary>Each VIP's clips (the library its reference string names, in its folder), from the shipped VIP templates.</summary>
+    private static void RegisterVipAssets()
+    {
+        string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");
+        if (templates == null || !Directory.Exists(templates)) return;
+        foreach (string file in Directory.GetFiles(templates, "Vip*.json"))
+            using (JsonDocument vip = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                string name = vip.RootElement.GetProperty("referenceString").GetString();
+                Asset("Prefabs/VIP/" + name, name, typeof(MovieClipAsset));
+            }
     }
 
     /// <summary>The task assignment menu's staff list: one row, dragged with momentum.</summary>
@@ -69,18 +94,5 @@ public static partial class GameBoot
         Object.DestroyImmediate(list.m_FunctionalitiesContainer.GetComponent<VirtualScrollerControllerVertical>());
         list.m_FunctionalitiesContainer.AddComponent<VirtualScrollerControllerHorizontal>();
         list.m_FunctionalitiesContainer.AddComponent<MomentumDragBehaviour>();
-    }
-
-    /// <summary>A clip library of one skeleton with those clips, a second long each (a loop plays endlessly).</summary>
-    private static MovieClipLibrary VfxClips(string aSkeleton, params string[] aClips)
-    {
-        var armature = new ArmatureData { skins = new[] { new SkinData() } };
-        armature.skinLookup["default"] = 0;
-        armature.anims = aClips.Select(aClip => new AnimData { totalTimeMilSec = 1000, playTimes = aClip == "loop" ? 0 : 1 }).ToArray();
-        for (int i = 0; i < aClips.Length; i++) armature.animLookup[aClips[i]] = (byte)i;
-        var library = new MovieClipLibrary();
-        library.skeletons.lookup[aSkeleton] = 0;
-        library.skeletons.armatures = new[] { armature };
-        return library;
     }
 }

@@ -11,7 +11,7 @@ public class StaffTests : IDisposable
     public void Dispose() { GameRun.Stop(); }
 
     /// <summary>The screen of that type once shown (screens, popups and HUDs alike) and started.</summary>
-    private static T Shown<T>(EScreen aScreen) where T : Component
+    internal static T Shown<T>(EScreen aScreen) where T : Component
     {
         Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(aScreen) != null, 200), aScreen + " is not shown.");
         GameRun.Until(() => false, 2);
@@ -19,19 +19,19 @@ public class StaffTests : IDisposable
     }
 
     /// <summary>The convention at level 10, where every staff slot is open (experience set through the inventory, as play would raise it).</summary>
-    private static void StartAtTopLevel()
+    internal static void StartAtTopLevel()
     {
         GameRun.StartConvention();
         InventoryModule.Instance.SetExperience(100000);
     }
 
-    private static CrowdComponent Crowd { get { return CrowdComponent.Instance; } }
+    internal static CrowdComponent Crowd { get { return CrowdComponent.Instance; } }
 
     /// <summary>
     /// Opens the tray's building panel on that tab, drags the booth from it to the cell and buys it; once
     /// its construction is over, the booth on the floor.
     /// </summary>
-    private static ConventionFloorObject Build(EInventoryTrayTab aTab, int aReferenceId, Vector2 aCell)
+    internal static ConventionFloorObject Build(EInventoryTrayTab aTab, int aReferenceId, Vector2 aCell)
     {
         InventoryTrayHUDView tray = Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray);
         tray.ShowCustomizationMenuClicked();

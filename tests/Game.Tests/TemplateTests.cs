@@ -172,7 +172,7 @@ public class TemplateTests : IDisposable
         Assert.Equal(10, manager.GetTemplateList<ConventionLevel>().Count);
         // ...by the type that derives from Template: all of them.
         List<AbstractBooth> booths = manager.GetTemplateListByType<AbstractBooth>();
-        Assert.Equal(new[] { 1, 2, 10, 11, 30, 42 }, booths.ConvertAll(b => b.referenceId).ToArray().Sorted());
+        Assert.Equal(new[] { 1, 2, 10, 11, 20, 30, 42 }, booths.ConvertAll(b => b.referenceId).ToArray().Sorted());
         Assert.Equal(1, manager.GetFirstTemplate<com.garrarel.conman.vip.type.Vip>().referenceId);
     }
 

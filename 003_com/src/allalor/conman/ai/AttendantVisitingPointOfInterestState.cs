@@ -408,6 +408,9 @@ namespace allalor.conman.ai
 
             booth.VIPSystem.AssignedVIP.SignAutograph(() => {
 
+                // A need (hunger, bladder) may have ended the visit during the autograph.
+                if ( controller.Visitor.VisitingBooth == null ) return;
+
                 controller.AnimationSystem.Play( SkinAnimations.EAnimations.Use , () => {
                     // VisitingBooth is read again for VisitedBooths and the entrance, so it must
                     // not be cleared before this point.
