@@ -274,7 +274,7 @@ public static partial class GameBoot
             crowd.m_PromoStaffPrefab = BuildPrefab("PromoStaff", new[] { typeof(PromoStaffController), typeof(SimpleTimer) });
             crowd.m_TroubleMakerPrefab = BuildPrefab("TroubleMaker", new[] { typeof(TroubleMakerController), typeof(TroubleMakerPulsator), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_SickGuyPrefab = BuildPrefab("SickGuy", new[] { typeof(SickGuyController), typeof(allalor.conman.input.ClickDetector) });
-            crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController) });
+            crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC) });
             FillStaffPrefabs(crowd);

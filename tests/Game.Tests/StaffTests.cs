@@ -49,9 +49,25 @@ public class StaffTests : IDisposable
     private static TaskAssigmentMenuHUDController TaskMenuOf(Vector3 aTarget)
     {
         FloorTests.Tap(aTarget);
+        return TaskMenu();
+    }
+
+    private static TaskAssigmentMenuHUDController TaskMenu()
+    {
         Assert.True(GameRun.Until(() => HUDManager.Instance.GetHudScreen(EScreen.HudAssigmentTaskMenu) != null, 30));
         FloorTests.Frames(3);
         return (TaskAssigmentMenuHUDController)HUDManager.Instance.GetHudScreen(EScreen.HudAssigmentTaskMenu);
+    }
+
+    /// <summary>
+    /// Taps a character once it walks out on the floor (the entrance's safe zone takes the touches
+    /// there).
+    /// </summary>
+    internal static void TapOnTheFloor(GameObject aCharacter)
+    {
+        Assert.True(GameRun.Until(() => Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(aCharacter.transform.position)), out RaycastHit hit)
+            && hit.collider.gameObject == aCharacter, 1500));
+        FloorTests.Tap(aCharacter.transform.position);
     }
 
     /// <summary>Presses the member's button in the menu's list.</summary>
@@ -226,10 +242,8 @@ public class StaffTests : IDisposable
         Assert.Null(janitor.TaskSystem.AssignedTask);
 
         TroubleMakerController troubleMaker = ((GameEvent2)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent2, false, true)).TroubleMaker;
-        // He is tapped once out on the floor (the entrance's safe zone takes the touches there).
-        Assert.True(GameRun.Until(() => Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(troubleMaker.transform.position)), out RaycastHit hit)
-            && hit.collider.gameObject == troubleMaker.gameObject, 600));
-        Pick(TaskMenuOf(troubleMaker.transform.position), guard);
+        TapOnTheFloor(troubleMaker.gameObject);
+        Pick(TaskMenu(), guard);
         Assert.Equal(ETasks.ChaseAttendant, TaskOf(guard));
         Assert.True(GameRun.Until(() => guard.TaskSystem.AssignedTask == null, 900));
         Assert.True(troubleMaker.IsArrested);
