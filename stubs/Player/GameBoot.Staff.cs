@@ -85,9 +85,14 @@ public static partial class GameBoot
             }
     }
 
-    /// <summary>The task assignment menu's staff list: one row, dragged with momentum.</summary>
+    /// <summary>
+    /// The task assignment menu's staff list: one row, dragged with momentum; the HR hub's badges,
+    /// hidden until a count shows them.
+    /// </summary>
     private static void FillStaffScreen(GameObject aPrefab)
     {
+        if (aPrefab.GetComponent<HumanRessourceView>() is HumanRessourceView hub)
+            foreach (GameObject badge in new[] { hub.m_StaffNotifContainer, hub.m_SuperfanNotifContainer, hub.m_VipNotifContainer }) badge.SetActive(false);
         if (aPrefab.GetComponent<TaskAssigmentMenuHUDView>() is not TaskAssigmentMenuHUDView menu) return;
         VirtualScrollListConfig list = menu.m_TaskAssigmentMenuScrollList.GetComponent<VirtualScrollListConfig>();
         list.m_FillDirection = VirtualScrollListEnum.EFillDirection.LeftToRight;

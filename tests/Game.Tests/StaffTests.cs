@@ -270,4 +270,36 @@ public class StaffTests : IDisposable
         Assert.Null(staff.TaskSystem.AssignedTask);
         Assert.Equal(5, Crowd.Attendees.Count(a => a.m_ForcedFan && a.m_ForcedThemeFan == EBoothTheme.SciFi));
     }
+
+    /// <summary>
+    /// The HR hub's badges count what waits: the open staff jobs (one of each type at level 10, one
+    /// filled: 2), the built VIP booths without a VIP (1) and the superfan news (one unlocked: 1).
+    /// Opening the hub clears the news: opened again, it shows no superfan badge.
+    /// </summary>
+    [Fact]
+    public void HrHubBadgesCountOpenJobsFreeVipBoothsAndSuperfanNews()
+    {
+        StartAtTopLevel();
+        FloorTests.Frames(100);
+        Build(EInventoryTrayTab.Vip, 20, new Vector2(8, 8));
+        // A member hired earlier (as the hiring test does through the screens), tokens from a con bag.
+        InventoryModule.Instance.AddMaintenanceStaff();
+        SuperfanModule.Instance.AddToken(ESuperfan.LordOfTheSeth, 2);
+        Shown<SuperfanUnlockController>(EScreen.PopupSuperfanUnlock).OnCloseButtonClicked();
+
+        Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray).ShowHumanRessourceScreenClicked();
+        HumanRessourceView hub = Shown<HumanRessourceView>(EScreen.HumanRessource);
+        Assert.Equal("2", hub.m_StaffAvailableText.text);
+        Assert.True(hub.m_VipNotifContainer.activeSelf);
+        Assert.Equal("1", hub.m_VipAvailableText.text);
+        Assert.True(hub.m_SuperfanNotifContainer.activeSelf);
+        Assert.Equal("1", hub.m_SuperfanAvailableText.text);
+
+        hub.OnBackButtonClicked();
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.HumanRessource) == null, 100));
+        Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray).ShowHumanRessourceScreenClicked();
+        hub = Shown<HumanRessourceView>(EScreen.HumanRessource);
+        Assert.True(hub.m_StaffNotifContainer.activeSelf);
+        Assert.False(hub.m_SuperfanNotifContainer.activeSelf);
+    }
 }
