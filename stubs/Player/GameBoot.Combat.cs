@@ -38,10 +38,6 @@ public static partial class GameBoot
         GameObject superfans = Resources.Load<GameObject>("Modules/SuperfanModule");
         if (superfans != null && superfans.GetComponent<SuperfanModule>() is SuperfanModule superfanModule && superfanModule.SuperfanPrefab == null)
             superfanModule.SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(Superfan) });
-        // The screens and popups that the game module closes before the superfan selection (main and popup layers).
-        GameObject game = Resources.Load<GameObject>("Modules/GameModule");
-        if (game != null && game.GetComponent<GameModule>() is GameModule gameModule && gameModule.ClosableLayers == null)
-            gameModule.ClosableLayers = new[] { new ScreenManager.Layer(Layer("Main")), new ScreenManager.Layer(Layer("ScreenPopup")) };
         // The tutorial console's blocker is an image (the combat exposes the tutorial's blocker as it starts).
         if (Resources.Load<GameObject>("Screens/TutorialConsole") is GameObject console && console.GetComponent<TutorialScreenController>() is TutorialScreenController tutorial
             && tutorial.Blocker != null && tutorial.Blocker.GetComponent<ImageIgloo>() == null)
@@ -86,18 +82,6 @@ public static partial class GameBoot
             Register("Prefabs/Enemy/" + name, name + "_" + skin, CombatClips(name + "_" + skin));
             Asset("Prefabs/Enemy/" + name, "icon_" + skin, typeof(GameObject));
         }
-    }
-
-    /// <summary>
-    /// The convention scene's blocker: a collider over the whole floor (200 units square, 10 high) that takes
-    /// the taps while the combat or a tutorial blocks the convention.
-    /// </summary>
-    private static void BuildConventionBlocker()
-    {
-        GameObject blocker = new GameObject("ConventionBlocker");
-        BoxCollider collider = blocker.AddComponent<BoxCollider>();
-        collider.size = new Vector3(200, 10, 200);
-        blocker.AddComponent<Allalor.ConMan.Tutorial.ConventionBlocker>();
     }
 
     /// <summary>A character's clip (BlankClips) with the combat's clips and the effects' skeletons.</summary>

@@ -86,6 +86,8 @@ public static partial class GameBoot
         { "WrayPrefabRData", new[] { typeof(WrayController), typeof(AnimationSystem), typeof(TweetSender) } },
         { "ConventionNotification", new[] { typeof(RectTransform), typeof(ConventionNotificationAlert) } },
         { "ExpandBtnRData", new[] { typeof(ExpansionButton) } },
+        { "m_OriginalScrollItemRData", new[] { typeof(RectTransform), typeof(OriginalTweeterFeedScrollItem) } },
+        { "m_ReplyScrollItemRData", new[] { typeof(RectTransform), typeof(ReplyTweeterFeedScrollItem) } },
         { "RegularBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(HealthRegeneration), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
         { "FoodBooth", new[] { typeof(BoothController), typeof(ConventionFloorObject), typeof(Health), typeof(HealthRegeneration), typeof(PointsOfInterestHandler), typeof(VisitorsSystem), typeof(Merchand), typeof(RewardSystem) } },
         { "ToiletBooth", new[] { typeof(ToiletController), typeof(ConventionFloorObject), typeof(Health), typeof(PointsOfInterestHandler), typeof(VisitorsSystem) } },
@@ -98,15 +100,18 @@ public static partial class GameBoot
         { "toilets", new[] { typeof(ToiletsBoothProperties) } },
         { "potted_plant", new[] { typeof(DecorationBoothProperties) } },
         { "ConstructionWall", new[] { typeof(ConstructionWall) } },
+        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider), typeof(SpriteRendererIgloo) } },
+        { "DefaultDooberHud", new[] { typeof(RectTransform), typeof(SpriteHudDoober), typeof(ImageIgloo) } },
         { "RepairWall", new[] { typeof(RepairWall) } },
         { "m_SelectionFloorArrowRdata", new[] { typeof(FloorObjectArrowScaler) } },
         { "m_ItemButtonRData", new[] { typeof(RectTransform), typeof(InventoryTrayItemView), typeof(UnityEngine.UI.Button) } },
         { "vfx_vomit_puddle", new[] { typeof(VomitController), typeof(allalor.conman.input.ClickDetector) } },
         { "HatPartyTimer", new[] { typeof(RectTransform), typeof(HatPartyTimer) } },
-        { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector) } },
-        { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
+        { "SurpriseVip", new[] { typeof(SurpriseVipController), typeof(ConventionMover), typeof(AnimationSystem), typeof(TweetSender), typeof(BubblesSystem), typeof(SurpriseVipPulsator), typeof(allalor.conman.input.ClickDetector), typeof(RewardSystem) } },
         { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
-        { "DefaultDoober", new[] { typeof(SpriteDoober), typeof(SpriteRendererIgloo), typeof(allalor.conman.input.ClickDetector), typeof(SphereCollider) } },
+        { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
+        { "SickGuyCounter", new[] { typeof(RectTransform), typeof(SickGuyCounter) } },
+        { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
         { "vip_booth", new[] { typeof(VipBoothProperties) } },
         { "VipPrefabRData", new[] { typeof(VIPController), typeof(SimpleTimer) } },
     };
@@ -189,6 +194,7 @@ public static partial class GameBoot
         collider.center = new Vector3(0, 1, 0);
         collider.isTrigger = true;
         aProperties.ClickDetectorsList = new List<allalor.conman.input.ClickDetector> { body.AddComponent<allalor.conman.input.ClickDetector>() };
+        aProperties.ClickDetectorsList[0].SelectionOrder = BoothSelectionOrder(aProperties);
         aProperties.CollisionDetectorsList = new List<ConventionFloorObjectCollisionDetection> { body.AddComponent<ConventionFloorObjectCollisionDetection>() };
         aProperties.PointsOfInterestList = new[] { aProperties.Entrance };
         aProperties.ObjectsHiddenInConstructionList = new GameObject[0];
@@ -220,6 +226,7 @@ public static partial class GameBoot
     private static void RegisterAssets()
     {
         foreach (var asset in PathAssets) Asset(asset.Path, asset.Name, asset.Type);
+        RegisterRewardAssets();
         RegisterVipAssets();
         foreach (string container in new[] { "WrayBooth", "RegularBooth", "FoodBooth", "ToiletBooth", "GarbageBooth", "VipBooth", "DecorationBooth" })
             Asset("Prefabs/Booth", container, typeof(GameObject));
@@ -311,6 +318,7 @@ public static partial class GameBoot
         List<string> clips = typeof(SkinAnimations.EAnimations).GetFields(BindingFlags.Public | BindingFlags.Static)
             .Select(f => f.GetCustomAttribute<SkinAnimations.AnimationAttribute>()).Where(a => a != null)
             .SelectMany(a => a.GetAnimationList(new List<string>())).Distinct().ToList();
+        if (ClipNames.TryGetValue(aName, out (string[] Skeletons, string[] Clips) named)) { skeletons.AddRange(named.Skeletons); clips.AddRange(named.Clips); }
         var library = new MovieClipLibrary();
         var armatures = new List<ArmatureData>();
         foreach (string skeleton in skeletons.Distinct())

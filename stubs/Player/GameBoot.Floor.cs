@@ -14,15 +14,25 @@ public static partial class GameBoot
 {
     /// <summary>
     /// The convention scene's ground: a flat box under the whole floor (the largest the templates allow and
-    /// its safe zones), which the touches on the floor hit.
+    /// its safe zones), which the touches on the floor hit, on the project's Ground layer (8).
     /// </summary>
     private static void BuildGround(GameObject aConvention)
     {
-        GameObject ground = new GameObject("Ground");
+        LayerMask.DefineLayer(8, "Ground");
+        GameObject ground = new GameObject("Ground") { layer = 8 };
         ground.transform.SetParent(aConvention.transform, false);
         BoxCollider collider = ground.AddComponent<BoxCollider>();
         collider.size = new Vector3(400, 0, 400);
         collider.center = new Vector3(180, 0, 180);
+    }
+
+    /// <summary>A booth's selection order: facilities (food, bins, toilets), booths with a star or a VIP, other booths.</summary>
+    private static allalor.conman.input.EInputSelectionOrder BoothSelectionOrder(BoothProperties aProperties)
+    {
+        if (aProperties is FoodBoothProperties || aProperties is GarbageBoothProperties || aProperties is ToiletsBoothProperties)
+            return allalor.conman.input.EInputSelectionOrder.Facility;
+        return aProperties is WrayBoothProperties || aProperties is VipBoothProperties
+            ? allalor.conman.input.EInputSelectionOrder.InteractableBooth : allalor.conman.input.EInputSelectionOrder.Booth;
     }
 
     /// <summary>The inventory tray's radial tabs, in the order its view scrolls to them.</summary>
@@ -33,7 +43,7 @@ public static partial class GameBoot
     };
 
     /// <summary>
-    /// The floor screens' prefabs: the showdown HUD's hype frame; the tray's theme buttons (one per EBoothTheme before None),
+    /// The floor screens' prefabs: the showdown HUD's hype frame; the level-up popup's animator; the tray's theme buttons (one per EBoothTheme before None),
     /// its radial tabs with their icon (at the top of a circle of the menu's radius) and its horizontal item list.
     /// </summary>
     private static void FillFloorScreen(GameObject aPrefab)
@@ -41,6 +51,12 @@ public static partial class GameBoot
         // The showdown HUD's hype gauge sits in a frame of its own, which the edit mode hides.
         if (aPrefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
             ((Component)typeof(ShowdownHUDView).GetField("m_HypeGauge", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(showdown)).transform.SetParent(Child(aPrefab, "HypeFrame").transform, false);
+        // The level-up popup's animator, with the close animation its view waits for (half a second).
+        if (aPrefab.GetComponent<LevelUpPopupView>() != null)
+        {
+            string close = (string)typeof(LevelUpPopupView).GetField("CLOSE_ANIMATION_NAME", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            aPrefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = close, length = 0.5f } } };
+        }
         InventoryTrayHUDView tray = aPrefab.GetComponent<InventoryTrayHUDView>();
         if (tray == null) return;
         foreach (EBoothTheme theme in Enum.GetValues(typeof(EBoothTheme)).Cast<EBoothTheme>().Where(t => t != EBoothTheme.None))
@@ -53,6 +69,9 @@ public static partial class GameBoot
             tray.m_RadialMenuButtonList.Add(item.GetComponent<RadialMenuItem>());
         }
         InventoryRadialMenu menu = tray.m_InventoryRadialMenu;
+        // A camera canvas draws it at a thousandth of a world unit per pixel (the menu's turning steps are
+        // in world units).
+        menu.transform.localScale = Vector3.one * 0.001f;
         menu.m_UpperPoint.transform.localPosition = new Vector3(0, 210, 0);
         GameObject icon = Child(menu.gameObject, "Icon");
         InventoryRadialMenuItemIcon iconPart = icon.AddComponent<InventoryRadialMenuItemIcon>();

@@ -94,15 +94,18 @@ public static partial class GameBoot
         GameObject prefab = new GameObject(aScreen, typeof(RectTransform), typeof(Canvas));
         ((RectTransform)prefab.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         foreach (string component in aComponents) Add(prefab, component);
-        AddScreenParts(prefab, aScreen);
+        if (ScreenParts.TryGetValue(aScreen, out Type[] parts)) foreach (Type part in parts) prefab.AddComponent(part);
         foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
         FillFloorScreen(prefab);
+        SetUpRewardScreen(aScreen, prefab);
         FillStaffScreen(prefab);
         // The showdown HUD's hype gauge is a clip its prefab holds, set up on its first animation.
         if (prefab.GetComponent<ShowdownHUDView>() is ShowdownHUDView showdown)
             showdown.HypeAnimationContainer.AddComponent<BelmeZa.RuntimeMovieClip>().Init(BlankClips("hype").library, 0, 0, 0, autoPlay: false);
         UIScreen screen = prefab.GetComponent<UIScreen>() ?? prefab.AddComponent<UIScreen>();
         screen.m_ScreenCameras = new List<Camera> { prefab.AddComponent<Camera>() };
+        // The canvas renders through the screen's camera.
+        prefab.GetComponent<Canvas>().worldCamera = screen.m_ScreenCameras[0];
         screen.m_DefaultLayer = new ScreenManager.Layer(Layer(aLayer));
 
         object data = Activator.CreateInstance(aDataType);

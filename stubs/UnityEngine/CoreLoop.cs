@@ -258,12 +258,19 @@ namespace UnityEngine
             return n;
         }
 
-        /// <summary>Removes every object and resets the clock: a fresh engine (used between tests).</summary>
+        /// <summary>
+        /// Removes every object, those made while others were removed too, and resets the clock: a fresh
+        /// engine (used between tests).
+        /// </summary>
         public static void Reset()
         {
-            // Objects made while others are destroyed (a singleton asked for in an OnDestroy) go too.
-            for (int pass = 0; pass < 4; pass++)
-                foreach (GameObject go in GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray()) DestroyNow(go);
+            // Objects made while the others go (a singleton looked up in an OnDestroy) go as well.
+            for (int i = 0; i < 10; i++)
+            {
+                GameObject[] roots = GameObject.s_SceneObjects.Where(g => !g.m_Destroyed && g.transform.parent == null).ToArray();
+                if (roots.Length == 0) break;
+                foreach (GameObject go in roots) DestroyNow(go);
+            }
             s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear(); s_Invokes.Clear();
             Physics.ResetTriggers();
             GameObject.s_SceneObjects.Clear();
@@ -401,10 +408,11 @@ namespace UnityEngine
             if (obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
-                bool active = go.activeInHierarchy;
-                foreach (Transform t in Walk(go.transform).Reverse())
+                // As the engine does, an object's own components go before its children's (a view
+                // clearing its child list in OnDestroy still finds it), each told if it was active.
+                foreach (var (t, active) in Walk(go.transform).Select(t => (t, t.gameObject.activeInHierarchy)).ToList())
                 {
-                    foreach (Component c in t.gameObject.m_Components.ToArray()) DestroyComponent(c, active && t.gameObject.activeInHierarchy);
+                    foreach (Component c in t.gameObject.m_Components.ToArray()) DestroyComponent(c, active);
                     t.gameObject.OnDestroyNow();
                 }
                 go.transform.m_Parent?.m_Children.Remove(go.transform);

@@ -24,6 +24,8 @@ internal static class GameRun
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         // The RData cache (the assets loaded and their users) is the process's: a fresh start has none loaded.
         ((System.Collections.IDictionary)typeof(BelmeZa.RDataDictionary).GetField("m_RDataInstances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        // So is the buttons' click cooldown, timed on a clock that starts again.
+        typeof(GlobalCooldown).GetField("sCooldownEndTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, float.MinValue);
         s_DataFolder ??= Directory.CreateTempSubdirectory("gamerun").FullName;
         Program.Start(s_DataFolder);
         if (aSetUpServer != null) aSetUpServer(GameBoot.Server);
@@ -65,14 +67,15 @@ internal static class GameRun
     }
 
     /// <summary>
-    /// Quits the game and starts it again on the same data folder into the convention; aSetUpServer
-    /// may set the new server stand-in (e.g. its clock) before the first frame.
+    /// Quits the game and starts it again on the same data folder into the convention (or only to its
+    /// first frame, aIsIntoConvention false); aSetUpServer may set the new server stand-in (e.g. its
+    /// clock) before the first frame.
     /// </summary>
-    public static void Restart(Action<GameServer> aSetUpServer = null)
+    public static void Restart(Action<GameServer> aSetUpServer = null, bool aIsIntoConvention = true)
     {
         Quit();
         Start(aSetUpServer);
-        if (!Until(IsConventionRunning, 3000))
+        if (aIsIntoConvention && !Until(IsConventionRunning, 3000))
             throw new InvalidOperationException("The convention did not launch again.");
     }
 

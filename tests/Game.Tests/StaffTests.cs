@@ -18,30 +18,31 @@ public class StaffTests : IDisposable
         return ConManScreenManager.Instance.GetScreen(aScreen).GetComponent<T>();
     }
 
-    /// <summary>The convention at level 10, where every staff slot is open (experience set through the inventory, as play would raise it).</summary>
+    /// <summary>
+    /// The convention at level 10, where every staff slot is open (experience set through the
+    /// inventory, as play would raise it), the level-up popups and the special offer that level
+    /// brings closed.
+    /// </summary>
     internal static void StartAtTopLevel()
     {
         GameRun.StartConvention();
         InventoryModule.Instance.SetExperience(100000);
+        BasePopupController popup = null;
+        while (GameRun.Until(() => (popup = (BasePopupController)Object.FindObjectOfType<LevelUpPopupController>() ?? Object.FindObjectOfType<SpecialOfferPopupController>()) != null, 200))
+        {
+            if (popup is LevelUpPopupController levelUp) levelUp.OnCloseButtonClicked();
+            else ((SpecialOfferPopupController)popup).OnCloseButtonClicked();
+            GameRun.Until(() => popup == null, 60);
+        }
     }
 
     internal static CrowdComponent Crowd { get { return CrowdComponent.Instance; } }
 
-    /// <summary>
-    /// Opens the tray's building panel on that tab, drags the booth from it to the cell and buys it; once
-    /// its construction is over, the booth on the floor.
-    /// </summary>
+    /// <summary>A booth bought from the tray's tab on a cell, its construction rushed: built.</summary>
     internal static ConventionFloorObject Build(EInventoryTrayTab aTab, int aReferenceId, Vector2 aCell)
     {
-        InventoryTrayHUDView tray = Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray);
-        tray.ShowCustomizationMenuClicked();
-        FloorTests.Frames(5);
-        RadialMenuItem tab = tray.m_RadialMenuButtonList.Single(i => i.GetComponent<InventoryRadialButtonTabValue>().m_TabToOpenWhenClicked == aTab);
-        tab.OnClick(tab);
-        ConventionFloorObject booth = FloorTests.DragFromTray(aReferenceId, aCell);
-        FloorTests.Click(FloorTests.Menu.m_BuyButton);
-        FloorTests.Tap(FloorTests.Floor(new Vector2(3, 3)));
-        Assert.True(GameRun.Until(() => booth.IsBuilt, 1200));
+        ConventionFloorObject booth = FloorTests.BuildStand(aCell, aReferenceId, aTab);
+        Assert.True(GameRun.Until(() => booth.IsBuilt, 30));
         return booth;
     }
 
@@ -193,7 +194,7 @@ public class StaffTests : IDisposable
         GarbageBin garbageBin = bin.GetComponent<GarbageBin>();
         garbageBin.SetLitterQuantity(garbageBin.LitterCapacity);
 
-        TaskMenuOf(FloorTests.Top(bin.GridPosition)).View.OnHireButtonClicked();
+        TaskMenuOf(FloorTests.Floor(bin.GridPosition)).View.OnHireButtonClicked();
         AbstractStaffController staff = Assert.Single(Crowd.GetMaintenanceStaffList());
         Assert.Equal(ETasks.EmptyGarbageBinLevel1, TaskOf(staff));
         Assert.True(GameRun.Until(() => staff.TaskSystem.AssignedTask == null, 1200));
@@ -203,9 +204,9 @@ public class StaffTests : IDisposable
         // Visits overflow the toilets by chance; the test overflows them at once.
         ToiletController toilets = toiletsBooth.GetComponent<ToiletController>();
         toilets.OverFlow();
-        Pick(TaskMenuOf(FloorTests.Top(toiletsBooth.GridPosition)), staff);
+        Pick(TaskMenuOf(FloorTests.Floor(toiletsBooth.GridPosition)), staff);
         Assert.Equal(ETasks.CleaningToiletLevel1, TaskOf(staff));
-        FloorTests.Tap(FloorTests.Top(toiletsBooth.GridPosition));
+        FloorTests.Tap(FloorTests.Floor(toiletsBooth.GridPosition));
         TaskTargetInteractionHUDView rush = Shown<TaskTargetInteractionHUDView>(EScreen.HudStaffInteraction);
         rush.RushTaskButton.onClick.Invoke();
         rush.ConfirmationRushTaskButton.onClick.Invoke();
@@ -213,8 +214,8 @@ public class StaffTests : IDisposable
         Assert.False(toilets.IsToiletOverflowing);
 
         GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent6, false, true);
-        Assert.True(toilets.IsFlushtergeistIn);
-        Pick(TaskMenuOf(FloorTests.Top(toiletsBooth.GridPosition)), staff);
+        Assert.True(GameRun.Until(() => toilets.IsFlushtergeistIn, 10));
+        Pick(TaskMenuOf(FloorTests.Floor(toiletsBooth.GridPosition)), staff);
         Assert.Equal(ETasks.ExorciseFlushtergeist, TaskOf(staff));
         Assert.True(GameRun.Until(() => !toilets.IsFlushtergeistIn, 1200));
     }
@@ -241,7 +242,9 @@ public class StaffTests : IDisposable
         Assert.True(GameRun.Until(() => vomit == null, 900));
         Assert.Null(janitor.TaskSystem.AssignedTask);
 
-        TroubleMakerController troubleMaker = ((GameEvent2)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent2, false, true)).TroubleMaker;
+        var troubleMakerEvent = (GameEvent2)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent2, false, true);
+        Assert.True(GameRun.Until(() => troubleMakerEvent.TroubleMaker != null, 10));
+        TroubleMakerController troubleMaker = troubleMakerEvent.TroubleMaker;
         TapOnTheFloor(troubleMaker.gameObject);
         Pick(TaskMenu(), guard);
         Assert.Equal(ETasks.ChaseAttendant, TaskOf(guard));
