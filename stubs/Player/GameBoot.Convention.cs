@@ -109,6 +109,9 @@ public static partial class GameBoot
         { "ConventionEnemy", new[] { typeof(EnemyController), typeof(allalor.conman.input.ClickDetector) } },
         { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
         { "SickGuyCounter", new[] { typeof(RectTransform), typeof(SickGuyCounter) } },
+        { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
+        { "vip_booth", new[] { typeof(VipBoothProperties) } },
+        { "VipPrefabRData", new[] { typeof(VIPController), typeof(SimpleTimer) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
@@ -121,6 +124,11 @@ public static partial class GameBoot
         ("Prefabs/vfx", "vfx_vomit_puddle", typeof(GameObject)),
         ("Prefabs/NPC", "SurpriseVip", typeof(GameObject)),
         ("Prefabs/Screens/HUD/HatPartyEvent", "HatPartyTimer", typeof(GameObject)),
+        ("Prefabs/Screens/Util", "SoftCurrencyIcon", typeof(GameObject)),
+        ("Prefabs/Screens/Util", "HardCurrencyIcon", typeof(GameObject)),
+        ("Prefabs/Staff/Maintenance", "staff_Icon", typeof(GameObject)),
+        ("Prefabs/Staff/Promo", "staff_Icon", typeof(GameObject)),
+        ("Prefabs/Staff/Security", "staff_Icon", typeof(GameObject)),
     };
 
     /// <summary>
@@ -144,6 +152,7 @@ public static partial class GameBoot
             if (prefab.GetComponent<BoothProperties>() is BoothProperties properties) FillBoothProperties(properties);
             FillFloorPrefab(prefab);
             if (PrefabFills.TryGetValue(name, out Action<GameObject> fill)) fill(prefab);
+            FillStaffAreaPrefab(prefab);
             return typeof(Component).IsAssignableFrom(aType) ? prefab.GetComponent(aType) ?? prefab.AddComponent(aType) : prefab;
         }
     }
@@ -216,6 +225,7 @@ public static partial class GameBoot
     {
         foreach (var asset in PathAssets) Asset(asset.Path, asset.Name, asset.Type);
         RegisterRewardAssets();
+        RegisterVipAssets();
         foreach (string container in new[] { "WrayBooth", "RegularBooth", "FoodBooth", "ToiletBooth", "GarbageBooth", "VipBooth", "DecorationBooth" })
             Asset("Prefabs/Booth", container, typeof(GameObject));
         string templates = Server.ContentFolder == null ? null : Path.Combine(Server.ContentFolder, "versionables", "templates", "V1");
@@ -267,9 +277,9 @@ public static partial class GameBoot
             crowd.m_MaintenanceStaffPrefab = BuildPrefab("MaintenanceStaff", new[] { typeof(MaintenanceStaffController), typeof(SimpleTimer) });
             crowd.m_SecurityStaffPrefab = BuildPrefab("SecurityStaff", new[] { typeof(SecurityStaffController), typeof(SimpleTimer) });
             crowd.m_PromoStaffPrefab = BuildPrefab("PromoStaff", new[] { typeof(PromoStaffController), typeof(SimpleTimer) });
-            crowd.m_TroubleMakerPrefab = BuildPrefab("TroubleMaker", new[] { typeof(TroubleMakerController), typeof(TroubleMakerPulsator) });
+            crowd.m_TroubleMakerPrefab = BuildPrefab("TroubleMaker", new[] { typeof(TroubleMakerController), typeof(TroubleMakerPulsator), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_SickGuyPrefab = BuildPrefab("SickGuy", new[] { typeof(SickGuyController), typeof(allalor.conman.input.ClickDetector) });
-            crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController) });
+            crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC) });
             FillStaffPrefabs(crowd);

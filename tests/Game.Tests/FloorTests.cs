@@ -35,13 +35,13 @@ public class FloorTests : IDisposable
         GameRun.Until(() => false, 100);
     }
 
-    private static void Frames(int aCount) { GameRun.Until(() => false, aCount); }
+    internal static void Frames(int aCount) { GameRun.Until(() => false, aCount); }
 
     /// <summary>
     /// The point of the floor a finger aims at for a cell (the cell is the one it rounds up to); on a booth
     /// standing there, the finger is on the booth.
     /// </summary>
-    private static Vector3 Floor(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 0, aCell.y - 0.5f); }
+    internal static Vector3 Floor(Vector2 aCell) { return new Vector3(aCell.x - 0.5f, 0, aCell.y - 0.5f); }
 
     private static void Touch(Vector3 aWorld, TouchPhase aPhase, float aUp = 0)
     {
@@ -50,7 +50,7 @@ public class FloorTests : IDisposable
     }
 
     /// <summary>A press and a release on a point.</summary>
-    private static void Tap(Vector3 aWorld)
+    internal static void Tap(Vector3 aWorld)
     {
         Touch(aWorld, TouchPhase.Began);
         Touch(aWorld, TouchPhase.Ended);
@@ -118,7 +118,7 @@ public class FloorTests : IDisposable
     }
 
     /// <summary>A booth (a comic stand) bought on a cell and rushed (free under a minute): built, and let go.</summary>
-    private static ConventionFloorObject BuildStand(Vector2 aCell, int aReferenceId = ComicStand, EInventoryTrayTab aTab = EInventoryTrayTab.Booth)
+    internal static ConventionFloorObject BuildStand(Vector2 aCell, int aReferenceId = ComicStand, EInventoryTrayTab aTab = EInventoryTrayTab.Booth)
     {
         ConventionFloorObject stand = DragFromTray(aReferenceId, aCell, aTab);
         Frames(30);
