@@ -87,6 +87,8 @@ namespace UnityEngine
                     case null: return true;
                     case WaitForSeconds w: return Time.time >= m_WaitUntil;
                     case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= m_WaitUntil;
+                    // Asked once a frame, from the frame after the yield on, as the engine asks it.
+                    case CustomYieldInstruction y: return !y.keepWaiting;
                     case Coroutine c: return c.IsDone && !c.m_Faulted;
                     case AsyncOperation op: return op.isDone;
                     default: return true;
@@ -111,6 +113,7 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w: m_WaitUntil = Time.time + w.m_Seconds; return;
                     case WaitForSecondsRealtime w: m_WaitUntil = Time.realtimeSinceStartup + w.waitTime; return;
+                    case CustomYieldInstruction custom: return;
                     case Coroutine c: if (c.IsDone && !c.m_Faulted) continue; return;
                     case IEnumerator nested: m_Waiting = null; m_Stack.Push(nested); continue;
                     default: return;

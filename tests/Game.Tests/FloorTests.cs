@@ -374,4 +374,41 @@ public class FloorTests : IDisposable
         Assert.Empty(booth.GetActiveBuffDescriptionList());
         Assert.Equal(1f, stand.ConstructionAndRepair.ProgressBuff);
     }
+
+    /// <summary>
+    /// The starter booth's fever mode button starts the fever mode; it ends after its 30 s and then cools
+    /// down for an hour, when the button offers a rush for 25 hard currency that makes it ready again.
+    /// </summary>
+    [Fact]
+    public void FeverModeStartsFromTheStarterBoothEndsAndIsRushed()
+    {
+        StartConvention();
+        ConventionFloorObject starter = Editor.ConventionFloorObjectList[0];
+        FeverModeController fever = BuffModule.Instance.FeverModeController;
+        FeverModeActivator activator = BuffModule.Instance.WrayBoothFeverModeActivator;
+
+        Tap(Floor(starter.GridPosition));
+        Assert.True(Menu.m_FeverModeButton.gameObject.activeSelf);
+        Click(Menu.m_FeverModeButton);
+        Assert.True(fever.IsFeverModeActive);
+        Assert.Equal(1, fever.TotalFeverModes);
+        Assert.Null(Editor.SelectedObject);
+        Seconds(31);
+        Assert.False(fever.IsFeverModeActive);
+        Assert.False(activator.IsFeverModeAvailable);
+        Assert.InRange(activator.GetDurationBeforeNextFeverMode(), 3500, 3630);
+
+        // The player buys hard currency (the fever mode's pickups may have brought some too).
+        InventoryModule.Instance.HardCurrency.Add(10);
+        int hard = InventoryModule.Instance.HardCurrency.Quantity;
+        Tap(Floor(starter.GridPosition));
+        Assert.Equal("25", Menu.m_SpeedUpFeverModeButtonPriceText.text);
+        Click(Menu.m_FeverModeButton);
+        Assert.Equal(EditModeState.ConfirmSpeedFeverMode, Editor.CurrentEditorState);
+        Click(Menu.m_ConfirmationAcceptButton);
+        Assert.True(activator.IsFeverModeAvailable);
+        Assert.Equal(hard - 25, InventoryModule.Instance.HardCurrency.Quantity);
+        SaveModule.Instance.SaveCurrentState(true);
+        Assert.Equal(activator.FeverModeLastTimestamp, SaveModule.Instance.ActiveSaveState.FeverModeData.FeverModeLastTimestamp);
+    }
 }
