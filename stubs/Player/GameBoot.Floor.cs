@@ -114,11 +114,15 @@ public static partial class GameBoot
     }
 
     /// <summary>
-    /// The onClick links the prefab's author sets on a loaded screen's buttons, to its controller's public
-    /// handlers: the floor object edition menu's buttons.
+    /// What a loaded floor screen holds from its prefab: the showdown HUD's hype clip; the onClick links the
+    /// prefab's author sets on the floor object edition menu's buttons, to its controller's public handlers.
     /// </summary>
     private static void WireFloorScreen(RData aRData, UIScreen aScreen)
     {
+        // The showdown HUD's hype clip, set up on its first animation as on the prefab (a copy does not
+        // keep a clip's library).
+        BelmeZa.RuntimeMovieClip hype = aScreen.GetComponent<ShowdownHUDView>()?.HypeAnimationContainer.GetComponent<BelmeZa.RuntimeMovieClip>();
+        if (hype != null && hype.library == null) hype.Init(BlankClips("hype").library, 0, 0, 0, autoPlay: false);
         FloorObjectEditionMenuView menu = aScreen.GetComponent<FloorObjectEditionMenuView>();
         if (menu == null) return;
         FloorObjectEditionMenuController controller = aScreen.GetComponent<FloorObjectEditionMenuController>();

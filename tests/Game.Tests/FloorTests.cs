@@ -411,4 +411,33 @@ public class FloorTests : IDisposable
         SaveModule.Instance.SaveCurrentState(true);
         Assert.Equal(activator.FeverModeLastTimestamp, SaveModule.Instance.ActiveSaveState.FeverModeData.FeverModeLastTimestamp);
     }
+
+    /// <summary>
+    /// Each sale to an attendant raises the hype by 1 (the attendees configuration), up to its maximum;
+    /// the showdown HUD's gauge shows it as a part of the maximum, and the save keeps that part.
+    /// </summary>
+    [Fact]
+    public void HypeRisesWithSalesAndTheHudShowsIt()
+    {
+        StartConvention();
+        ReachLevel(2);
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Tap(Floor(new Vector2(3, 3)));
+        Seconds(300, () => CrowdComponent.Instance.Attendees.Sum(a => a.Wallet.m_Currency) > 60);
+        ShowdownHUDView hud = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>();
+        ConventionModule convention = ConventionModule.Instance;
+        float hype = convention.Hype;
+
+        AttendantController attendant = CrowdComponent.Instance.Attendees.OrderByDescending(a => a.Wallet.m_Currency).First();
+        int sales = attendant.Wallet.m_Currency / 5;
+        while (attendant.Wallet.m_Currency >= 5) attendant.BuyMerchandise(stand.BoothController);
+        Assert.Equal(hype + sales, convention.Hype, 3);
+        Frames(3);
+        Assert.Equal((hype + sales) / convention.MaximumHype, hud.HypeGaugeValue, 3);
+
+        convention.AffectHype(convention.MaximumHype);
+        Assert.Equal(convention.MaximumHype, convention.Hype);
+        SaveModule.Instance.SaveCurrentState(true);
+        Assert.Equal(1f, SaveModule.Instance.ActiveSaveState.HypeNormalized);
+    }
 }
