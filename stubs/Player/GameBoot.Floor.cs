@@ -14,7 +14,8 @@ public static partial class GameBoot
 {
     /// <summary>
     /// The convention scene's ground: a flat box under the whole floor (the largest the templates allow and
-    /// its safe zones), which the touches on the floor hit, on the project's Ground layer (8).
+    /// its safe zones), which the touches on the floor hit, on the project's Ground layer (8); the convention
+    /// blocker's box over it.
     /// </summary>
     private static void BuildGround(GameObject aConvention)
     {
@@ -24,6 +25,15 @@ public static partial class GameBoot
         BoxCollider collider = ground.AddComponent<BoxCollider>();
         collider.size = new Vector3(400, 0, 400);
         collider.center = new Vector3(180, 0, 180);
+        // The blocker over it that catches the touches while the convention is blocked (it turns its box on).
+        GameObject blocker = new GameObject("ConventionBlocker");
+        blocker.SetActive(false);
+        blocker.transform.SetParent(aConvention.transform, false);
+        BoxCollider cover = blocker.AddComponent<BoxCollider>();
+        cover.size = new Vector3(400, 20, 400);
+        cover.center = new Vector3(180, 10, 180);
+        blocker.AddComponent<Allalor.ConMan.Tutorial.ConventionBlocker>();
+        blocker.SetActive(true);
     }
 
     /// <summary>A booth's selection order: facilities (food, bins, toilets), booths with a star or a VIP, other booths.</summary>

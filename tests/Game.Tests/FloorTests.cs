@@ -440,4 +440,46 @@ public class FloorTests : IDisposable
         SaveModule.Instance.SaveCurrentState(true);
         Assert.Equal(1f, SaveModule.Instance.ActiveSaveState.HypeNormalized);
     }
+
+    /// <summary>
+    /// From level 3 the floor's expansion buttons offer 2 more cells for 2500 soft and 25 hard currency.
+    /// Without the money the button asks for the missing currency; with it, the expansion popup's yes
+    /// grows the floor, takes the price, raises the next one and the save keeps the expansion.
+    /// </summary>
+    [Fact]
+    public void FloorExpansionIsPaidAndApplied()
+    {
+        StartConvention();
+        ReachLevel(3);
+        LevelEditorGrid grid = Editor.LevelEditorGridInstance;
+        Assert.True(grid.LeftWallExpandButton.gameObject.activeSelf);
+        Assert.Equal(2500, grid.LeftWallExpandButton.SoftPrice);
+        Assert.Equal(25, grid.LeftWallExpandButton.HardPrice);
+
+        grid.LeftWallExpandButton.OnClicked();
+        Frames(10);
+        GenericQuestionPopupView question = Object.FindObjectOfType<GenericQuestionPopupView>();
+        Assert.NotNull(question);
+        Assert.Null(Object.FindObjectOfType<FloorExpansionPopupView>());
+        Click(question.CancelButton);
+        Frames(10);
+
+        // The player buys currency.
+        InventoryModule.Instance.SoftCurrency.Add(1000);
+        InventoryModule.Instance.HardCurrency.Add(10);
+        int soft = InventoryModule.Instance.SoftCurrency.Quantity;
+        grid.LeftWallExpandButton.OnClicked();
+        Frames(10);
+        Assert.True(grid.IsExpanding);
+        Click(Object.FindObjectOfType<FloorExpansionPopupView>().m_YesButton);
+        Frames(10);
+        Assert.False(grid.IsExpanding);
+        Assert.Equal(22, Editor.CurrentGridSize);
+        Assert.Equal(soft - 2500, InventoryModule.Instance.SoftCurrency.Quantity);
+        Assert.Equal(5, InventoryModule.Instance.HardCurrency.Quantity);
+        Assert.Equal(3000, grid.LeftWallExpandButton.SoftPrice);
+        Assert.Null(Object.FindObjectOfType<FloorExpansionPopupView>());
+        SaveModule.Instance.SaveCurrentState(true);
+        Assert.Equal(1, SaveModule.Instance.ActiveSaveState.FloorExpansions);
+    }
 }
