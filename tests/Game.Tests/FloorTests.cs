@@ -482,4 +482,46 @@ public class FloorTests : IDisposable
         SaveModule.Instance.SaveCurrentState(true);
         Assert.Equal(1, SaveModule.Instance.ActiveSaveState.FloorExpansions);
     }
+
+    /// <summary>
+    /// The economy's rules on the shipped configuration: a rush costs 1 hard currency per started 5
+    /// minutes (at least 1) and nothing under a minute, a repair or a superfan's healing 1 per started 10
+    /// minutes; prices and earnings follow the configuration's multipliers (as a template update sets them).
+    /// </summary>
+    [Fact]
+    public void EconomyPricesRushesRepairsAndHealingsAndAppliesItsMultipliers()
+    {
+        GameRun.Start();
+        Assert.True(GameRun.Until(() => MonoSingleton<EconomyModule>.IsInstantiated && EconomyModule.Instance.Configuration != null, 3000));
+        EconomyModule economy = EconomyModule.Instance;
+
+        Assert.Equal(0, economy.GetRushCostForRemainingTime(59999d));
+        Assert.Equal(1, economy.GetRushCostForRemainingTime(60000d));
+        Assert.Equal(3, economy.GetRushCostForRemainingTime(900));
+        Assert.Equal(4, economy.GetRushCostForRemainingTime(901));
+        Assert.Equal(0, economy.GetRepairCostForRemainingTime(59));
+        Assert.Equal(1, economy.GetRepairCostForRemainingTime(600));
+        Assert.Equal(2, economy.GetRepairCostForRemainingTime(601d * 1000));
+        Assert.Equal(2, economy.GetHealingCostForRemainingTime(1200));
+        Assert.Equal(0, economy.GetHealingCostForRemainingTime(30000d));
+
+        var configuration = economy.Configuration;
+        try
+        {
+            configuration.hardCurrencyCostMultiplier = 2;
+            configuration.softCurrencyCostMultiplier = 0.5;
+            configuration.softCurrencyReceivedMultiplier = 1.5;
+            configuration.hardCurrencyReceivedMultiplier = 0.5;
+            Assert.Equal(8, economy.GetRushCostForRemainingTime(901));
+            Assert.Equal(75, economy.GetSoftCurrencyCost(150));
+            Assert.Equal(150, economy.GetSoftCurrencyReceived(100));
+            Assert.Equal(12, economy.GetHardCurrencyReceived(25));
+        }
+        finally
+        {
+            // The templates are shared by the tests of this process.
+            configuration.hardCurrencyCostMultiplier = configuration.softCurrencyCostMultiplier = 1;
+            configuration.softCurrencyReceivedMultiplier = configuration.hardCurrencyReceivedMultiplier = 1;
+        }
+    }
 }
