@@ -132,13 +132,18 @@ public class FloorObjectEditionMenuController : BaseController<FloorObjectEditio
 
     public void OnInfoButtonClicked()
     {
+        mStateBeforeConfirmation = CurrentEditorState;
         ToggleUI(EditModeState.Info);
         OnInfoClicked?.Invoke();
     }
 
+    /// <summary>
+    /// Leaves the info panel for the state it was opened from (a booth in construction or repair keeps
+    /// its rush button).
+    /// </summary>
     public void OnBackButtonClicked()
     {
-        ToggleUI(EditModeState.Selected);
+        ToggleUI(mStateBeforeConfirmation);
         OnBackClicked?.Invoke();
     }
 

@@ -53,7 +53,8 @@ public static partial class GameBoot
     };
 
     /// <summary>
-    /// The floor screens' prefabs: the showdown HUD's hype frame; the level-up popup's animator; the tray's theme buttons (one per EBoothTheme before None),
+    /// The floor screens' prefabs: the showdown HUD's hype frame; the level-up popup's animator; the item
+    /// description's rows of buffs; the tray's theme buttons (one per EBoothTheme before None),
     /// its radial tabs with their icon (at the top of a circle of the menu's radius) and its horizontal item list.
     /// </summary>
     private static void FillFloorScreen(GameObject aPrefab)
@@ -66,6 +67,23 @@ public static partial class GameBoot
         {
             string close = (string)typeof(LevelUpPopupView).GetField("CLOSE_ANIMATION_NAME", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             aPrefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = close, length = 0.5f } } };
+        }
+        // The item description's rows of decoration buffs, five in the catalog's part and five in the placed booth's.
+        if (aPrefab.GetComponent<ItemDescriptionPopupHUDView>() is ItemDescriptionPopupHUDView description)
+        {
+            description.m_LevelEditorDecoBuffEntryContainerList = new List<GameObject>();
+            description.m_LevelEditorDecoBuffEntryTextList = new List<Text>();
+            description.m_ConventionDecoBuffEntryContainerList = new List<GameObject>();
+            description.m_ConventionDecoBuffEntryTextList = new List<Text>();
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject entry = Child(description.m_LevelEditorDecoBuffContainer, "Buff" + i);
+                description.m_LevelEditorDecoBuffEntryContainerList.Add(entry);
+                description.m_LevelEditorDecoBuffEntryTextList.Add(Child(entry, "Text").AddComponent<Text>());
+                entry = Child(description.m_ConventionDecoBuffContainer, "Buff" + i);
+                description.m_ConventionDecoBuffEntryContainerList.Add(entry);
+                description.m_ConventionDecoBuffEntryTextList.Add(Child(entry, "Text").AddComponent<Text>());
+            }
         }
         InventoryTrayHUDView tray = aPrefab.GetComponent<InventoryTrayHUDView>();
         if (tray == null) return;

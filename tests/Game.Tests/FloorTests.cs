@@ -524,4 +524,53 @@ public class FloorTests : IDisposable
             configuration.softCurrencyReceivedMultiplier = configuration.hardCurrencyReceivedMultiplier = 1;
         }
     }
+
+    /// <summary>
+    /// Released in the tray, the comic stand's item shows its catalog description (cash capacity 100, 100
+    /// HP, 30 s to build). For a damaged placed stand the edit menu's info button shows its live health,
+    /// and its cancel button goes back to the menu; shown again, the stand is repaired from it (free under a
+    /// minute), and it is hidden with the stand let go.
+    /// </summary>
+    [Fact]
+    public void ItemDescriptionShowsACatalogItemAndAPlacedBooth()
+    {
+        StartConvention();
+        Tray.GetComponent<InventoryTrayHUDView>().ShowCustomizationMenuClicked();
+        Frames(5);
+        ItemDescriptionPopupHUDController description = HUDManager.Instance.GetHudScreen(EScreen.HudItemDescriptionPopup).GetComponent<ItemDescriptionPopupHUDController>();
+        ItemDescriptionPopupHUDView view = description.GetComponent<ItemDescriptionPopupHUDView>();
+        Assert.False(description.gameObject.activeSelf);
+        ((InventoryTrayItemView)Tray.m_ItemScrollList.GetItemAt(0).Target).OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.True(description.gameObject.activeSelf);
+        Assert.True(view.m_LevelEditorContainer.activeSelf);
+        Assert.Equal("100", view.m_LevelEditorCashCapacityText.text);
+        Assert.Equal("100", view.m_LevelEditorMaxHpText.text);
+        Assert.Equal(TimeFormatUtil.FormatTimeFromValue(30), view.m_LevelEditorBuildingTimeText.text);
+
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Tap(Floor(new Vector2(3, 3)));
+        stand.BoothController.ReceiveDamages(40);
+        Tap(Floor(stand.GridPosition));
+        Click(Menu.m_InfoButton);
+        Assert.Equal(EditModeState.Info, Editor.CurrentEditorState);
+        Assert.Equal(stand, description.ConventionFloorObject);
+        Assert.True(view.m_ConventionContainer.activeSelf);
+        Assert.StartsWith("6", view.m_ConventionHPText.text);
+        Assert.EndsWith("/100", view.m_ConventionHPText.text);
+        Assert.Equal("0/100", view.m_ConventionCashCapacityText.text);
+
+        Click(Menu.m_CancelButton);
+        Assert.Equal(EditModeState.SpeedRepair, Editor.CurrentEditorState);
+        Assert.False(description.gameObject.activeSelf);
+        Assert.Contains(stand, Editor.ConventionFloorObjectList);
+
+        Click(Menu.m_InfoButton);
+        description.OnRepairButtonClicked();
+        description.OnConfirmRepairButtonClicked();
+        Assert.False(stand.IsInRepair);
+        Assert.Equal(100, stand.BoothController.Health.CurrentHealth);
+        Assert.Equal(20, InventoryModule.Instance.HardCurrency.Quantity);
+        Tap(Floor(new Vector2(3, 3)));
+        Assert.False(description.gameObject.activeSelf);
+    }
 }
