@@ -374,4 +374,203 @@ public class FloorTests : IDisposable
         Assert.Empty(booth.GetActiveBuffDescriptionList());
         Assert.Equal(1f, stand.ConstructionAndRepair.ProgressBuff);
     }
+
+    /// <summary>
+    /// The starter booth's fever mode button starts the fever mode; it ends after its 30 s and then cools
+    /// down for an hour, when the button offers a rush for 25 hard currency that makes it ready again.
+    /// </summary>
+    [Fact]
+    public void FeverModeStartsFromTheStarterBoothEndsAndIsRushed()
+    {
+        StartConvention();
+        ConventionFloorObject starter = Editor.ConventionFloorObjectList[0];
+        FeverModeController fever = BuffModule.Instance.FeverModeController;
+        FeverModeActivator activator = BuffModule.Instance.WrayBoothFeverModeActivator;
+
+        Tap(Floor(starter.GridPosition));
+        Assert.True(Menu.m_FeverModeButton.gameObject.activeSelf);
+        Click(Menu.m_FeverModeButton);
+        Assert.True(fever.IsFeverModeActive);
+        Assert.Equal(1, fever.TotalFeverModes);
+        Assert.Null(Editor.SelectedObject);
+        Seconds(31);
+        Assert.False(fever.IsFeverModeActive);
+        Assert.False(activator.IsFeverModeAvailable);
+        Assert.InRange(activator.GetDurationBeforeNextFeverMode(), 3500, 3630);
+
+        // The player buys hard currency (the fever mode's pickups may have brought some too).
+        InventoryModule.Instance.HardCurrency.Add(10);
+        int hard = InventoryModule.Instance.HardCurrency.Quantity;
+        Tap(Floor(starter.GridPosition));
+        Assert.Equal("25", Menu.m_SpeedUpFeverModeButtonPriceText.text);
+        Click(Menu.m_FeverModeButton);
+        Assert.Equal(EditModeState.ConfirmSpeedFeverMode, Editor.CurrentEditorState);
+        Click(Menu.m_ConfirmationAcceptButton);
+        Assert.True(activator.IsFeverModeAvailable);
+        Assert.Equal(hard - 25, InventoryModule.Instance.HardCurrency.Quantity);
+        SaveModule.Instance.SaveCurrentState(true);
+        Assert.Equal(activator.FeverModeLastTimestamp, SaveModule.Instance.ActiveSaveState.FeverModeData.FeverModeLastTimestamp);
+    }
+
+    /// <summary>
+    /// Each sale to an attendant raises the hype by 1 (the attendees configuration), up to its maximum;
+    /// the showdown HUD's gauge shows it as a part of the maximum, and the save keeps that part.
+    /// </summary>
+    [Fact]
+    public void HypeRisesWithSalesAndTheHudShowsIt()
+    {
+        StartConvention();
+        ReachLevel(2);
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Tap(Floor(new Vector2(3, 3)));
+        Seconds(300, () => CrowdComponent.Instance.Attendees.Sum(a => a.Wallet.m_Currency) > 60);
+        ShowdownHUDView hud = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>();
+        ConventionModule convention = ConventionModule.Instance;
+        float hype = convention.Hype;
+
+        AttendantController attendant = CrowdComponent.Instance.Attendees.OrderByDescending(a => a.Wallet.m_Currency).First();
+        int sales = attendant.Wallet.m_Currency / 5;
+        while (attendant.Wallet.m_Currency >= 5) attendant.BuyMerchandise(stand.BoothController);
+        Assert.Equal(hype + sales, convention.Hype, 3);
+        Frames(3);
+        Assert.Equal((hype + sales) / convention.MaximumHype, hud.HypeGaugeValue, 3);
+
+        convention.AffectHype(convention.MaximumHype);
+        Assert.Equal(convention.MaximumHype, convention.Hype);
+        SaveModule.Instance.SaveCurrentState(true);
+        Assert.Equal(1f, SaveModule.Instance.ActiveSaveState.HypeNormalized);
+    }
+
+    /// <summary>
+    /// From level 3 the floor's expansion buttons offer 2 more cells for 2500 soft and 25 hard currency.
+    /// Without the money the button asks for the missing currency; with it, the expansion popup's yes
+    /// grows the floor, takes the price, raises the next one and the save keeps the expansion.
+    /// </summary>
+    [Fact]
+    public void FloorExpansionIsPaidAndApplied()
+    {
+        StartConvention();
+        ReachLevel(3);
+        LevelEditorGrid grid = Editor.LevelEditorGridInstance;
+        Assert.True(grid.LeftWallExpandButton.gameObject.activeSelf);
+        Assert.Equal(2500, grid.LeftWallExpandButton.SoftPrice);
+        Assert.Equal(25, grid.LeftWallExpandButton.HardPrice);
+
+        grid.LeftWallExpandButton.OnClicked();
+        Frames(10);
+        GenericQuestionPopupView question = Object.FindObjectOfType<GenericQuestionPopupView>();
+        Assert.NotNull(question);
+        Assert.Null(Object.FindObjectOfType<FloorExpansionPopupView>());
+        Click(question.CancelButton);
+        Frames(10);
+
+        // The player buys currency.
+        InventoryModule.Instance.SoftCurrency.Add(1000);
+        InventoryModule.Instance.HardCurrency.Add(10);
+        int soft = InventoryModule.Instance.SoftCurrency.Quantity;
+        grid.LeftWallExpandButton.OnClicked();
+        Frames(10);
+        Assert.True(grid.IsExpanding);
+        Click(Object.FindObjectOfType<FloorExpansionPopupView>().m_YesButton);
+        Frames(10);
+        Assert.False(grid.IsExpanding);
+        Assert.Equal(22, Editor.CurrentGridSize);
+        Assert.Equal(soft - 2500, InventoryModule.Instance.SoftCurrency.Quantity);
+        Assert.Equal(5, InventoryModule.Instance.HardCurrency.Quantity);
+        Assert.Equal(3000, grid.LeftWallExpandButton.SoftPrice);
+        Assert.Null(Object.FindObjectOfType<FloorExpansionPopupView>());
+        SaveModule.Instance.SaveCurrentState(true);
+        Assert.Equal(1, SaveModule.Instance.ActiveSaveState.FloorExpansions);
+    }
+
+    /// <summary>
+    /// The economy's rules on the shipped configuration: a rush costs 1 hard currency per started 5
+    /// minutes (at least 1) and nothing under a minute, a repair or a superfan's healing 1 per started 10
+    /// minutes; prices and earnings follow the configuration's multipliers (as a template update sets them).
+    /// </summary>
+    [Fact]
+    public void EconomyPricesRushesRepairsAndHealingsAndAppliesItsMultipliers()
+    {
+        GameRun.Start();
+        Assert.True(GameRun.Until(() => MonoSingleton<EconomyModule>.IsInstantiated && EconomyModule.Instance.Configuration != null, 3000));
+        EconomyModule economy = EconomyModule.Instance;
+
+        Assert.Equal(0, economy.GetRushCostForRemainingTime(59999d));
+        Assert.Equal(1, economy.GetRushCostForRemainingTime(60000d));
+        Assert.Equal(3, economy.GetRushCostForRemainingTime(900));
+        Assert.Equal(4, economy.GetRushCostForRemainingTime(901));
+        Assert.Equal(0, economy.GetRepairCostForRemainingTime(59));
+        Assert.Equal(1, economy.GetRepairCostForRemainingTime(600));
+        Assert.Equal(2, economy.GetRepairCostForRemainingTime(601d * 1000));
+        Assert.Equal(2, economy.GetHealingCostForRemainingTime(1200));
+        Assert.Equal(0, economy.GetHealingCostForRemainingTime(30000d));
+
+        var configuration = economy.Configuration;
+        try
+        {
+            configuration.hardCurrencyCostMultiplier = 2;
+            configuration.softCurrencyCostMultiplier = 0.5;
+            configuration.softCurrencyReceivedMultiplier = 1.5;
+            configuration.hardCurrencyReceivedMultiplier = 0.5;
+            Assert.Equal(8, economy.GetRushCostForRemainingTime(901));
+            Assert.Equal(75, economy.GetSoftCurrencyCost(150));
+            Assert.Equal(150, economy.GetSoftCurrencyReceived(100));
+            Assert.Equal(12, economy.GetHardCurrencyReceived(25));
+        }
+        finally
+        {
+            // The templates are shared by the tests of this process.
+            configuration.hardCurrencyCostMultiplier = configuration.softCurrencyCostMultiplier = 1;
+            configuration.softCurrencyReceivedMultiplier = configuration.hardCurrencyReceivedMultiplier = 1;
+        }
+    }
+
+    /// <summary>
+    /// Released in the tray, the comic stand's item shows its catalog description (cash capacity 100, 100
+    /// HP, 30 s to build). For a damaged placed stand the edit menu's info button shows its live health,
+    /// and its cancel button goes back to the menu; shown again, the stand is repaired from it (free under a
+    /// minute), and it is hidden with the stand let go.
+    /// </summary>
+    [Fact]
+    public void ItemDescriptionShowsACatalogItemAndAPlacedBooth()
+    {
+        StartConvention();
+        Tray.GetComponent<InventoryTrayHUDView>().ShowCustomizationMenuClicked();
+        Frames(5);
+        ItemDescriptionPopupHUDController description = HUDManager.Instance.GetHudScreen(EScreen.HudItemDescriptionPopup).GetComponent<ItemDescriptionPopupHUDController>();
+        ItemDescriptionPopupHUDView view = description.GetComponent<ItemDescriptionPopupHUDView>();
+        Assert.False(description.gameObject.activeSelf);
+        ((InventoryTrayItemView)Tray.m_ItemScrollList.GetItemAt(0).Target).OnPointerUp(new PointerEventData(EventSystem.current));
+        Assert.True(description.gameObject.activeSelf);
+        Assert.True(view.m_LevelEditorContainer.activeSelf);
+        Assert.Equal("100", view.m_LevelEditorCashCapacityText.text);
+        Assert.Equal("100", view.m_LevelEditorMaxHpText.text);
+        Assert.Equal(TimeFormatUtil.FormatTimeFromValue(30), view.m_LevelEditorBuildingTimeText.text);
+
+        ConventionFloorObject stand = BuildStand(new Vector2(8, 8));
+        Tap(Floor(new Vector2(3, 3)));
+        stand.BoothController.ReceiveDamages(40);
+        Tap(Floor(stand.GridPosition));
+        Click(Menu.m_InfoButton);
+        Assert.Equal(EditModeState.Info, Editor.CurrentEditorState);
+        Assert.Equal(stand, description.ConventionFloorObject);
+        Assert.True(view.m_ConventionContainer.activeSelf);
+        Assert.StartsWith("6", view.m_ConventionHPText.text);
+        Assert.EndsWith("/100", view.m_ConventionHPText.text);
+        Assert.Equal("0/100", view.m_ConventionCashCapacityText.text);
+
+        Click(Menu.m_CancelButton);
+        Assert.Equal(EditModeState.SpeedRepair, Editor.CurrentEditorState);
+        Assert.False(description.gameObject.activeSelf);
+        Assert.Contains(stand, Editor.ConventionFloorObjectList);
+
+        Click(Menu.m_InfoButton);
+        description.OnRepairButtonClicked();
+        description.OnConfirmRepairButtonClicked();
+        Assert.False(stand.IsInRepair);
+        Assert.Equal(100, stand.BoothController.Health.CurrentHealth);
+        Assert.Equal(20, InventoryModule.Instance.HardCurrency.Quantity);
+        Tap(Floor(new Vector2(3, 3)));
+        Assert.False(description.gameObject.activeSelf);
+    }
 }
