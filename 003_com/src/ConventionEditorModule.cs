@@ -580,8 +580,8 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
     {
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudShowdown, null);
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudInventoryTray, OnInventoryTrayHUDLoaded);
-        // The item description comes with them (it hides itself once started).
-        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudItemDescriptionPopup);
+        // The item description comes with them, hidden (once started) until an item is described.
+        MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudItemDescriptionPopup, aScreen => MonoSingleton<ApplicationManager>.Instance.DelayCall(aScreen.GetComponent<ItemDescriptionPopupHUDController>().HidePopup));
         MonoSingleton<HUDManager>.Instance.DisplayHud(EScreen.HudCellphone);
 
         LevelEditorGridInstance.Initialize();

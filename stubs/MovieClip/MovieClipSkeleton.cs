@@ -11,7 +11,7 @@ namespace BelmeZa
     /// (animation, time, pass count, playing/stopped, loop, speed) and advances it each engine frame,
     /// raising LoopCompleted after each pass and Completed after the last one.
     /// </summary>
-    public class MovieClipSkeleton : MonoBehaviour, ISerializationCallbackReceiver
+    public class MovieClipSkeleton : MonoBehaviour
     {
         public delegate void EventHandler(MovieClipSkeleton sender);
         public delegate void FrameEventHandler(MovieClipSkeleton sender, string eventName);
@@ -22,15 +22,15 @@ namespace BelmeZa
         public event EventHandler LoopCompleted;
         public event FrameEventHandler FrameEvent;
 
-        [field: SerializeField] public MovieClipLibrary library { get; private set; }
+        public MovieClipLibrary library { get; private set; }
         public int libraryId { get; private set; } = -1;
         /// <summary>Id of this clip's skeleton in <see cref="MovieClipSystem"/>, or -1 before Init.</summary>
         public int skeletonId { get; private set; } = -1;
-        [field: SerializeField] public byte skeletonDataId { get; private set; }
-        [field: SerializeField] public byte skinDataId { get; private set; }
+        public byte skeletonDataId { get; private set; }
+        public byte skinDataId { get; private set; }
         /// <summary>The current animation, or byte.MaxValue for none.</summary>
-        [field: SerializeField] public byte animDataId { get; private set; } = byte.MaxValue;
-        [field: SerializeField] public int featureDataMask { get; private set; }
+        public byte animDataId { get; private set; } = byte.MaxValue;
+        public int featureDataMask { get; private set; }
         public string skeletonName { get; private set; }
         public bool isCreated { get; private set; }
 
@@ -110,20 +110,6 @@ namespace BelmeZa
         }
 
         public void SetSkeletonDataId(byte aSkeletonDataId) { SetSkeleton(aSkeletonDataId, 0); }
-
-        /// <summary>
-        /// A copy (Instantiate) of a clip set up on a prefab is set up anew on the same library, skeleton and skin,
-        /// stopped at the start of the prefab's animation.
-        /// </summary>
-        public void OnAfterDeserialize()
-        {
-            if (library == null) return;
-            byte anim = animDataId;
-            Setup(library, skeletonDataId, skinDataId, featureDataMask);
-            if (anim != byte.MaxValue) GotoAndStop(anim, 0, 0f, 0f, -1f, false);
-        }
-
-        public void OnBeforeSerialize() { }
 
         public void GotoAndPlay(string animName) { GotoAndPlay(armature.animLookup[animName]); }
         public void GotoAndPlay(byte animDataId) { GotoAndPlay(animDataId, -1f, -1f, armature.anims[animDataId].playTimes, true); }

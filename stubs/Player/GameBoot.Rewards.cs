@@ -134,6 +134,6 @@ public static partial class GameBoot
     {
         // The layers of the popups the game module closes before it shows a queued system.
         if (aName == "GameModule")
-            Set(aModule, "ClosableLayers", new[] { new ScreenManager.Layer(Layer("ScreenPopup")), new ScreenManager.Layer(Layer("Shop")) });
+            Set(aModule, "ClosableLayers", new[] { new ScreenManager.Layer(Layer("ScreenPopup")) });
     }
 }
