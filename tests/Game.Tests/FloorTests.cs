@@ -364,6 +364,9 @@ public class FloorTests : IDisposable
         Assert.Equal(1.5f, stand.ConstructionAndRepair.ProgressBuff);
         Assert.Equal(1, booth.InterestBuff);
         Assert.Equal(1, toilet.BoothController.VisitorsSystem.CapacityBuff);
+        // Only the decoration moves the hype here: no attendant comes in or buys meanwhile.
+        ConventionModule.Instance.Configuration.attendeesFlowList.ForEach(aFlow => aFlow.spawnInterval = double.MaxValue);
+        CrowdComponent.Instance.Attendees.ForEach(aAttendant => Object.Destroy(aAttendant.gameObject));
         float hype = ConventionModule.Instance.Hype;
         Seconds(20);
         Assert.Equal(hype + 2, ConventionModule.Instance.Hype, 1);
