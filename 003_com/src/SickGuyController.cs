@@ -31,6 +31,11 @@ public class SickGuyController : AIController {
 		set;
 	}
 
+	public bool IsLeavingConvention {
+		get;
+		private set;
+	}
+
 	private void Awake() {
 		AnimationSystem = GetComponent<AnimationSystem>();
 		ConventionMover = GetComponent<ConventionMover>();
@@ -93,6 +98,7 @@ public class SickGuyController : AIController {
 	/// The edit-mode handler and the notification stay registered until this is called.
 	/// </summary>
 	public void GetKickedOutOfConvention() {
+		IsLeavingConvention = true;
 		LeavingConvention.Raise();
 		BelmeZa.MonoSingleton<ConventionEditorModule>.Instance.ToggleEditModeEventDelegate -= OnEditModeToggled;
 		BelmeZa.MonoSingleton<ConventionNotificationManager>.Instance.RemoveNotification(Notification);

@@ -56,6 +56,27 @@ public class NpcTests : IDisposable
     }
 
     /// <summary>
+    /// Sent home in the frame his vomit timeout runs out: he vomits first, and leaves after it
+    /// rather than going back to targeting attendants.
+    /// </summary>
+    [Fact]
+    public void TheSickGuySentHomeAsHeStartsVomitingStillLeaves()
+    {
+        GameRun.StartConvention();
+        GameEvent5 lEvent = Launch<GameEvent5>(EGameEvent.GameEvent5);
+        Assert.True(GameRun.Until(() => lEvent.SickGuyController != null && lEvent.SickGuyController.StateMachine.Graph != null, 60));
+        SickGuyController lSickGuy = lEvent.SickGuyController;
+        bool lLeft = false;
+        lSickGuy.LeftConvention += () => lLeft = true;
+        Assert.IsType<SickGuyTargetState>(lSickGuy.StateMachine.Graph.CurrentState);
+
+        lSickGuy.IsVomiting = true;
+        lSickGuy.GetKickedOutOfConvention();
+        Assert.True(GameRun.Until(() => lSickGuy.StateMachine.Graph.CurrentState is SickGuyVomitState, 2));
+        Assert.True(GameRun.Until(() => lLeft, 300));
+    }
+
+    /// <summary>
     /// The troublemaker spawned by his event chases attendants and disturbs them: a disturbed one
     /// loses patience and walks out; when the event's time is up he is kicked out and the event
     /// completes.

@@ -17,6 +17,8 @@ namespace allalor.conman.ai
             base.Initialize(aStateMachineGraph);
             mController = (SickGuyController) mStateMachineGraph.Controller;
             mController.LeavingConvention += OnLeavingConvention;
+            // Entering a state after the kick-out (the vomit state back to targeting) keeps the latch.
+            mIsSatisfied = mController.IsLeavingConvention;
         }
 
         /// <summary>
