@@ -38,7 +38,7 @@ public class RewardTests : IDisposable
     /// <summary>
     /// Currencies, a theme booth, a collectible and a cake slice are granted at once; experience past
     /// a level queues the level-up popup, which shows the level's rewards (already given) and closes
-    /// back to the convention.
+    /// back to the convention; then a superfan token.
     /// </summary>
     [Fact]
     public void EachRewardTypeIsGrantedAndTheLevelUpShowsItsRewards()
@@ -72,6 +72,9 @@ public class RewardTests : IDisposable
         rewards.LevelUpPopupsClosed += aIsParaCon => closed = true;
         ((LevelUpPopupController)popup).OnCloseButtonClicked();
         Assert.True(GameRun.Until(() => closed, 600));
+
+        rewards.GiveReward(Reward(ERewardType.SuperfanButton, 1, (int)ESuperfan.LordOfTheSeth));
+        Assert.Equal(1, SuperfanModule.Instance.GetSuperfan(ESuperfan.LordOfTheSeth).Progression.Tokens);
     }
 
     /// <summary>Taps the screen at a point in the world, through the main camera, as a player does.</summary>
