@@ -174,6 +174,8 @@ public static partial class GameBoot
         foreach (Component part in parts) FillBlanks(part, 2);
         if (prefab.GetComponent<allalor.conman.input.ClickDetector>() != null && prefab.GetComponent<Collider>() == null)
             prefab.AddComponent<BoxCollider>();
+        // A character's reward bubble shows above its head, clear of its own collider.
+        if (prefab.GetComponent<RewardSystem>() is RewardSystem rewards && rewards.BubbleTransform != null) rewards.BubbleTransform.localPosition = 2 * Vector3.up;
         prefab.SetActive(true);
         return prefab;
     }

@@ -313,4 +313,25 @@ public class AttendantTests : IDisposable
         lFan.HandleSurpriseVipPulse(lEvent.SurpriseVip);
         Assert.IsType<AttendantFindInterestState>(StateOf(lFan));
     }
+
+    /// <summary>
+    /// Attendants who come for the VIP's autograph line up at the VIP booth's queue spots, front to
+    /// back; the one at the head, once standing at its spot, is let into the booth and buys.
+    /// </summary>
+    [Fact]
+    public void AttendantsQueueAtTheVipBoothAndTheHeadIsLetInToBuy()
+    {
+        VipBoothController booth = VipTests.StartWithVipBooth(out HumanRessourceVipController vipTab);
+        vipTab.HireVip((int)EVip.BrandaWhite);
+        QueueSpot[] spots = booth.QueueController.QueueSpotArray;
+        Visitor head = null;
+        Assert.True(GameRun.Until(() => (head = spots[0].Visitor) != null, 1500));
+        Assert.Equal(spots[0].transform, head.QueuePosition);
+        int sales = booth.SaveData.TotalSales;
+
+        Assert.True(GameRun.Until(() => booth.VisitorsSystem.VisitorList.Contains(head), 600));
+        Assert.NotSame(head, spots[0].Visitor);
+        Assert.False(head.IsInQueue);
+        Assert.True(GameRun.Until(() => booth.SaveData.TotalSales > sales, 600));
+    }
 }

@@ -16,7 +16,7 @@ public class VipTests : IDisposable
     public void Dispose() { GameRun.Stop(); }
 
     /// <summary>The convention at level 10 with a VIP booth built at cell 8,8, and the HR menu's VIP tab open.</summary>
-    private static VipBoothController StartWithVipBooth(out HumanRessourceVipController aVipTab)
+    internal static VipBoothController StartWithVipBooth(out HumanRessourceVipController aVipTab)
     {
         StaffTests.StartAtTopLevel();
         FloorTests.Frames(100);
