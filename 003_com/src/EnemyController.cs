@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using allalor.conman.ai;
 using allalor.conman.input;
 using BelmeZa;
 using com.garrarel.conman.enemy.type;
@@ -84,6 +87,46 @@ public class EnemyController : AIController
         {
             ClickDetector.OnTouchUpDetection += OnTouchUp;
         }
+
+        StartCoroutine(StartBehaviourCoroutine());
+    }
+
+    /// <summary>
+    /// Once its clip is loaded, the alien looks for a booth with its group, walks to it and attacks
+    /// it until it is destroyed, then looks for the next; when its group is defeated it idles.
+    /// </summary>
+    private IEnumerator StartBehaviourCoroutine()
+    {
+        RData libraryRData = MonoSingleton<ResourceModule>.Instance.Enemy.GetMovieClipResource(Template);
+        yield return libraryRData.Load();
+        AnimationSystem.Initialize(libraryRData, 0, libraryRData.name);
+
+        var graph = new StateMachineGraph(this);
+        var acquireTarget = new EnemyAcquireTargetState();
+        var move = new EnemyMoveState();
+        var attack = new EnemyAttackBoothState();
+        var idle = new EnemyIdleState();
+        graph.AddState(acquireTarget, true);
+        graph.AddState(move);
+        graph.AddState(attack);
+        graph.AddState(idle);
+
+        new StateTransition(acquireTarget, move).AddDependency(new EnemyTargetBoothFoundDependency());
+        // The move state lands within 5 units of the booth. A booth destroyed on the way is
+        // cleared by the leader's attack state.
+        new StateTransition(move, attack).AddDependency(new ST_OR_Dependency(new List<StateTransitionDependency>
+        {
+            new EnemyNextToTargetBoothDependency { MinimumDistance = 6f },
+            new EnemyTargetBoothIsDestroyedDependency()
+        }));
+        new StateTransition(attack, acquireTarget).AddDependency(new ST_NOT_Dependency(new EnemyTargetBoothFoundDependency()));
+        foreach (State state in new State[] { acquireTarget, move, attack })
+        {
+            new StateTransition(state, idle).AddDependency(new EnemyIsDefeatedDependency());
+        }
+
+        StateMachine.SetGraph(graph);
+        StateMachine.StartBehaviour();
     }
 
     private void OnDestroy()

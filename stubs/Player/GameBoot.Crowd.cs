@@ -42,6 +42,9 @@ public static partial class GameBoot
         // The attendants' detectors know a puddle by its tag.
         { "vfx_vomit_puddle", prefab => prefab.tag = "VomitPuddle" },
         { "garbage_bin", FillGarbageBin },
+        // A new game's Wray booth keeps its prefab's health (a reloaded one takes its template's): that
+        // of its template, Booth042.
+        { "WrayBooth", prefab => { Health health = prefab.GetComponent<Health>(); health.MaximumHealth = health.CurrentHealth = 100; } },
     };
 
     /// <summary>

@@ -263,7 +263,13 @@ public class AttendantTests : IDisposable
         // The tutorial's hook lets the critters out without their two-minute wait.
         lBin.ForceSpawnCritters();
         Assert.True(GameRun.Until(() => Object.FindObjectsOfType<CritterController>().Length > 0, 60));
-        Assert.True(GameRun.Until(() => Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.Panic) && attendant.IsLeavingConvention), 1800));
+        // Critters live 30 s, wandering at random; those gone before an attendant comes by are let
+        // out again.
+        Assert.True(GameRun.Until(() =>
+        {
+            if (Object.FindObjectsOfType<CritterController>().Length == 0) lBin.ForceSpawnCritters();
+            return Crowd.Attendees.Any(attendant => attendant.StateSystem.HasStatus(EStatus.Panic) && attendant.IsLeavingConvention);
+        }, 5400));
     }
 
     /// <summary>

@@ -140,7 +140,7 @@ public class FloorTests : IDisposable
     /// The player's experience raised to a level (as playing would), and each level's popup closed with
     /// its close button.
     /// </summary>
-    private static void ReachLevel(int aLevel)
+    internal static void ReachLevel(int aLevel)
     {
         while (InventoryModule.Instance.UserLevel < aLevel) InventoryModule.Instance.AddExperience(100);
         LevelUpPopupController popup = null;
@@ -442,6 +442,27 @@ public class FloorTests : IDisposable
         Assert.Equal(convention.MaximumHype, convention.Hype);
         SaveModule.Instance.SaveCurrentState(true);
         Assert.Equal(1f, SaveModule.Instance.ActiveSaveState.HypeNormalized);
+    }
+
+    /// <summary>
+    /// An alien invasion's aliens knock out the booth they target (Wray's, the nearest) and destroy
+    /// it: the hype falls by the invasion's hype per booth destroyed.
+    /// </summary>
+    [Fact]
+    public void HypeFallsWhenAliensDestroyABooth()
+    {
+        StartConvention();
+        ConventionModule convention = ConventionModule.Instance;
+        convention.AffectHype(50);
+        float hype = convention.Hype, fall = 0;
+        convention.HypeModified += () => { fall = Math.Max(fall, hype - convention.Hype); hype = convention.Hype; };
+
+        // An invasion comes once a superfan is there to fight it.
+        SuperfanModule.Instance.AddToken((ESuperfan)101, 1);
+        GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent1);
+        Assert.True(GameRun.Until(() => fall > 0, 3000));
+        Assert.Equal(5, fall, 1);
+        Assert.Contains(CrowdComponent.Instance.ConventionComponent.Booths, booth => booth.IsKO);
     }
 
     /// <summary>
