@@ -67,6 +67,10 @@ public static partial class GameBoot
         foreach (var field in SerializedFields(skin).Where(f => f.FieldType == typeof(Material)))
             field.SetValue(skin, BlankMaterial(field.Name));
         Set(skin, "IsLeftWall", aIsLeftWall);
+        // The wall's safe zone is a trigger out of the touches' way (the Ignore Raycast layer).
+        BoxCollider safeZone = wall.transform.Find("SafeZone").GetComponent<BoxCollider>();
+        safeZone.isTrigger = true;
+        safeZone.gameObject.layer = 2;
         return Register("Prefabs/Convention/Skins/Basic", aName, wall);
     }
 

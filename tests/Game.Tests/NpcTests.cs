@@ -138,8 +138,8 @@ public class NpcTests : IDisposable
     /// <summary>
     /// Jerry comes onto the floor when the missions unlock (level 2); his hat party (its event)
     /// raises his alert; tapped, the party starts for every attendant (a tap on one now hands it a
-    /// hat); when the party's time is up it ends for them and the event completes. The game loaded
-    /// again has him on the floor from the start.
+    /// hat and throws its reward); when the party's time is up it ends for them and the event
+    /// completes. The game loaded again has him on the floor from the start.
     /// </summary>
     [Fact]
     public void JerryArrivesWithTheMissionsAndThrowsHisHatParty()
@@ -165,6 +165,9 @@ public class NpcTests : IDisposable
         TapAlertOn(lJerry.gameObject);
         Assert.True(lEvent.HatPartyIsActive);
         Assert.True(GameRun.Until(() => lAttendant.ClickDetector.SelectionOrder == EInputSelectionOrder.AttendantHatParty, 2));
+        Assert.Empty(Object.FindObjectsOfType<Doober>());
+        RewardTests.Tap(lAttendant.transform.position);
+        Assert.NotEmpty(Object.FindObjectsOfType<Doober>());
         Assert.True(GameRun.Until(() => lCompleted, 600));
         Assert.False(lEvent.HatPartyIsActive);
         Assert.Equal(lOrder, lAttendant.ClickDetector.SelectionOrder);
