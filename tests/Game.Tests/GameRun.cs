@@ -20,6 +20,8 @@ internal static class GameRun
     {
         EngineLoop.Reset();
         Input.ResetState();
+        // The engine's draws are seeded from the clock; a test plays the same draws on each run.
+        UnityEngine.Random.seed = 1;
         // The screen manager's cached instance may be a destroyed one from an earlier test.
         typeof(ConManScreenManager).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         // The RData cache (the assets loaded and their users) is the process's: a fresh start has none loaded.
