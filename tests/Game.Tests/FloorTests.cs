@@ -140,7 +140,7 @@ public class FloorTests : IDisposable
     /// The player's experience raised to a level (as playing would), and each level's popup closed with
     /// its close button.
     /// </summary>
-    internal static void ReachLevel(int aLevel)
+    private static void ReachLevel(int aLevel)
     {
         while (InventoryModule.Instance.UserLevel < aLevel) InventoryModule.Instance.AddExperience(100);
         LevelUpPopupController popup = null;

@@ -166,7 +166,7 @@ public class NpcTests : IDisposable
         Assert.True(lEvent.HatPartyIsActive);
         Assert.True(GameRun.Until(() => lAttendant.ClickDetector.SelectionOrder == EInputSelectionOrder.AttendantHatParty, 2));
         Assert.Empty(Object.FindObjectsOfType<Doober>());
-        RewardTests.Tap(lAttendant.transform.position);
+        FloorTests.Tap(lAttendant.transform.position);
         Assert.NotEmpty(Object.FindObjectsOfType<Doober>());
         Assert.True(GameRun.Until(() => lCompleted, 600));
         Assert.False(lEvent.HatPartyIsActive);

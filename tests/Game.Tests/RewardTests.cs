@@ -77,17 +77,6 @@ public class RewardTests : IDisposable
         Assert.Equal(1, SuperfanModule.Instance.GetSuperfan(ESuperfan.LordOfTheSeth).Progression.Tokens);
     }
 
-    /// <summary>Taps the screen at a point in the world, through the main camera, as a player does.</summary>
-    internal static void Tap(Vector3 aWorldPosition)
-    {
-        Vector3 lPoint = Camera.main.WorldToScreenPoint(aWorldPosition);
-        Input.SetTouches(new Touch { position = lPoint, phase = TouchPhase.Began });
-        GameRun.Until(() => false, 1);
-        Input.SetTouches(new Touch { position = lPoint, phase = TouchPhase.Ended });
-        GameRun.Until(() => false, 1);
-        Input.SetTouches();
-    }
-
     /// <summary>
     /// A doober lies on the floor, saved: it comes back after a restart; a tap collects it, it flies to
     /// the HUD and gives its currency there, and leaves the save.
@@ -107,7 +96,7 @@ public class RewardTests : IDisposable
         GameRun.Until(() => false, 60);
         Doober lDoober = Assert.Single(Object.FindObjectsOfType<Doober>(), d => d.SaveData != null);
         int lSoft = InventoryModule.Instance.SoftCurrency.Quantity;
-        Tap(lDoober.transform.position);
+        FloorTests.Tap(lDoober.transform.position);
         Assert.Equal(lSoft, InventoryModule.Instance.SoftCurrency.Quantity);
         HudDoober lFlying = Object.FindObjectOfType<HudDoober>();
         Assert.NotNull(lFlying);
@@ -160,7 +149,7 @@ public class RewardTests : IDisposable
         lPopup.GetComponentsInChildren<ButtonIgloo>(true).First(b => b.name == "m_CollectButton").onClick.Invoke();
         Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.PopupDailyReward) == null, 600));
         GameRun.Until(() => false, 40);
-        Tap(Object.FindObjectsOfType<Doober>().Single(d => d.SaveData != null).transform.position);
+        FloorTests.Tap(Object.FindObjectsOfType<Doober>().Single(d => d.SaveData != null).transform.position);
         Assert.True(GameRun.Until(() => InventoryModule.Instance.SoftCurrency.Quantity > lSoft, 300));
         return InventoryModule.Instance.SoftCurrency.Quantity - lSoft;
     }

@@ -34,7 +34,7 @@ public class SuperfanWorldTests : IDisposable
         Assert.True(GameRun.Until(() => lSuperfan.RewardSystem.IsWaitingRewardCollection, 10));
 
         // The player taps the reward bubble: its loot lands as doobers and the pictures are used up.
-        RewardTests.Tap(lSuperfan.RewardSystem.ActiveNotificationBubble.transform.position);
+        FloorTests.Tap(lSuperfan.RewardSystem.ActiveNotificationBubble.transform.position);
         Assert.False(lSuperfan.RewardSystem.IsWaitingRewardCollection);
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Doober>());
         Assert.Equal(0, lSuperfan.PictureCollector.Picture);
