@@ -1,12 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
+using com.garrarel.conman.inventory.staff.task;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Detail screen of one staff type: the job name, the hired members (one button each, the
 /// selected one highlighted), hiring cost and open jobs, and the selected member's panel (its
-/// task and time left while tasking, its name and remaining tasks otherwise).
+/// task and time left while tasking, its name, remaining tasks and a button per task otherwise).
 /// </summary>
 public class HumanRessourceStaffView : BaseView
 {
@@ -40,7 +41,14 @@ public class HumanRessourceStaffView : BaseView
     public Transform m_StaffListContainer;
     public Button m_StaffButtonTemplate;
 
+    /// <summary>
+    /// One button per task of the selected member is cloned from this template under the
+    /// not-tasking panel; a click assigns the task.
+    /// </summary>
+    public Button m_TaskButtonTemplate;
+
     private readonly List<Button> mStaffButtonList = new List<Button>();
+    private readonly List<Button> mTaskButtonList = new List<Button>();
     private EDisplays mDisplay = EDisplays.NoStaffSelected;
     private Coroutine mPopulateCoroutine;
 
@@ -140,6 +148,34 @@ public class HumanRessourceStaffView : BaseView
     {
         mDisplay = aDisplay;
         RefreshSelectedStaff();
+        PopulateTaskList();
+    }
+
+    /// <summary>
+    /// Rebuilds the task buttons of the selected member while the not-tasking panel shows.
+    /// </summary>
+    private void PopulateTaskList()
+    {
+        foreach (Button lButton in mTaskButtonList)
+        {
+            Destroy(lButton.gameObject);
+        }
+        mTaskButtonList.Clear();
+
+        if (!m_NotTaskingPanel.activeSelf)
+        {
+            return;
+        }
+
+        foreach (StaffTask lTask in ((HumanRessourceStaffModel) Controller.Model).SelectedStaffTaskList)
+        {
+            Button lButton = Instantiate(m_TaskButtonTemplate, m_NotTaskingPanel.transform, false);
+            lButton.gameObject.SetActive(true);
+            ETasks lTaskType = (ETasks) lTask.referenceId;
+            lButton.onClick.AddListener(() => Controller.AssignTask(lTaskType));
+            lButton.GetComponentInChildren<Text>().text = mLocalizer.GetStringOrElse(lTask.nameLocalizationId);
+            mTaskButtonList.Add(lButton);
+        }
     }
 
     private void RefreshSelectedStaff()

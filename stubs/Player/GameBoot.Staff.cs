@@ -74,12 +74,20 @@ public static partial class GameBoot
 
     /// <summary>
     /// The task assignment menu's staff list: one row, dragged with momentum; the HR hub's badges,
-    /// hidden until a count shows them.
+    /// hidden until a count shows them; the staff details' task button, a hidden template with its
+    /// label in the not-tasking panel.
     /// </summary>
     private static void FillStaffScreen(GameObject aPrefab)
     {
         if (aPrefab.GetComponent<HumanRessourceView>() is HumanRessourceView hub)
             foreach (GameObject badge in new[] { hub.m_StaffNotifContainer, hub.m_SuperfanNotifContainer, hub.m_VipNotifContainer }) badge.SetActive(false);
+        if (aPrefab.GetComponent<HumanRessourceStaffView>() is HumanRessourceStaffView details)
+        {
+            Transform task = details.m_TaskButtonTemplate.transform;
+            task.SetParent(details.m_NotTaskingPanel.transform, false);
+            new GameObject("Label", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(task, false);
+            task.gameObject.SetActive(false);
+        }
         if (aPrefab.GetComponent<TaskAssigmentMenuHUDView>() is not TaskAssigmentMenuHUDView menu) return;
         VirtualScrollListConfig list = menu.m_TaskAssigmentMenuScrollList.GetComponent<VirtualScrollListConfig>();
         list.m_FillDirection = VirtualScrollListEnum.EFillDirection.LeftToRight;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BelmeZa;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -94,11 +95,20 @@ public class StaffTests : IDisposable
         return Shown<HumanRessourceStaffController>(EScreen.HumanRessourceStaffDetails);
     }
 
+    /// <summary>The staff details' task button labelled with the task's name (the selected member's), clicked.</summary>
+    private static void ClickTask(HumanRessourceStaffController aDetails, string aTaskName)
+    {
+        Button button = null;
+        Assert.True(GameRun.Until(() => (button = aDetails.View.m_NotTaskingPanel.GetComponentsInChildren<Button>()
+            .SingleOrDefault(b => b.GetComponentInChildren<Text>().text == aTaskName)) != null, 10));
+        button.onClick.Invoke();
+    }
+
     /// <summary>
-    /// A promo member hired and sent on a survey from the staff detail screen: its timer is the
-    /// template's 120 s halved by the work-speed buff, and the member is free when it ends; sent
-    /// again once the buff is over, the task is rushed for hard currency (the rush of a minute or
-    /// more costs 1) and ends at once.
+    /// A promo member hired and sent on a survey by its task button on the staff detail screen: its
+    /// timer is the template's 120 s halved by the work-speed buff, and the member is free when it
+    /// ends; sent again once the buff is over, the task is rushed for hard currency (the rush of a
+    /// minute or more costs 1) and ends at once.
     /// </summary>
     [Fact]
     public void TaskRunsOnItsTimerScaledByTheWorkSpeedBuffAndCanBeRushed()
@@ -110,14 +120,14 @@ public class StaffTests : IDisposable
         details.GetComponent<HumanRessourceStaffView>().OnHireButtonClicked();
         AbstractStaffController staff = Assert.Single(CrowdComponent.Instance.GetPromoStaffList());
 
-        details.AssignTask(ETasks.ConductSurvey);
+        ClickTask(details, "staff_task_01_name");
         Assert.Equal(ETasks.ConductSurvey, (ETasks)staff.TaskSystem.AssignedTask.referenceId);
         Assert.Equal(60f, staff.TaskSystem.SimpleTimer.InitialTime);
         Assert.True(GameRun.Until(() => staff.TaskSystem.AssignedTask == null, 2500));
         Assert.Empty(InventoryModule.Instance.ActiveTaskList);
 
         BuffModule.Instance.DeactivateBuff(EBuff.StaffWorkSpeed);
-        details.AssignTask(ETasks.ConductSurvey);
+        ClickTask(details, "staff_task_01_name");
         Assert.Equal(120f, staff.TaskSystem.SimpleTimer.InitialTime);
         int hard = InventoryModule.Instance.HardCurrency.Quantity;
         details.RushTask();
@@ -254,8 +264,8 @@ public class StaffTests : IDisposable
     }
 
     /// <summary>
-    /// A promo member sent on the sci-fi fan bus from the staff screen: when the task ends the bus
-    /// sets off, and its passengers arrive as sci-fi fans.
+    /// A promo member sent on the sci-fi fan bus by its task button on the staff screen: when the
+    /// task ends the bus sets off, and its passengers arrive as sci-fi fans.
     /// </summary>
     [Fact]
     public void FanBusBringsFansOfItsThemeWhenTheTaskEnds()
@@ -267,7 +277,7 @@ public class StaffTests : IDisposable
         int fans = 0;
         Crowd.FanAppeared += () => fans++;
 
-        details.AssignTask(ETasks.FanBusScifi);
+        ClickTask(details, "staff_task_05_name");
         Assert.Equal(ETasks.FanBusScifi, TaskOf(staff));
         Assert.True(GameRun.Until(() => fans == 5, 2100));
         Assert.Null(staff.TaskSystem.AssignedTask);
