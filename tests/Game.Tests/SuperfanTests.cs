@@ -80,4 +80,26 @@ public class SuperfanTests : IDisposable
         Assert.Equal("1", panel.m_RankText.text);
         Assert.True(GameRun.Until(() => HUDManager.Instance.GetHudScreen(EScreen.HudSuperfanDescription) == null, 10));
     }
+
+    /// <summary>
+    /// The tray's HR button, then the hub's superfan tab: it shows the first superfan, still locked
+    /// (rank 0), over the convention without the HUD background; its close hides it and brings the
+    /// background back.
+    /// </summary>
+    [Fact]
+    public void HrHubSuperfanTabShowsTheFirstSuperfanAndClosesBackToTheConvention()
+    {
+        GameRun.StartConvention();
+        StaffTests.Shown<InventoryTrayHUDView>(EScreen.HudInventoryTray).ShowHumanRessourceScreenClicked();
+        StaffTests.Shown<HumanRessourceView>(EScreen.HumanRessource).OnSuperfansTabButtonClicked();
+        var tab = StaffTests.Shown<HumanRessourceSuperfanView>(EScreen.HumanRessourceSuperfan);
+        Assert.Same(SuperfanModule.Instance.GetSuperfan(ESuperfan.LordOfTheSeth), tab.m_SuperfanInfoPanel.Superfan);
+        Assert.Equal("0", tab.m_SuperfanInfoPanel.m_RankText.text);
+        GameObject background = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>().Background;
+        Assert.False(background.activeSelf);
+
+        tab.Close();
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.HumanRessourceSuperfan) == null, 100));
+        Assert.True(background.activeSelf);
+    }
 }
