@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One button of the inventory tray: shows the booth's icon and owned quantity, a badge for new
-/// floor objects, and reports presses and releases to the entry's handlers.
+/// floor objects (cleared once pressed), and reports presses and releases to the entry's handlers.
 /// </summary>
 public class InventoryTrayItemView : VirtualScrollItem, IPointerDownHandler, IPointerUpHandler
 {
@@ -82,6 +82,11 @@ public class InventoryTrayItemView : VirtualScrollItem, IPointerDownHandler, IPo
 
         if (m_SelectedState != null) {
             m_SelectedState.SetActive(true);
+        }
+
+        // The new item is seen: its badge goes once the tray leaves this list.
+        if (mEntryData.NotificationAmount > 0) {
+            mInventoryController.RemoveFloorObjectNotification(mEntryData.AbstractBoothTemplate.referenceId);
         }
 
         if (mEntryData.ButtonPressed != null) {

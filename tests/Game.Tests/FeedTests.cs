@@ -110,9 +110,11 @@ public class FeedTests : IDisposable
     /// <summary>
     /// A booth given by a reward raises the inventory tray's new-items badge (once per booth, kept in the
     /// save) and a level that opens a staff slot raises its staff badge (kept too): both are back after a restart.
+    /// The new booth's item pressed in the tray's building panel (to build it) clears its badge, also after the
+    /// next restart.
     /// </summary>
     [Fact]
-    public void NewBoothsAndStaffSlotsRaiseTheTrayBadgesKeptInTheSave()
+    public void NewBoothsAndStaffSlotsRaiseTheTrayBadgesKeptInTheSaveUntilSeen()
     {
         GameRun.StartConvention();
         InventoryTrayHUDView tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
@@ -133,6 +135,15 @@ public class FeedTests : IDisposable
         GameRun.Restart();
         tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
         Assert.True(GameRun.Until(() => tray.FloorObjectNotification.activeSelf && tray.HumanResourceNotification.activeSelf, 10));
+
+        // The new booth's item pressed in the tray and the booth bought on the floor (which the game saves).
+        FloorTests.BuildStand(new Vector2(8, 8));
+        Assert.False(tray.FloorObjectNotification.activeSelf);
+        Assert.Empty(SaveModule.Instance.ActiveSaveState.NotificationDataList.OfType<FloorObjectNotificationData>());
+
+        GameRun.Restart();
+        tray = HUDManager.Instance.GetHudScreen(EScreen.HudInventoryTray).GetComponent<InventoryTrayHUDView>();
+        Assert.False(GameRun.Until(() => tray.FloorObjectNotification.activeSelf, 10));
     }
 
     /// <summary>
