@@ -152,7 +152,9 @@ public class HumanRessourceStaffView : BaseView
     }
 
     /// <summary>
-    /// Rebuilds the task buttons of the selected member while the not-tasking panel shows.
+    /// Rebuilds the task buttons of the selected member while the not-tasking panel shows. Only
+    /// promo staff get them: their tasks (the survey, the fan bus) need no floor target, while the
+    /// others' tasks are given from their target on the floor.
     /// </summary>
     private void PopulateTaskList()
     {
@@ -162,12 +164,13 @@ public class HumanRessourceStaffView : BaseView
         }
         mTaskButtonList.Clear();
 
-        if (!m_NotTaskingPanel.activeSelf)
+        HumanRessourceStaffModel lModel = (HumanRessourceStaffModel) Controller.Model;
+        if (!m_NotTaskingPanel.activeSelf || lModel.SelectedStaffType != EStaffs.Promo)
         {
             return;
         }
 
-        foreach (StaffTask lTask in ((HumanRessourceStaffModel) Controller.Model).SelectedStaffTaskList)
+        foreach (StaffTask lTask in lModel.SelectedStaffTaskList)
         {
             Button lButton = Instantiate(m_TaskButtonTemplate, m_NotTaskingPanel.transform, false);
             lButton.gameObject.SetActive(true);
