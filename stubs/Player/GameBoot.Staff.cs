@@ -75,10 +75,12 @@ public static partial class GameBoot
     /// <summary>
     /// The task assignment menu's staff list: one row, dragged with momentum; the HR hub's badges,
     /// hidden until a count shows them; the staff details' task button, a hidden template with its
-    /// label in the not-tasking panel.
+    /// label in the not-tasking panel; the VIP and superfan tabs' close button.
     /// </summary>
     private static void FillStaffScreen(GameObject aPrefab)
     {
+        if (aPrefab.GetComponent<HumanRessourceVipController>() != null || aPrefab.GetComponent<HumanRessourceSuperfanView>() != null)
+            Child<UnityEngine.UI.Button>(aPrefab.transform, "CloseButton", Vector3.zero);
         if (aPrefab.GetComponent<HumanRessourceView>() is HumanRessourceView hub)
             foreach (GameObject badge in new[] { hub.m_StaffNotifContainer, hub.m_SuperfanNotifContainer, hub.m_VipNotifContainer }) badge.SetActive(false);
         if (aPrefab.GetComponent<HumanRessourceStaffView>() is HumanRessourceStaffView details)
@@ -94,5 +96,13 @@ public static partial class GameBoot
         Object.DestroyImmediate(list.m_FunctionalitiesContainer.GetComponent<VirtualScrollerControllerVertical>());
         list.m_FunctionalitiesContainer.AddComponent<VirtualScrollerControllerHorizontal>();
         list.m_FunctionalitiesContainer.AddComponent<MomentumDragBehaviour>();
+    }
+
+    /// <summary>The onClick link the prefab's author sets on a loaded HR tab's close button, to its close.</summary>
+    private static void WireStaffScreen(RData aRData, UIScreen aScreen)
+    {
+        UnityEngine.Events.UnityAction close = aScreen.GetComponent<HumanRessourceVipController>() is HumanRessourceVipController vip ? vip.Close
+            : aScreen.GetComponent<HumanRessourceSuperfanView>() is HumanRessourceSuperfanView superfan ? superfan.Close : null;
+        if (close != null) aScreen.transform.Find("CloseButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(close);
     }
 }

@@ -98,7 +98,7 @@ public class SuperfanTests : IDisposable
         GameObject background = HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>().Background;
         Assert.False(background.activeSelf);
 
-        tab.Close();
+        tab.transform.Find("CloseButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.HumanRessourceSuperfan) == null, 100));
         Assert.True(background.activeSelf);
     }
