@@ -433,6 +433,7 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 
 	protected override void RegisterEvents()
 	{
+		m_ConventionLevelButton.onClick.AddListener(Controller.OnStatisticsButtonClicked);
 		m_SoftCurrencyButton.onClick.AddListener(Controller.OnSoftCurrencyButtonClicked);
 		m_HardCurrencyButton.onClick.AddListener(Controller.OnHardCurrencyButtonClicked);
 		m_ConBagButton.onClick.AddListener(Controller.OnConBagButtonClicked);
@@ -442,6 +443,7 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 
 	protected override void UnregisterEvents()
 	{
+		m_ConventionLevelButton.onClick.RemoveListener(Controller.OnStatisticsButtonClicked);
 		m_SoftCurrencyButton.onClick.RemoveListener(Controller.OnSoftCurrencyButtonClicked);
 		m_HardCurrencyButton.onClick.RemoveListener(Controller.OnHardCurrencyButtonClicked);
 		m_ConBagButton.onClick.RemoveListener(Controller.OnConBagButtonClicked);

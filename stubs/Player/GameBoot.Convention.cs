@@ -287,7 +287,7 @@ public static partial class GameBoot
             crowd.m_SickGuyPrefab = BuildPrefab("SickGuy", new[] { typeof(SickGuyController), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_SuperfanPrefab = BuildPrefab("Superfan", new[] { typeof(SuperfanController), typeof(allalor.conman.input.ClickDetector) });
             crowd.m_MarcoPoloPrefab = BuildPrefab("MarcoPolo", new[] { typeof(MarcoPoloController), typeof(BubblesSystem), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) });
-            crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC) });
+            crowd.m_JerryPrefab = BuildPrefab("Jerry", new[] { typeof(JerryController), typeof(EventNPC), typeof(allalor.conman.input.ClickDetector) });
             FillStaffPrefabs(crowd);
         }
         // The convention's notification manager stands in the scene on its own: it shows its console as the
@@ -297,7 +297,7 @@ public static partial class GameBoot
         GameObject[] children = { crowd.VIPContainer = new GameObject("VIPContainer"), crowd.AlienContainer = new GameObject("AlienContainer"),
             crowd.CrittersContainer = new GameObject("CrittersContainer"), crowd.StaffContainer = new GameObject("StaffContainer"),
             crowd.AttendantContainer = new GameObject("AttendantContainer"),
-            BuildPrefab("Karen", new[] { typeof(KarenController), typeof(EventNPC), typeof(TweetSender) }),
+            BuildPrefab("Karen", new[] { typeof(KarenController), typeof(EventNPC), typeof(TweetSender), typeof(allalor.conman.input.ClickDetector) }),
             BuildPrefab("FairyGuy", new[] { typeof(FairyGuyController), typeof(allalor.conman.input.ClickDetector) }) };
         foreach (GameObject child in children) child.transform.SetParent(crowd.transform, false);
     }

@@ -40,6 +40,9 @@ public static partial class GameBoot
         { "LoadingDefault", "UIScreenLoading" },
     };
 
+    /// <summary>The screens the game shows that have no class of their own: plain screens.</summary>
+    private static readonly string[] PlainScreens = { "HudConventionStatus", "HudEventNpcDescription" };
+
     /// <summary>What a screen and its class share by the game's naming: the name without the category and role words.</summary>
     private static string ScreenKey(string aName)
     {
@@ -48,8 +51,8 @@ public static partial class GameBoot
 
     /// <summary>
     /// The screen map: each EScreen whose controller (a UIScreen or transition named after it) or
-    /// view (the controller's name with View, else the screen's) is in the build; the controller's
-    /// required components come with it.
+    /// view (the controller's name with View, else the screen's) is in the build, and the plain
+    /// screens; the controller's required components come with it.
     /// </summary>
     private static void SetUpScreenManager(Component aScreenManager)
     {
@@ -77,7 +80,7 @@ public static partial class GameBoot
                 ? GameType(known)
                 : types.FirstOrDefault(t => kind != null && kind.IsAssignableFrom(t) && ScreenKey(t.Name) == ScreenKey(name));
             Type view = GameType(Regex.Replace(controller?.Name ?? name, "Controller$", "") + "View");
-            if (controller == null && view == null) continue;
+            if (controller == null && view == null && !PlainScreens.Contains(name)) continue;
             AddScreen(list, dataType, screenType, name, layer, new[] { controller, view }.Where(t => t != null).Select(t => t.FullName).ToArray());
         }
         Set(aScreenManager, "m_ScreenMap", CreateAsset(mapType, asset => Set(asset, "m_ScreenDataList", list)));

@@ -94,7 +94,7 @@ public class CheatTests : IDisposable
     }
 
     /// <summary>A tap on a game button, then ten frames (past the buttons' shared cooldown).</summary>
-    private static void Tap(ButtonIgloo aButton)
+    internal static void Tap(ButtonIgloo aButton)
     {
         GameScreens.Tap(aButton);
         GameRun.Until(() => false, 10);
