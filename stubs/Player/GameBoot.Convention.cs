@@ -116,6 +116,7 @@ public static partial class GameBoot
         { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
         { "vip_booth", new[] { typeof(VipBoothProperties) } },
         { "VipPrefabRData", new[] { typeof(VIPController), typeof(SimpleTimer) } },
+        { "FairyGuyReward", new[] { typeof(RectTransform), typeof(FairyGuyRewardData) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>

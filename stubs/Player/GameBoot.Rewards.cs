@@ -1,7 +1,7 @@
 // The start's part in the game's real boot (stand-in for the engine's player): not the game's code.
 // The assets and inspector settings of rewards, the shop, missions and game events: the prefabs the
 // game loads by path (doobers, daily reward markers, shop items and icons, event characters and
-// counters, collectible previews), the popups' parts (con bag layout, mission cards, animators), the
+// counters, collectible previews), the popups' parts (con bag layout, mission cards, the Fairy Guy's reward slots, animators), the
 // layers the game module closes before a queued popup, the skeletons and clips the popups play by name.
 using System;
 using System.Collections.Generic;
@@ -116,6 +116,14 @@ public static partial class GameBoot
                 FillBlanks(display, 2);
                 return display;
             }).ToArray();
+        // The Fairy Guy popup's reward slots: three, hidden until a reward fills one.
+        if (aPrefab.GetComponent<FairyGuyPopupView>() is FairyGuyPopupView fairyGuy)
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject slot = Child(fairyGuy.RewardDataBase.gameObject, "Reward" + i);
+                slot.SetActive(false);
+                fairyGuy.RewardDataBase.m_RewardDataContainerList.Add(slot.transform);
+            }
         // The con bag popup's layout: for each reward type the object shown in the middle (an image, a
         // superfan button for tokens) and the anchor it flies to.
         foreach (ConBagPopupConfiguration layout in aPrefab.GetComponentsInChildren<ConBagPopupConfiguration>(true))

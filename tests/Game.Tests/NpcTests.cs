@@ -112,7 +112,7 @@ public class NpcTests : IDisposable
 
     /// <summary>
     /// The fairy guy wanders and, with an ad to offer, raises its alert; tapped, it opens the ad
-    /// popup (the convention paused); the ad service has no ad, so the popup closes with no reward
+    /// popup (the convention paused) showing the ad's reward; the ad service has no ad, so the popup closes with no reward
     /// and the fairy guy keeps offering it.
     /// </summary>
     [Fact]
@@ -126,6 +126,9 @@ public class NpcTests : IDisposable
 
         TapAlertOn(lFairyGuy.gameObject);
         Assert.True(GameRun.Until(() => Object.FindObjectOfType<FairyGuyPopupController>() != null && ConventionModule.Instance.IsConventionPaused, 120));
+        // The popup shows the reward the ad would give.
+        string lQuantity = "x " + Assert.Single(lFairyGuy.Data.NextRewardListToCollect).Quantity;
+        Assert.True(GameRun.Until(() => Object.FindObjectOfType<FairyGuyRewardData>()?.m_Quantitiy.text == lQuantity, 60));
         Object.FindObjectOfType<FairyGuyPopupController>().OnPlayAdButtonClicked();
         Assert.True(GameRun.Until(() => Object.FindObjectOfType<FairyGuyPopupController>() == null, 120));
 
