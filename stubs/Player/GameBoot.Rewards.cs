@@ -2,7 +2,8 @@
 // The assets and inspector settings of rewards, the shop, missions and game events: the prefabs the
 // game loads by path (doobers, daily reward markers, shop items and icons, event characters and
 // counters, collectible previews), the popups' parts (con bag layout, mission cards, the Fairy Guy's reward slots, animators), the
-// layers the game module closes before a queued popup, the skeletons and clips the popups play by name.
+// layers the game module closes before a queued popup, the skeletons and clips the popups play by name, the
+// buttons' onClick links.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +64,8 @@ public static partial class GameBoot
         }
         Resources.Register("Prefabs/Screens/Popup/ShopPopup/ShopItem", shopItem);
         Asset("Prefabs/Screens/Popup/ShopPopup", "ShopItem", typeof(GameObject));
+        ScreenManager.OnScreenLoaded -= WireRewardScreen;
+        ScreenManager.OnScreenLoaded += WireRewardScreen;
         foreach (ECurrencyType currency in Enum.GetValues(typeof(ECurrencyType)))
             Asset("Prefabs/Screens/Util", currency + "CurrencyIcon", typeof(GameObject));
         // The surprise VIP of its game event, the hat party's timer, the sick guy's medication counter,
@@ -114,6 +117,8 @@ public static partial class GameBoot
                 card.transform.SetParent(aPrefab.transform, false);
                 MissionDisplay display = card.AddComponent<MissionDisplay>();
                 FillBlanks(display, 2);
+                // The claim button, shown once the card's mission is completed.
+                display.CompletionButton.gameObject.SetActive(false);
                 return display;
             }).ToArray();
         // The Fairy Guy popup's reward slots: three, hidden until a reward fills one.
@@ -124,6 +129,9 @@ public static partial class GameBoot
                 slot.SetActive(false);
                 fairyGuy.RewardDataBase.m_RewardDataContainerList.Add(slot.transform);
             }
+        // The cellphone HUD's missions button.
+        if (aPrefab.GetComponent<CellphoneHudView>() is CellphoneHudView cellphone)
+            cellphone.MissionsButton.AddComponent<ButtonIgloo>();
         // The con bag popup's layout: for each reward type the object shown in the middle (an image, a
         // superfan button for tokens) and the anchor it flies to.
         foreach (ConBagPopupConfiguration layout in aPrefab.GetComponentsInChildren<ConBagPopupConfiguration>(true))
@@ -135,6 +143,13 @@ public static partial class GameBoot
                 anchor.transform.SetParent(layout.transform, false);
                 layout.m_RewardDetails.Add(new ConBagPopupRewardData { RewardType = type, CenterGameObject = center, FinalAnchorPoint = anchor.transform });
             }
+    }
+
+    /// <summary>The onClick links the prefabs' authors set, on a loaded screen's buttons to its views' handlers: the cellphone HUD's missions button.</summary>
+    private static void WireRewardScreen(RData aRData, UIScreen aScreen)
+    {
+        if (aScreen.GetComponent<CellphoneHudView>() is CellphoneHudView cellphone)
+            cellphone.MissionsButton.GetComponent<ButtonIgloo>().onClick.AddListener(cellphone.OnMissionsButtonClicked);
     }
 
     /// <summary>A module prefab's inspector settings, once the module is on its prefab.</summary>

@@ -10,8 +10,9 @@ public class MissionTests : IDisposable
 
     /// <summary>
     /// At level 2 the group's three missions of that level are given; the tips one completes when
-    /// Karen gives a tip (her game event); in the mission popup its reward is claimed and a new
-    /// mission takes its slot, then a mission is skipped, and the next skip waits for the cooldown.
+    /// Karen gives a tip (her game event); in the mission popup (the cellphone's button) its card alone
+    /// offers the claim: its reward is claimed and a new mission takes its slot, then a mission is
+    /// skipped, and the next skip waits for the cooldown.
     /// </summary>
     [Fact]
     public void AMissionProgressesOnItsEventIsClaimedAndSkippedOnItsCooldown()
@@ -30,15 +31,17 @@ public class MissionTests : IDisposable
         GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent3);
         Assert.True(GameRun.Until(() => lMission.IsCompleted, 300));
 
-        // The cellphone's missions button opens the popup.
-        UnityEngine.Object.FindObjectOfType<CellphoneHudView>().OnMissionsButtonClicked();
+        // The cellphone's missions button opens the popup; only the completed mission's card offers its claim.
+        CheatTests.Tap(UnityEngine.Object.FindObjectOfType<CellphoneHudView>().MissionsButton.GetComponent<ButtonIgloo>());
         MissionPopupView lPopup = RewardTests.Shown(EScreen.PopupMission).GetComponent<MissionPopupView>();
-        lPopup.MissionDisplayList[lTips].CompletionButton.onClick.Invoke();
+        int lOther = (lTips + 1) % 3;
+        AbstractMission lSkipped = lMissions.GetActiveMissionAtIndex(lOther);
+        CheatTests.Tap(lPopup.MissionDisplayList[lOther].CompletionButton);
+        Assert.Same(lSkipped, lMissions.GetActiveMissionAtIndex(lOther));
+        CheatTests.Tap(lPopup.MissionDisplayList[lTips].CompletionButton);
         Assert.NotSame(lMission, lMissions.GetActiveMissionAtIndex(lTips));
         Assert.Equal(0, lMissions.GetActiveMissionAtIndex(lTips).ProgressCount);
 
-        int lOther = (lTips + 1) % 3;
-        AbstractMission lSkipped = lMissions.GetActiveMissionAtIndex(lOther);
         lPopup.MissionDisplayList[lOther].SkipButton.onClick.Invoke();
         Assert.NotSame(lSkipped, lMissions.GetActiveMissionAtIndex(lOther));
         GameRun.Until(() => false, 60);
