@@ -439,6 +439,7 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 		m_ConBagButton.onClick.AddListener(Controller.OnConBagButtonClicked);
 		m_CollectibleShopButton.onClick.AddListener(Controller.OnCollectibleShopButtonClicked);
 		m_TweeterFeedButton.onClick.AddListener(Controller.OnTweeterFeedButtonClicked);
+		CollectibleOfficeButton.onClick.AddListener(OnCollectibleOfficeButtonClicked);
 	}
 
 	protected override void UnregisterEvents()
@@ -449,6 +450,7 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 		m_ConBagButton.onClick.RemoveListener(Controller.OnConBagButtonClicked);
 		m_CollectibleShopButton.onClick.RemoveListener(Controller.OnCollectibleShopButtonClicked);
 		m_TweeterFeedButton.onClick.RemoveListener(Controller.OnTweeterFeedButtonClicked);
+		CollectibleOfficeButton.onClick.RemoveListener(OnCollectibleOfficeButtonClicked);
 	}
 
 	/// <summary>

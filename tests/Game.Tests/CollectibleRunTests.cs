@@ -9,7 +9,7 @@ public class CollectibleRunTests : IDisposable
 
     /// <summary>
     /// Five cake slices complete the cake task's first target (its collectible, used); the two bobble
-    /// heads complete their series at the worse of their conditions; the office, opened from the HUD,
+    /// heads complete their series at the worse of their conditions; the office, opened by the HUD's button,
     /// opens the series' collection, which shows its count, and both close again.
     /// </summary>
     [Fact]
@@ -26,7 +26,10 @@ public class CollectibleRunTests : IDisposable
         Assert.True(lCollectibles.SeriesSystem.GetSeries(1).IsComplete);
         Assert.Equal(ECollectibleCondition.Mint, lCollectibles.SeriesSystem.GetSeries(1).Condition);
 
-        HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>().OnCollectibleOfficeButtonClicked();
+        // The office opens at level 1 instead of 8; its HUD button unlocks on the next frame.
+        lCollectibles.Configuration.levelRequirement = 1;
+        GameRun.Until(() => false, 1);
+        CheatTests.Tap(HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>().CollectibleOfficeButton);
         CollectibleOfficeController lOffice = (CollectibleOfficeController)RewardTests.Shown(EScreen.CollectibleOffice);
         lOffice.OnCollectibleSeriesButtonClicked(1);
         CollectibleCollectionView lCollection = RewardTests.Shown(EScreen.CollectibleCollection).GetComponent<CollectibleCollectionView>();
