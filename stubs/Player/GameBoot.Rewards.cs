@@ -145,11 +145,20 @@ public static partial class GameBoot
             }
     }
 
-    /// <summary>The onClick links the prefabs' authors set, on a loaded screen's buttons to its views' handlers: the cellphone HUD's missions button.</summary>
+    /// <summary>
+    /// The onClick links the prefabs' authors set, on a loaded screen's buttons to its views' handlers: the cellphone
+    /// HUD's missions button, and the buy button of each shop item the shop popup's list makes.
+    /// </summary>
     private static void WireRewardScreen(RData aRData, UIScreen aScreen)
     {
         if (aScreen.GetComponent<CellphoneHudView>() is CellphoneHudView cellphone)
             cellphone.MissionsButton.GetComponent<ButtonIgloo>().onClick.AddListener(cellphone.OnMissionsButtonClicked);
+        if (aScreen.GetComponent<ShopPopupView>() is ShopPopupView shop)
+            shop.m_ItemScrollList.RendererInstanciated += aItem =>
+            {
+                ShopItemView item = aItem.GetComponent<ShopItemView>();
+                item.m_BuyButton.onClick.AddListener(item.OnBuyButtonClicked);
+            };
     }
 
     /// <summary>A module prefab's inspector settings, once the module is on its prefab.</summary>

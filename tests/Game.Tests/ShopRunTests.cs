@@ -24,10 +24,10 @@ public class ShopRunTests : IDisposable
         return lShop.GetComponentsInChildren<ShopItemView>();
     }
 
-    /// <summary>The item's buy button, then its confirmation (the handlers the item's buttons call).</summary>
+    /// <summary>The item's buy button, then its confirmation (the handler its confirm button calls).</summary>
     private static void Buy(ShopItemView aItem)
     {
-        aItem.OnBuyButtonClicked();
+        CheatTests.Tap(aItem.m_BuyButton);
         aItem.OnConfirmBuyButtonClicked();
     }
 
@@ -53,7 +53,7 @@ public class ShopRunTests : IDisposable
         CloseShop();
 
         ShopItemView[] lConBags = OpenShop("m_ConBagButton");
-        lConBags.Single(i => i.m_BundlePriceText.text == "20").OnBuyButtonClicked();
+        CheatTests.Tap(lConBags.Single(i => i.m_BundlePriceText.text == "20").m_BuyButton);
         GenericQuestionPopupView lShort = RewardTests.Shown(EScreen.PopupGenericQuestion).GetComponent<GenericQuestionPopupView>();
         lShort.CancelButton.onClick.Invoke();
         Assert.Equal(10, lInventory.HardCurrency.Quantity);
