@@ -93,6 +93,18 @@ public class CheatModule : AbstractModule<CheatModule>, IUpdatable
 
         // Registered once per module; these do not depend on a loaded save state.
         AddPermanentCheats();
+
+        ShowForeground();
+    }
+
+    /// <summary>
+    /// The foreground, over every screen for the whole run, holds the cheat button; like
+    /// LoadCheatConsole, only a build with the CHEATS symbol shows it.
+    /// </summary>
+    [Conditional("CHEATS")]
+    private static void ShowForeground()
+    {
+        ConManScreenManager.Instance.ShowScreen(EScreen.Foreground);
     }
 
     protected override void OnTemplateFilesUpdated()

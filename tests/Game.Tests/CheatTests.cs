@@ -45,11 +45,9 @@ public class CheatTests : IDisposable
     public void CheatsOfEachKindRunFromTheConsoleOfTheCheatButton()
     {
         GameRun.StartConvention();
-        // The debug build's foreground, over every screen (nothing in the game's code shows it).
-        ConManScreenManager.Instance.ShowScreen(EScreen.Foreground);
-        ForegroundView foreground = null;
-        Assert.True(GameRun.Until(() => (foreground = Object.FindObjectOfType<ForegroundView>()) != null, 30));
-        GameRun.Until(() => false, 2);
+        // The debug build's foreground, shown by the cheat module over every screen.
+        ForegroundView foreground = Object.FindObjectOfType<ForegroundView>();
+        Assert.NotNull(foreground);
         CheatConsole console = foreground.m_CheatConsole;
         PressF2();
         Assert.Empty(console.GetComponentsInChildren<AbstractCheatRenderer>(true));
