@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The combat HUD screen: holds the canvas that combat indicators and actor overlays are placed
-/// in, and gives each spawned team member its health overlay.
+/// in, gives each spawned team member its health overlay, and handles its forfeit button.
 /// </summary>
 public class CombatHUDController : UIScreen
 {
@@ -20,5 +20,10 @@ public class CombatHUDController : UIScreen
         aOverlay.gameObject.SetActive(true);
         aOverlay.SetCombatActor(aCombatTeamMember);
         return aOverlay;
+    }
+
+    public void OnForfeitButtonClicked()
+    {
+        MonoSingleton<CombatModule>.Instance.ForfeitCombat();
     }
 }

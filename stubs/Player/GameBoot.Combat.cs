@@ -50,7 +50,7 @@ public static partial class GameBoot
             combatTransition.AnimationRendererContainer.AddComponent<RuntimeMovieClip>().Init(vfx.library, 0, 0, 0, autoPlay: false);
         BuildCombatProviderAssets(vfx);
         // The combat HUD's actor overlay is a template, off until the HUD copies it for an actor; its forfeit
-        // button calls the combat module's ForfeitCombat (the listener its prefab holds, given as it is shown).
+        // button calls the HUD's OnForfeitButtonClicked (the listener its prefab holds, given as it is shown).
         if (Resources.Load<GameObject>("Screens/HudCombat") is GameObject hud && hud.GetComponent<CombatHUDController>() is CombatHUDController combatHud)
         {
             combatHud.CombatActorOverlayPrefab.gameObject.SetActive(false);
@@ -98,11 +98,11 @@ public static partial class GameBoot
         ("Prefabs/vfx", "vfx_thunder_solo", typeof(GameObject)),
     };
 
-    /// <summary>The combat HUD's forfeit button, as the HUD is shown, calls the combat module's ForfeitCombat.</summary>
+    /// <summary>The combat HUD's forfeit button, as the HUD is shown, calls the HUD's OnForfeitButtonClicked.</summary>
     private static void WireForfeitButton(RData aRData, UIScreen aScreen)
     {
-        if (aScreen.GetComponent<CombatHUDController>() != null)
-            aScreen.transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(CombatModule.Instance.ForfeitCombat);
+        if (aScreen.GetComponent<CombatHUDController>() is CombatHUDController hud)
+            aScreen.transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(hud.OnForfeitButtonClicked);
     }
 
     /// <summary>The combat module's values: selection ranges of 2 units, and the tutorial's and quick test's combat (one superfan against one enemy).</summary>

@@ -411,7 +411,7 @@ public class CombatRunTests : IDisposable
         GameRun.StartConvention();
         Unlock(101);
         Combat combat = InvasionCombat(out EnemyGroup group, 101);
-        HUDManager.Instance.GetHudScreen(EScreen.HudCombat).transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        GameScreens.Tap(HUDManager.Instance.GetHudScreen(EScreen.HudCombat).transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>());
         Assert.True(Outcome(300));
 
         Assert.Equal(ECombatOutcomeType.None, mOutcome.OutcomeType);
