@@ -1,9 +1,9 @@
 // The start's part in the game's real boot (stand-in for the engine's player): not the game's code.
 // The assets and inspector settings of rewards, the shop, missions and game events: the prefabs the
 // game loads by path (doobers, daily reward markers, shop items and icons, event characters and
-// counters, collectible previews), the popups' parts (con bag layout, mission cards, the Fairy Guy's reward slots, animators), the
-// layers the game module closes before a queued popup, the skeletons and clips the popups play by name, the
-// buttons' onClick links.
+// counters, collectible previews), the popups' parts (con bag layout, mission cards, the Fairy Guy's
+// reward slots, animators), the buttons' onClick links, the layers the game module closes before a
+// queued popup, the skeletons and clips the popups play by name.
 using System;
 using System.Collections.Generic;
 using System.IO;
