@@ -433,20 +433,24 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 
 	protected override void RegisterEvents()
 	{
+		m_ConventionLevelButton.onClick.AddListener(Controller.OnStatisticsButtonClicked);
 		m_SoftCurrencyButton.onClick.AddListener(Controller.OnSoftCurrencyButtonClicked);
 		m_HardCurrencyButton.onClick.AddListener(Controller.OnHardCurrencyButtonClicked);
 		m_ConBagButton.onClick.AddListener(Controller.OnConBagButtonClicked);
 		m_CollectibleShopButton.onClick.AddListener(Controller.OnCollectibleShopButtonClicked);
 		m_TweeterFeedButton.onClick.AddListener(Controller.OnTweeterFeedButtonClicked);
+		CollectibleOfficeButton.onClick.AddListener(OnCollectibleOfficeButtonClicked);
 	}
 
 	protected override void UnregisterEvents()
 	{
+		m_ConventionLevelButton.onClick.RemoveListener(Controller.OnStatisticsButtonClicked);
 		m_SoftCurrencyButton.onClick.RemoveListener(Controller.OnSoftCurrencyButtonClicked);
 		m_HardCurrencyButton.onClick.RemoveListener(Controller.OnHardCurrencyButtonClicked);
 		m_ConBagButton.onClick.RemoveListener(Controller.OnConBagButtonClicked);
 		m_CollectibleShopButton.onClick.RemoveListener(Controller.OnCollectibleShopButtonClicked);
 		m_TweeterFeedButton.onClick.RemoveListener(Controller.OnTweeterFeedButtonClicked);
+		CollectibleOfficeButton.onClick.RemoveListener(OnCollectibleOfficeButtonClicked);
 	}
 
 	/// <summary>
