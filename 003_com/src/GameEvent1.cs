@@ -276,9 +276,8 @@ public class GameEvent1 : AbstractGameEvent<AliensInvasionGameEvent> {
 
     // CombatManager methods
     private void OnCombatEnded(CombatOutcome aOutcome) {
-        MonoSingleton<CombatModule>.Instance.CombatEnded -= OnCombatEnded;
-
         if (aOutcome.OutcomeType == ECombatOutcomeType.Victory) {
+            MonoSingleton<CombatModule>.Instance.CombatEnded -= OnCombatEnded;
             CompleteGameEventWithVictory();
         } else {
             ContinueGameEventWithDefeat(aOutcome);

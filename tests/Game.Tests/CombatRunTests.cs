@@ -338,10 +338,16 @@ public class CombatRunTests : IDisposable
     /// </summary>
     private Combat InvasionCombat(out EnemyGroup aGroup, params int[] aFans)
     {
-        SuperfanCombatAssignmentPopupView view = OpenAssignmentPopup(out aGroup);
+        return Assign(OpenAssignmentPopup(out aGroup), aFans);
+    }
+
+    /// <summary>The player taps those superfans in the assignment popup and starts the fight; runs until its loop runs.</summary>
+    private Combat Assign(SuperfanCombatAssignmentPopupView aView, params int[] aFans)
+    {
         foreach (SuperfanSelectionEntry entry in UnityEngine.Object.FindObjectsOfType<SuperfanSelectionEntry>().Where(e => aFans.Contains((int)e.Superfan.Id)))
             entry.OnPointerClick(null);
-        view.StartFightButton.onClick.Invoke();
+        aView.StartFightButton.onClick.Invoke();
+        mOutcome = null;
         CombatModule.Instance.CombatEnded += aOutcome => mOutcome = aOutcome;
         return WaitForCombat();
     }
@@ -363,13 +369,7 @@ public class CombatRunTests : IDisposable
     {
         GameRun.StartConvention();
         Unlock(101, 102, 103);
-        Combat combat = InvasionCombat(out EnemyGroup group, 101, 102, 103);
-        for (int i = 0; i < 3000 && combat.EnemyTeam.MemberList.Any(m => !m.IsKnockedOut); i++)
-        {
-            CombatTeamMember fan = combat.PlayerTeam.MemberList.FirstOrDefault(m => m.IsEligibleForCommand);
-            if (fan != null) Drag(fan, combat.EnemyTeam.MemberList.First(m => !m.IsKnockedOut));
-            else GameRun.Until(() => false, 1);
-        }
+        Win(InvasionCombat(out EnemyGroup group, 101, 102, 103));
         Assert.Equal(0, UnityEngine.Object.FindObjectsOfType<Doober>().Length);
         Assert.True(Outcome(600));
 
@@ -379,6 +379,17 @@ public class CombatRunTests : IDisposable
         Assert.True(group == null);
         Assert.False(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent1));
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Doober>());
+    }
+
+    /// <summary>The player sends each ready superfan at an alien until the aliens are knocked out.</summary>
+    private static void Win(Combat aCombat)
+    {
+        for (int i = 0; i < 3000 && aCombat.EnemyTeam.MemberList.Any(m => !m.IsKnockedOut); i++)
+        {
+            CombatTeamMember fan = aCombat.PlayerTeam.MemberList.FirstOrDefault(m => m.IsEligibleForCommand);
+            if (fan != null) Drag(fan, aCombat.EnemyTeam.MemberList.First(m => !m.IsKnockedOut));
+            else GameRun.Until(() => false, 1);
+        }
     }
 
     /// <summary>
@@ -417,6 +428,26 @@ public class CombatRunTests : IDisposable
         Assert.Equal(ECombatOutcomeType.None, mOutcome.OutcomeType);
         Assert.Equal(100, SuperfanModule.Instance.GetSuperfan((ESuperfan)101).Health.Health);
         Assert.All(group.MemberList, m => Assert.False(m.GetComponent<EnemyController>().IsEngagedInCombat));
+    }
+
+    /// <summary>
+    /// After a forfeit the invasion goes on: the aliens' alert opens a second combat, whose victory ends
+    /// the invasion with its loot.
+    /// </summary>
+    [Fact]
+    public void ASecondCombatAfterAForfeitIsWonWithItsLoot()
+    {
+        GameRun.StartConvention();
+        Unlock(101, 102, 103);
+        InvasionCombat(out EnemyGroup group, 101);
+        HUDManager.Instance.GetHudScreen(EScreen.HudCombat).transform.Find("ForfeitButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Outcome(300));
+
+        Win(Assign(TapAlert(group), 101, 102, 103));
+        Assert.True(Outcome(600));
+        Assert.Equal(ECombatOutcomeType.Victory, mOutcome.OutcomeType);
+        Assert.False(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent1));
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Doober>());
     }
 
     /// <summary>
