@@ -116,7 +116,8 @@ public class KarenController : AIController
 
     public void DisplayRewardBubble(Action aCollectionCallback)
     {
-        mRewardSystem.AddCollectableReward(mRewardLootTables, aCollectionCallback, this);
+        // Collected on the floor, the bubble leaves the manager's map as the banner's action takes it out.
+        mRewardSystem.AddCollectableReward(mRewardLootTables, () => { mRewardSystem.PopNotification(this); aCollectionCallback(); }, this);
     }
 
     public void LaunchTipDialog()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BelmeZa;
+using com.garrarel.conman.gameevent.group;
 using UnityEngine;
 using Xunit;
 
@@ -79,16 +80,24 @@ public class GameEventTests : IDisposable
     }
 
     /// <summary>
-    /// Karen shows her tip's reward bubble and its banner; the banner tapped collects the bubble's
-    /// reward and gives her tip, and the event ends.
+    /// Karen shows her tip's reward bubble and its banner; the bubble tapped on the floor, or the banner
+    /// tapped at her next tip, collects the bubble's reward and gives her tip, and the event ends.
     /// </summary>
     [Fact]
     public void KarenTipsEndOnceTheTipIsCollected()
     {
+        RewardSystem lRewards = CrowdComponent.Instance.Karen.GetComponent<RewardSystem>();
         GameEvent3 lEvent = Launch<GameEvent3>(EGameEvent.GameEvent3);
+        Assert.True(GameRun.Until(() => lRewards.ActiveNotificationBubble != null, 300));
+        FloorTests.Tap(lRewards.ActiveNotificationBubble.transform.position);
+        Assert.True(Ends(lEvent, 10));
+        TutorialTests.TapDialog();
+        TutorialTests.TapDialog();
+
+        lEvent = Launch<GameEvent3>(EGameEvent.GameEvent3);
         ConventionNotificationScreenController lNotifications = ConventionNotificationManager.Instance.NotificationScreen;
         string lTipBanner = LocalizationDriver.Instance.GetStringOrElse(EBannerStringId.GetLocalizationId(EBannerStringId.Banner_Start_Tip_Of_The_Day));
-        Assert.True(GameRun.Until(() => UnityEngine.Object.FindObjectOfType<NotificationBubble>() != null && lNotifications.NotificationBannerText.text == lTipBanner, 300));
+        Assert.True(GameRun.Until(() => lRewards.ActiveNotificationBubble != null && lNotifications.NotificationBannerText.text == lTipBanner, 300));
         Assert.False(mEnded.Contains(lEvent));
         lNotifications.BannerButtonTrigger.onClick.Invoke();
         Assert.True(Ends(lEvent, 10));

@@ -12,7 +12,7 @@ public class TutorialTests : IDisposable
 {
     public void Dispose() { GameRun.Stop(); }
 
-    private static void TapDialog()
+    internal static void TapDialog()
     {
         Object.FindObjectOfType<DialogView>().OnPointerClick(new PointerEventData(null));
         GameRun.Until(() => false, 2);
