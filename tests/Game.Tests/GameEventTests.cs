@@ -146,6 +146,22 @@ public class GameEventTests : IDisposable
     }
 
     /// <summary>
+    /// At level 1 Jerry is not on the floor yet (he comes with the missions), so the draw, however it
+    /// weighs his hat party, launches another event, which ends.
+    /// </summary>
+    [Fact]
+    public void TheHatPartyIsNotDrawnBeforeJerryComes()
+    {
+        TemplateManager.Instance.GetFirstTemplate<GameEventGroup>().gameEventList.Find(p => p.gameEventId == "GameEvent14").weight = 100;
+        var lStarted = new List<AbstractGameEvent>();
+        GameEventModule.Instance.GameEventStarted += lStarted.Add;
+        Assert.True(GameRun.Until(() => lStarted.Count > 0, 600));
+        Assert.Null(CrowdComponent.Instance.Jerry);
+        Assert.IsNotType<GameEvent14>(lStarted[0]);
+        Assert.True(Ends(lStarted[0]));
+    }
+
+    /// <summary>
     /// An event that ends as it starts (haunted toilets with no toilet on the floor) leaves the
     /// module: no longer active, its difficulty given back.
     /// </summary>
