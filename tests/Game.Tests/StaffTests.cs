@@ -221,9 +221,10 @@ public class StaffTests : IDisposable
     }
 
     /// <summary>
-    /// The sick guy's vomit and a troublemaker, each tapped for the task menu: the maintenance member
-    /// picked cleans the puddle, which goes; the security member picked chases the troublemaker, who
-    /// is arrested and leaves the convention.
+    /// The sick guy's vomit and a troublemaker, each tapped for the task menu (the vomit's first tap plays
+    /// the sick guy's start dialog, which puts his medicine out): the maintenance member picked cleans the
+    /// puddle, which goes; the security member picked chases the troublemaker, who is arrested and leaves
+    /// the convention.
     /// </summary>
     [Fact]
     public void VomitAndTroublemakerAreClearedByTheMembersPickedInTheTaskMenu()
@@ -234,9 +235,11 @@ public class StaffTests : IDisposable
         var sickGuy = (GameEvent5)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent5, false, true);
         Assert.True(GameRun.Until(() => Object.FindObjectOfType<VomitController>() != null, 900));
         VomitController vomit = Object.FindObjectOfType<VomitController>();
-        // A puddle calls for the menu once the sick guy's medicine is out, which his start dialog
-        // (none shipped) begins.
-        sickGuy.StartSpawningMedication();
+        FloorTests.Tap(vomit.transform.position);
+        Assert.True(DialogModule.Instance.IsDialogActive);
+        TutorialTests.TapDialog();
+        TutorialTests.TapDialog();
+        Assert.True(sickGuy.IsSpawningMedicine);
         Pick(TaskMenuOf(vomit.transform.position), janitor);
         Assert.Equal(ETasks.CleaningVomit, TaskOf(janitor));
         Assert.True(GameRun.Until(() => vomit == null, 900));
