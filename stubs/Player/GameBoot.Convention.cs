@@ -116,6 +116,9 @@ public static partial class GameBoot
         { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
         { "vip_booth", new[] { typeof(VipBoothProperties) } },
         { "VipPrefabRData", new[] { typeof(VIPController), typeof(SimpleTimer) } },
+        { "SaveStateEmpty", new[] { typeof(RectTransform), typeof(EmptySaveStateRenderer) } },
+        { "SaveStateGeneric", new[] { typeof(RectTransform), typeof(GenericSaveStateRenderer) } },
+        { "SaveStateUnreadable", new[] { typeof(RectTransform), typeof(UnreadableSaveStateRenderer) } },
     };
 
     /// <summary>The prefabs of the build that the game loads by a path of its own (not from a provider's field).</summary>
@@ -133,6 +136,9 @@ public static partial class GameBoot
         ("Prefabs/Staff/Maintenance", "staff_Icon", typeof(GameObject)),
         ("Prefabs/Staff/Promo", "staff_Icon", typeof(GameObject)),
         ("Prefabs/Staff/Security", "staff_Icon", typeof(GameObject)),
+        ("Prefabs/Screens/Main/Save", "SaveStateEmpty", typeof(GameObject)),
+        ("Prefabs/Screens/Main/Save", "SaveStateGeneric", typeof(GameObject)),
+        ("Prefabs/Screens/Main/Save", "SaveStateUnreadable", typeof(GameObject)),
     };
 
     /// <summary>

@@ -97,6 +97,7 @@ public static partial class GameBoot
         if (ScreenParts.TryGetValue(aScreen, out Type[] parts)) foreach (Type part in parts) prefab.AddComponent(part);
         foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
         FillFloorScreen(prefab);
+        FillSaveScreen(prefab);
         SetUpRewardScreen(aScreen, prefab);
         FillStaffScreen(prefab);
         // The showdown HUD's hype gauge is a clip its prefab holds, set up on its first animation.
@@ -113,5 +114,24 @@ public static partial class GameBoot
         Set(data, "Layer", new ScreenManager.Layer(Layer(aLayer)));
         Set(data, "Screen", Register("Screens", aScreen, prefab));
         aList.Add(data);
+    }
+
+    /// <summary>
+    /// The save selector's layout: a container per save slot (the Saves template's three) with its delete and
+    /// inject buttons, and the injection window, hidden until opened, with its labelled injection buttons.
+    /// </summary>
+    private static void FillSaveScreen(GameObject aPrefab)
+    {
+        if (aPrefab.GetComponent<SaveSelectionView>() is not SaveSelectionView view) return;
+        for (int i = 0; i < 3; i++)
+        {
+            view.SaveStateContainerList.Add(Child(aPrefab.transform, "SaveState" + i));
+            view.DeleteSaveStateButtonList.Add(Child(aPrefab.transform, "DeleteSaveState" + i).AddComponent<ButtonIgloo>());
+            view.InjectSaveStateButtonList.Add(Child(aPrefab.transform, "InjectSaveState" + i).AddComponent<ButtonIgloo>());
+            ButtonIgloo injection = Child(view.SaveStateInjectionWindow.transform, "Injection" + i).AddComponent<ButtonIgloo>();
+            Child(injection.transform, "Label").AddComponent<UnityEngine.UI.Text>();
+            view.InjectionButtonList.Add(injection);
+        }
+        view.SaveStateInjectionWindow.SetActive(false);
     }
 }

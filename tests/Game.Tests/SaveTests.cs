@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using allalor.common.patterns;
 using BelmeZa;
 using com.garrarel.snowstorm.versioning.census;
@@ -32,6 +33,7 @@ public class SaveTests : IDisposable
 
     public void Dispose()
     {
+        GameRun.Stop();
         EngineLoop.Reset();
         ForgetScreenManager();
         Application.persistentDataPath = m_PreviousDataPath;
@@ -148,81 +150,44 @@ public class SaveTests : IDisposable
         return save;
     }
 
-    /// <summary>A save slot renderer's prefab, registered where the save selection screen loads it.</summary>
-    private static void RegisterSlotPrefab<TRenderer>(string aName, Action<TRenderer> aBuild) where TRenderer : AbstractSaveStateRenderer
+    /// <summary>A user's tap on the button, then ten frames (past the buttons' shared cooldown).</summary>
+    private static void Tap(Button aButton)
     {
-        using (EngineLoop.AssetScope())
-        {
-            GameObject prefab = new GameObject(aName);
-            aBuild(prefab.AddComponent<TRenderer>());
-            Resources.Register("Prefabs/Screens/Main/Save/" + aName, prefab);
-        }
-        RDataDictionary.AddValue("save-slot-" + aName, new RDataValue("Prefabs/Screens/Main/Save", aName, typeof(GameObject).AssemblyQualifiedName, RDataValueType.Resources));
+        GameScreens.Tap(aButton);
+        GameRun.Until(() => false, 10);
     }
 
     [Fact]
-    public void SaveSelectionListsEachSlotWithTheRendererOfItsKindAndChoosingOneLoadsItAndLaunchesTheConvention()
+    public void SaveSelectorFromTheTitleInjectsDeletesAndLoadsThePickedSlot()
     {
-        GameScreens.Start();
-        Directory.CreateDirectory(m_DataPath);
-        File.WriteAllText(SlotFile(2), "damaged");
-        SaveModule save = Boot(null, typeof(TimeModule), typeof(ConventionModule));
-        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 6, SoftCurrency = 77 }, false, true));
+        GameRun.Start();
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.MainTitle) != null, 300));
+        GameRun.Until(() => false, 2);
+        Tap(ConManScreenManager.Instance.GetScreen(EScreen.MainTitle).GetComponent<TitleView>().ShowSaveStatesButton);
+        // Once the title's loading is done, the selector instead of slot 0's game.
+        Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.MainSaveSelector) != null, 1000));
+        GameRun.Until(() => false, 10);
+        SaveSelectionView selector = ConManScreenManager.Instance.GetScreen(EScreen.MainSaveSelector).GetComponent<SaveSelectionView>();
+        SaveModule save = MonoSingleton<SaveModule>.Instance;
 
-        RegisterSlotPrefab<GenericSaveStateRenderer>("SaveStateGeneric", r =>
+        // The Saves template's export into slots 1 and 2; slot 1 deleted once confirmed.
+        foreach (int slot in new[] { 1, 2 })
         {
-            r.m_SaveStateButton = GameScreens.Child<ButtonIgloo>(r.gameObject, "Button");
-            r.m_ConventionNameLabel = GameScreens.Child<Text>(r.gameObject, "Name");
-            r.m_UserLevelLabel = GameScreens.Child<Text>(r.gameObject, "Level");
-        });
-        RegisterSlotPrefab<EmptySaveStateRenderer>("SaveStateEmpty", r =>
-        {
-            r.m_SaveStateButton = GameScreens.Child<ButtonIgloo>(r.gameObject, "Button");
-            r.m_EmptyLabel = GameScreens.Child<Text>(r.gameObject, "Label");
-        });
-        RegisterSlotPrefab<UnreadableSaveStateRenderer>("SaveStateUnreadable", r => r.m_ErrorLabel = GameScreens.Child<Text>(r.gameObject, "Label"));
-        GameScreens.AddScreen(EScreen.TransitionDefault, ELayer.Transition, null, typeof(TestTransition));
-        GameScreens.AddScreen(EScreen.LoadingDefault, ELayer.Foreground, null);
-        GameScreens.AddScreen(EScreen.MainSaveSelector, ELayer.Main, aPrefab =>
-        {
-            SaveSelectionView view = aPrefab.GetComponent<SaveSelectionView>();
-            view.SaveStateContainerList = new List<GameObject>();
-            view.DeleteSaveStateButtonList = new List<ButtonIgloo>();
-            view.InjectSaveStateButtonList = new List<ButtonIgloo>();
-            for (int i = 0; i < 3; i++)
-            {
-                view.SaveStateContainerList.Add(GameScreens.Child<Transform>(aPrefab, "Slot" + i).gameObject);
-                view.DeleteSaveStateButtonList.Add(GameScreens.Child<ButtonIgloo>(aPrefab, "Delete" + i));
-                view.InjectSaveStateButtonList.Add(GameScreens.Child<ButtonIgloo>(aPrefab, "Inject" + i));
-            }
-            view.InjectionCloseButton = GameScreens.Child<ButtonIgloo>(aPrefab, "CloseInjection");
-            view.AttendeesTsunamiButton = GameScreens.Child<ButtonIgloo>(aPrefab, "Tsunami");
-            view.TutorialsButton = GameScreens.Child<ButtonIgloo>(aPrefab, "Tutorials");
-        }, typeof(SaveSelectionController), typeof(SaveSelectionView));
+            Tap(selector.InjectSaveStateButtonList[slot]);
+            Tap(selector.InjectionButtonList[0]);
+        }
+        Assert.Equal(5, ((GenericSaveState)save.GetSaveState(1)).UserLevel);
+        Tap(selector.DeleteSaveStateButtonList[1]);
+        Tap(ConManScreenManager.Instance.GetScreen(EScreen.PopupGenericQuestion).GetComponent<GenericQuestionPopupView>().AcceptButton);
+        Assert.IsType<EmptySaveState>(save.GetSaveState(1));
+        Assert.False(selector.DeleteSaveStateButtonList[1].interactable);
 
-        // The title opens the selector when its save-states button was pressed.
-        ConManScreenManager.Instance.ChangeScreen(EScreen.MainSaveSelector);
-        SaveSelectionView screen = GameScreens.WaitShown(EScreen.MainSaveSelector).GetComponent<SaveSelectionView>();
-
-        var renderers = screen.SaveStateContainerList.ConvertAll(c => c.GetComponentInChildren<AbstractSaveStateRenderer>());
-        var generic = Assert.IsType<GenericSaveStateRenderer>(renderers[0]);
-        Assert.Equal("Level 6", generic.m_UserLevelLabel.text);
-        Assert.Equal("Empty", Assert.IsType<EmptySaveStateRenderer>(renderers[1]).m_EmptyLabel.text);
-        Assert.Equal("Unreadable", Assert.IsType<UnreadableSaveStateRenderer>(renderers[2]).m_ErrorLabel.text);
-        Assert.Equal(new[] { true, false, true }, screen.DeleteSaveStateButtonList.ConvertAll(b => b.interactable).ToArray());
-
-        // Pressed through its click event: ButtonIgloo's fast-click guard (GlobalCooldown) is
-        // process-wide while each test restarts the clock, so a tap could fall in another test's window.
-        generic.m_SaveStateButton.onClick.Invoke();
-        Assert.True(save.IsSaveStateLoaded);
+        // Slot 2 picked (its newest renderer): its game is loaded into the convention.
+        Tap(selector.SaveStateContainerList[2].GetComponentsInChildren<GenericSaveStateRenderer>().Last().m_SaveStateButton);
+        Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.Instance.IsInConvention, 3000));
         Assert.False(save.IsNewSaveState);
-        Assert.Equal(6, save.ActiveSaveState.UserLevel);
-        Assert.Same(save.GetSaveState(0), save.ActiveSaveState);
-        // The convention's level change starts with its transition. The test stops there: the
-        // convention scene's loading is not set up here, and a loading cut short would leave a
-        // screen load pending for the tests after it.
-        EngineLoop.Run(20, () => GameScreens.Shown(EScreen.TransitionDefault) != null);
-        Assert.NotNull(GameScreens.Shown(EScreen.TransitionDefault));
+        Assert.Equal(5, save.ActiveSaveState.UserLevel);
+        Assert.Equal(5000, save.ActiveSaveState.SoftCurrency);
     }
 
     /// <summary>The title's side of a loading step: what it reported.</summary>
