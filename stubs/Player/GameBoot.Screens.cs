@@ -95,7 +95,7 @@ public static partial class GameBoot
         ((RectTransform)prefab.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         foreach (string component in aComponents) Add(prefab, component);
         if (ScreenParts.TryGetValue(aScreen, out Type[] parts)) foreach (Type part in parts) prefab.AddComponent(part);
-        foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 2);
+        foreach (Component component in prefab.GetComponents<Component>().Where(c => c.GetType().Assembly == s_Game)) FillBlanks(component, 3);
         FillFloorScreen(prefab);
         FillSaveScreen(prefab);
         SetUpRewardScreen(aScreen, prefab);

@@ -6,7 +6,6 @@ using GameSparks.Core;
 using GooglePlayGames;
 using Snowstorm.Serialization.Json;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -31,6 +30,7 @@ public class CloudSaveTests : IDisposable
 
     public void Dispose()
     {
+        GameRun.Stop();
         EngineLoop.Reset();
         SaveTests.ForgetScreenManager();
         GS.Reset();
@@ -89,91 +89,56 @@ public class CloudSaveTests : IDisposable
         Assert.Equal(4, save.ActiveSaveState.UserLevel);
     }
 
-    /// <summary>The save-choice popup as its prefab carries it, with the question popup its answers confirm through.</summary>
-    private static void AddChoicePopup()
-    {
-        GameScreens.AddQuestionPopup(EScreen.PopupGenericQuestionLoading);
-        GameScreens.AddScreen(EScreen.PopupCloudSave, ELayer.ScreenPopup, aPrefab =>
-        {
-            CloudSavePopupView view = aPrefab.GetComponent<CloudSavePopupView>();
-            view.TitleLabel = GameScreens.Child<Text>(aPrefab, "Title");
-            view.CloudSaveDisplay = GameScreens.Child<CloudSaveDisplay>(aPrefab, "Cloud");
-            GameObject cloud = view.CloudSaveDisplay.gameObject;
-            view.CloudSaveDisplay.SyncingContainer = new GameObject("Syncing");
-            view.CloudSaveDisplay.SyncingContainer.transform.SetParent(cloud.transform, false);
-            view.CloudSaveDisplay.SyncProgressLabel = GameScreens.Child<Text>(cloud, "Progress");
-            view.CloudSaveDisplay.RetryContainer = GameScreens.Child<Text>(cloud, "RetryContainer").gameObject;
-            view.CloudSaveDisplay.RetryLabel = GameScreens.Child<Text>(cloud, "RetryLabel");
-            view.CloudSaveDisplay.RetryButton = GameScreens.Child<ButtonIgloo>(cloud, "Retry");
-            view.CloudSaveDisplay.SaveGameDisplay = SaveDisplay(cloud);
-            view.CloudSaveDisplay.CloudContainer = view.CloudSaveDisplay.SaveGameDisplay.gameObject;
-            view.CloudSaveButton = GameScreens.Child<ButtonIgloo>(aPrefab, "UseCloud");
-            view.RetryCloudButton = GameScreens.Child<ButtonIgloo>(aPrefab, "RetryCloud");
-            view.NewGameLabel = GameScreens.Child<Text>(aPrefab, "NewGame");
-            view.NewGameContainer = view.NewGameLabel.gameObject;
-            view.NewGameButton = GameScreens.Child<ButtonIgloo>(aPrefab, "NewGameButton");
-            view.LocalSaveDisplay = SaveDisplay(aPrefab);
-            view.LocalSaveContainer = view.LocalSaveDisplay.gameObject;
-            view.LocalSaveButton = GameScreens.Child<ButtonIgloo>(aPrefab, "UseLocal");
-        }, typeof(CloudSavePopupController), typeof(CloudSavePopupView));
-    }
-
-    private static SaveGameDisplay SaveDisplay(GameObject aParent)
-    {
-        SaveGameDisplay display = GameScreens.Child<SaveGameDisplay>(aParent, "SaveDisplay");
-        display.LevelLabel = GameScreens.Child<Text>(display.gameObject, "Level");
-        display.ExperienceSlider = GameScreens.Child<ImageIgloo>(display.gameObject, "Experience");
-        display.LastSaveLabel = GameScreens.Child<Text>(display.gameObject, "LastSave");
-        display.SaveTimeLabel = GameScreens.Child<Text>(display.gameObject, "SaveTime");
-        display.SoftCurrencyLabel = GameScreens.Child<Text>(display.gameObject, "Soft");
-        display.HardCurrencyLabel = GameScreens.Child<Text>(display.gameObject, "Hard");
-        return display;
-    }
-
     /// <summary>Opens the choice popup as the title's flow does, taps one side and confirms; returns the answer.</summary>
     private static PopupResponse Choose(Func<CloudSavePopupView, ButtonIgloo> aSide, out CloudSavePopupView aView)
     {
         PopupResponse response = null;
         MonoSingleton<PopupManager>.Instance.ShowPopup(EScreen.PopupCloudSave, (Action<PopupResponse>)(r => response = r));
-        CloudSavePopupView view = aView = GameScreens.WaitShown(EScreen.PopupCloudSave).GetComponent<CloudSavePopupView>();
-        EngineLoop.Run(100, () => view.CloudSaveDisplay.CloudContainer.activeSelf && !view.CloudSaveDisplay.SyncingContainer.activeSelf);
+        CloudSavePopupView view = aView = Shown(EScreen.PopupCloudSave).GetComponent<CloudSavePopupView>();
+        GameRun.Until(() => view.CloudSaveDisplay.CloudContainer.activeSelf && !view.CloudSaveDisplay.SyncingContainer.activeSelf, 100);
         // Pressed through their click events: ButtonIgloo's fast-click guard (GlobalCooldown) is
         // process-wide while each test restarts the clock, so a tap could fall in another test's window.
         aSide(view).onClick.Invoke();
-        GameScreens.WaitShown(EScreen.PopupGenericQuestionLoading).GetComponent<GenericQuestionPopupView>().AcceptButton.onClick.Invoke();
-        EngineLoop.Run(100, () => response != null);
+        Shown(EScreen.PopupGenericQuestionLoading).GetComponent<GenericQuestionPopupView>().AcceptButton.onClick.Invoke();
+        GameRun.Until(() => response != null, 100);
         return response;
+    }
+
+    /// <summary>Runs the game until the screen of that type is shown and started.</summary>
+    private static UIScreen Shown(EScreen aType)
+    {
+        GameRun.Until(() => ConManScreenManager.Instance.GetScreen(aType) != null, 60);
+        GameRun.Until(() => false, 2);
+        return ConManScreenManager.Instance.GetScreen(aType);
     }
 
     [Fact]
     public void ChoicePopupShowsBothSavesAndEachConfirmedAnswerPicksItsSide()
     {
+        // Signed in by the device alone, as the running game is (its Google Play sign-in fails).
+        PlayGamesPlatform.Instance.SignOut();
         SaveModule save = StartOn("phone");
         save.SelectSaveState(0);
         save.LoadSaveState(0);
         save.ActiveSaveState.UserLevel = 4;
         MonoSingleton<CloudManager>.Instance.ForceSaveToCloud(0, Json.ToJson(save.ActiveSaveState, false, true), ok => { });
 
-        // The other device has its own game at level 2.
-        Application.persistentDataPath = Path.Combine(m_TempPath, "tablet");
+        // The phone after a reinstall (a new data folder): the running game (a new one, level 1) until it is saved.
         GS.Reset();
-        GS.SetDeviceId("tablet");
-        GameScreens.Start();
-        save = SaveTests.Boot(null);
-        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 2 }, false, true));
-        AddChoicePopup();
+        GameRun.StartConvention();
+        Assert.True(GameRun.Until(() => MonoSingleton<SaveModule>.Instance.GetSaveState(0) is GenericSaveState, 600));
 
         CloudSavePopupView view;
         PopupResponse local = Choose(v => v.LocalSaveButton, out view);
         Assert.True(local == EPopupResponse.Negative);
         Assert.True(MonoSingleton<CloudManager>.Instance.IsCloudSavingEnabled);
         PopupResponse cloud = Choose(v => v.CloudSaveButton, out view);
-        Assert.Equal("2", view.LocalSaveDisplay.LevelLabel.text);
+        Assert.Equal("1", view.LocalSaveDisplay.LevelLabel.text);
         Assert.Equal("4", view.CloudSaveDisplay.SaveGameDisplay.LevelLabel.text);
         Assert.True(cloud == EPopupResponse.Positive);
         Assert.Equal(4, Json.FromJson<GenericSaveState>(((CloudSavePopupController)cloud.PopupController).CloudSaveStateString).UserLevel);
 
-        Assert.Null(GameScreens.Shown(EScreen.PopupCloudSave));
+        Assert.Null(ConManScreenManager.Instance.GetScreen(EScreen.PopupCloudSave));
     }
 
     [Fact]
