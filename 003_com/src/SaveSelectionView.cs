@@ -68,8 +68,8 @@ public class SaveSelectionView : BaseView<SaveSelectionController>
     }
 
     /// <summary>
-    /// Old renderers are unhooked and forgotten before new ones are created, so selection never
-    /// reaches both. The old slot objects are not destroyed here.
+    /// Old renderers are unhooked and their slot objects destroyed before new ones are created, so
+    /// selection never reaches both.
     /// </summary>
     private void RenderSaveStates()
     {
@@ -80,6 +80,7 @@ public class SaveSelectionView : BaseView<SaveSelectionController>
             for (int rendererIndex = 0; rendererIndex < rendererCount; rendererIndex++)
             {
                 mSaveStateRendererList[rendererIndex].SaveStateSelected -= OnSaveStateSelected;
+                Destroy(mSaveStateRendererList[rendererIndex].gameObject);
             }
             mSaveStateRendererList.Clear();
         }
@@ -203,6 +204,7 @@ public class SaveSelectionView : BaseView<SaveSelectionController>
     public void RefreshSaveState(int aSaveStateIndex)
     {
         mSaveStateRendererList[aSaveStateIndex].SaveStateSelected -= OnSaveStateSelected;
+        Destroy(mSaveStateRendererList[aSaveStateIndex].gameObject);
         var saveState = (GenericSaveState)MonoSingleton<SaveModule>.Instance.GetSaveState(aSaveStateIndex);
         var data = new RData(
             "Prefabs/Screens/Main/Save",

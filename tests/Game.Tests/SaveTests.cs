@@ -182,8 +182,8 @@ public class SaveTests : IDisposable
         Assert.IsType<EmptySaveState>(save.GetSaveState(1));
         Assert.False(selector.DeleteSaveStateButtonList[1].interactable);
 
-        // Slot 2 picked (its newest renderer): its game is loaded into the convention.
-        Tap(selector.SaveStateContainerList[2].GetComponentsInChildren<GenericSaveStateRenderer>().Last().m_SaveStateButton);
+        // Slot 2 picked (its one renderer: the earlier ones are gone): its game is loaded into the convention.
+        Tap(Assert.Single(selector.SaveStateContainerList[2].GetComponentsInChildren<AbstractSaveStateRenderer>()).GetComponent<GenericSaveStateRenderer>().m_SaveStateButton);
         Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.Instance.IsInConvention, 3000));
         Assert.False(save.IsNewSaveState);
         Assert.Equal(5, save.ActiveSaveState.UserLevel);
