@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Reflection;
 using Allalor.ConMan.Tutorial;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static partial class GameBoot
 {
@@ -64,6 +65,18 @@ public static partial class GameBoot
                 using (JsonDocument character = JsonDocument.Parse(File.ReadAllText(file)))
                     if (character.RootElement.TryGetProperty("assetPath", out JsonElement path) && character.RootElement.TryGetProperty("assetName", out JsonElement name))
                         Asset(path.GetString(), name.GetString(), typeof(BelmeZa.MovieClipAsset));
+    }
+
+    private static string s_TutorialStep;
+
+    /// <summary>Tells each step of a running tutorial once, when it is reached (the game logs none).</summary>
+    private static void WatchTutorial()
+    {
+        TutorialModule tutorials = Object.FindObjectOfType<TutorialModule>();
+        string step = tutorials != null && tutorials.IsTutorialActive()
+            ? "tutorial " + tutorials.CurrentTutorialId + ", step " + tutorials.ScriptedTutorialAsset.CurrentStep.TutorialStepName : null;
+        if (step != null && step != s_TutorialStep) Console.WriteLine("Player: " + step + ".");
+        s_TutorialStep = step;
     }
 
     private static object Field(object aTarget, string aName)

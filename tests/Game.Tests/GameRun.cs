@@ -35,11 +35,12 @@ internal static class GameRun
 
     /// <summary>
     /// Boots as Start does and runs frames until the convention is running (ConventionModule in the
-    /// convention, its HUDs up), for the gameplay tests to drive it from there.
+    /// convention, its HUDs up), with the tutorials off, for the gameplay tests to drive it from there.
     /// </summary>
     public static void StartConvention()
     {
         Start();
+        SwitchTutorialsOff();
         if (!Until(IsConventionRunning, 3000))
             throw new InvalidOperationException("The convention did not launch.");
     }
@@ -69,16 +70,28 @@ internal static class GameRun
     }
 
     /// <summary>
-    /// Quits the game and starts it again on the same data folder into the convention (or only to its
-    /// first frame, aIsIntoConvention false); aSetUpServer may set the new server stand-in (e.g. its
-    /// clock) before the first frame.
+    /// Quits the game and starts it again on the same data folder into the convention with the tutorials
+    /// off (or only to its first frame, aIsIntoConvention false); aSetUpServer may set the new server
+    /// stand-in (e.g. its clock) before the first frame.
     /// </summary>
     public static void Restart(Action<GameServer> aSetUpServer = null, bool aIsIntoConvention = true)
     {
         Quit();
         Start(aSetUpServer);
-        if (aIsIntoConvention && !Until(IsConventionRunning, 3000))
+        if (!aIsIntoConvention) return;
+        SwitchTutorialsOff();
+        if (!Until(IsConventionRunning, 3000))
             throw new InvalidOperationException("The convention did not launch again.");
+    }
+
+    /// <summary>
+    /// A new game starts the first tutorial when its convention launches: turned off as the save selector's
+    /// tutorial toggle does, once the modules are launched.
+    /// </summary>
+    private static void SwitchTutorialsOff()
+    {
+        Until(() => BelmeZa.MonoSingleton<Allalor.ConMan.Tutorial.TutorialModule>.IsInstantiated, 1000);
+        Allalor.ConMan.Tutorial.TutorialModule.Instance.IsModuleEnabled = false;
     }
 
     /// <summary>ConventionModule in the convention, and the convention's HUDs loaded (they may come a few frames later).</summary>

@@ -50,18 +50,10 @@ public class TutorialTests : IDisposable
         Assert.False(ConventionModule.Instance.IsConventionPaused);
     }
 
-    /// <summary>
-    /// Boots to the convention with the first tutorial let in: the shipped data keeps the tutorials off (the
-    /// configuration's and the template's switches) so that other runs start free, so the module's designer
-    /// switch takes the template in before the save loads and the configuration is turned on once read.
-    /// </summary>
+    /// <summary>Boots to the convention as a user does, the tutorials left on (GameRun.StartConvention turns them off).</summary>
     private static TutorialModule StartWithTutorials(bool aIsRestart)
     {
         if (aIsRestart) GameRun.Restart(aIsIntoConvention: false); else GameRun.Start();
-        GameRun.Until(() => MonoSingleton<TutorialModule>.IsInstantiated, 1000);
-        TutorialModule.Instance.IsIgnoringRequirements = true;
-        GameRun.Until(() => MonoSingleton<SaveModule>.IsInstantiated && SaveModule.Instance.IsSaveStateLoaded, 3000);
-        TutorialModule.Instance.Configuration.enabled = true;
         Assert.True(GameRun.Until(() => MonoSingleton<ConventionModule>.IsInstantiated && ConventionModule.Instance.IsInConvention, 3000));
         return TutorialModule.Instance;
     }
