@@ -41,7 +41,6 @@ public class AttendantController : AIController
     /// </summary>
     public bool m_ForcedFan;
     public EBoothTheme m_ForcedThemeFan;
-    public GameObject m_FanFeature;
 
     public bool IsAlreadyInConvention;
     public float SuperfanDetectionRadius = 10f;
@@ -565,14 +564,10 @@ public class AttendantController : AIController
 
     #region Look
     /// <summary>
-    /// Shows the fan feature (banner, t-shirt...) of an attendant that is a fan.
+    /// Called once the attendant is a fan; its look holds no fan feature to show.
     /// </summary>
     public void AddFanFeature()
     {
-        if (m_FanFeature != null)
-        {
-            m_FanFeature.SetActive(true);
-        }
     }
 
     public void HideToggleableComponents()

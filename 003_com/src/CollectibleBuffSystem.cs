@@ -40,11 +40,6 @@ public class CollectibleBuffSystem
         return provider;
     }
 
-    public void RemoveProvider(CollectibleBuffProvider aProvider)
-    {
-        mProviderList.Remove(aProvider);
-    }
-
     /// <summary>
     /// Applies the bonus with the given template id at the given condition; null for an unknown
     /// template or a locked condition.

@@ -39,7 +39,6 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 	public Vector2 GridPosition { get; private set; }
 	public float LerpSpeed { get; set; }
 	public bool IsInRepair { get; private set; }
-	public bool IsSelected { get; private set; }
 
 	/// <summary>
 	/// 0 = intact, 1 = destroyed (the complement of the booth's normalized health).
@@ -249,7 +248,6 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 	public void Select()
 	{
 		HookInput();
-		IsSelected = true;
 		if (OnSelected != null)
 		{
 			OnSelected(this);
@@ -258,7 +256,6 @@ public class ConventionFloorObject : MonoBehaviour, ICollisionDetectionHandler
 
 	public void UnSelect()
 	{
-		IsSelected = false;
 	}
 
 	public void SetSelectionOrder(EInputSelectionOrder aOrder)
