@@ -416,6 +416,27 @@ public class FloorTests : IDisposable
     }
 
     /// <summary>
+    /// Wray's starter booth: its edit menu's info button shows its description, and from the level of
+    /// the booths' sales (2) the attendants buy there while the convention runs.
+    /// </summary>
+    [Fact]
+    public void StarterBoothShowsItsInfoAndSellsToTheAttendants()
+    {
+        StartConvention();
+        ReachLevel(2);
+        ConventionFloorObject starter = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == 42);
+        Tap(Floor(starter.GridPosition));
+        Click(Menu.m_InfoButton);
+        ItemDescriptionPopupHUDController description = HUDManager.Instance.GetHudScreen(EScreen.HudItemDescriptionPopup).GetComponent<ItemDescriptionPopupHUDController>();
+        Assert.True(description.gameObject.activeSelf);
+        Assert.Equal(starter, description.ConventionFloorObject);
+        Click(Menu.m_CancelButton);
+        Tap(Floor(new Vector2(3, 3)));
+
+        Assert.True(GameRun.Until(() => starter.BoothController.SaveData.TotalSales > 0, 3600));
+    }
+
+    /// <summary>
     /// Each sale to an attendant raises the hype by 1 (the attendees configuration), up to its maximum;
     /// the showdown HUD's gauge shows it as a part of the maximum, and the save keeps that part.
     /// </summary>
