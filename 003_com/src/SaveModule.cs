@@ -293,19 +293,19 @@ public partial class SaveModule : MonoSingleton<SaveModule>
     }
 
     /// <summary>
-    /// A save still waiting is written before the game goes to the background or quits.
+    /// The game's state is written before the game goes to the background or quits.
     /// </summary>
     protected void OnApplicationPause(bool aIsPaused)
     {
         if (aIsPaused)
         {
-            WritePendingSaveState();
+            SaveCurrentState(true);
         }
     }
 
     protected void OnApplicationQuit()
     {
-        WritePendingSaveState();
+        SaveCurrentState(true);
     }
 
     private void WritePendingSaveState()

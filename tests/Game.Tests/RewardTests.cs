@@ -79,7 +79,8 @@ public class RewardTests : IDisposable
 
     /// <summary>
     /// A doober lies on the floor, saved: it comes back after a restart; a tap collects it, it flies to
-    /// the HUD and gives its currency there, and leaves the save.
+    /// the HUD and gives its currency there, and leaves the save: after the next restart (the quit saves
+    /// the game) the currency is kept and the doober gone.
     /// </summary>
     [Fact]
     public void ADooberIsSavedTappedAndFliesToTheHudWithItsReward()
@@ -103,6 +104,11 @@ public class RewardTests : IDisposable
 
         Assert.True(GameRun.Until(() => InventoryModule.Instance.SoftCurrency.Quantity == lSoft + 40, 300));
         Assert.Empty(SaveModule.Instance.ActiveSaveState.DooberList);
+
+        GameRun.Restart();
+        GameRun.Until(() => false, 60);
+        Assert.Equal(lSoft + 40, InventoryModule.Instance.SoftCurrency.Quantity);
+        Assert.DoesNotContain(Object.FindObjectsOfType<Doober>(), d => d.SaveData != null);
     }
 
     /// <summary>
