@@ -34,11 +34,6 @@ public class CrowdComponent : MonoBehaviour
     public GameObject m_MarcoPoloPrefab;
     public GameObject m_JerryPrefab;
 
-    /// <summary>
-    /// Number of attendees past which the convention counts as full.
-    /// </summary>
-    public int m_AttendanceCap = 100;
-
     public KarenController Karen;
     public JerryController Jerry;
     public FairyGuyController FairyGuy;
@@ -56,10 +51,24 @@ public class CrowdComponent : MonoBehaviour
     public event Action<AbstractStaffController, ETasks> OnTaskCompleted;
 
     /// <summary>
-    /// When set (cheat), no attendee is spawned past the cap; otherwise the cap only raises
-    /// CapacityFullRequested.
+    /// When set (cheat), the crowd grows up to the configuration's hard cap whatever the level.
     /// </summary>
     public bool IsHardCapLimitForced { get; set; }
+
+    /// <summary>
+    /// The most attendees the convention lets in: the configuration's initial maximum crowd plus the
+    /// user level's addition, at most the hard cap.
+    /// </summary>
+    public int MaximumCrowd
+    {
+        get
+        {
+            ConventionModule lConventionModule = MonoSingleton<ConventionModule>.Instance;
+            int lAddition = lConventionModule.GetConventionLevel(MonoSingleton<InventoryModule>.Instance.UserLevel).maxAttendantsAddition;
+            return IsHardCapLimitForced ? lConventionModule.Configuration.maximumCrowdHardCap
+                : Mathf.Min(lConventionModule.Configuration.initialMaximumCrowd + lAddition, lConventionModule.Configuration.maximumCrowdHardCap);
+        }
+    }
 
     private bool mCapacityFullRaised;
 
@@ -125,10 +134,14 @@ public class CrowdComponent : MonoBehaviour
         TroubleMakerList.RemoveAll(troubleMaker => troubleMaker == null);
         SickGuyList.RemoveAll(sickGuy => sickGuy == null);
         SuperfanControllerList.RemoveAll(superfan => superfan == null);
-        if (Attendees.Count < m_AttendanceCap)
+        // The convention is full past fullConventionThreshold percent of the maximum crowd; it tells
+        // so once each time the crowd reaches it.
+        bool lIsFull = Attendees.Count * 100 >= MaximumCrowd * MonoSingleton<ConventionModule>.Instance.Configuration.fullConventionThreshold;
+        if (lIsFull && !mCapacityFullRaised)
         {
-            mCapacityFullRaised = false;
+            CapacityFullRequested.Raise();
         }
+        mCapacityFullRaised = lIsFull;
         UpdateAttendeesFlow();
     }
 
@@ -157,17 +170,9 @@ public class CrowdComponent : MonoBehaviour
 
     public AttendantController SpawnAttendant()
     {
-        if (Attendees.Count >= m_AttendanceCap)
+        if (Attendees.Count >= MaximumCrowd)
         {
-            if (!mCapacityFullRaised)
-            {
-                mCapacityFullRaised = true;
-                CapacityFullRequested.Raise();
-            }
-            if (IsHardCapLimitForced)
-            {
-                return null;
-            }
+            return null;
         }
 
         GameObject prefab = (GameObject)MonoSingleton<ResourceModule>.Instance.Crowd.GetAttendantPrefab().target;

@@ -126,23 +126,18 @@ public class AttendantTests : IDisposable
     }
 
     /// <summary>
-    /// Past the attendance cap the crowd raises CapacityFullRequested once; with the hard cap
-    /// forced (cheat) nobody more comes in.
+    /// A level-2 game's crowd grows up to its maximum, the configuration's initial 10 and the level's
+    /// addition of 5, and no further; full (at 90 percent of it), the convention's account tweets so.
     /// </summary>
     [Fact]
-    public void TheAttendanceCapRaisesCapacityFullOnceAndTheHardCapHoldsTheCrowd()
+    public void TheCrowdStopsAtTheLevelsMaximumAndTheFullConventionIsTweeted()
     {
-        GameRun.StartConvention();
-        ConventionModule.Instance.Configuration.attendeesFlowList.ForEach(tier => tier.groupSpawnPercentage = 0);
-        Crowd.m_AttendanceCap = 2;
-        Crowd.IsHardCapLimitForced = true;
-        int lRaised = 0;
-        Crowd.CapacityFullRequested += () => lRaised++;
+        RestartWithSave(aState => aState.UserLevel = 2);
+        int lMost = 0;
+        GameRun.Until(() => (lMost = Math.Max(lMost, Crowd.Attendees.Count)) < 0, 3000);
 
-        Assert.True(GameRun.Until(() => lRaised > 0, 900));
-        GameRun.Until(() => false, 600);
-        Assert.Equal(1, lRaised);
-        Assert.Equal(2, Crowd.Attendees.Count);
+        Assert.Equal(15, lMost);
+        Assert.Equal("tweet_02_message", Assert.Single(TweetModule.Instance.CurrentTweetList).Message);
     }
 
     /// <summary>
