@@ -162,7 +162,7 @@ public class TemplateTests : IDisposable
         TemplateManager manager = CreateTemplateManager();
         LoadOffline(manager);
 
-        Assert.Equal(42, manager.GetTemplate<VipBooth>("Booth042").referenceId);
+        Assert.Equal(42, manager.GetTemplate<RegularBooth>("Booth042").referenceId);
         Assert.Equal(42, manager.GetTemplate<AbstractBooth>("Booth042").referenceId);
         Assert.Null(manager.GetTemplate<FoodBooth>("Booth042"));
         Assert.Null(manager.GetTemplate<VipBooth>("NoSuchId"));
