@@ -36,6 +36,8 @@ public class FeedTests : IDisposable
         tweets.TweetRetweeted += aTweet => retweets++;
         // Half a second of convention time a frame: the low-hype wait is two minutes.
         EngineLoop.FrameDeltaTime = 0.5f;
+        // Meanwhile the crowd fills the convention, which never counts as full here (its tweet is the crowd's test).
+        convention.Configuration.fullConventionThreshold = 1000;
 
         // The attendees' disappointments bring the hype down to nothing (set through the convention's own call).
         convention.AffectHype(-convention.Hype);
