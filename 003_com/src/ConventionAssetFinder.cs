@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -32,14 +33,16 @@ public class ConventionAssetFinder : MonoBehaviour
     }
 
     /// <summary>
-    /// A random unvisited booth whose theme is in the list and whose goods cost at most aCurrency.
+    /// A random unvisited booth of the list's themes that sells (a generic or VIP booth, as the wallet check counts
+    /// them) goods costing at most aCurrency: a decoration, bin, toilet or food stand takes no such visit.
     /// </summary>
     public BoothController FindBoothFromThemeList(List<ThemePoint> aThemeList, List<BoothController> aVisitedBooths, int aCurrency)
     {
         List<BoothController> candidates = Booths.FindAll(booth => IsVisitable(booth)
             && !aVisitedBooths.Contains(booth)
             && aThemeList.Exists(theme => theme.Theme == booth.BoothTheme)
-            && (booth.Merchand == null || booth.Merchand.UnitPrice <= aCurrency));
+            && booth.Merchand != null && booth.Merchand.UnitPrice <= aCurrency
+            && (booth.BoothType == EBoothType.Generic || booth.BoothType == EBoothType.Vip));
         return candidates.Count > 0 ? candidates[Random.Range(0, candidates.Count)] : null;
     }
 
@@ -50,7 +53,9 @@ public class ConventionAssetFinder : MonoBehaviour
     }
 
     /// <summary>
-    /// The closest visitable booth of the given facility type, or null.
+    /// The closest visitable booth of the given facility type with a place left, the attendants already sent
+    /// to it counted (attendants searching in the same frame would otherwise all be sent to its last place,
+    /// and all but one turned away at its door with their visit cleared), or null.
     /// </summary>
     public BoothController FindAndGetFacility(EBoothType aType)
     {
@@ -58,7 +63,8 @@ public class ConventionAssetFinder : MonoBehaviour
         float closestDistance = float.MaxValue;
         foreach (BoothController booth in Booths)
         {
-            if (booth.BoothType != aType || !IsVisitable(booth))
+            if (booth.BoothType != aType || !IsVisitable(booth)
+                || CrowdComponent.Instance.Attendees.Count(attendant => attendant.Visitor.VisitingBooth == booth) >= booth.VisitorsSystem.Capacity)
             {
                 continue;
             }

@@ -183,7 +183,7 @@ public class AttendantTests : IDisposable
         GameRun.Restart();
     }
 
-    private const int ComicStand = 1, HotDogStand = 2, GarbageBinBooth = 10, Toilets = 11;
+    private const int ComicStand = 1, HotDogStand = 2, GarbageBinBooth = 10, Toilets = 11, PottedPlant = 30;
 
     /// <summary>
     /// An attendant with money for one purchase (the wallet formulas set to the comic stand's
@@ -242,6 +242,28 @@ public class AttendantTests : IDisposable
         Assert.True(GameRun.Until(() => StateOf(lAttendant) is AttendantFindInterestState, 900));
         Assert.False(lAttendant.BodyMonitor.IsBladderCritical);
         Assert.True(lToilets.CurrentVisitCount > lVisits);
+    }
+
+    /// <summary>
+    /// Attendants looking around never head for a decoration (it sells nothing and takes no visitor), and
+    /// six attendants needing the toilets at once are sent there as places free up: none is turned away at
+    /// the door with its visit cleared.
+    /// </summary>
+    [Fact]
+    public void AttendantsAreSentNeitherToADecorationNorToAFullToilet()
+    {
+        BoothController[] lBooths = RestartWithBooths((Toilets, 20, 10), (PottedPlant, 14, 16));
+        bool lAtPlant = false, lTurnedAway = false;
+        Assert.True(GameRun.Until(() =>
+        {
+            lAtPlant |= Crowd.Attendees.Any(attendant => attendant.Visitor.VisitingBooth == lBooths[1]);
+            return Crowd.Attendees.Count(attendant => StateOf(attendant) is AttendantFindInterestState) >= 6;
+        }, 3000));
+
+        Crowd.Attendees.ForEach(attendant => attendant.BodyMonitor.ForceBladderCritical());
+        GameRun.Until(() => lTurnedAway |= Crowd.Attendees.Any(attendant => StateOf(attendant) is AttendantEmptyBladderState && attendant.Visitor.VisitingBooth == null), 300);
+        Assert.False(lAtPlant);
+        Assert.False(lTurnedAway);
     }
 
     /// <summary>
