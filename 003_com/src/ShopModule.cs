@@ -329,14 +329,15 @@ public class ShopModule : ConfigurableModule<ShopModule, ShopConfiguration>
 
     private void OnNetworkAnswer(bool aIsNetworkAvailable)
     {
-        if (aIsNetworkAvailable)
+        // A closed store takes no purchase: it is answered as a purchase the store failed.
+        if (aIsNetworkAvailable && mInAppPurchaseController.IsInitialized)
         {
             var item = (com.garrarel.conman.shop.type.item.InAppShopItem)mItem;
             mInAppPurchaseController.Purchase(item.inAppSku);
         }
         else
         {
-            RaiseTransactionProcessed(ETransactionStatusCode.NoNetworkAvailable);
+            RaiseTransactionProcessed(aIsNetworkAvailable ? ETransactionStatusCode.UnknownError : ETransactionStatusCode.NoNetworkAvailable);
         }
     }
 

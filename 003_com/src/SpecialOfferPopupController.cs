@@ -50,7 +50,8 @@ public class SpecialOfferPopupController : BasePopupController
     }
 
     /// <summary>
-    /// A purchase that did not go through leaves the offer open.
+    /// A purchase that did not go through leaves the offer open; one that failed (the store closed or
+    /// refusing it) is told with the in-app purchase error message.
     /// </summary>
     private void OnTransactionProcessed(ShopModule.ETransactionStatusCode aStatusCode)
     {
@@ -59,6 +60,15 @@ public class SpecialOfferPopupController : BasePopupController
         if (aStatusCode == ShopModule.ETransactionStatusCode.Success)
         {
             ClosePopup(EPopupResponse.Confirm);
+        }
+        else if (aStatusCode == ShopModule.ETransactionStatusCode.UnknownError)
+        {
+            MonoSingleton<PopupManager>.Instance.ShowPopup(new GenericMessagePopupData
+            {
+                TitleText = EUiStringId.GetString(EUiStringId.In_App_Purchase_Error_Popup_Title),
+                MessageText = EUiStringId.GetString(EUiStringId.In_App_Purchase_Error_Popup_Text),
+                ButtonText = EAppStringId.GetString(EAppStringId.General_Button_Okay)
+            });
         }
     }
 }

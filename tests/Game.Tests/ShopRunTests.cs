@@ -86,4 +86,25 @@ public class ShopRunTests : IDisposable
         Assert.Equal(new[] { ShopModule.ETransactionStatusCode.CancelledByUser }, lAnswers);
         Assert.Equal(lHard, InventoryModule.Instance.HardCurrency.Quantity);
     }
+
+    /// <summary>
+    /// A day after the game's start the starter offer shows while the store is closed: its Buy is answered
+    /// as a failed purchase (the shop done processing) and the in-app purchase error message tells of it.
+    /// </summary>
+    [Fact]
+    public void TheSpecialOfferBoughtWithTheStoreClosedIsAnsweredAsAFailure()
+    {
+        RewardTests.Play();
+        SaveModule.Instance.ActiveSaveState.StartTimestamp -= 2.0 * RewardModule.OneDay;
+        SaveModule.Instance.SaveCurrentState(true);
+        GameRun.Restart();
+        SpecialOfferPopupView lOffer = RewardTests.Shown(EScreen.PopupSpecialOffer).GetComponent<SpecialOfferPopupView>();
+        var lAnswers = new System.Collections.Generic.List<ShopModule.ETransactionStatusCode>();
+        ShopModule.Instance.TransactionProcessed += lAnswers.Add;
+
+        lOffer.BuyButton.onClick.Invoke();
+        var lMessage = (GenericMessagePopupData)RewardTests.Shown(EScreen.PopupGenericMessage).GetComponent<BasePopupController>().PopupData;
+        Assert.Equal(new[] { ShopModule.ETransactionStatusCode.UnknownError }, lAnswers);
+        Assert.Equal(EUiStringId.GetString(EUiStringId.In_App_Purchase_Error_Popup_Text), lMessage.MessageText);
+    }
 }
