@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BelmeZa;
 using Xunit;
 
@@ -36,5 +37,27 @@ public class CollectibleRunTests : IDisposable
         Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.CollectibleCollection) == null, 300));
         lOffice.OnCloseButtonClicked();
         Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.CollectibleOffice) == null, 300));
+    }
+
+    /// <summary>
+    /// The cake task's first target (five slices, the collectible used) gives its booth earnings buff, 5%:
+    /// a comic stand one sale short of its full bank, filled by the attendants, has its 50 soft currency
+    /// reward raised to 53.
+    /// </summary>
+    [Fact]
+    public void TheCakeTasksBuffRaisesABoothsEarningsByFivePercent()
+    {
+        AttendantTests.RestartWithSave(aState =>
+        {
+            aState.UserLevel = 2;
+            aState.BoothList.Add(new BoothData { UniqueId = SaveUtil.GetUniqueId(), ReferenceIdentifier = 1, GridX = 10, GridZ = 10, IsBuilt = true, NormalizedHealth = 1, TotalSales = 19 });
+        });
+        // The stand's loot table draws its soft currency reward.
+        RewardModule.Instance.GetLootTableById(1).rewardList.RemoveAll(aReward => aReward.type != (int)ERewardType.SoftCurrency);
+        BoothController lStand = CrowdComponent.Instance.ConventionComponent.Booths.Single(aBooth => aBooth.Template.referenceId == 1);
+        RewardModule.Instance.GiveReward(RewardTests.Reward(ERewardType.DamnBigCakeSlice, 5));
+
+        Assert.True(GameRun.Until(() => lStand.RewardSystem.IsWaitingRewardCollection, 3000));
+        Assert.Equal(53, lStand.RewardSystem.Rewards.Single(aReward => aReward.Type == EDooberType.SoftCurrency).Quantity);
     }
 }
