@@ -70,6 +70,34 @@ public class FeedTests : IDisposable
     }
 
     /// <summary>
+    /// A hungry attendant finds no food stand and, starving, tweets about it; once the player builds a hot dog
+    /// stand, the convention's account answers that tweet, and the feed shows the reply under it.
+    /// </summary>
+    [Fact]
+    public void AStarvingAttendantsTweetIsAnsweredWhenAFoodStandIsBuilt()
+    {
+        GameRun.StartConvention();
+        TweetModule tweets = TweetModule.Instance;
+        Assert.True(GameRun.Until(() => CrowdComponent.Instance.Attendees.Count > 0 && CrowdComponent.Instance.Attendees[0].StateMachine.Graph != null, 600));
+        CrowdComponent.Instance.Attendees[0].BodyMonitor.ForceHungry();
+        // A second of convention time a frame: starving comes 30 s after hunger.
+        EngineLoop.FrameDeltaTime = 1;
+        Assert.True(GameRun.Until(() => tweets.CurrentTweetList.Count > 0, 120));
+        EngineLoop.FrameDeltaTime = 1f / 30f;
+        Tweet hunger = Assert.Single(tweets.CurrentTweetList);
+        Assert.Equal("tweet_02_message", hunger.Message);
+
+        FloorTests.BuildStand(new Vector2(8, 14), 2, EInventoryTrayTab.Food);
+        Tweet reply = Assert.Single(tweets.CurrentTweetList, aTweet => aTweet.ParentTweet == hunger);
+        Assert.Equal("tweet_03_message", reply.Message);
+        GameScreens.Tap(FeedButton(HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>()));
+        ReplyTweeterFeedScrollItem item = null;
+        Assert.True(GameRun.Until(() => (item = Object.FindObjectOfType<ReplyTweeterFeedScrollItem>()) != null, 60));
+        Assert.Equal("tweet_03_message", item.m_Message.text);
+        Assert.Equal("tweet_02_message", item.m_ParentTweetMessage.text);
+    }
+
+    /// <summary>
     /// A returning player of level 4 whose device remembers What's New entry 1 as seen: the popup shows entry 2
     /// only (entry 3's dates are over), and once closed, entry 2 is remembered and nothing shows at the next start.
     /// </summary>
