@@ -36,6 +36,8 @@ public class FeedTests : IDisposable
         tweets.TweetRetweeted += aTweet => retweets++;
         // Half a second of convention time a frame: the low-hype wait is two minutes.
         EngineLoop.FrameDeltaTime = 0.5f;
+        // No attendant starves meanwhile (no food stand is built): the convention's tweet is the feed's only one.
+        convention.AttendeesConfiguration.hungerIncreasePerSecond = 0;
 
         // The attendees' disappointments bring the hype down to nothing (set through the convention's own call).
         convention.AffectHype(-convention.Hype);
