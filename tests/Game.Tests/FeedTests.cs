@@ -38,6 +38,8 @@ public class FeedTests : IDisposable
         EngineLoop.FrameDeltaTime = 0.5f;
         // Meanwhile the crowd fills the convention, which never counts as full here (its tweet is the crowd's test).
         convention.Configuration.fullConventionThreshold = 1000;
+        // No attendant starves meanwhile (no food stand is built): the convention's tweet is the feed's only one.
+        convention.AttendeesConfiguration.hungerIncreasePerSecond = 0;
 
         // The attendees' disappointments bring the hype down to nothing (set through the convention's own call).
         convention.AffectHype(-convention.Hype);
@@ -69,6 +71,36 @@ public class FeedTests : IDisposable
         Assert.True(GameRun.Until(() => !hud.TweetNotificationIcon.activeSelf, 30));
         Assert.Empty(tweets.TweetNotificationList);
         Assert.False(convention.IsConventionPaused);
+    }
+
+    /// <summary>
+    /// A hungry attendant finds no food stand and, starving, tweets about it; once the player builds a hot dog
+    /// stand, the convention's account answers that tweet, and the feed shows the reply under it.
+    /// </summary>
+    [Fact]
+    public void AStarvingAttendantsTweetIsAnsweredWhenAFoodStandIsBuilt()
+    {
+        GameRun.StartConvention();
+        TweetModule tweets = TweetModule.Instance;
+        // The convention never counts as full here (its tweet is the crowd's test).
+        ConventionModule.Instance.Configuration.fullConventionThreshold = 1000;
+        Assert.True(GameRun.Until(() => CrowdComponent.Instance.Attendees.Count > 0 && CrowdComponent.Instance.Attendees[0].StateMachine.Graph != null, 600));
+        CrowdComponent.Instance.Attendees[0].BodyMonitor.ForceHungry();
+        // A second of convention time a frame: starving comes 30 s after hunger.
+        EngineLoop.FrameDeltaTime = 1;
+        Assert.True(GameRun.Until(() => tweets.CurrentTweetList.Count > 0, 120));
+        EngineLoop.FrameDeltaTime = 1f / 30f;
+        Tweet hunger = Assert.Single(tweets.CurrentTweetList);
+        Assert.Equal("tweet_02_message", hunger.Message);
+
+        FloorTests.BuildStand(new Vector2(8, 14), 2, EInventoryTrayTab.Food);
+        Tweet reply = Assert.Single(tweets.CurrentTweetList, aTweet => aTweet.ParentTweet == hunger);
+        Assert.Equal("tweet_03_message", reply.Message);
+        GameScreens.Tap(FeedButton(HUDManager.Instance.GetHudScreen(EScreen.HudShowdown).GetComponent<ShowdownHUDView>()));
+        ReplyTweeterFeedScrollItem item = null;
+        Assert.True(GameRun.Until(() => (item = Object.FindObjectOfType<ReplyTweeterFeedScrollItem>()) != null, 60));
+        Assert.Equal("tweet_03_message", item.m_Message.text);
+        Assert.Equal("tweet_02_message", item.m_ParentTweetMessage.text);
     }
 
     /// <summary>
