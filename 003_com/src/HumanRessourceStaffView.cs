@@ -201,11 +201,50 @@ public class HumanRessourceStaffView : BaseView
 
         if (lIsOnTask)
         {
-            SetText(m_TaskTimeLeftText, TimeFormatUtil.FormatTimeFromValue(lModel.SelectedStaffTaskTimeLeft));
-            if (m_TaskTimeLeftGauge != null)
-            {
-                m_TaskTimeLeftGauge.fillAmount = lModel.SelectedStaffTaskTimeLeftNormalized;
-            }
+            RefreshTaskTimeLeft(lModel);
+        }
+    }
+
+    private void RefreshTaskTimeLeft(HumanRessourceStaffModel aModel)
+    {
+        SetText(m_TaskTimeLeftText, TimeFormatUtil.FormatTimeFromValue(aModel.SelectedStaffTaskTimeLeft));
+        if (m_TaskTimeLeftGauge != null)
+        {
+            m_TaskTimeLeftGauge.fillAmount = aModel.SelectedStaffTaskTimeLeftNormalized;
+        }
+    }
+
+    /// <summary>
+    /// Switches the selected member's panel to its state: the on-task panel once it has a task, its
+    /// tasks again once the task is over.
+    /// </summary>
+    private void FollowSelectedStaffTask(HumanRessourceStaffModel aModel)
+    {
+        if (mDisplay == EDisplays.NoStaffSelected || aModel.mSelectedStaff == null)
+        {
+            return;
+        }
+        bool lIsOnTask = aModel.SelectedStaffIsAtTask;
+        if (lIsOnTask != (mDisplay == EDisplays.ClickedOwnedOnTaskStaff))
+        {
+            UpdateDisplay(lIsOnTask ? EDisplays.ClickedOwnedOnTaskStaff : EDisplays.ClickedOwnedNotTaskingStaff);
+        }
+    }
+
+    /// <summary>
+    /// While the on-task panel shows, its time left and gauge follow the task's timer.
+    /// </summary>
+    private void Update()
+    {
+        if (mDisplay != EDisplays.ClickedOwnedOnTaskStaff)
+        {
+            return;
+        }
+        var lModel = (HumanRessourceStaffModel) Controller.Model;
+        FollowSelectedStaffTask(lModel);
+        if (mDisplay == EDisplays.ClickedOwnedOnTaskStaff && lModel.mSelectedStaff != null)
+        {
+            RefreshTaskTimeLeft(lModel);
         }
     }
 
@@ -248,7 +287,8 @@ public class HumanRessourceStaffView : BaseView
     }
 
     /// <summary>
-    /// Job name, hiring cost and open jobs of the type shown, and the selected member's panel.
+    /// Job name, hiring cost and open jobs of the type shown, and the selected member's panel as its
+    /// state calls for (after a task button, the on-task panel).
     /// </summary>
     public override void OnModelUpdated(BaseModel aModel)
     {
@@ -263,6 +303,7 @@ public class HumanRessourceStaffView : BaseView
         SetText(m_AvailableJobsText, LocalizationUtil.Format(lModel.AvailableStaffCount - lModel.OwnedStaffCount));
         SetActive(m_HireButton, lModel.AvailableStaffCount > lModel.OwnedStaffCount);
         RefreshSelectedStaff();
+        FollowSelectedStaffTask(lModel);
     }
     #endregion
 }

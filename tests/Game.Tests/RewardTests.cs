@@ -143,13 +143,13 @@ public class RewardTests : IDisposable
     }
 
     /// <summary>
-    /// Comes back to the game (a restart on the saved game), taps Collect in the daily reward popup it
-    /// shows and taps the prize's doober; returns the soft currency it gave.
+    /// Comes back to the game aLater after the first launch (a restart on the saved game, with the
+    /// server's clock that far ahead), taps Collect in the daily reward popup it shows and taps the
+    /// prize's doober; returns the soft currency it gave.
     /// </summary>
-    private static int CollectTheDailyReward()
+    private static int CollectTheDailyReward(TimeSpan aLater)
     {
-        SaveModule.Instance.SaveCurrentState(true);
-        GameRun.Restart();
+        GameRun.Restart(aServer => aServer.ClockOffset = aLater);
         UIScreen lPopup = Shown(EScreen.PopupDailyReward);
         int lSoft = InventoryModule.Instance.SoftCurrency.Quantity;
         lPopup.GetComponentsInChildren<ButtonIgloo>(true).First(b => b.name == "m_CollectButton").onClick.Invoke();
@@ -171,15 +171,13 @@ public class RewardTests : IDisposable
         // Level 4, where the daily reward starts (experience given through the inventory).
         InventoryModule.Instance.AddExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(4));
 
-        Assert.Equal(100, CollectTheDailyReward());
+        Assert.Equal(100, CollectTheDailyReward(TimeSpan.Zero));
         Assert.Equal(1, RewardModule.Instance.ContinuousDaysPlayed);
-        // A day passes.
-        RewardModule.Instance.LastDailyRewardTimestamp -= RewardModule.OneDay;
-        Assert.Equal(200, CollectTheDailyReward());
+        // A day (and a minute, more than the server clock's second) passes.
+        Assert.Equal(200, CollectTheDailyReward(TimeSpan.FromDays(1) + TimeSpan.FromMinutes(1)));
         Assert.Equal(2, RewardModule.Instance.ContinuousDaysPlayed);
         // Three days pass: a day was missed.
-        RewardModule.Instance.LastDailyRewardTimestamp -= 3.0 * RewardModule.OneDay;
-        Assert.Equal(100, CollectTheDailyReward());
+        Assert.Equal(100, CollectTheDailyReward(TimeSpan.FromDays(4) + TimeSpan.FromMinutes(2)));
         Assert.Equal(1, RewardModule.Instance.ContinuousDaysPlayed);
     }
 

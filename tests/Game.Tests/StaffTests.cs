@@ -105,9 +105,9 @@ public class StaffTests : IDisposable
     }
 
     /// <summary>
-    /// A promo member hired and sent on a survey by its task button on the staff detail screen: its
-    /// timer is the template's 120 s halved by the work-speed buff, and the member is free when it
-    /// ends; sent again once the buff is over, the task is rushed for hard currency (the rush of a
+    /// A promo member hired and sent on a survey by its task button on the staff detail screen: the
+    /// screen shows its on-task panel, whose time left follows the timer, the template's 120 s halved
+    /// by the work-speed buff; the member is free when it ends, and the screen offers its tasks again; sent again once the buff is over, the task is rushed for hard currency (the rush of a
     /// minute or more costs 1) and ends at once.
     /// </summary>
     [Fact]
@@ -123,8 +123,18 @@ public class StaffTests : IDisposable
         ClickTask(details, "staff_task_01_name");
         Assert.Equal(ETasks.ConductSurvey, (ETasks)staff.TaskSystem.AssignedTask.referenceId);
         Assert.Equal(60f, staff.TaskSystem.SimpleTimer.InitialTime);
+        HumanRessourceStaffView view = details.View;
+        Assert.True(view.m_OnTaskPanel.activeSelf);
+        Assert.False(view.m_NotTaskingPanel.activeSelf);
+        string timeLeft = view.m_TaskTimeLeftText.text;
+        FloorTests.Frames(300);
+        Assert.NotEqual(timeLeft, view.m_TaskTimeLeftText.text);
+        Assert.InRange(view.m_TaskTimeLeftGauge.fillAmount, 0.01f, 0.99f);
         Assert.True(GameRun.Until(() => staff.TaskSystem.AssignedTask == null, 2500));
         Assert.Empty(InventoryModule.Instance.ActiveTaskList);
+        FloorTests.Frames(1);
+        Assert.False(view.m_OnTaskPanel.activeSelf);
+        Assert.True(view.m_NotTaskingPanel.activeSelf);
 
         BuffModule.Instance.DeactivateBuff(EBuff.StaffWorkSpeed);
         ClickTask(details, "staff_task_01_name");
