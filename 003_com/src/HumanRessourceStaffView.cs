@@ -216,19 +216,21 @@ public class HumanRessourceStaffView : BaseView
 
     /// <summary>
     /// Switches the selected member's panel to its state: the on-task panel once it has a task, its
-    /// tasks again once the task is over.
+    /// tasks again once the task is over. True when it switched (the panel then refreshed).
     /// </summary>
-    private void FollowSelectedStaffTask(HumanRessourceStaffModel aModel)
+    private bool FollowSelectedStaffTask(HumanRessourceStaffModel aModel)
     {
         if (mDisplay == EDisplays.NoStaffSelected || aModel.mSelectedStaff == null)
         {
-            return;
+            return false;
         }
         bool lIsOnTask = aModel.SelectedStaffIsAtTask;
-        if (lIsOnTask != (mDisplay == EDisplays.ClickedOwnedOnTaskStaff))
+        if (lIsOnTask == (mDisplay == EDisplays.ClickedOwnedOnTaskStaff))
         {
-            UpdateDisplay(lIsOnTask ? EDisplays.ClickedOwnedOnTaskStaff : EDisplays.ClickedOwnedNotTaskingStaff);
+            return false;
         }
+        UpdateDisplay(lIsOnTask ? EDisplays.ClickedOwnedOnTaskStaff : EDisplays.ClickedOwnedNotTaskingStaff);
+        return true;
     }
 
     /// <summary>
@@ -241,8 +243,7 @@ public class HumanRessourceStaffView : BaseView
             return;
         }
         var lModel = (HumanRessourceStaffModel) Controller.Model;
-        FollowSelectedStaffTask(lModel);
-        if (mDisplay == EDisplays.ClickedOwnedOnTaskStaff && lModel.mSelectedStaff != null)
+        if (!FollowSelectedStaffTask(lModel) && lModel.mSelectedStaff != null)
         {
             RefreshTaskTimeLeft(lModel);
         }
@@ -302,8 +303,10 @@ public class HumanRessourceStaffView : BaseView
         SetText(m_HiringCostText, LocalizationUtil.Format(lModel.StaffHiringCost));
         SetText(m_AvailableJobsText, LocalizationUtil.Format(lModel.AvailableStaffCount - lModel.OwnedStaffCount));
         SetActive(m_HireButton, lModel.AvailableStaffCount > lModel.OwnedStaffCount);
-        RefreshSelectedStaff();
-        FollowSelectedStaffTask(lModel);
+        if (!FollowSelectedStaffTask(lModel))
+        {
+            RefreshSelectedStaff();
+        }
     }
     #endregion
 }

@@ -107,7 +107,8 @@ public class StaffTests : IDisposable
     /// <summary>
     /// A promo member hired and sent on a survey by its task button on the staff detail screen: the
     /// screen shows its on-task panel, whose time left follows the timer, the template's 120 s halved
-    /// by the work-speed buff; the member is free when it ends, and the screen offers its tasks again; sent again once the buff is over, the task is rushed for hard currency (the rush of a
+    /// by the work-speed buff; the member is free when it ends, and the screen offers its tasks
+    /// again; sent again once the buff is over, the task is rushed for hard currency (the rush of a
     /// minute or more costs 1) and ends at once.
     /// </summary>
     [Fact]
