@@ -38,6 +38,10 @@ public abstract class AbstractMission : MonoBehaviour
     void OnDestroy()
     {
         MissionCompleted = null;
+        if (ConventionModule.IsInstantiated)
+        {
+            ConventionModule.Instance.ConventionLaunched -= OnConventionLaunched;
+        }
         Destroy();
     }
 
@@ -72,10 +76,11 @@ public abstract class AbstractMission : MonoBehaviour
 
     public void Initialize(com.garrarel.conman.mission.type.Mission aMissionTemplate, MissionData aMissionData)
     {
-        Initialize(aMissionTemplate, aMissionData.Progress, aMissionData.CompletionRewardData, aMissionData.MissionStartTotalPlayTime);
+        Initialize(aMissionTemplate, 0, aMissionData.CompletionRewardData, aMissionData.MissionStartTotalPlayTime);
         // The saved target replaces the freshly evaluated formula, so a restored mission keeps its
         // original objective.
         ObjectiveCount = aMissionData.Target;
+        ProgressCount = aMissionData.Progress;
         CheckCompleteStatus();
     }
 
