@@ -168,8 +168,7 @@ public class AnimationSystem : MonoBehaviour, IAttendantComponent, IUpdatable {
 			RunTimeMovieClip = null;
 		}
 
-		// This call needs a valid RunTimeMovieClip, since FlipAnimation reads it without a null
-		// check.
+		// FlipAnimation does nothing while RunTimeMovieClip is null.
 		UpdateLookingDirection();
 	}
 
@@ -200,7 +199,7 @@ public class AnimationSystem : MonoBehaviour, IAttendantComponent, IUpdatable {
 	private void FlipAnimation (bool aIsFlipped) {
 		// Written only when it changes, so the per-frame update does not reassign the same value
 		// every frame.
-		if (RunTimeMovieClip.flipY != aIsFlipped) {
+		if (RunTimeMovieClip != null && RunTimeMovieClip.flipY != aIsFlipped) {
 			RunTimeMovieClip.flipY = aIsFlipped;
 		}
 	}
@@ -286,6 +285,8 @@ public class AnimationSystem : MonoBehaviour, IAttendantComponent, IUpdatable {
 		yield return new WaitForEndOfFrame();
 
 		if (RunTimeMovieClip != null) {
+			RunTimeMovieClip.Completed -= CompleteAnimationPartCallback;
+			RunTimeMovieClip.LoopCompleted -= CompleteAnimationPartCallback;
 			RunTimeMovieClip.Stop();
 		}
 
