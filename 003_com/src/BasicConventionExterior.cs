@@ -150,7 +150,7 @@ public class BasicConventionExterior : MonoBehaviour
             lCurrentLoopPosition += PalmTreesDistance;
         }
 
-        mPalmTreesCount = lCount;
+        mPalmTreesCount = Mathf.Max(mPalmTreesCount, lCount);
     }
     #endregion
 }
