@@ -330,7 +330,7 @@ public class BasicConventionSkin : ConventionSkin
             lInitialPoster += 7;
         }
 
-        mPostersCount = lCount;
+        mPostersCount = Mathf.Max(mPostersCount, lCount);
     }
     #endregion
 }
