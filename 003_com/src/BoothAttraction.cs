@@ -120,7 +120,7 @@ public class BoothAttraction : MonoBehaviour
         }
 
         m_SelectedBooth.FloorObject.OnSelected += OnObjectSelected;
-        m_SelectedBooth = aBooth;
+        m_SelectedBooth = null;
     }
 
     private float CheckDistance(BoothController aBooth)
