@@ -466,6 +466,8 @@ public class CheatModule : AbstractModule<CheatModule>, IUpdatable
     public void RemoveAllCheats()
     {
         mCheatListByCategoryMap.Clear();
+        mCheatCategoryList.Clear();
+        mCheatCategoryIndex = 0;
         HideCheatConsole();
     }
 
@@ -614,6 +616,12 @@ public class CheatModule : AbstractModule<CheatModule>, IUpdatable
     {
         if (mCheatConsole == null)
         {
+            return;
+        }
+
+        if (mCheatCategoryList.Count == 0)
+        {
+            mCheatConsole.Refresh();
             return;
         }
 
