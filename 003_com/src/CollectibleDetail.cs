@@ -39,6 +39,7 @@ public class CollectibleDetail : MonoBehaviour
 	private RData mPreviewRData;
 	private RData mMintSparkleRData;
 	private RData mSignedIconRData;
+	private int mIconRequestId;
 
 	private void Start()
 	{
@@ -199,11 +200,17 @@ public class CollectibleDetail : MonoBehaviour
 		}
 
 		RData conditionRData = null;
+		var requestId = ++mIconRequestId;
 
 		// Clears any earlier overlay child and material before applying the new condition. Reusing
 		// the icon across collectibles relies on this.
 		System.Action setIconTexture = delegate ()
 		{
+			if (requestId != mIconRequestId)
+			{
+				return;
+			}
+
 			CollectibleIcon.texture = (Texture2D)mPreviewRData.target;
 
 			if (CollectibleIcon.transform.childCount > 0)
