@@ -318,7 +318,7 @@ public class CollectibleOfficeView : BaseView<CollectibleOfficeController>, IDra
 
     void RefreshFeverButton()
     {
-        if (selectedFeverActivator != null)
+        if (selectedFeverActivator != null && MonoSingleton<InventoryModule>.Instance.UserLevel >= 5)
         {
             if (!selectedFeverActivator.IsFeverModeAvailable)
             {
