@@ -136,9 +136,11 @@ public class CombatActorAnimationController : CombatActorComponent
             callback();
             // This checks the flag after the callback has run, and the callback may have already
             // started another animation.
-            if (mCurrentAnimationData.IsAnimationBypassed)
+            if (mAnimationToRestore.IsAnimationBypassed)
             {
-                PlayAnimation(mAnimationToRestore);
+                var animationToRestore = mAnimationToRestore;
+                mAnimationToRestore = default(CombatAnimationData);
+                PlayAnimation(animationToRestore);
             }
         }
         else
