@@ -62,7 +62,7 @@ public class CombatDraggableActor : CombatActorComponent, IDragHandler, IBeginDr
 
         // A target command is issued only on a team member of the other affiliation; anything else
         // ends the drag.
-        CombatTeamMember draggableActorReceiver = pointerRaycastGameObject.GetComponent<CombatTeamMember>();
+        CombatTeamMember draggableActorReceiver = pointerRaycastGameObject != null ? pointerRaycastGameObject.GetComponent<CombatTeamMember>() : null;
         if (draggableActorReceiver != null && draggableActorReceiver.Affiliation != CombatActor.Affiliation) {
             draggableActorReceiver.ShowAsNotTargeted();
 
