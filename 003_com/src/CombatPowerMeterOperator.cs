@@ -91,13 +91,14 @@ public class CombatPowerMeterOperator : MonoSingleton<CombatPowerMeterOperator> 
 	public void EndPowerMeterDrag(PointerEventData aPointerEventData) {
 		IsPowerMeterDrag = false;
 		var go = aPointerEventData.pointerCurrentRaycast.gameObject;
-		var powerAbilityController = go.GetComponent<CombatPowerAbilityController>();
+		var powerAbilityController = go != null ? go.GetComponent<CombatPowerAbilityController>() : null;
 		if (powerAbilityController == null) {
 			// The raycast may hit a child object, so the fighter's controller is also looked for
 			// on its parents.
-			powerAbilityController = go.GetComponentInParent<CombatPowerAbilityController>();
+			powerAbilityController = go != null ? go.GetComponentInParent<CombatPowerAbilityController>() : null;
 			if (powerAbilityController == null) {
 				mCombatPowerMeterDragEffect.HideAfterCancel();
+				DragEnded.Raise();
 				return;
 			}
 		}
