@@ -22,6 +22,8 @@ public class CombatTransition : AbstractTransition
 	/// </summary>
 	private Action<AbstractTransition> mAnimationCallback;
 
+	private bool mInAnimationCompleted;
+
 	/// <summary>
 	/// The skeleton can only be configured after the movie clip reports it was created, so setup
 	/// waits for that callback.
@@ -44,11 +46,13 @@ public class CombatTransition : AbstractTransition
 
 	/// <summary>
 	/// This only stores the callback; the "in" clip was already started in OnCreated. If it
-	/// finishes before this is called, the stored callback is still null.
+	/// finished before this is called, the callback is invoked immediately.
 	/// </summary>
 	public override void PlayInAnimation(Action<AbstractTransition> aCompletionCallback)
 	{
 		mAnimationCallback = aCompletionCallback;
+		if (mInAnimationCompleted && aCompletionCallback != null)
+			aCompletionCallback(this);
 	}
 
 	public override void PlayOutAnimation(Action<AbstractTransition> aCompletionCallback)
@@ -56,6 +60,7 @@ public class CombatTransition : AbstractTransition
 		mAnimationCallback = aCompletionCallback;
 
 		// Animation's configuration.
+		(mRuntimeMovieClip as MovieClipSkeleton).Completed -= OnInAnimationCompleted;
 		(mRuntimeMovieClip as MovieClipSkeleton).Completed += OnOutAnimationCompleted;
 		(mRuntimeMovieClip as MovieClipSkeleton).GotoAndPlay(OutAnimationName, 0.0f, -1.0f, -1, true);
 	}
@@ -67,7 +72,9 @@ public class CombatTransition : AbstractTransition
 	{
 		(mRuntimeMovieClip as MovieClipSkeleton).Completed -= OnInAnimationCompleted;
 		(mRuntimeMovieClip as MovieClipSkeleton).GotoAndPlay(LoopAnimationName, 0.0f, -1.0f, -1, true);
-		mAnimationCallback(this);
+		mInAnimationCompleted = true;
+		if (mAnimationCallback != null)
+			mAnimationCallback(this);
 	}
 
 	private void OnOutAnimationCompleted(MovieClipSkeleton aMovieClip)
