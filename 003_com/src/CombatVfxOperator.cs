@@ -197,11 +197,13 @@ public class CombatVfxOperator : MonoSingleton<CombatVfxOperator>
             HitTrigger = aHitTrigger,
         };
 
-        ActiveFxList.Add(fxSystem);
-
-        // Playback is delayed, and for that frame the effect is already in ActiveFxList. The done
-        // check still sees clips that have not started.
-        MonoSingleton<ApplicationManager>.Instance.DelayCall(() => Play(fxSystem));
+        // Playback is delayed, and the effect joins ActiveFxList only once it has started, so the
+        // done check never sees clips that have not started.
+        MonoSingleton<ApplicationManager>.Instance.DelayCall(() =>
+        {
+            Play(fxSystem);
+            ActiveFxList.Add(fxSystem);
+        });
 
         return fxSystem;
     }
