@@ -29,6 +29,7 @@ public class ConstructionWall : BoothWall
         {
             // The first wall of a new length makes its own instance and sets its tiling; that
             // instance is then cached for later walls.
+            renderer1.material = new Material(renderer1.sharedMaterial);
             renderer1.material.mainTextureScale = new Vector2(key, 0.5f);
             // The texture holds two bands of height 0.5; a nonzero type shows the upper band.
             renderer1.material.mainTextureOffset = new Vector2(0, type != 0 ? 0.5f : 0.0f);

@@ -28,6 +28,7 @@ public class RepairWall : BoothWall
         {
             // The texture is split into bands of height 0.2; a nonzero type uses the band at
             // offset 0.2.
+            renderer1.material = new Material(renderer1.sharedMaterial);
             renderer1.material.mainTextureScale = new Vector2(key, 0.2f);
             renderer1.material.mainTextureOffset = new Vector2(0, type != 0 ? 0.2f : 0.0f);
             renderer2.material = renderer1.material;
