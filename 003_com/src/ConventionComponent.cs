@@ -342,7 +342,7 @@ public class ConventionComponent : AbstractConventionComponent
 			yield break;
 		}
 		boothController.FetchBoothProperties();
-		ConventionEditorModule.Instance.AddNewConventionObjectFromSave(container, SaveUtil.GetUniqueId(), boothData);
+		ConventionEditorModule.Instance.AddNewConventionObjectFromSave(container, floorObject.UniqueId, boothData);
 		aCallback();
 	}
 
