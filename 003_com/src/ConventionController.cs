@@ -100,6 +100,11 @@ using UnityEngine;
 		public void AddFloorObjectToList(ConventionFloorObject aFloorObject)
 		{
 			BoothController boothController = aFloorObject.GetComponent<BoothController>();
+			if (boothController == null)
+			{
+				return;
+			}
+
 			// Non-facility VIP booths are added without being marked ready.
 			if (boothController.BoothTheme != EBoothTheme.Vip || boothController.IsFacility)
 			{
