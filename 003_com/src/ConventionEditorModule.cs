@@ -90,9 +90,9 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
 
     #region Privates
     /// <summary>
-    /// Evaluated once when the module is created, so a later screen resize does not update it.
+    /// Read on each use, so a later screen resize updates it.
     /// </summary>
-    private readonly float mDragZoneBottom = Screen.height / 3f;
+    private float mDragZoneBottom => Screen.height / 3f;
 
     private readonly List<ConventionFloorObject> mConventionFloorObjectList = new List<ConventionFloorObject>();
 
@@ -258,10 +258,10 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
     {
         get
         {
-            // Built once per session and trimmed in OnLevelChanged as templates unlock, so it
-            // holds only booths still above the user's level.
+            // Built once per session, at the first OnLevelChanged, and trimmed there as templates
+            // unlock, so it holds the booths of the new level and above.
             return mUnlockableBoothTemplateList ??= MonoSingleton<TemplateManager>.Instance.GetTemplateListByType<AbstractBooth>()
-                .FindAll(template => template.enabled && !template.stackable && template.referenceId != 42 && template.levelRequirement > MonoSingleton<InventoryModule>.Instance.UserLevel);
+                .FindAll(template => template.enabled && !template.stackable && template.referenceId != 42 && template.levelRequirement >= MonoSingleton<InventoryModule>.Instance.UserLevel);
         }
     }
 
@@ -919,6 +919,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
         if (mSelectedObjectIsNew)
             mHUDManagerInstance.HideHud(EScreen.HudInventoryTray);
 
+        mSelectedObject.OnBoothRepaired -= HandleOnConventionObjectRepaired;
         mSelectedObject.OnBoothRepaired += HandleOnConventionObjectRepaired;
 
         if (DisplayShowdownHudElementDelegate != null)
@@ -1074,7 +1075,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
 
     private void EndConventionObjectEdition()
     {
-        if (mSelectedObject.IsInRepair)
+        if (!mSelectedObject.IsInRepair)
         {
             mSelectedObject.OnBoothRepaired -= HandleOnConventionObjectRepaired;
         }
@@ -1211,6 +1212,10 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
                 if (garbageBinData != null)
                     conventionFloorItem.GetComponent<GarbageBin>().SetLitterQuantity(garbageBinData.LitterQuantity);
 
+                // A bin still under construction is counted and hooked once it is built.
+                if (!aBoothData.IsBuilt)
+                    break;
+
                 GarbageBinsCount++;
 
                 GarbageBin garbageBin = conventionFloorItem.GetComponentInChildren<GarbageBin>();
@@ -1242,7 +1247,9 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
                 break;
         }
 
-        if (!aBoothData.IsBuilt)
+        // Read before SetupFromSaveData, which may complete the construction at once.
+        bool isBuilt = aBoothData.IsBuilt;
+        if (!isBuilt)
         {
             conventionFloorItem.OnBoothBuilt += HandleOnConventionObjectBuilt;
         }
@@ -1259,7 +1266,9 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
 
         conventionFloorItem.OnClicked += OnConventionFloorClicked;
 
-        mConventionControllerInstance.AddFloorObjectToList(conventionFloorItem);
+        // A booth still under construction is added by HandleOnConventionObjectBuilt.
+        if (isBuilt)
+            mConventionControllerInstance.AddFloorObjectToList(conventionFloorItem);
     }
 
     private void RemoveConventionObject()
@@ -1301,7 +1310,8 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
         }
 
         // Only facility bins were counted and hooked, so only those are unhooked here.
-        if (SelectedObject.BoothController.IsFacility && SelectedObject.BoothController.BoothType == EBoothType.GarbageBin)
+        if (SelectedObject.BoothController.IsFacility && SelectedObject.BoothController.BoothType == EBoothType.GarbageBin
+            && TrashCanObjectList.Contains(SelectedObject.GetComponentInChildren<GarbageBin>()))
         {
             GarbageBinsCount--;
 
