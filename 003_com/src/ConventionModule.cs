@@ -431,6 +431,7 @@ public class ConventionModule : ConfigurableModule<ConventionModule, ConventionC
 
     private void FetchCamerasInformation()
     {
+        mConventionCameras.Clear();
         mConventionCameras.Add(MainCamera);
         var cameras = MainCamera.gameObject.GetComponentsInChildren<Camera>();
         for (int i = 0, lenght = cameras.Length; i < lenght; ++i)
