@@ -92,6 +92,7 @@ public class ConventionNotificationAlert : MonoBehaviour
                     Vector3 targetPosition = new Vector3(Info.AlertOffset.x, Info.AlertOffset.y, 0f)
                         + Info.NotificationTarget.transform.position;
                     Vector3 targetOnScreen = CameraUtil.CameraTarget.Camera.WorldToScreenPoint(targetPosition);
+                    targetOnScreen = new Vector3( targetOnScreen.x / Screen.width * mCanvasSize.x - RectTransform.sizeDelta.x / 2f, targetOnScreen.y / Screen.height * mCanvasSize.y + 15f, 0 );
                     // The camera only follows the target when the bubble is clamped away from it;
                     // a target already on screen leaves the camera alone.
                     if ( IsNotificationTargetOutsideOfBounds(targetOnScreen))
