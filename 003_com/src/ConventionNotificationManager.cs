@@ -236,7 +236,7 @@ public class ConventionNotificationManager : MonoSingleton<ConventionNotificatio
         if (targetNotification)
         {
             ActiveNotifications.Remove(targetNotification);
-            Object.Destroy(targetNotification);
+            Object.Destroy(targetNotification.gameObject);
         }
 
         NotificationScreen.RemoveBannerNotification(notificationToRemove);
