@@ -32,7 +32,8 @@ public class DefenseShieldVfx : MonoBehaviour
 	public void PlayInAnimation()
 	{
 		mMovieClip.GotoAndPlay("shield/wait/in");
-		// Each call adds one more handler; the handler detaches itself after the first completion.
+		// At most one handler is attached; the handler detaches itself after the first completion.
+		mMovieClip.Completed -= OnInAnimationComplete;
 		mMovieClip.Completed += OnInAnimationComplete;
 	}
 
@@ -40,17 +41,21 @@ public class DefenseShieldVfx : MonoBehaviour
 	{
 		// The out states have no completion handler, so the clip stays on whatever the library
 		// does at the end of that state.
+		mMovieClip.Completed -= OnInAnimationComplete;
 		mMovieClip.GotoAndPlay("shield/out");
 	}
 
 	public void PlayActivateInAnimation()
 	{
 		mMovieClip.GotoAndPlay("shield/activate/in");
+		mMovieClip.Completed -= OnActivateInAnimationComplete;
 		mMovieClip.Completed += OnActivateInAnimationComplete;
 	}
 
 	public void PlayActivateOutAnimation()
 	{
+		mMovieClip.Completed -= OnInAnimationComplete;
+		mMovieClip.Completed -= OnActivateInAnimationComplete;
 		mMovieClip.GotoAndPlay("shield/activate/out");
 	}
 
