@@ -131,7 +131,8 @@ public class DialogController : BaseController<DialogView>
     
     /// <summary>
     /// Disabled steps are skipped by recursing through ShowCurrentDialogStep, so DialogStepChanged
-    /// fires once per call level, each time with the final index.
+    /// fires once per call level, each time with the final index, and not at all once the end is
+    /// reached.
     /// </summary>
     public void OnNextStepRequested()
     {
@@ -143,7 +144,7 @@ public class DialogController : BaseController<DialogView>
         else
         {
             ShowCurrentDialogStep();
-            if ( DialogStepChanged != null )
+            if ( DialogStepChanged != null && mActiveDialog != null && mActiveStepIndex < mActiveDialog.stepList.Count )
                 DialogStepChanged( mActiveStepIndex );
         }
     }
