@@ -80,6 +80,10 @@ public class DooberModule : ConfigurableModule<DooberModule, DooberConfiguration
 		if (MonoSingleton<ConventionModule>.IsInstantiated) {
 			MonoSingleton<ConventionModule>.Instance.ConventionLaunched -= OnConventionLaunched;
 		}
+
+		if (MonoSingleton<HUDManager>.IsInstantiated) {
+			MonoSingleton<HUDManager>.Instance.HudDisplayed -= OnHudDisplayed;
+		}
 	}
 
 	protected override void OnModuleReady()
@@ -109,10 +113,9 @@ public class DooberModule : ConfigurableModule<DooberModule, DooberConfiguration
 
 	private void OnHudDisplayed(EScreen aScreenType)
 	{
-		// The cellphone HUD is looked up once and then the handler stops listening; the showdown
-		// HUD is looked up again each time it is displayed.
-		if (aScreenType == EScreen.HudCellphone) {
-			HUDManager.Instance.HudDisplayed -= OnHudDisplayed;
+		// The cellphone HUD is looked up once; the showdown HUD is looked up again each time it
+		// is displayed.
+		if (aScreenType == EScreen.HudCellphone && mCellphoneHudView == null) {
 			var cellphoneHudScreen = HUDManager.Instance.GetHudScreen(aScreenType);
 			mCellphoneHudView = cellphoneHudScreen.GetComponent<CellphoneHudView>();
 		}
