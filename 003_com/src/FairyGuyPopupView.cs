@@ -170,7 +170,7 @@ public class FairyGuyPopupView : BasePopupView, IUpdatable
 
     /// <summary>
     /// Counts down one frame's time. Once the time reaches zero the ad is shown as available, and
-    /// this runs again every frame while still registered.
+    /// the view stops receiving per-frame updates.
     /// </summary>
     public void OnUpdate()
     {
@@ -182,6 +182,7 @@ public class FairyGuyPopupView : BasePopupView, IUpdatable
         DialogText.text = EUiStringId.GetString(EUiStringId.Ui_Optin_Ad_Popup_Dialog_Ad_Available);
         PlayAdButtonContainer.SetActive(true);
         RemainingTimeContainer.SetActive(false);
+        MonoSingleton<UpdateManager>.Instance.Unregister(this);
     }
 
     #endregion Update
