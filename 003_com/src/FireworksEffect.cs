@@ -95,7 +95,7 @@ public class FireworksEffect : MonoBehaviour
 				randomtimeDelay = UnityEngine.Random.Range (0.01f, 0.2f);
 				yield return new WaitForSeconds (randomtimeDelay);
 				//Instantiate the Gameobject as a particleSystem prefab and then send it into newFw until the next construction phase
-				ParticleSystem newFw = Instantiate(Resources.Load(fw) as ParticleSystem);
+				ParticleSystem newFw = Instantiate(Resources.Load(fw) as GameObject).GetComponent<ParticleSystem>();
 				//Set the transform of this prefab to the corresponding index of the picked transform. 
 				newFw.transform.localScale *= BelmeZa.MonoSingleton<ConventionModule>.Instance.ActiveConventionSkin.Theme.FireworkRatio;
 				newFw.transform.position = fireWorkPoints [pickedNum].FirePos.transform.position;
