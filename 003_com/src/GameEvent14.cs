@@ -84,6 +84,7 @@ public class GameEvent14 : AbstractGameEvent<JerryLansingsHatPartyGameEvent>, IU
                 if (mCompletionTimeLimit > 0) {
                     break;
                 }
+                mState = EEventState.None;
                 EndHatParty();
                 break;
             case EEventState.Completed:
