@@ -110,8 +110,10 @@ public class GameEvent2 : AbstractGameEvent<TroublemakerGameEvent>
 
 				if (lStaff != null)
 				{
+					int lCountBefore = lTasks.Count;
 					lStaff.ResetTaskPublic();
 					InventoryModule.Instance.RemoveActiveTask(lStaff.Properties.Id);
+					if (lTasks.Count < lCountBefore) { i--; }
 				}
 			}
 		}
