@@ -115,7 +115,7 @@ public class GameEvent5 : AbstractGameEvent<RegurgitatorGameEvent>, IUpdatable
 				case EState.Ending:
 					{
 						EndGameEvent();
-						break;
+						return;
 					}
 			}
 
