@@ -47,7 +47,7 @@ public class GameSparksCloudController : ICloudController
         {
             // If the Google Play connect fails, the earlier device sign-in result decides. So
             // signing in succeeds if either step succeeded.
-            if (authenticationResponse.HasErrors == true)
+            if (authenticationResponse.HasErrors == true && deviceAuthenticationResponse != null)
                 authenticationResponse = deviceAuthenticationResponse;
             if (authenticationResponse.HasErrors == false)
             {
