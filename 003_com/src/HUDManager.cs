@@ -86,6 +86,15 @@ public class HUDManager : MonoSingleton<HUDManager>
 		mActiveHudMap.Add(aHudType, null);
 		
 		ConManScreenManager.Instance.ShowScreen(aHudType, (UIScreen aUiScreen) => {
+		        if (!mActiveHudMap.ContainsKey(aHudType))
+		        {
+		            if (aUiScreen != null)
+		            {
+		                ConManScreenManager.Instance.HideScreen(aUiScreen);
+		            }
+		            return;
+		        }
+		
 		        OnHudScreenLoaded(aHudType, aUiScreen);
 		        RaiseHudDisplayed(aHudType);
 		
