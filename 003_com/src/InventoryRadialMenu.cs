@@ -277,16 +277,23 @@ public class InventoryRadialMenu : RadialMenu
         float dist = Vector3.Distance(m_UpperPoint.transform.position, mRadialMenuItemIcons[aIndex].transform.position);
         bool shouldGoLeft = m_UpperPoint.transform.position.x < mRadialMenuItemIcons[aIndex].transform.position.x;
 
-        // Rotates 1 unit per step in a single frame with no yield, so a target that 1-unit steps
-        // cannot bring within 0.005 never ends the loop.
+        // Rotates in a single frame, starting at 1 unit per step and halving the step each time the
+        // icon passes the upper point, so it settles within 0.005.
+        float step = 1f;
         while (dist > 0.005)
         {
-            if (shouldGoLeft) Rotate(-1f);
-            else Rotate(1f);
+            if (shouldGoLeft) Rotate(-step);
+            else Rotate(step);
 
             RotateIcon();
             ReSize();
             dist = Vector3.Distance(m_UpperPoint.transform.position, mRadialMenuItemIcons[aIndex].transform.position);
+            bool goLeft = m_UpperPoint.transform.position.x < mRadialMenuItemIcons[aIndex].transform.position.x;
+            if (goLeft != shouldGoLeft)
+            {
+                shouldGoLeft = goLeft;
+                step *= 0.5f;
+            }
         }
         ConManAudioManager.Instance.PlaySFX("sfx_ui_genericselectButton", 0.9f, 0f, 0f);
         RadialMenuItem item = GetButtonFromIndex(aIndex);
