@@ -352,9 +352,8 @@ public class ItemDescriptionPopupHUDView : BaseView
         mShouldUpdateToilet = false;
         mShouldUpdateGarbage = false;
 
-        // This also resets mEnabled and mDataAllSet. mEnabled is set again only in OnEnable, so
-        // while the popup stays visible, each later call leaves coroutine starting to the next
-        // OnEnable.
+        // This also resets mDataAllSet and sets mEnabled from the current active state, so a call
+        // while the popup stays visible starts its coroutines directly.
         ToggleAllConventionContainerOff();
 
         //Description
@@ -643,7 +642,7 @@ public class ItemDescriptionPopupHUDView : BaseView
 
     private void ToggleAllConventionContainerOff()
     {
-        mEnabled = false;
+        mEnabled = isActiveAndEnabled;
         mDataAllSet = false;
 
         m_ConventionDescriptionContainer.SetActive(false);
