@@ -71,12 +71,6 @@ public class KarenController : AIController
         // If there are no rewards for collection, don't proceed.
         if (aSpecialization.collectionLootTableList.IsNullOrEmpty()) return false;
 
-        // These fields are overwritten on every accepted tip, so a reward bubble or dialog
-        // launched afterwards uses the most recent tip's loot tables, hype and callback.
-        mGiveTipCallback           = aCallback;
-        mRewardLootTables          = aSpecialization.collectionLootTableList;
-        mHypeModification          = aSpecialization.hype;
-
         int userLevel = MonoSingleton<InventoryModule>.Instance.UserLevel;
         List<int> availableDialogs = new List<int>();
 
@@ -89,8 +83,15 @@ public class KarenController : AIController
             availableDialogs.Add(aSpecialization.dialogIdList[i]);
         }
 
-        // If the user's level is below every dialog's level, availableDialogs is empty when Random
-        // is called on it; the earlier checks only cover an empty id list.
+        // If the user's level is below every dialog's level, no dialog is available; don't proceed.
+        if (availableDialogs.Count == 0) return false;
+
+        // These fields are overwritten on every accepted tip, so a reward bubble or dialog
+        // launched afterwards uses the most recent tip's loot tables, hype and callback.
+        mGiveTipCallback           = aCallback;
+        mRewardLootTables          = aSpecialization.collectionLootTableList;
+        mHypeModification          = aSpecialization.hype;
+
         mDialogReferenceIdentifier = availableDialogs.Random();
 
         // Create the notifications and add it to the manager queue.
