@@ -477,8 +477,8 @@ public class LevelEditorGrid : MonoBehaviour
         this.GridExpandContainer.SetActive(false);
         this.mConventionEditorModule.CancelFloorExpansion();
         this.mFloorExpansionPopupController.ClosePopup(EPopupResponse.Quit);
-        // Initialize attaches its listeners again on every cancel.
-        this.Initialize();
+        // Prices are recalculated; the input listeners attached by Initialize stay in place.
+        this.CalculatePriceForNextExpansion();
         MonoSingleton<InputManager>.Instance.UnblockClickDetectionOrders(this.BlockedSelectionOrdersWhenInExpansionMenu);
     }
 
