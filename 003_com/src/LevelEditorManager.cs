@@ -76,9 +76,9 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
     private AbstractBooth mNewConventionObjectToAdd;
     private bool mAddingNewConventionObject;
     /// <summary>
-    /// Captured at construction; drags must start below one third of the screen height.
+    /// Read on each use; drags must start below one third of the screen height.
     /// </summary>
-    private readonly float mDragZoneBottom = Screen.height / 3f;
+    private float mDragZoneBottom => Screen.height / 3f;
 
     private readonly List<ConventionFloorObject> mConventionFloorObjectList = new List<ConventionFloorObject>();
 
@@ -105,7 +105,7 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
     /// entries, so each unlock is notified once.
     /// </summary>
     private List<AbstractBooth> UnlockableBoothTemplateList => 
-        mUnlockableBoothTemplateList ?? (mUnlockableBoothTemplateList = TemplateManager.Instance.GetTemplateListByType<AbstractBooth>().FindAll(template => template.enabled && !template.stackable && template.referenceId != WrayBoothReferenceId && template.levelRequirement > InventoryModule.Instance.UserLevel));
+        mUnlockableBoothTemplateList ?? (mUnlockableBoothTemplateList = TemplateManager.Instance.GetTemplateListByType<AbstractBooth>().FindAll(template => template.enabled && !template.stackable && template.referenceId != WrayBoothReferenceId && template.levelRequirement >= InventoryModule.Instance.UserLevel));
     private List<VipBooth> VipBoothTemplateList => 
         mVipBoothTemplateList ?? (mVipBoothTemplateList = TemplateManager.Instance.GetTemplateList<VipBooth>().FindAll(template => template.enabled));
 
@@ -948,6 +948,7 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
             mHUDManagerInstance.HideHud(EScreen.HudInventoryTray);
         }
 
+        mSelectedObject.OnBoothRepaired -= HandleOnConventionObjectRepaired;
         mSelectedObject.OnBoothRepaired += HandleOnConventionObjectRepaired;
 
         if (DisplayShowdownHudElementDelegate != null)
@@ -1108,7 +1109,7 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
     /// </summary>
     private void EndConventionObjectEdition()
     {
-        if (mSelectedObject.IsInRepair)
+        if (!mSelectedObject.IsInRepair)
         {
             mSelectedObject.OnBoothRepaired -= HandleOnConventionObjectRepaired;
         }
@@ -1247,6 +1248,7 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
                 {
                     conventionFloorObject.GetComponent<GarbageBin>().SetLitterQuantity(garbageBoothData.LitterQuantity);
                 }
+                if (!aBoothData.IsBuilt) break;
                 GarbageBinsCount += 1;
                 GarbageBin garbageBin = conventionFloorObject.GetComponentInChildren<GarbageBin>();
                 garbageBin.Filled += OnGarbageBinFilled;
@@ -1278,8 +1280,10 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
         }
         
         // Only unfinished booths need the built callback; finished ones were already counted as
-        // built when saved.
-        if (!aBoothData.IsBuilt)
+        // built when saved. IsBuilt is read before SetupFromSaveData, which may complete the
+        // construction at once.
+        bool isBuilt = aBoothData.IsBuilt;
+        if (!isBuilt)
         {
             conventionFloorObject.OnBoothBuilt += HandleOnConventionObjectBuilt;
         }
@@ -1293,7 +1297,10 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
             conventionFloorObject.OnBoothRepaired += HandleOnConventionObjectRepaired;
         }
         conventionFloorObject.OnClicked += OnConventionFloorClicked;
-        mConventionControllerInstance.AddFloorObjectToList(conventionFloorObject);
+        if (isBuilt)
+        {
+            mConventionControllerInstance.AddFloorObjectToList(conventionFloorObject);
+        }
     }
 
     /// <summary>
@@ -1340,7 +1347,10 @@ public class LevelEditorManager : AbstractModule<LevelEditorManager>
 
         if (SelectedObject.BoothController.IsFacility && SelectedObject.BoothController.BoothType == EBoothType.GarbageBin)
         {
-            GarbageBinsCount -= 1;
+            if (TrashCanObjectList.Contains(SelectedObject.GetComponent<GarbageBin>()))
+            {
+                GarbageBinsCount -= 1;
+            }
             GarbageBin garbageBin = SelectedObject.GetComponent<GarbageBin>();
             garbageBin.Filled -= OnGarbageBinFilled;
             garbageBin.Emptied -= OnGarbageBinEmptied;
