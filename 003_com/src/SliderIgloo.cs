@@ -17,9 +17,9 @@ public class SliderIgloo : AbstractSliderIgloo<AtlasIgloo>
         get
         {
             var temp = new List<IImageOverride>();
-            // Only ImageIgloo components on this GameObject are collected; images on child objects
-            // are not included.
-            var children = GetComponents<ImageIgloo>();
+            // GetComponentsInChildren looks at this GameObject and its children, so images on
+            // child objects are included.
+            var children = GetComponentsInChildren<ImageIgloo>();
             for (int i = 0; i < children.Length; ++i)
             {
                 temp.Add(children[i]);
