@@ -91,8 +91,8 @@ public class Merchand : MonoBehaviour
             return;
         }
         
-        // A full bank earns nothing offline, even when the cap has been removed.
-        if(Bank >= MaxMoney)
+        // A full bank earns nothing offline, unless the cap has been removed.
+        if(!MaxMoneyCapRemoved && Bank >= MaxMoney)
         {
             return;
         }
