@@ -237,6 +237,12 @@ public class MissionModule : ConfigurableModule<MissionModule, MissionConfigurat
                 mSaveStateDataList[i] = saveData;
 
                 AbstractMission activeMission = CreateMission(saveData);
+                if (activeMission == null)
+                {
+                    // A blank slot (None) or a mission no longer available gets a new one, as a fresh start does.
+                    SetNewRandomMission(i);
+                    continue;
+                }
                 mActiveMissionList[i] = activeMission;
                 Log.Log("Active User Mission: " + activeMission);
 
@@ -347,8 +353,8 @@ public class MissionModule : ConfigurableModule<MissionModule, MissionConfigurat
 
 
     /// <summary>
-    /// The completion notification stays up until MissionRewardClaimed reports an index whose slot
-    /// still holds this mission. At that point the handler unsubscribes itself.
+    /// The completion notification stays up until MissionRewardClaimed reports the index of the slot
+    /// that held this mission when it completed. At that point the handler unsubscribes itself.
     /// </summary>
     private void OnMissionCompletedEventHandler(AbstractMission aMission)
     {
@@ -361,10 +367,11 @@ public class MissionModule : ConfigurableModule<MissionModule, MissionConfigurat
         missionCompletedNotification.SetNotificationPhoneIconType(EPhoneNotificationIconType.Mission);
 
         // Cancel notification once the mission reward got claimed
+        Int32 missionIndex = mActiveMissionList.IndexOf(aMission);
         Action<Int32> cancelMissionCompleteNotification = null;
         cancelMissionCompleteNotification += (index) =>
         {
-            if (mActiveMissionList[index] == aMission)
+            if (index == missionIndex)
             {
                 MissionRewardClaimed -= cancelMissionCompleteNotification;
                 ConventionNotificationManager.Instance.RemoveNotification(missionCompletedNotification);
