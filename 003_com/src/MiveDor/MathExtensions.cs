@@ -29,9 +29,9 @@ public static class MathExtensions
     public static int Wrap(int value, int low, int high)
     {
         int difference = high - low + 1;
-        if ((value > 0 && value >= difference) || (value < 0 && -value >= difference))
+        if ((value - low) >= difference || (low - value) >= difference)
         {
-            value %= difference;
+            value = low + (value - low) % difference;
         }
 
         if (value < low)
@@ -232,10 +232,10 @@ public static class MathExtensions
     /// </summary>
     public static Vector3[] FindCircleIntersectionsXZ(Vector2 p1, float r1, Vector2 p2, float r2)
     {
-        float m = ((p2.x - p1.x) / (p2.y - p1.y));
-        float b = r1 * r1 - r2 * r2 + (p2.x * p2.x - p1.x * p1.x) + (p2.y * p2.y - p1.y * p1.y) / (2 * (p2.y - p1.y));
+        float m = -((p2.x - p1.x) / (p2.y - p1.y));
+        float b = (r1 * r1 - r2 * r2 + (p2.x * p2.x - p1.x * p1.x) + (p2.y * p2.y - p1.y * p1.y)) / (2 * (p2.y - p1.y));
 
-        return FindCircleAndLineIntersectionsXZ(m, b, p1, r1);
+        return FindCircleAndLineIntersectionsXZ(m, b, new Vector3(p1.x, 0f, p1.y), r1);
     }
 
     /// <summary>
