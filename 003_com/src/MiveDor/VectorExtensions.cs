@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 namespace MiveDor {
 	/**
@@ -35,17 +36,17 @@ namespace MiveDor {
 
 			if (parts.Length > 0)
 			{
-				result.x = parts[0].AsFloat();
+				result.x = float.Parse(parts[0], CultureInfo.InvariantCulture);
 			}
 
 			if (parts.Length > 1)
 			{
-				result.y = parts[1].AsFloat();
+				result.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
 			}
 
 			if (parts.Length > 2)
 			{
-				result.z = parts[2].AsFloat();
+				result.z = float.Parse(parts[2], CultureInfo.InvariantCulture);
 			}
 
 			return result;
@@ -55,12 +56,12 @@ namespace MiveDor {
 		{
 			// Seven fixed decimals, so StringToVec3 reads back what this writes, e.g. (1,2,3)
 			// becomes "VEC3(1.0000000,2.0000000,3.0000000)".
-			return string.Format("VEC3({0:0.0000000},{1:0.0000000},{2:0.0000000})", obj.x, obj.y, obj.z);
+			return string.Format(CultureInfo.InvariantCulture, "VEC3({0:0.0000000},{1:0.0000000},{2:0.0000000})", obj.x, obj.y, obj.z);
 		}
 
 		public static string QuaternionToString(this Quaternion obj)
 		{
-			return string.Format("QUAT({0:0.0000000},{1:0.0000000},{2:0.0000000},{3:0.0000000})", obj.x, obj.y, obj.z,obj.w);
+			return string.Format(CultureInfo.InvariantCulture, "QUAT({0:0.0000000},{1:0.0000000},{2:0.0000000},{3:0.0000000})", obj.x, obj.y, obj.z,obj.w);
 		}
 		/// <summary>
 		/// Reverse of QuaternionToString. Null, empty or a prefix other than "QUAT(" gives
@@ -89,21 +90,21 @@ namespace MiveDor {
 
 			if (parts.Length > 0)
 			{
-				result.x = parts[0].AsFloat();
+				result.x = float.Parse(parts[0], CultureInfo.InvariantCulture);
 			}
 
 			if (parts.Length > 1)
 			{
-				result.y = parts[1].AsFloat();
+				result.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
 			}
 
 			if (parts.Length > 2)
 			{
-				result.z = parts[2].AsFloat();
+				result.z = float.Parse(parts[2], CultureInfo.InvariantCulture);
 			}
 			if (parts.Length > 3)
 			{
-				result.w = parts[3].AsFloat();
+				result.w = float.Parse(parts[3], CultureInfo.InvariantCulture);
 			}
 			return result;
 		}
@@ -393,12 +394,13 @@ namespace MiveDor {
 
 		public static Vector3 ClampToColliderXZ(this Vector3 pos, SphereCollider collider)
 		{
-			// The result lies on the sphere surface on the side facing away from pos, because vec
-			// points from pos toward the centre. The result also keeps the centre's y value.
-			var vec = collider.transform.position - pos;
+			// The result lies on the sphere surface on the side facing pos, because vec
+			// points from the centre toward pos. The result also keeps the centre's y value.
+			var center = collider.transform.TransformPoint(collider.center);
+			var vec = pos - center;
 			vec.Normalize();
 
-			return collider.transform.position + vec.Scale(collider.radius);
+			return center + vec.Scale(collider.radius);
 		}
 
 		/// <summary>
