@@ -68,7 +68,7 @@ public class PictureCollector : MonoBehaviour
         if (Picture >= PictureMax)
             return false;
 
-        ++Picture;
+        ++mPicture;
 
         if (PictureTaken != null)
             PictureTaken(this);
