@@ -199,15 +199,17 @@ public class ScreenLoadingManager : MonoSingleton<ScreenLoadingManager>
 		if (mActiveTransition != null)
 		{
 			ConManScreenManager.Instance.HideScreen(mActiveLoadingScreen);
-			// mActiveTransition is never reset, so a later call with NONE would replay this old
-			// transition's out animation.
-			mActiveTransition.PlayOutAnimation(OnOutTransitionDone);
+			// mActiveTransition is reset before the out animation, so a later call with NONE does
+			// not replay it.
+			AbstractTransition transition = mActiveTransition;
+			mActiveTransition = null;
+			transition.PlayOutAnimation(OnOutTransitionDone);
 		}
 	}
 
 	private void OnOutTransitionDone(AbstractTransition aTransition)
 	{
-		UIScreen screen = mActiveTransition.GetComponent<UIScreen>();
+		UIScreen screen = aTransition.GetComponent<UIScreen>();
 		ConManScreenManager.Instance.HideScreen(screen);
 	}
 
@@ -228,6 +230,7 @@ public class ScreenLoadingManager : MonoSingleton<ScreenLoadingManager>
 		if (mActivePreloader != null)
 		{
 			mActivePreloader.Unload();
+			mActivePreloader = null;
 		}
 
 		//Non mapped RData are the data loaded by the Screen manager
