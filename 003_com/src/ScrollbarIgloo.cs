@@ -17,9 +17,9 @@ public class ScrollbarIgloo : AbstractScrollbarIgloo<AtlasIgloo>
 		get
 		{
 			var temp = new List<IImageOverride>();
-			// GetComponents looks at this GameObject only, so images on child objects are not
-			// included.
-			var children = GetComponents<ImageIgloo>();
+			// GetComponentsInChildren looks at this GameObject and its children, so images on
+			// child objects are included.
+			var children = GetComponentsInChildren<ImageIgloo>();
 			for (int i = 0; i < children.Length; ++i)
 			{
 				temp.Add(children[i]);
