@@ -40,6 +40,25 @@ public class Shaker : MonoBehaviour
         StartCoroutine(mCoroutine);
     }
 
+    private void OnDisable()
+    {
+        if (mCoroutine == null)
+        {
+            return;
+        }
+
+        if (mIsLocalPosition)
+        {
+            transform.localPosition = mOriginalPosition;
+        }
+        else
+        {
+            transform.position = mOriginalPosition;
+        }
+
+        mCoroutine = null;
+    }
+
     private IEnumerator ShakeCoroutine()
     {
         while (mDuration > 0f)
