@@ -540,6 +540,11 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 		{
 			SpecialConBagContainer.SetActive(false);
 		}
+		if (LockedContainer != null)
+		{
+			LockedContainer.SetActive(false);
+		}
+		m_BuyButton.interactable = true;
 		// The view is unregistered so that a pooled view no longer ticks the countdown of its
 		// previous entry.
 		MonoSingleton<UpdateManager>.Instance.Unregister(this);
@@ -867,10 +872,10 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 				}
 				}
 			}
-			// The request always carries the price modifier multiplied by promotionRatio. For
-			// example, 1.0 × 0.8 sends 0.8.
+			// While the view shows the discounted price, the request carries the price modifier
+			// multiplied by promotionRatio. For example, 1.0 × 0.8 sends 0.8.
 			double num = mEntryData.PriceModifier;
-			if (mEntryData.Item is ShopItem)
+			if (mEntryData.Item is ShopItem && mPrice != mOriginalPrice)
 			{
 				num *= ((ShopItem)mEntryData.Item).promotionRatio;
 			}
