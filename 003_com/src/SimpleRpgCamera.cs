@@ -154,14 +154,14 @@ public class SimpleRpgCamera : MonoBehaviour
 	{
 		bool oldAllowZoomValue = AllowZoom;
 		AllowZoom = false;
-		float endDistance = (MinDistance + targetZoomPercentage * (MaxDistance - MinDistance)) * Mathf.Abs(mCurrentOffset);
+		float endDistance = MinDistance + targetZoomPercentage * (MaxDistance - MinDistance);
 		float initDistance = Mathf.Abs(mCurrentOffset);
 		float startTime = Time.time;
 		// Only zooms inward; unless endDistance is more than 0.5 below the current offset, the
 		// callback runs at once.
 		while (mCurrentOffset - endDistance > 0.5f)
 		{
-			mCurrentOffset = Mathf.Lerp(initDistance, endDistance, (Time.time - startTime) / zoomTime);
+			mCurrentOffset = mTargetOffset = Mathf.Lerp(initDistance, endDistance, (Time.time - startTime) / zoomTime);
 			yield return new WaitForFixedUpdate();
 		}
 		AllowZoom = oldAllowZoomValue;
