@@ -165,7 +165,7 @@ public class SimpleRpgCameraTarget : MonoBehaviour
 		
 		// Clamps the position without rewriting TargetPosition, and clears leftover glide so it
 		// does not push against the new edge.
-		MoveTarget(targetBounds.Contraint(transform.position), true, false);
+		MoveTarget(targetBounds.Contraint(transform.position), false, true);
 		mVelocity = Vector3.zero;
 	}
 	
