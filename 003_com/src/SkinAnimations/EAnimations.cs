@@ -170,7 +170,7 @@ namespace SkinAnimations
         [Animation("fight/hit", "", "", reverseOutAnimation: false)]
         AlienfightHit,
 
-        [Animation("fight_hit_land", "", "", reverseOutAnimation: false)]
+        [Animation("fight/hit_land", "", "", reverseOutAnimation: false)]
         AlienfightHitLand,
 
         [Animation("fight/jumpback", "", "", reverseOutAnimation: false)]
