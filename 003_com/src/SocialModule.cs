@@ -112,6 +112,7 @@ public class SocialModule : AbstractModule<SocialModule>
     public event Action UserAuthenticated = delegate { };
     public event Action UserNotAuthenticated = delegate { };
     private GenericMessagePopupController mGooglePlaySyncPopupController;
+    private bool mIsAwaitingAuthResponse;
     protected override void Destroy()
     {
     }
@@ -153,6 +154,7 @@ public class SocialModule : AbstractModule<SocialModule>
             return;
         }
         Log.Log("Authenticating user...", ELogLevel.Debug);
+        mIsAwaitingAuthResponse = true;
         // On Android a cancellable waiting popup stands in for the timeout; on other platforms a
         // 10 second timeout reports failure if no answer comes back.
         if (Application.platform == RuntimePlatform.Android)
@@ -180,6 +182,7 @@ public class SocialModule : AbstractModule<SocialModule>
     }
     private void OnGooglePlaySyncingPopupClosed(PopupResponse aPopupResponse)
     {
+        mGooglePlaySyncPopupController = null;
         // Pressing the cancel button counts as a failed sign-in.
         if (aPopupResponse == EPopupResponse.Accept)
         {
@@ -202,9 +205,15 @@ public class SocialModule : AbstractModule<SocialModule>
     /// </summary>
     private void OnAuthenticationResponse(bool aIsSuccess)
     {
+        if (!mIsAwaitingAuthResponse)
+        {
+            return;
+        }
+        mIsAwaitingAuthResponse = false;
         if (mGooglePlaySyncPopupController != null)
         {
             mGooglePlaySyncPopupController.ClosePopup(EPopupResponse.None);
+            mGooglePlaySyncPopupController = null;
         }
         StopAllCoroutines();
         if (aIsSuccess)
@@ -498,7 +507,10 @@ public class LeaderboardController : MonoBehaviour
             {
                 yield return null;
             }
-            mUserScoresMap.Add(leaderboard.id, leaderboard.localUserScore.value);
+            if (leaderboard.localUserScore != null)
+            {
+                mUserScoresMap.Add(leaderboard.id, leaderboard.localUserScore.value);
+            }
             i++;
         }
         aCallback();
