@@ -34,8 +34,8 @@ public class SpeedBuff : AbstractCombatBuff
     protected override void OnDeactivate()
     {
         var aCombatActorSpeedController = Host.GetComponent<CombatActorSpeedController>();
-        // Restores the saved value rather than subtracting, so changes made while the buff was
-        // active are lost.
-        aCombatActorSpeedController.Multiplier = mOriginalMultiplier;
+        // Subtracts this buff's own amount, so changes made while the buff was
+        // active are kept.
+        aCombatActorSpeedController.Multiplier -= AddedMultiplier;
     }
 }
