@@ -79,14 +79,11 @@ public class StartupInnerWallSkin : InnerWallSkin
 
     public override void ApplySafeZone(int aDepth)
     {
-        int lOffset = IsLeftWall ? -1 : 1;
-        
         Vector3 lTempVector3 = SafeZone.size;
-        // This also sets the length along the wall to aDepth, replacing the wall-length size set
-        // by AdjustToSize.
-        SafeZone.size = new Vector3(aDepth, lTempVector3.y, aDepth - 0.1f);
+        // This keeps the length along the wall set by AdjustToSize and changes only the depth.
+        SafeZone.size = new Vector3(lTempVector3.x, lTempVector3.y, aDepth - 0.1f);
         lTempVector3 = SafeZone.center;
-        SafeZone.center = new Vector3(lOffset * aDepth / 2f, lTempVector3.y, -(aDepth - 0.1f) / 2);
+        SafeZone.center = new Vector3(lTempVector3.x, lTempVector3.y, -(aDepth - 0.1f) / 2);
     }
     #endregion
 
