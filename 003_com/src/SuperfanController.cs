@@ -149,8 +149,20 @@ public class SuperfanController : AIController
     {
         AnimationSystem.AnimationData currentAnimationData = AnimationSystem.CurrentAnimationData;
         var rData = BelmeZa.MonoSingleton<ResourceModule>.Instance.Superfan.GetMovieClipResource(Superfan.Id, Superfan.Progression.Rank);
+        if (!rData.IsLoaded)
+        {
+            StartCoroutine(ReloadSkinCoroutine(rData, currentAnimationData));
+            return;
+        }
         AnimationSystem.Initialize(rData, 0, rData.name);
         AnimationSystem.Play(currentAnimationData.Animation, currentAnimationData.Callback);
+    }
+
+    private IEnumerator ReloadSkinCoroutine(BelmeZa.RData aRData, AnimationSystem.AnimationData aAnimationData)
+    {
+        yield return aRData.Load();
+        AnimationSystem.Initialize(aRData, 0, aRData.name);
+        AnimationSystem.Play(aAnimationData.Animation, aAnimationData.Callback);
     }
 
     private void Start()
