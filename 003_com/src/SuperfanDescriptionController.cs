@@ -66,13 +66,13 @@ public class SuperfanDescriptionController : BaseController
 
 	protected override void Destroy()
 	{
-		// Once nothing is hooked, the save-unload handler is left registered, and the input
-		// handler is not removed on this path.
+		// Both handlers are removed on every path; the superfan is unhooked only when one is hooked.
+		SaveModule.Instance.SaveStateUnloaded -= OnSaveStateUnloaded;
+		InputManager.Instance.OnDown -= OnInputDown;
 		if (mSuperfanController == null)
 		{
 			return;
 		}
-		SaveModule.Instance.SaveStateUnloaded -= OnSaveStateUnloaded;
 		UnhookSuperfan();
 	}
 
