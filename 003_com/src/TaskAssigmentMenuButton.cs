@@ -95,13 +95,13 @@ public class TaskAssigmentMenuButton : MonoBehaviour
 	private void OnTaskCompleted( StaffTaskData aTask )
 	{
 		// Unless the completed task is the one our staff just finished don't do anything
-		if( aTask != mStaffData.TaskSystem.AssignedTaskData )
+		if( mStaffData == null || aTask != mStaffData.TaskSystem.AssignedTaskData )
 		{
 			return;
 		}
 
-		// Requires mStaffData to be set; a button that received TaskCompleted before SetButtonData
-		// would throw here.
+		// mStaffData is checked above, so a button that received TaskCompleted before SetButtonData
+		// or after ClearButtonData returns early.
 		InventoryModule inventory = MonoSingleton<InventoryModule>.Instance;
 		inventory.TaskCompleted -= OnTaskCompleted;
 
@@ -140,6 +140,14 @@ public class TaskAssigmentMenuButton : MonoBehaviour
 
 		// Store values
 		mStaffData = aButtonData.StaffData;
+
+		// Listen again for completed tasks, as a previous completed task removed the listener
+		if( !aUpdateFromCompletedTask )
+		{
+			InventoryModule inventory = MonoSingleton<InventoryModule>.Instance;
+			inventory.TaskCompleted -= OnTaskCompleted;
+			inventory.TaskCompleted += OnTaskCompleted;
+		}
 
 		// Reset text
 		m_TaskTimeLeftText.text = string.Empty;
