@@ -205,10 +205,15 @@ public class TemplateManager : MonoSingleton<TemplateManager> {
     }
 
     /// <summary>
-    /// Does not check IsEnabled and expects a census fetch to have run first, since it reads
-    /// mOldCensusItems and mJsonLoader set by LoadCensus.
+    /// Expects a census fetch to have run first, since it reads mOldCensusItems and mJsonLoader
+    /// set by LoadCensus.
     /// </summary>
     public void FetchOfflineTemplates() {
+        if (!IsEnabled) {
+            RaiseTemplateFilesUpdated(ETemplateErrorCode.TemplateFilesLoadedFaked);
+            return;
+        }
+
         var updateableCensusIndex = mCensusCache.Cache.Values;
 
         var updateableCensusItems =
@@ -302,7 +307,6 @@ public class TemplateManager : MonoSingleton<TemplateManager> {
         OnTemplateCensusUpdated -= OnCheckForUpdates;
         if (aErrorCode == ETemplateErrorCode.Success) {
             if (CensusVersion != mPreviousCensusVersion) {
-                mPreviousCensusVersion = CensusVersion;
                 RaiseCheckForUpdateComplete(ETemplateErrorCode.UpdateStarted);
                 OnTemplateFilesUpdated += OnTemplatesFilesUpdateComplete;
                 FetchLatestTemplates();
@@ -312,12 +316,19 @@ public class TemplateManager : MonoSingleton<TemplateManager> {
             }
         }
         else {
+            CensusVersion = mPreviousCensusVersion;
             RaiseCheckForUpdateComplete(ETemplateErrorCode.CensusInformationNotFetched);
         }
     }
 
     private void OnTemplatesFilesUpdateComplete(ETemplateErrorCode aErrorCode) {
         OnTemplateFilesUpdated -= OnTemplatesFilesUpdateComplete;
+        if (aErrorCode != ETemplateErrorCode.Success) {
+            CensusVersion = mPreviousCensusVersion;
+        }
+        else {
+            mPreviousCensusVersion = CensusVersion;
+        }
         RaiseCheckForUpdateComplete(aErrorCode != ETemplateErrorCode.Success ? ETemplateErrorCode.UpdateFailed : ETemplateErrorCode.UpdateComplete);
     }
 
