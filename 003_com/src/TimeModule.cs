@@ -99,16 +99,20 @@ public class TimeModule : AbstractModule<TimeModule>, IDeltaTimeProvider, IUpdat
     {
         // Each callback counts its delay down by its own context's delta time, runs once the delay
         // reaches zero or below, and is then removed.
-        mDelayedCallbackList.RemoveAll(delegate(DelayedCallback callback)
+        var snapshot = mDelayedCallbackList.ToArray();
+        foreach (var callback in snapshot)
         {
+            if (!mDelayedCallbackList.Contains(callback))
+                continue;
+
             callback.Delay -= callback.TimeContext.DeltaTime;
 
             if (callback.Delay > 0)
-                return false;
+                continue;
 
+            mDelayedCallbackList.Remove(callback);
             callback.Callback();
-            return true;
-        });
+        }
     }
 
     public float DeltaTime
