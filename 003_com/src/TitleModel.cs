@@ -335,9 +335,9 @@ public class TitleModel : BaseModel, ILoadingStepHandler
 			// zero and give NaN here.
 			var pourcentage = (float)this.mLoadingStepList[i].Weight / (float)totalWeight;
 			
-			// The last entry comes out as 1 up to float rounding, which the loop in
+			// The last entry is set to exactly 1, which the loop in
 			// UpdateProgressSmoothlyCoroutine waits for.
-			this.mLoadingStepPourcentage.Add(previousPourcentage + pourcentage);
+			this.mLoadingStepPourcentage.Add(i == totalCount - 1 ? 1f : previousPourcentage + pourcentage);
 			previousPourcentage += pourcentage;
 		}
 	}
