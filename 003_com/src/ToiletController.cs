@@ -421,6 +421,13 @@ public class ToiletController : BoothController, ITaskTarget
     public void FlushtergeistEventEnded()
     {
         IsFlushtergeistIn = false;
+
+        if (mFlushtergeistNotification != null)
+        {
+            MonoSingleton<ConventionNotificationManager>.Instance.RemoveNotification(mFlushtergeistNotification);
+
+            mFlushtergeistNotification = null;
+        }
     }
 
     private void OnInAnimationComplete(MovieClipSkeleton aSkeleton)
