@@ -132,8 +132,8 @@ public class TutorialScreenController : UIScreen
 
     /// <summary>
     /// Rotation 0 points the pointer south; each compass step is 45 degrees, e.g. East is 90 and
-    /// NorthWest is -135. This overload does not compute a new position and reuses the last target
-    /// position.
+    /// NorthWest is -135. This overload computes the position from the target element and the
+    /// offset.
     /// </summary>
     public void ShowTutorialPointer(RectTransform target_RT, ETutorialPointerOrientation pointerOrientation, Vector2 PointerOffsetPercentage, float PointerSizePercentage)
     {
@@ -171,6 +171,8 @@ public class TutorialScreenController : UIScreen
                 TutorialPointer.localEulerAngles = new Vector3(0, 0, -135);
                 break;
         }
+
+        TargetTutorialPointerPosition = CalculateTargetPosition(target_RT, PointerOffsetPercentage);
 
         // Size is a uniform scale factor on the inner transform, e.g. 0.5 halves the pointer.
         TutorialPointerScale.localScale = new Vector3(PointerSizePercentage, PointerSizePercentage, 1);
