@@ -119,6 +119,9 @@ public class VipModule : AbstractModule<VipModule>
     /// </summary>
     private void OnSaveStateLoaded(GenericSaveState aSaveState)
     {
+        mActiveVipDataList.Clear();
+        ConventionModule.Instance.ConventionLaunched -= OnConventionLaunched;
+
         if (aSaveState.ActiveVipList == null)
         {
             aSaveState.ActiveVipList = new List<VipSaveData>();
@@ -202,12 +205,16 @@ public class VipModule : AbstractModule<VipModule>
         {
             VipSaveData vipSaveData = aVipList[i];
             EVip referenceIdentifier = (EVip)vipSaveData.ReferenceIdentifier;
+            Vip template = GetVipTemplate(referenceIdentifier);
+            if (template == null)
+            {
+                continue;
+            }
+
             RData assetRData = ResourceModule.Instance.Vip.GetMovieClipResource(referenceIdentifier);
             // Each VIP has its own movie clip asset, loaded one at a time before its object is
             // built.
             yield return assetRData.Load();
-
-            Vip template = GetVipTemplate(referenceIdentifier);
 
             GameObject vipGameObject = (prefabRData.target as GameObject).InstantiateWithName(template.referenceString);
             vipGameObject.transform.SetParent(CrowdComponent.Instance.VIPContainer.transform, false);
@@ -221,7 +228,7 @@ public class VipModule : AbstractModule<VipModule>
             BoothController booth = CrowdComponent.Instance.ConventionComponent.GetBoothByUniqueId(vipSaveData.BoothUniqueId);
             // Passing true marks this as a restore, which credits offline sales and skips the
             // voice-over and the extra save.
-            AssignVipToBooth(referenceIdentifier, booth.GetComponent<VIPSystem>(), true);
+            AssignVipToBooth(referenceIdentifier, booth != null ? booth.GetComponent<VIPSystem>() : null, true);
         }
     }
 
