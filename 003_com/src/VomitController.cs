@@ -268,6 +268,8 @@ public class VomitController : MonoBehaviour, ITaskTarget, IUpdatable
 		aMaintenanceStaff.TryToAssignTask((ETasks)CleanUpTaskID, this, OnMaintenanceDone);
 
 		IsTaskTarget = true;
+		if (State == EState.Loop)
+			State = EState.AssignedStaff;
 		Task = aMaintenanceStaff.TaskSystem.AssignedTask;
 
 		RemoveNotification();
