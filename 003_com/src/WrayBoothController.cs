@@ -147,6 +147,7 @@ public class WrayBoothController : BoothController {
     private void CreateAndSpawnWray() {
         CreateWrayController();
         SpawnWrayInBooth();
+        StartFeverModeMonitoring();
     }
 
     private void CreateWrayController() {
@@ -311,7 +312,9 @@ public class WrayBoothController : BoothController {
 
         Destroy(FeverModeVfxInstance);
         ConManAudioManager.Instance.PlayMusic(EMusic.convention_theme);
-        mWrayController.EndFeverMode();
+        if (mWrayController != null) {
+            mWrayController.EndFeverMode();
+        }
 
         StartFeverModeMonitoring();
     }
