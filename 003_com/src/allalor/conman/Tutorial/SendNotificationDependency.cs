@@ -84,7 +84,7 @@ namespace Allalor.ConMan.Tutorial
                 ConventionNotification.SetNotificationBanner(new LocalizationId() { sectionName = LocalizationIDSectionName, stringGuid = LocalizationIDStringGuID }, BannerShowTime);
             }
 
-            if (ConventionNotification.ShowAlert || ConventionNotification.ShowAlert)
+            if (ConventionNotification.ShowAlert || ShowBanner)
             {
                 // Once the notification is queued, the step stays unsatisfied until
                 // NotificationCallback runs.
