@@ -34,11 +34,15 @@ namespace Allalor.ConMan.Tutorial
         }
 
         /// <summary>
-        /// Cease only unsubscribes. It does not resume a convention that this step paused.
+        /// Cease unsubscribes and resumes a convention that this step paused and has not yet resumed.
         /// </summary>
         public override void Cease()
         {
             MonoSingleton<TutorialModule>.Instance.TutorialEventRaised -= OnTutorialEventRaised;
+            if (IsConventionPause && !mIsSatisfied)
+            {
+                MonoSingleton<ConventionModule>.Instance.ResumeConvention();
+            }
         }
     }
 }
