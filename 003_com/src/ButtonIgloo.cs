@@ -143,7 +143,10 @@ public partial class ButtonIgloo : AbstractButtonIgloo<AtlasIgloo>
 	{
 		RegisteredButtonList.Remove(this);
 
-		if (!RegisteredUniqueButtonMap.ContainsKey(UniqueId))
+		// Only this button's own entry is removed, so a duplicate that never got in leaves the entry
+		// of the one that did.
+		ButtonIgloo registered;
+		if (!RegisteredUniqueButtonMap.TryGetValue(UniqueId, out registered) || !ReferenceEquals(registered, this))
 		{
 			return;
 		}

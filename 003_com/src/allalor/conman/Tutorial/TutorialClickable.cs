@@ -53,8 +53,8 @@ namespace Allalor.ConMan.Tutorial
 
         public static void Register(TutorialClickable aInstance)
         {
-            // The first registration wins; duplicates are ignored, yet unregistering any duplicate
-            // removes the entry for that identifier.
+            // The first registration wins; duplicates are ignored, and unregistering a duplicate
+            // leaves the entry of the one that got in.
             if (!ClickableMap.ContainsKey(aInstance.Identifier))
             {
                 ClickableMap.Add(aInstance.Identifier, aInstance);
@@ -63,7 +63,10 @@ namespace Allalor.ConMan.Tutorial
 
         public static void Unregister(TutorialClickable aInstance)
         {
-            ClickableMap.Remove(aInstance.Identifier);
+            if (ClickableMap.TryGetValue(aInstance.Identifier, out var registered) && ReferenceEquals(registered, aInstance))
+            {
+                ClickableMap.Remove(aInstance.Identifier);
+            }
         }
 
         public static TutorialClickable Get(string aIdentifier)

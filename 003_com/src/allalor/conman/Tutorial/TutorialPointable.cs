@@ -77,9 +77,11 @@ namespace Allalor.ConMan.Tutorial
 
         public static void Unregister(TutorialPointable aInstance)
         {
-            // Removes by identifier, so a destroyed duplicate that never got in also removes the
-            // entry of the one that did.
-            PointerMap.Remove(aInstance.Identifier);
+            // Removes only the entry held by this instance, so a destroyed duplicate that never
+            // got in leaves the entry of the one that did.
+            var registered = default(TutorialPointable);
+            if (PointerMap.TryGetValue(aInstance.Identifier, out registered) && ReferenceEquals(registered, aInstance))
+                PointerMap.Remove(aInstance.Identifier);
         }
 
         public static TutorialPointable Get(string aIdentifier)
