@@ -84,9 +84,9 @@ namespace allalor.conman.ai
 
             // The tweet is sent only when the group has a specialization, but the tweet animation
             // plays and leads to leaving either way.
-            if (mController.Enemy.Group.AlienSpecialization != null)
+            if (mEnemyGroup.AlienSpecialization != null)
             {
-                mController.TweetSender.SendTweet(mController.Enemy.Group.AlienSpecialization.startTweetIdList, mController.Enemy.Group.UniqueId);
+                mController.TweetSender.SendTweet(mEnemyGroup.AlienSpecialization.startTweetIdList, mEnemyGroup.UniqueId);
             }
         }
 
