@@ -75,8 +75,13 @@ namespace allalor.conman.ai
         {
             // When neither target is set, GetTargetPosition dereferences a null superfan. It
             // therefore runs only while a visit is active.
+            if (!IsVisiting)
+            {
+                return;
+            }
+
             mTargetDestination = GetTargetPosition();
-            if (!IsVisiting || !TargetHasMoved)
+            if (!TargetHasMoved)
             {
                 return;
             }
