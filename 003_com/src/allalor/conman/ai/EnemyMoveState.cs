@@ -12,10 +12,11 @@ namespace allalor.conman.ai
 
         public override void Execute()
         {
-            // Re-routes when the group target changes after entry; CurrentTarget is not updated,
-            // so this repeats every frame after such a change.
-            if (CurrentTarget != null && CurrentTarget != controller.Group.TargetBooth)
+            // Re-routes when the group target changes after entry; CurrentTarget is updated,
+            // so this runs once per change.
+            if (CurrentTarget != null && controller.Group.TargetBooth && CurrentTarget != controller.Group.TargetBooth)
             {
+                CurrentTarget = controller.Group.TargetBooth;
                 controller.ConventionMover.SetDestination(PositionsFinderUtility.GetRandomPositionWithinCircle(controller.Group.TargetBooth.transform.position, 5f), TriggerAttackTargetBoothEvent);
             }
         }
