@@ -20,9 +20,15 @@ namespace allalor.conman.ai
     	
         public override bool Verify()
         {
-            // Unlike the other composites, there is no Reset override, so the child is not reset
-            // through this wrapper.
+            // Like the other composites, Reset is forwarded to the child through this wrapper.
             return !Dependency.Verify();
+        }
+
+        public override void Reset()
+        {
+            base.Reset();
+
+            Dependency.Reset();
         }
 
     	public override void Initialize (StateMachineGraph aStateMachineGraph)
