@@ -73,7 +73,7 @@ namespace com.garrarel.conman.collectible.task
 			ECollectibleCondition nextCondition = condition + 1;
 			int unlockTarget;
 
-			switch(condition) 
+			switch(nextCondition) 
 			{
 				case ECollectibleCondition.Mint:
 					unlockTarget = mintUnlockTarget;
@@ -85,7 +85,7 @@ namespace com.garrarel.conman.collectible.task
 					unlockTarget = usedUnlockTarget;
 					break;
 			}
-			// The check looks at the current condition's target but bounds the next condition, so
+			// The check looks at the next condition's target and bounds the next condition, so
 			// the return value can be 3 or higher.
 			if(unlockTarget == 0 && (int) nextCondition < 3)
 			{
