@@ -20,12 +20,12 @@ namespace BelmeZa
         private float m_TimeRef = 0;
         private bool m_KeepDisplay = false;        
         /// <summary>
-        /// Sizes are read from the screen once, when the component is constructed, so later
+        /// Sizes are read from the screen once, when the component is initialized, so later
         /// resolution changes are not picked up.
         /// </summary>
-        private readonly float m_SizeButton = Screen.height * 0.1f;
-        private readonly float m_SizePanelLogHeight = Screen.height * 0.3f;
-        private readonly float m_SizePanelLogWidth = Screen.width;
+        private float m_SizeButton;
+        private float m_SizePanelLogHeight;
+        private float m_SizePanelLogWidth;
         /// <summary>
         /// Index into mLogs of the alert being shown; -1 means none has been shown yet.
         /// </summary>
@@ -65,6 +65,10 @@ namespace BelmeZa
         /// </summary>
         protected override void Init()
         {
+            m_SizeButton = Screen.height * 0.1f;
+            m_SizePanelLogHeight = Screen.height * 0.3f;
+            m_SizePanelLogWidth = Screen.width;
+
             // Registers the OnNewLoggingEvent method of this instance to receive
             // LoggingEvent messages from the logging framework:
             Log4NetListener.SubscribeToLoggingEvents(OnNewLoggingEvent);
