@@ -133,11 +133,10 @@ namespace BelmeZa{
 		private Vector2 m_ConsoleOptionsScrollPos = Vector2.one;
 		private Vector2 m_ConsoleScrollPos = Vector2.one;
 		/// <summary>
-		/// Sized from Screen at construction, so it does not follow later resolution or orientation
-		/// changes.
+		/// Sized from Screen when the component is initialized, so it does not follow later
+		/// resolution or orientation changes.
 		/// </summary>
-		private Rect m_OptionsWindowRect = new Rect(Screen.width*0.05f, Screen.height*0.05f,
-			Screen.width*0.9f, Screen.height*0.9f);
+		private Rect m_OptionsWindowRect;
 
 		/// <summary>
 		/// Counts filtered events added since the last clear and only drives the auto-scroll
@@ -375,8 +374,8 @@ namespace BelmeZa{
 				m_FilteredLogs.Enqueue(aLogEvt);
 
 
-				// Only one line is freed, but RenderLogEntry may add several, so m_Logs can grow
-				// past LOG_CAPACITY.
+				// One line is freed up front; RenderLogEntry may add several, so any excess is
+				// trimmed once the entry has been added.
 				if (m_Logs.Count >= LOG_CAPACITY)
 				{
 					m_Logs.Dequeue();
@@ -385,6 +384,11 @@ namespace BelmeZa{
 				foreach (string eventMsg in RenderLogEntry(aLogEvt))
 				{
 					m_Logs.Enqueue(eventMsg);
+				}
+
+				while (m_Logs.Count > LOG_CAPACITY)
+				{
+					m_Logs.Dequeue();
 				}
 
 				m_NewLine = true;
@@ -497,6 +501,9 @@ namespace BelmeZa{
 		/// </summary>
 		protected override void Init()
 		{
+			m_OptionsWindowRect = new Rect(Screen.width*0.05f, Screen.height*0.05f,
+				Screen.width*0.9f, Screen.height*0.9f);
+
 			Log4NetListener.SubscribeToLoggingEvents(OnNewLoggingEvent);
 
 			m_RawLogs.Clear();
