@@ -51,9 +51,9 @@ namespace BelmeZa
 			// Only strings over the limit go through Crop.
 			if(aStr.Length > mMaxLengthMessage)
 			{
-				foreach( var msg in Crop(aStr)) aLogHandler.LogFormat(aLogType, aParam, msg);
+				foreach( var msg in Crop(aStr)) aLogHandler.LogFormat(aLogType, aParam, "{0}", msg);
 			} 
-			else aLogHandler.LogFormat(aLogType, aParam, aStr);
+			else aLogHandler.LogFormat(aLogType, aParam, "{0}", aStr);
 		}
 	}
 }
