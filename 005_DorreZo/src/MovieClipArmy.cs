@@ -19,10 +19,10 @@ namespace DorreZo {
         void Start() {
             transform.position = new Vector3(50, 0, -30);
 
-            // Skins and anims are counted from armature 0, though skeletonId picks the skeleton;
+            // Skins and anims are counted from the armature that skeletonId picks;
             // other skeletons may have a different count.
-            numSkins = asset.library.skeletons.armatures[0].skins.Length;
-            numAnims = asset.library.skeletons.armatures[0].anims.Length;
+            numSkins = asset.library.skeletons.armatures[skeletonId].skins.Length;
+            numAnims = asset.library.skeletons.armatures[skeletonId].anims.Length;
 
             rand = new System.Random();
 
