@@ -175,11 +175,14 @@ namespace BelmeZa
 
         /// <summary>
         /// The link object wins; the parent is only searched when the link has no
-        /// ISpriteSelectableOverride. Each successful call subscribes again, so calling it
-        /// repeatedly on the same selectable adds the handler more than once.
+        /// ISpriteSelectableOverride. The handler is removed from the previous selectable before
+        /// subscribing to the one found.
         /// </summary>
         protected bool InitLinkObject()
         {
+            if (m_Selectable.IsNotNullExt())
+                m_Selectable.StateUpdated -= UpdateStateSprite;
+
             if (m_Link)
                 m_Selectable = m_Link.GetComponent(typeof(ISpriteSelectableOverride)) as ISpriteSelectableOverride;
 
