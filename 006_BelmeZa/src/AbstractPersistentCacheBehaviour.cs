@@ -11,6 +11,10 @@ namespace BelmeZa
         public abstract T Atlas { get; protected set; }
         public string[] m_SpriteNames;
 
+        private bool m_IsRegistered;
+        private T m_RegisteredAtlas;
+        private string[] m_RegisteredSpriteNames;
+
         #region PUBLIC METHODS
         public IAtlasIgloo GetAtlas
         {
@@ -33,17 +37,23 @@ namespace BelmeZa
         #region MONO METHODS
         private void Awake()
         {
-            // Registration happens only when caching is on at Awake, while OnDestroy always
-            // removes the same Atlas and names.
+            // Registration happens only when caching is on at Awake, and OnDestroy removes only
+            // the Atlas and names registered here.
             if (!AtlasMakerCacheManager.IsCachingEnabled)
                 return;
 
             AtlasMakerCache.CachePersistency.SetPersistent(Atlas, m_SpriteNames);
+            m_RegisteredAtlas = Atlas;
+            m_RegisteredSpriteNames = m_SpriteNames;
+            m_IsRegistered = true;
         }
 
         private void OnDestroy()
         {
-            AtlasMakerCache.CachePersistency.RemovePersistency(Atlas, m_SpriteNames);
+            if (!m_IsRegistered)
+                return;
+
+            AtlasMakerCache.CachePersistency.RemovePersistency(m_RegisteredAtlas, m_RegisteredSpriteNames);
         }
         #endregion
     }
