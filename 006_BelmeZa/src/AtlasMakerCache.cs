@@ -164,8 +164,7 @@ namespace BelmeZa
         }
 
         /// <summary>
-        /// Releases every texture handle and flip variation whatever their counts; pivot variations
-        /// in s_SpriteRendererVariationHandles stay cached.
+        /// Releases every texture handle, flip variation and pivot variation whatever their counts.
         /// </summary>
         public static void ClearCache()
         {
@@ -178,6 +177,11 @@ namespace BelmeZa
                 jHandles.ReleaseAll();
             }
             s_SpriteVariationHandles.Clear();
+
+            foreach (ICacheSpriteHandleStorage jHandles in s_SpriteRendererVariationHandles.Values) {
+                jHandles.ReleaseAll();
+            }
+            s_SpriteRendererVariationHandles.Clear();
         }
 
         #endregion PUBLIC
