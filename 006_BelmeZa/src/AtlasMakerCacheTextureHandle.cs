@@ -99,8 +99,8 @@ namespace BelmeZa
             SetState(AtlasMakerCacheState.Loading);
             yield return m_RData.Load();
 
-            // A direct cast: a target of another type throws here rather than yielding null.
-            AtlasData = (AtlasData) m_RData.target;
+            // A safe cast: a target of another type yields null here rather than throwing.
+            AtlasData = m_RData.target as AtlasData;
             if (AtlasData == null)
             {
                 SetState(AtlasMakerCacheState.Error);
