@@ -102,17 +102,17 @@ namespace BelmeZa
                 // each side gives 34x24.
                 texture = new Texture2D(aSpriteData.TotalWidth, aSpriteData.TotalHeight, TextureFormat.ARGB32, false);
                 var pixels = new Color32[aSpriteData.TotalWidth * aSpriteData.TotalHeight];
-                var uvPortion = new UnityRect(aSpriteData.m_PaddingLeft, aSpriteData.m_PaddingTop, aSpriteData.m_UVWidth, aSpriteData.m_UVHeight);
+                var uvPortion = new UnityRect(aSpriteData.m_PaddingLeft, aSpriteData.m_PaddingBottom, aSpriteData.m_UVWidth, aSpriteData.m_UVHeight);
 
                 for (int x = 0; x < aSpriteData.TotalWidth; x++)
                 {
                     for (int y = 0; y < aSpriteData.TotalHeight; y++)
                     {
                         // Pixels inside the region are read from the atlas offset by the left and
-                        // top padding; the rest stay transparent.
+                        // bottom padding; the rest stay transparent.
                         if (uvPortion.Contains(new Vector2(x, y)))
                         {
-                            pixels[y * aSpriteData.TotalWidth + x] = aSourceTexture.GetPixel(aSpriteData.m_UVPosX + (x - aSpriteData.m_PaddingLeft), aSpriteData.m_UVPosY + (y - aSpriteData.m_PaddingTop));
+                            pixels[y * aSpriteData.TotalWidth + x] = aSourceTexture.GetPixel(aSpriteData.m_UVPosX + (x - aSpriteData.m_PaddingLeft), aSpriteData.m_UVPosY + (y - aSpriteData.m_PaddingBottom));
                         }
                         else
                         {
