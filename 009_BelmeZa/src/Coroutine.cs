@@ -164,8 +164,8 @@ namespace BelmeZa
 				throw new System.ArgumentNullException("aDeclaringMonoBehaviour");
 			}
 
-			// This overload never registers with the owner through AddCoroutine, so
-			// StopAllCoroutines does not reach these instances.
+			// This overload registers with the owner through AddCoroutine, so
+			// StopAllCoroutines reaches these instances.
 			aCoroutineEx = new CoroutineEx
 				{
 					m_DeclaringMonoBehaviour = aDeclaringMonoBehaviour,
@@ -176,6 +176,8 @@ namespace BelmeZa
 			// Runs on a persistent hidden owner, so the declaring object's own StopCoroutine or
 			// deactivation does not stop the routine directly. State handles that case.
 			CoroutineOwner lPersistentCoroutineOwner = PersistentCoroutineOwner;
+
+			lPersistentCoroutineOwner.AddCoroutine(aDeclaringMonoBehaviour, aCoroutineEx);
 
 			// This will handle some bookkeeping and cleanup after the underlying coroutine is finished/stopped.
 			aCoroutineEx.m_Coroutine = lPersistentCoroutineOwner.StartCoroutine(aCoroutineEx.InternalRoutine(aRoutine));
