@@ -103,7 +103,7 @@ namespace BelmeZa
         /// </summary>
         public static void Destroy(this UnityEngine.Object aObject)
         {
-            if (Application.isEditor) UnityEngine.Object.DestroyImmediate(aObject);
+            if (!Application.isPlaying) UnityEngine.Object.DestroyImmediate(aObject);
             else UnityEngine.Object.Destroy(aObject);
         }
         #endregion
