@@ -38,8 +38,11 @@ namespace BelmeZa
             m_Mapping = new Dictionary<T, U> (m_SerializedT.Count);
             for ( int i = 0; i < m_SerializedT.Count; i++ )
             {
-                // Pairs keys and values by index; Add throws on a duplicate key.
-                m_Mapping.Add (m_SerializedT[i], m_SerializedU[i]);
+                // Pairs keys and values by index; a duplicate key keeps its first value.
+                if ( !m_Mapping.ContainsKey (m_SerializedT[i]) )
+                {
+                    m_Mapping.Add (m_SerializedT[i], m_SerializedU[i]);
+                }
             }
         }
 
