@@ -66,6 +66,7 @@ namespace BelmeZa
                     {
                         return true; // Launch another actions            
                     }
+                    m_CurDelayedObject = null;
                 }
             }
             return false;
