@@ -19,7 +19,7 @@ namespace BelmeZa
         /// Handed to log4net as the caller boundary type on every call below. log4net uses it to
         /// decide which stack frame counts as the caller.
         /// </summary>
-        private static Type mThisType = typeof(InternalLogWrapper);
+        private static Type mThisType = typeof(DefaultLogWrapper);
 
         internal log4net.ILog Log
         {
