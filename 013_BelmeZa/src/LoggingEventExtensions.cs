@@ -13,7 +13,7 @@ namespace BelmeZa {
             if (aLogEvt.Properties != null && aLogEvt.Properties.Count > 0) {
                 lbResult = true;
                 foreach (KeyValuePair<string, object> lKeyValue in (IEnumerable<KeyValuePair<string, object>>)aLogEvt.Properties) {
-                    object lEntry = lKeyValue;
+                    object lEntry = lKeyValue.Value;
                     lbResult = lbResult && (lEntry is IFixingRequired);
                 }
             }
