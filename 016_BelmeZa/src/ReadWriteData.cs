@@ -95,16 +95,27 @@ namespace BelmeZa
                 return ESaveResult.ReadFileError;
             }
 
-            using (var ms = new MemoryStream())
+            try
             {
-                EncryptData.Decrypt(this.m_FStream, ms);
-                using (BinaryReader br = new BinaryReader(ms))
+                using (var ms = new MemoryStream())
                 {
-                    // The whole existing map is read so that the blocks of the other managers are
-                    // written back unchanged.
-                    OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(br, out dicToSave);
+                    EncryptData.Decrypt(this.m_FStream, ms);
+                    using (BinaryReader br = new BinaryReader(ms))
+                    {
+                        // The whole existing map is read so that the blocks of the other managers are
+                        // written back unchanged.
+                        OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(br, out dicToSave);
+                    }
+                    AllalorTools.IO.StreamUtils.CloseStream(this.m_FStream);
                 }
+            }
+            catch (Exception e)
+            {
                 AllalorTools.IO.StreamUtils.CloseStream(this.m_FStream);
+                this.m_Log.ErrorFormat("[ProfileManager] File {0} read error Exception : {1}",
+                                       aPath,
+                                       e);
+                return ESaveResult.ReadFileError;
             }
 
             var fileName = Path.GetFileNameWithoutExtension(aPath);
