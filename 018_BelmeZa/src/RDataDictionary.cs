@@ -305,7 +305,7 @@ namespace BelmeZa
                 m_ReversedDictionary = new Dictionary<RDataValue, string>(data.m_RDataConfig.Count);
                 for (int i = 0; i < data.m_RDataConfig.Count; i++)
                 {
-                    if (string.IsNullOrEmpty(data.m_RDataConfig[i].m_RDataGUID))
+                    if (string.IsNullOrEmpty(data.m_RDataConfig[i].m_RDataGUID) || data.m_RDataConfig[i].m_Value == null)
                     {
                         mLogger.Error($"[RData] An entry value in the RData.asset is null ! : {data.m_RDataConfig[i].m_Value}");
                     }
