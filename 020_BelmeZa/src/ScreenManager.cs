@@ -390,7 +390,15 @@ namespace BelmeZa
 
         public void RemoveCamera(UIScreen aCameraScreen)
         {
-            ScreenInfos lInfos = m_CurrentScreens[aCameraScreen.m_DefaultLayer.m_LayerID].Find(aS => aS.m_UIScreen == aCameraScreen);
+            ScreenInfos lInfos = null;
+            foreach (KeyValuePair<int, List<ScreenInfos>> lPair in m_CurrentScreens)
+            {
+                lInfos = lPair.Value.Find(aS => aS.m_UIScreen == aCameraScreen);
+                if (lInfos != null)
+                {
+                    break;
+                }
+            }
             DestroyScreen(lInfos);
         }
 
