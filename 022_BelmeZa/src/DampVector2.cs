@@ -8,19 +8,23 @@ namespace BelmeZa {
     public const float VELOCITY_EPSILON = 0.001f;
     protected DampFloat m_DampingX;
     protected DampFloat m_DampingY;
+    private float m_LastX;
+    private float m_LastY;
 
     //---- Constructors ----
     private DampVector2(Vector2 aSpeed, float aStartTime, Vector2 aStartPosition, Vector2 aEndPosition) {
       m_DampingX = DampFloat.StartWithEndPosition(aSpeed.x, aStartTime, aStartPosition.x, aEndPosition.x);
       m_DampingY = DampFloat.StartWithEndPosition(aSpeed.y, aStartTime, aStartPosition.y, aEndPosition.y);
+      m_LastX = aStartPosition.x;
+      m_LastY = aStartPosition.y;
     }
 
     //---- Methods ----
     public bool Update(float aCurrentTime, out Vector2 aValue) {
-      float lT_X = 0f;
-      float lT_Y = 0f;
+      float lT_X = m_LastX;
+      float lT_Y = m_LastY;
 
-      // A null axis counts as finished and reports 0 for that axis.
+      // A null axis counts as finished and reports its resting position for that axis.
       bool lHasFinishedX = (m_DampingX == null) || m_DampingX.Update(aCurrentTime, out lT_X);
       bool lHasFinishedY = (m_DampingY == null) || m_DampingY.Update(aCurrentTime, out lT_Y);
 
@@ -33,6 +37,8 @@ namespace BelmeZa {
         m_DampingY = null;
       }
 
+      m_LastX = lT_X;
+      m_LastY = lT_Y;
       bool aHasFinished = lHasFinishedX && lHasFinishedY;
       aValue = new Vector2(lT_X, lT_Y);
       return aHasFinished;
