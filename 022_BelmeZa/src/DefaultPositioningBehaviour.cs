@@ -335,7 +335,7 @@ namespace BelmeZa
 					break;
 
 				case VirtualScrollListEnum.EFillDirection.BottomToTop:
-					firstItem.SetY(-firstItem.HalfHeight); 
+					firstItem.SetY(firstItem.HalfHeight); 
 					m_ScrollBehaviour.ScrollTo(aForce: true, aScrollPosition: VirtualScrollListEnum.EScrollTo.Bottom);
 					break;
 
@@ -388,7 +388,7 @@ namespace BelmeZa
 				case VirtualScrollListEnum.EFillDirection.RightToLeft:
 					{
 						float right = aAdjacent.IsNotNullExt() ? aAdjacent.Right : 0f;
-						aTarget.SetX(right - aTarget.HalfWidth - m_Config.PaddingBetweenItems);
+						aTarget.SetX(right + aTarget.HalfWidth + m_Config.PaddingBetweenItems);
 					}
 					break;
 
