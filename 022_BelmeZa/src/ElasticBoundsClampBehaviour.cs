@@ -160,9 +160,11 @@ namespace BelmeZa
 		#region Clamping
 		public override Vector3 Clamp(Vector3 aValue)
 		{
-			if (ShouldClamp())
+			// At rest, with no pull back running, the content is held inside its bounds; while it
+			// moves or springs back it may overshoot them by the tolerance.
+			if (ShouldClamp() && m_PositionDamping.IsNullExt())
 			{
-				return aValue;
+				return Clamp_Internal(aValue);
 			}
 			else
 			{
