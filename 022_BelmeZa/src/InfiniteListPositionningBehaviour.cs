@@ -35,9 +35,9 @@ namespace BelmeZa
             for (int i = 1; i <= max; i++)
                 this.PositionItemFromPrevious(this.GetMetaData(i), this.GetMetaData(i - 1));
             
-            // For an odd count the backward loop runs one step further, so both directions
+            // The backward loop places the items not placed forward, so both directions
             // together cover the whole list.
-            var min = (this.m_ItemList.Count % 2 == 1) ? -(max + 1) : -max;
+            var min = max - this.m_ItemList.Count;
             for (int i = -1; i > min; i--)
                 this.PositionItemFromNext(this.GetMetaData(i), this.GetMetaData(i + 1));
             
