@@ -167,10 +167,11 @@ namespace BelmeZa
         #region IEnumerable Members
 
         /// <summary>
-        /// Returns this rather than a fresh enumerator, so only one iteration can run at a time and
-        /// a foreach that starts on a finished instance yields nothing until Reset is called.
+        /// Returns this rather than a fresh enumerator, so only one iteration can run at a time;
+        /// each call resets the position so a new foreach starts again at m_Begin.
         /// </summary>
         public IEnumerator<int> GetEnumerator() {
+            Reset();
             return this;
         }
 
