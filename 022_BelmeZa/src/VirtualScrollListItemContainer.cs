@@ -83,7 +83,7 @@ namespace BelmeZa
         }
 
         /// <summary>
-        /// Translate moves in world space, yet the clamped world position is then written as the
+        /// Translate moves the container, then the clamped local position is written back as the
         /// local position.
         /// </summary>
         public virtual void Translate(Vector3 aTranslation)
@@ -91,7 +91,7 @@ namespace BelmeZa
             m_ContainerTransform.Translate(aTranslation);
             // Clamping after the move lets callers pass any delta; the result never leaves the
             // clamp bounds.
-            LocalPosition = m_ClampBehaviour.Clamp(m_ContainerTransform.transform.position);
+            LocalPosition = m_ClampBehaviour.Clamp(m_ContainerTransform.localPosition);
             PositionChanged.SafeInvokeExt();
         }
 
@@ -102,7 +102,7 @@ namespace BelmeZa
         public virtual void TranslateWithoutEvent(Vector3 aTranslation)
         {
             m_ContainerTransform.Translate(aTranslation);
-            LocalPosition = m_ClampBehaviour.Clamp(m_ContainerTransform.transform.position);
+            LocalPosition = m_ClampBehaviour.Clamp(m_ContainerTransform.localPosition);
         }
 
         /// <summary>
@@ -336,11 +336,24 @@ namespace BelmeZa
         }
 
         /// <summary>
-        /// Width uses the full content bounds, unlike Height, which uses the visible children.
+        /// Width uses the visible children, like Height.
         /// </summary>
         public virtual float Width
         {
-            get { return MaxRight - MaxLeft; }
+            get
+            {
+                if (m_Children.Count == 0)
+                {
+                    return 0;
+                }
+
+                if (m_InvalidSize)
+                {
+                    RecalculateSize();
+                }
+
+                return m_Width;
+            }
         }
 
         public virtual float MaxHeight
