@@ -145,7 +145,7 @@ namespace allalor.localization.driver
                 // A per-iteration copy is needed because, under the C# 3.5 compiler, a foreach
                 // variable is shared across closures.
                 var name = sectionName; // for closure.
-                LoadSection(sectionName, s =>
+                Load(sectionName, s =>
                 {
                     if (!s)
                         OnLanguageChangeFailure(previousLanguage, _currentLanguage, name);
