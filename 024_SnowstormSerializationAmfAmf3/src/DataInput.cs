@@ -103,7 +103,7 @@ namespace Snowstorm.Serialization.Amf.Amf3
 
 		public string readUTF()
 		{
-			int length = buffer.ReadInt16();
+			int length = buffer.ReadUInt16();
 			string value = this.readUTFBytes(length);
 			return value;
 		}

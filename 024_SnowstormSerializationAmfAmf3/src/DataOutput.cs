@@ -93,7 +93,7 @@ namespace Snowstorm.Serialization.Amf.Amf3
 		public void writeUTF(string value)
 		{
 			byte[] bytes = AMF3.CHARSET.GetBytes(value);
-			this.buffer.Write(Convert.ToInt16(bytes.Length));
+			this.buffer.Write(unchecked((short)Convert.ToUInt16(bytes.Length)));
 			this.buffer.Write(bytes);
 		}
 
