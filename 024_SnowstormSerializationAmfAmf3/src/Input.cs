@@ -347,6 +347,21 @@ namespace Snowstorm.Serialization.Amf.Amf3
 				}
 				result = list;
 			}
+			else
+			{
+				Dictionary<string, object> map = new Dictionary<string, object>();
+				this.storeReference(map);
+				while (key != "")
+				{
+					map[key] = deserializer.deserialize(this, typeof(object));
+					key = this.readString(typeof(string));
+				}
+				for (int i = 0; i < reference; i++)
+				{
+					map[i.ToString()] = deserializer.deserialize(this, typeof(object));
+				}
+				result = map;
+			}
 			this.amf3_mode--;
 			return result;
 		}
@@ -379,13 +394,13 @@ namespace Snowstorm.Serialization.Amf.Amf3
 		public List<int> readVectorInt()
 		{
 			int reference = readAMF3Integer();
-			buf.ReadByte();
 			if ((reference & 1) == 0)
 			{
 				return (List<int>)getReference(reference >> 1);
 			}
 			else
 			{
+				buf.ReadByte();
 				int length = reference >> 1;
 				List<int> value = new List<int>(length);
 				storeReference(value);
@@ -400,19 +415,19 @@ namespace Snowstorm.Serialization.Amf.Amf3
 		public List<long> readVectorUInt()
 		{
 			int reference = readAMF3Integer();
-			buf.ReadByte();
 			if ((reference & 1) == 0)
 			{
 				return (List<long>)getReference(reference >> 1);
 			}
 			else
 			{
+				buf.ReadByte();
 				int length = reference >> 1;
 				List<long> value = new List<long>(length);
 				storeReference(value);
 				for (int i = 0; i < length; i++)
 				{
-					long uint32 = (buf.ReadByte() & 0xFF) << 24;
+					long uint32 = (long)(buf.ReadByte() & 0xFF) << 24;
 					uint32 += (buf.ReadByte() & 0xFF) << 16;
 					uint32 += (buf.ReadByte() & 0xFF) << 8;
 					uint32 += buf.ReadByte() & 0xFF;
@@ -425,13 +440,13 @@ namespace Snowstorm.Serialization.Amf.Amf3
 		public List<double> readVectorNumber()
 		{
 			int reference = readAMF3Integer();
-			buf.ReadByte();
 			if ((reference & 1) == 0)
 			{
 				return (List<double>)getReference(reference >> 1);
 			}
 			else
 			{
+				buf.ReadByte();
 				int length = reference >> 1;
 
 				List<double> value = new List<double>(length);
@@ -448,13 +463,13 @@ namespace Snowstorm.Serialization.Amf.Amf3
 		public IList readVectorObject()
 		{
 			int reference = this.readAMF3Integer();
-			buf.ReadByte();
 			if ((reference & 1) == 0)
 			{
 				return (IList)this.getReference(reference >> 1);
 			}
 			else
 			{
+				buf.ReadByte();
 				int length = reference >> 1;
 				var typeName = this.readString(typeof(string));
 				IList value;
@@ -589,7 +604,10 @@ namespace Snowstorm.Serialization.Amf.Amf3
 						{
 							throw new InvalidOperationException(String.Format("Class must implement the IExternalizable interface: {0}", typeName));
 						}
-						refStorage.classReferences.Add(new ClassReference(typeName, AMF3.TYPE_OBJECT_EXTERNALIZABLE, null));
+						if (byReference)
+						{
+							refStorage.classReferences.Add(new ClassReference(typeName, AMF3.TYPE_OBJECT_EXTERNALIZABLE, null));
+						}
 						this.storeReference(pendingId, targetObject);
 						((IExternalizable)targetObject).readExternal(new DataInput(this, deserializer));
 					}
@@ -640,7 +658,10 @@ namespace Snowstorm.Serialization.Amf.Amf3
 						{
 							throw new InvalidOperationException(String.Format("Class must implement the IExternalizable interface: {0}", typeName));
 						}
-						refStorage.classReferences.Add(new ClassReference(typeName, AMF3.TYPE_OBJECT_PROXY, null));
+						if (byReference)
+						{
+							refStorage.classReferences.Add(new ClassReference(typeName, AMF3.TYPE_OBJECT_PROXY, null));
+						}
 						this.storeReference(pendingId, targetObject);
 						((IExternalizable)targetObject).readExternal(new DataInput(this, deserializer));
 					}
@@ -762,7 +783,10 @@ namespace Snowstorm.Serialization.Amf.Amf3
 					newValue = newValue as IConvertible;
 					if (newValue != null)
 					{
-						newValue = Convert.ChangeType(newValue, typefield);
+						var targetType = Nullable.GetUnderlyingType(typefield) ?? typefield;
+						newValue = targetType.IsEnum
+							? Enum.ToObject(targetType, Convert.ChangeType(newValue, Enum.GetUnderlyingType(targetType)))
+							: Convert.ChangeType(newValue, targetType);
 						if (!typefield.IsAssignableFrom(typefield))
 						{
 							newValue = null;

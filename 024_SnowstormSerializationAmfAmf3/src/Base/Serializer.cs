@@ -203,8 +203,8 @@ namespace Snowstorm.Serialization.Amf.Base
         {
             output.writeByte(MARKER_OBJECT);
             output.addObjectReference(value);
-            // Input records the traits of every externalizable object it reads, even referred
-            // ones, so they are always written inline (null key: never referred to).
+            // The traits are always written inline (null key: never referred to); each inline
+            // traits takes a place in the traits table, as Input counts them.
             output.addTraitsReference(null);
             output.writeAMF3Integer(0x07);
             output.writeString(TypeRegistry.GetClassName(value.GetType()));
