@@ -79,11 +79,11 @@ namespace com.garrarel.snowstorm.versioning.unity
 
 			int mostRecentVersionFound = noVersionFound;
 
-			// Performs a binary search for finding the latest version of a file available. Bails at the first version found.
+			// Searches downward from the current version for the latest version of a file available. Bails at the first version found.
 			int currentLowerBoundary = 1;
 			while (currentVersion >= currentLowerBoundary)
 			{
-				int candidateVersion = (currentLowerBoundary + currentVersion) / 2;
+				int candidateVersion = currentVersion;
 				string candidateFilePath = UrlToCachePath(fileName, candidateVersion);
 
 				if (DoesFileExist(candidateFilePath))
@@ -93,7 +93,7 @@ namespace com.garrarel.snowstorm.versioning.unity
 				}
 				else
 				{
-					currentLowerBoundary = candidateVersion + 1;
+					currentVersion = candidateVersion - 1;
 				}
 			}
 
@@ -134,11 +134,6 @@ namespace com.garrarel.snowstorm.versioning.unity
 
 			string cachedFilePath = UrlToCachePath(fileName, version);
 
-			if (SetNoBackupFlagMethod != null)
-			{
-				SetNoBackupFlagMethod.Invoke(null, new object[] {cachedFilePath});
-			}
-
 			Log.Debug("Cached content for '{0}' at '{1}'.", fileName, cachedFilePath);
 			try
 			{
@@ -149,6 +144,11 @@ namespace com.garrarel.snowstorm.versioning.unity
 				using (var fileStream = File.Create(cachedFilePath, fileContent.Length))
 				{
 					fileStream.Write(fileContent, 0, fileContent.Length);
+				}
+
+				if (SetNoBackupFlagMethod != null)
+				{
+					SetNoBackupFlagMethod.Invoke(null, new object[] {cachedFilePath});
 				}
 			}
 			catch (Exception e)
