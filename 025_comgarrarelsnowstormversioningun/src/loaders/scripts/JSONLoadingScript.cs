@@ -54,6 +54,8 @@ namespace com.garrarel.snowstorm.versioning.unity.loaders.scripts
 		/// </summary>
 		protected Queue<Action> updateLoopQueue = new Queue<Action>();
 
+		private readonly object myUpdateLoopQueueLock = new object();
+
 		/// <summary>
 		/// Queues an action to the update loop. That means that the action will be invoked from a thread internal to Unity.
 		/// </summary>
@@ -62,7 +64,10 @@ namespace com.garrarel.snowstorm.versioning.unity.loaders.scripts
 		{
 			if (action == null) throw new ArgumentNullException("action");
 
-			updateLoopQueue.Enqueue(action);
+			lock (myUpdateLoopQueueLock)
+			{
+				updateLoopQueue.Enqueue(action);
+			}
 		}
 
 		/// <summary>
@@ -71,17 +76,25 @@ namespace com.garrarel.snowstorm.versioning.unity.loaders.scripts
 		/// </summary>
 		private void Update()
 		{
-			while (updateLoopQueue.Count > 0)
+			while (true)
 			{
-				var action = updateLoopQueue.Dequeue();
+				Action action;
+				lock (myUpdateLoopQueueLock)
+				{
+					if (updateLoopQueue.Count == 0) break;
+					action = updateLoopQueue.Dequeue();
+				}
 				action();
 			}
 		}
 
 		private void OnDestroy()
 		{
-			updateLoopQueue.Clear();
-			updateLoopQueue = null;
+			lock (myUpdateLoopQueueLock)
+			{
+				updateLoopQueue.Clear();
+				updateLoopQueue = null;
+			}
 		}
 
 		/// <summary>
