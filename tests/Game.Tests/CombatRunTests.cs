@@ -263,6 +263,21 @@ public class CombatRunTests : IDisposable
         Assert.Equal(8f, Time.time - buffed, 1);
     }
 
+    /// <summary>Two superfans' thunder solos overlap: as each buff ends it takes off its own share of the speed.</summary>
+    [Fact]
+    public void OverlappingSpeedBuffsEndAtTheBaseSpeed()
+    {
+        GameRun.StartConvention();
+        Combat combat = Fight(new[] { Fan(103, 1, 1), Fan(103, 1, 1) }, Alien(EEnemy.Capuli, 1000, 300));
+        List<CombatTeamMember> team = combat.PlayerTeam.MemberList;
+        Assert.True(GameRun.Until(() => team.All(m => m.IsEligibleForCommand), 60));
+        Empower(team[0], false);
+        Empower(team[1]);
+        Assert.Equal(3, team[0].GetComponent<CombatActorSpeedController>().Multiplier);
+        Assert.True(GameRun.Until(() => team[0].GetComponentInChildren<SpeedBuff>() == null, 600));
+        Assert.Equal(1, team[0].GetComponent<CombatActorSpeedController>().Multiplier);
+    }
+
     /// <summary>
     /// An alien's attack opens the superfan's defense window; the player's touch on the superfan within it
     /// blocks half of the damage (the superfan's 50% mitigation: 8 becomes 4); an attack let through deals all 8.
