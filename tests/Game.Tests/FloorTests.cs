@@ -16,6 +16,7 @@ public class FloorTests : IDisposable
 {
     private const int ComicStand = 1;
     private const int HotDogStand = 2;
+    private const int GarbageBinBooth = 10;
     private const int Toilets = 11;
     private const int PottedPlant = 30;
 
@@ -484,6 +485,28 @@ public class FloorTests : IDisposable
         Assert.True(GameRun.Until(() => fall > 0, 3000));
         Assert.Equal(5, fall, 1);
         Assert.Contains(CrowdComponent.Instance.ConventionComponent.Booths, booth => booth.IsKO);
+    }
+
+    /// <summary>
+    /// A garbage bin bought and left under construction when the game restarts is, once built, the
+    /// convention's only bin: one booth of the convention, and its edit menu offers no sell.
+    /// </summary>
+    [Fact]
+    public void BinBuiltAfterARestartIsTheOnlyBinAndCannotBeSold()
+    {
+        StartConvention();
+        DragFromTray(GarbageBinBooth, new Vector2(8, 8), EInventoryTrayTab.Trashcans);
+        Click(Menu.m_BuyButton);
+        Tap(Floor(new Vector2(3, 3)));
+
+        GameRun.Restart();
+        ConventionFloorObject bin = Editor.ConventionFloorObjectList.Single(o => o.ReferenceIdentifier == GarbageBinBooth);
+        Assert.False(bin.IsBuilt);
+        Assert.True(Seconds(40, () => bin.IsBuilt));
+        Assert.Single(ConventionComponent.Instance.Booths, b => b == bin.BoothController);
+        Tap(Floor(bin.GridPosition));
+        Assert.Equal(bin, Editor.SelectedObject);
+        Assert.False(Menu.m_SellButton.gameObject.activeSelf);
     }
 
     /// <summary>
