@@ -18,6 +18,7 @@ public class FloorTests : IDisposable
     private const int HotDogStand = 2;
     private const int GarbageBinBooth = 10;
     private const int Toilets = 11;
+    private const int VipBooth = 20;
     private const int PottedPlant = 30;
 
     public void Dispose() { GameRun.Stop(); }
@@ -507,6 +508,20 @@ public class FloorTests : IDisposable
         Tap(Floor(bin.GridPosition));
         Assert.Equal(bin, Editor.SelectedObject);
         Assert.False(Menu.m_SellButton.gameObject.activeSelf);
+    }
+
+    /// <summary>
+    /// The booths a level unlocks are announced on the phone when it is reached, by the first
+    /// level-up of a session too: level 4 (reached after a restart at level 3) announces the VIP booth.
+    /// </summary>
+    [Fact]
+    public void BoothUnlockedByTheFirstLevelUpOfASessionIsAnnounced()
+    {
+        StartConvention();
+        ReachLevel(3);
+        GameRun.Restart();
+        ReachLevel(4);
+        Assert.Contains(SaveModule.Instance.ActiveSaveState.NotificationDataList, d => (d as FloorObjectNotificationData)?.ReferenceIdentifier == VipBooth);
     }
 
     /// <summary>
