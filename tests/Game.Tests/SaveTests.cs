@@ -261,6 +261,29 @@ public class SaveTests : IDisposable
         Assert.InRange(loaded.LastSaveTimestamp, ServerTime * 1000d, ServerTime * 1000d + 60000);
     }
 
+    /// <summary>
+    /// A game saved with one mission slot, its mission at 6 of an objective of 8 (the template now
+    /// gives 5): the mission is restored at 6/8, not complete; the other slots get new missions and
+    /// the game saves.
+    /// </summary>
+    [Fact]
+    public void SavedMissionKeepsItsProgressAndObjectiveAndMissingSlotsGetNewMissions()
+    {
+        EngineLoop.Reset();
+        SaveModule save = Boot(AddMissionTemplates, PlayModules);
+        var mission = new MissionData { ReferenceIdentifier = 1, Progress = 6, Target = 8 };
+        save.InjectSaveState(0, Json.ToJson(new GenericSaveState { UserLevel = 2, MissionList = new List<MissionData> { mission } }, false, true));
+        Play(save, 0);
+        MissionModule missions = MonoSingleton<MissionModule>.Instance;
+
+        AbstractMission restored = missions.GetActiveMissionAtIndex(0);
+        Assert.Equal((EMission.Mission1, 6, 8, false), (restored.MissionId, restored.ProgressCount, restored.ObjectiveCount, restored.IsCompleted));
+        Assert.NotNull(missions.GetActiveMissionAtIndex(1));
+        Assert.NotNull(missions.GetActiveMissionAtIndex(2));
+        save.SaveCurrentState(true);
+        Assert.Equal(1, save.ActiveSaveState.TotalSavesCount);
+    }
+
     [Fact]
     public void NewSlotStartsFromTheTemplatesStartingStateAndIsWrittenOnlyWhenSaved()
     {
