@@ -52,6 +52,8 @@ public class ShopRunTests : IDisposable
         Assert.Equal((2000, 10), (lInventory.SoftCurrency.Quantity, lInventory.HardCurrency.Quantity));
         CloseShop();
 
+        // A promotion ratio set for a later sale: with no sale on, the bag shows and costs its full price.
+        ShopModule.Instance.GetShop(EShop.ConBag).shopItemList.ForEach(i => i.promotionRatio = 0.5);
         ShopItemView[] lConBags = OpenShop("m_ConBagButton");
         CheatTests.Tap(lConBags.Single(i => i.m_BundlePriceText.text == "20").m_BuyButton);
         GenericQuestionPopupView lShort = RewardTests.Shown(EScreen.PopupGenericQuestion).GetComponent<GenericQuestionPopupView>();
