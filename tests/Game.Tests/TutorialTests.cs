@@ -50,6 +50,23 @@ public class TutorialTests : IDisposable
         Assert.False(ConventionModule.Instance.IsConventionPaused);
     }
 
+    /// <summary>
+    /// A tutorial step's zoom on its target (CameraFocusDependency with ZoomOnTarget) brings the camera in to the
+    /// asked distance (0 % of the range: MinDistance) and then tells the step it is done.
+    /// </summary>
+    [Fact]
+    public void CameraZoomOnTargetReachesItsDistanceAndEnds()
+    {
+        GameRun.StartConvention();
+        SimpleRpgCamera camera = CameraUtil.CameraTarget.m_SimpleCamera;
+        bool finished = false;
+        camera.StartZoomingInOnTarget(0f, 0.5f, () => finished = true);
+
+        Assert.True(GameRun.Until(() => finished, 300));
+        GameRun.Until(() => false, 5);
+        Assert.Equal(camera.MinDistance, Vector3.Distance(camera.transform.position, CameraUtil.CameraTarget.transform.position), 0);
+    }
+
     /// <summary>Boots to the convention as a user does, the tutorials left on (GameRun.StartConvention turns them off).</summary>
     private static TutorialModule StartWithTutorials(bool aIsRestart)
     {
