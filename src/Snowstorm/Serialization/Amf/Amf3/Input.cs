@@ -541,8 +541,8 @@ namespace Snowstorm.Serialization.Amf.Amf3
 			List<string> attributeNames = null;
 			object targetObject = null;
 
-			bool byReference = (reference & 1) == 1;
-			if (!byReference)
+			bool inlineTraits = (reference & 1) == 1;
+			if (!inlineTraits)
 			{
 				ClassReference classRef = refStorage.classReferences[reference >> 1];
 
@@ -604,7 +604,7 @@ namespace Snowstorm.Serialization.Amf.Amf3
 						{
 							throw new InvalidOperationException(String.Format("Class must implement the IExternalizable interface: {0}", typeName));
 						}
-						if (byReference)
+						if (inlineTraits)
 						{
 							refStorage.classReferences.Add(new ClassReference(typeName, AMF3.TYPE_OBJECT_EXTERNALIZABLE, null));
 						}
@@ -658,7 +658,7 @@ namespace Snowstorm.Serialization.Amf.Amf3
 						{
 							throw new InvalidOperationException(String.Format("Class must implement the IExternalizable interface: {0}", typeName));
 						}
-						if (byReference)
+						if (inlineTraits)
 						{
 							refStorage.classReferences.Add(new ClassReference(typeName, AMF3.TYPE_OBJECT_PROXY, null));
 						}
