@@ -103,7 +103,7 @@ public class BoothAttraction : MonoBehaviour
             return;
         }
 
-        if(aConventionFloorObject.BoothController.Template.referenceId != 42)
+        if(aConventionFloorObject.BoothController.Template.referenceId != BoothController.WrayBoothReferenceId)
         {
             m_BoothList.Add(aConventionFloorObject.BoothController);
         }
@@ -162,7 +162,7 @@ public class BoothAttraction : MonoBehaviour
             return false;
         }
 
-        if(aBoothController.Template.referenceId == 42)
+        if(aBoothController.Template.referenceId == BoothController.WrayBoothReferenceId)
         {
             return true;
         }

@@ -190,7 +190,7 @@ public class ConventionComponent : AbstractConventionComponent
 			List<AbstractBooth> allAbstractBooths = TemplateManager.Instance.GetTemplateListByType<AbstractBooth>();
 			// A new save preloads only the template with reference id 42. The same id is used when
 			// the starter booth is created and saved, and when it is rebuilt from a save.
-			PreloadBooth(allAbstractBooths.Find((AbstractBooth template) => template.referenceId == 42), preloadCallback);
+			PreloadBooth(allAbstractBooths.Find((AbstractBooth template) => template.referenceId == BoothController.WrayBoothReferenceId), preloadCallback);
 		}
 		else
 		{
@@ -228,7 +228,7 @@ public class ConventionComponent : AbstractConventionComponent
 		List<AbstractBooth> allAbstractBooths2=TemplateManager.Instance.GetTemplateListByType<AbstractBooth>().FindAll((AbstractBooth template) => template != null && template.enabled);
 		if (SaveModule.Instance.IsNewSaveState)
 		{
-			CreateFirstWrayBooth(aCallback, allAbstractBooths2.Find((AbstractBooth x) => x.referenceId == 42));
+			CreateFirstWrayBooth(aCallback, allAbstractBooths2.Find((AbstractBooth x) => x.referenceId == BoothController.WrayBoothReferenceId));
 			yield break;
 		}
 		// The container prefabs load one after another and must all be loaded before any saved
@@ -332,7 +332,7 @@ public class ConventionComponent : AbstractConventionComponent
 		BoothData boothData = new BoothData
 		{
 			UniqueId = floorObject.UniqueId,
-			ReferenceIdentifier = 42,
+			ReferenceIdentifier = BoothController.WrayBoothReferenceId,
 			IsBuilt = true
 		};
 		boothController.SetSaveData(boothData);
@@ -349,7 +349,7 @@ public class ConventionComponent : AbstractConventionComponent
 	private static void SetupConventionObjectFromTemplate(RData aConventionItemRData, AbstractBooth aBoothTemplate, BoothData aBoothData)
 	{
 		RData containerRData;
-		if (aBoothTemplate.referenceId == 42)
+		if (aBoothTemplate.referenceId == BoothController.WrayBoothReferenceId)
 		{
 			containerRData = ResourceModule.Instance.Booth.WrayBoothRData;
 		}
@@ -374,7 +374,7 @@ public class ConventionComponent : AbstractConventionComponent
 			boothController.Merchand.MaxMoney = aBoothTemplate.maximumSales * aBoothTemplate.incomePerSale;
 			// The booth with reference id 42 scales its price and cap by user level. For example,
 			// incomePerSale 10, maximumSales 5 and level 3 give UnitPrice 30 and MaxMoney 150.
-			if (boothController.Template.referenceId == 42)
+			if (boothController.Template.referenceId == BoothController.WrayBoothReferenceId)
 			{
 				boothController.Merchand.UnitPrice *= InventoryModule.Instance.UserLevel;
 				boothController.Merchand.MaxMoney *= InventoryModule.Instance.UserLevel;

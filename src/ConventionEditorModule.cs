@@ -199,7 +199,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
                 if (wray == null)
                     continue;
 
-                if (wray.Template.referenceId != 42)
+                if (wray.Template.referenceId != BoothController.WrayBoothReferenceId)
                     continue;
                 
                 mWrayBooth = wray;
@@ -261,7 +261,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
             // Built once per session, at the first OnLevelChanged, and trimmed there as templates
             // unlock, so it holds the booths of the new level and above.
             return mUnlockableBoothTemplateList ??= MonoSingleton<TemplateManager>.Instance.GetTemplateListByType<AbstractBooth>()
-                .FindAll(template => template.enabled && !template.stackable && template.referenceId != 42 && template.levelRequirement >= MonoSingleton<InventoryModule>.Instance.UserLevel);
+                .FindAll(template => template.enabled && !template.stackable && template.referenceId != BoothController.WrayBoothReferenceId && template.levelRequirement >= MonoSingleton<InventoryModule>.Instance.UserLevel);
         }
     }
 
@@ -639,7 +639,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
 
         // The reference id 42 marks the Wray booth, which uses its own container instead of one
         // picked by booth type.
-        RData containerRData = aAbstractBooth.referenceId == 42 ?
+        RData containerRData = aAbstractBooth.referenceId == BoothController.WrayBoothReferenceId ?
             MonoSingleton<ResourceModule>.Instance.Booth.WrayBoothRData : MonoSingleton<ResourceModule>.Instance.Booth.GetContainerRDataFromType((EBoothType)aAbstractBooth.boothType);
 
         RData rdata = MonoSingleton<ResourceModule>.Instance.Booth.GetBoothPrefabRData(aAbstractBooth.referenceString);
@@ -1236,7 +1236,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
                 break;
             case EBoothType.Vip:
                 // The Wray booth is excluded from the VIP count and keeps its money cap.
-                if (conventionFloorItem.ReferenceIdentifier != 42)
+                if (conventionFloorItem.ReferenceIdentifier != BoothController.WrayBoothReferenceId)
                 {
                     conventionFloorItem.BoothController.Merchand.RemoveMaxMoneyCap();
                     mVipBoothInConvention++;
@@ -1303,7 +1303,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
                 mConventionControllerInstance.m_ShowdownHUDComponent.OnUserCashAmountModified();
             }
 
-            if (SelectedObject.BoothController.BoothType == EBoothType.Vip && SelectedObject.ReferenceIdentifier != 42)
+            if (SelectedObject.BoothController.BoothType == EBoothType.Vip && SelectedObject.ReferenceIdentifier != BoothController.WrayBoothReferenceId)
             {
                 mVipBoothInConvention--;
             }
@@ -1530,7 +1530,7 @@ public class ConventionEditorModule : AbstractModule<ConventionEditorModule>
 
             SetMovableFloorArrowToConventionItem(SelectedObject.transform, true);
 
-            if (SelectedObject.BoothController.BoothType == EBoothType.Vip && SelectedObject.ReferenceIdentifier != 42)
+            if (SelectedObject.BoothController.BoothType == EBoothType.Vip && SelectedObject.ReferenceIdentifier != BoothController.WrayBoothReferenceId)
             {
                 mVipBoothInConvention++;
             }

@@ -238,7 +238,7 @@ public class FloorObjectEditionMenuView : BaseView
                 m_RotateButton.gameObject.SetActive(true);
             }
         }
-        else if (Controller.SelectedObject.BoothController.Template.referenceId == 42) // WrayBooth
+        else if (Controller.SelectedObject.BoothController.Template.referenceId == BoothController.WrayBoothReferenceId)
         {
             SetFeverModeButtonData();
             m_FeverModeButton.gameObject.SetActive(true);

@@ -65,7 +65,7 @@ public class HumanRessourceController : BaseController<HumainRessourceModel, Hum
         {
             VipBoothController vipBoothController = CrowdComponent.Instance.ConventionComponent.Booths[i] as VipBoothController;
             // Booths with reference identifier 42 are excluded from the VIP count.
-            if (vipBoothController == null || vipBoothController.FloorObject.ReferenceIdentifier == 42) continue;
+            if (vipBoothController == null || vipBoothController.FloorObject.ReferenceIdentifier == BoothController.WrayBoothReferenceId) continue;
             // Only built booths with no assigned VIP count toward the badge.
             if (vipBoothController.VIPSystem.AssignedVIP == null && vipBoothController.FloorObject.IsBuilt)
             {

@@ -67,7 +67,7 @@ public class HumanRessourceVipController : BaseController
 		foreach (BoothController lBooth in CrowdComponent.Instance.ConventionComponent.Booths)
 		{
 			VipBoothController lVipBooth = lBooth as VipBoothController;
-			if (lVipBooth != null && lVipBooth.FloorObject.ReferenceIdentifier != 42 && lVipBooth.FloorObject.IsBuilt && lVipBooth.VIPSystem.AssignedVIP == null)
+			if (lVipBooth != null && lVipBooth.FloorObject.ReferenceIdentifier != BoothController.WrayBoothReferenceId && lVipBooth.FloorObject.IsBuilt && lVipBooth.VIPSystem.AssignedVIP == null)
 			{
 				return lVipBooth.VIPSystem;
 			}

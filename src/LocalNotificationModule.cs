@@ -152,7 +152,7 @@ public class LocalNotificationModule : AbstractModule<LocalNotificationModule>
         {
             // Skips finished objects and reference id 42, then keeps the one closest to
             // completion, so only one booth reminder is scheduled.
-            if (floorObject.IsBuilt || floorObject.Template.referenceId == 42)
+            if (floorObject.IsBuilt || floorObject.Template.referenceId == BoothController.WrayBoothReferenceId)
             {
                 return;
             }

@@ -167,8 +167,8 @@ namespace Allalor.ConMan.Tutorial
 		{
 			// Finds the booth whose template referenceId is 42. Find returns null if it isn't
 			// placed, so the next line would throw.
-			BoothController wraytMainBooth = CrowdComponent.Instance.ConventionComponent.Booths.Find(x => x.Template.referenceId == 42);
-			Vector3 wrayBoothPosition = wraytMainBooth.transform.position;
+			BoothController wrayMainBooth = CrowdComponent.Instance.ConventionComponent.Booths.Find(x => x.Template.referenceId == BoothController.WrayBoothReferenceId);
+			Vector3 wrayBoothPosition = wrayMainBooth.transform.position;
 			// Zooms all the way in before detaching the camera target, so the camera stays at that
 			// distance and position.
 			CameraUtil.CameraTarget.m_SimpleCamera.SetDistance(CameraUtil.CameraTarget.m_SimpleCamera.MinDistance);

@@ -38,7 +38,7 @@ namespace Allalor.ConMan.Tutorial
             enemyGroup.AddMember(groupMember);
             enemyGroup.SetDestroyedBoothFromSave(1, new List<int>());
             // Find returns null when no booth has reference id 42.
-            enemyGroup.SetBoothTarget(groupMember, ConventionComponent.Instance.Booths.Find(x => x.Template.referenceId == 42));
+            enemyGroup.SetBoothTarget(groupMember, ConventionComponent.Instance.Booths.Find(x => x.Template.referenceId == BoothController.WrayBoothReferenceId));
             ConManAudioManager.Instance.UpdateConventionMusic(EMusic.battle_full);
             CameraUtil.CameraTarget.m_SimpleCamera.SetDistance(CameraUtil.CameraTarget.m_SimpleCamera.MinDistance);
             // Camera following is switched off so the manual position below holds. Cease switches
