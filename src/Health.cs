@@ -30,9 +30,9 @@ public class Health : MonoBehaviour
 		// Depleted follows Reduced only when the result reaches zero.
 		set
 		{
-			bool flag = value > NormalizedHealth;
+			bool isRestored = value > NormalizedHealth;
 			CurrentHealth = value * MaximumHealth;
-			if (flag)
+			if (isRestored)
 			{
 				RaiseHealthRestored();
 				return;
@@ -73,9 +73,9 @@ public class Health : MonoBehaviour
 	{
 		if (!CurrentHealth.ApproximatesTo(aValue, 0f))
 		{
-			bool flag = aValue > CurrentHealth;
+			bool isRestored = aValue > CurrentHealth;
 			CurrentHealth = aValue;
-			if (flag)
+			if (isRestored)
 			{
 				RaiseHealthRestored();
 			}

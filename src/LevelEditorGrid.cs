@@ -69,14 +69,14 @@ public class LevelEditorGrid : MonoBehaviour
     protected void OnDestroy()
     {
         // Initialize may never have run, so there may be no listeners to detach.
-        if (!(bool) (UnityEngine.Object) this.mInputManager)
+        if (!this.mInputManager)
             return;
-        this.mInputManager.DetachListener(EInputSelectionOrder.InteractableBooth, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.DetachListener(EInputSelectionOrder.Booth, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.DetachListener(EInputSelectionOrder.Facility, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.DetachListener(EInputSelectionOrder.MovingAsset, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.OnMove -= new Action<TouchInfo>(this.HandleOnMouseMove);
-        this.mInputManager.OnUp -= new Action<TouchInfo>(this.HandleOnTouchUp);
+        this.mInputManager.DetachListener(EInputSelectionOrder.InteractableBooth, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.DetachListener(EInputSelectionOrder.Booth, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.DetachListener(EInputSelectionOrder.Facility, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.DetachListener(EInputSelectionOrder.MovingAsset, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.OnMove -= this.HandleOnMouseMove;
+        this.mInputManager.OnUp -= this.HandleOnTouchUp;
         // Restores camera control in case the object is destroyed mid-drag, while control is
         // disabled.
         CameraUtil.EnableCameraControl();
@@ -86,32 +86,32 @@ public class LevelEditorGrid : MonoBehaviour
     {
         // Grid, buttons and camera are built only once the convention launches, since they depend
         // on the loaded floor size.
-        MonoSingleton<ConventionModule>.Instance.ConventionLaunched += new Action(this.OnConventionLaunched);
+        MonoSingleton<ConventionModule>.Instance.ConventionLaunched += this.OnConventionLaunched;
         this.CalculatePriceForNextExpansion();
         this.mInputManager = MonoSingleton<InputManager>.Instance;
         this.mConventionEditorModule = MonoSingleton<ConventionEditorModule>.Instance;
-        this.mInputManager.OnDown += new Action<TouchInfo>(this.HandleOnMouseDown);
-        this.mInputManager.AttachListener(EInputSelectionOrder.InteractableBooth, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.AttachListener(EInputSelectionOrder.Booth, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.AttachListener(EInputSelectionOrder.Facility, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
-        this.mInputManager.AttachListener(EInputSelectionOrder.MovingAsset, ESelectionTriggerType.OnDown, new Action<TouchInfo>(this.HandleOnMouseDownOnBooth));
+        this.mInputManager.OnDown += this.HandleOnMouseDown;
+        this.mInputManager.AttachListener(EInputSelectionOrder.InteractableBooth, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.AttachListener(EInputSelectionOrder.Booth, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.AttachListener(EInputSelectionOrder.Facility, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
+        this.mInputManager.AttachListener(EInputSelectionOrder.MovingAsset, ESelectionTriggerType.OnDown, this.HandleOnMouseDownOnBooth);
     }
 
     private void OnConventionLaunched()
     {
         // One-shot: unsubscribes itself so a later launch does not rebuild the elements or stack
         // level listeners.
-        MonoSingleton<ConventionModule>.Instance.ConventionLaunched -= new Action(this.OnConventionLaunched);
-        MonoSingleton<InventoryModule>.Instance.LevelChanged += new Action(this.OnLevelChanged);
-        MonoSingleton<InventoryModule>.Instance.ParaConLevelChanged += new Action(this.OnLevelChanged);
+        MonoSingleton<ConventionModule>.Instance.ConventionLaunched -= this.OnConventionLaunched;
+        MonoSingleton<InventoryModule>.Instance.LevelChanged += this.OnLevelChanged;
+        MonoSingleton<InventoryModule>.Instance.ParaConLevelChanged += this.OnLevelChanged;
         // The expansion tiles are created once and reused across launches.
-        if ((UnityEngine.Object) this.LeftWallExpansionTile == (UnityEngine.Object) null)
+        if (this.LeftWallExpansionTile == null)
             this.SetUpConventionElements();
         this.InitializeGrid();
         this.SetUpCamera(true);
         // The buttons are absent when InitializeGrid returned early because the floor is at
         // maximum size.
-        if ((bool) (UnityEngine.Object) this.LeftWallExpandButton)
+        if (this.LeftWallExpandButton)
         {
             if (MonoSingleton<InventoryModule>.Instance.UserLevel >= (int) MonoSingleton<ConventionModule>.Instance.UnlockConfiguration.levelForConventionExpansion)
             {
@@ -121,7 +121,7 @@ public class LevelEditorGrid : MonoBehaviour
             {
                 // Below the unlock level the buttons stay hidden until a level-up popup closes at
                 // or above that level.
-                MonoSingleton<RewardModule>.Instance.LevelUpPopupsClosed += new Action<bool>(this.OnLevelUpPopupsClosed);
+                MonoSingleton<RewardModule>.Instance.LevelUpPopupsClosed += this.OnLevelUpPopupsClosed;
                 this.ToggleExpandButtonsActiveState(false);
             }
             this.StartCoroutine(this.UpdateExpansionAvailability());
@@ -151,7 +151,7 @@ public class LevelEditorGrid : MonoBehaviour
     {
         if (MonoSingleton<InventoryModule>.Instance.UserLevel < (int)MonoSingleton<ConventionModule>.Instance.UnlockConfiguration.levelForConventionExpansion)
             return;
-        MonoSingleton<RewardModule>.Instance.LevelUpPopupsClosed -= new Action<bool>(this.OnLevelUpPopupsClosed);
+        MonoSingleton<RewardModule>.Instance.LevelUpPopupsClosed -= this.OnLevelUpPopupsClosed;
         this.ToggleExpandButtonsActiveState(true);
     }
 
@@ -168,7 +168,7 @@ public class LevelEditorGrid : MonoBehaviour
         if (this.mConventionEditorModule.CurrentGridSize + this.mConventionEditorModule.m_ExpandIncrease > this.mConventionEditorModule.m_MaximumGridSize)
             return;
         // Both buttons are created together, so checking the left one covers both.
-        if ((UnityEngine.Object)this.LeftWallExpandButton == (UnityEngine.Object)null)
+        if (this.LeftWallExpandButton == null)
         {
             this.LeftWallExpandButton = ((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)this.ExpandBtnRData.target, Vector3.zero, Quaternion.identity)).GetComponent<ExpansionButton>();
             this.LeftWallExpandButton.Initialize();
@@ -216,11 +216,11 @@ public class LevelEditorGrid : MonoBehaviour
         if (aIsFirstTime)
         {
             // Centre of the square grid, e.g. a grid size of 30 gives (15, 0, 15).
-            float num = this.mConventionEditorModule.CurrentGridSize * 0.5f;
-            Vector3 vector3 = new Vector3(num, 0.0f, num);
+            float halfGridSize = this.mConventionEditorModule.CurrentGridSize * 0.5f;
+            Vector3 gridCentre = new Vector3(halfGridSize, 0.0f, halfGridSize);
             CameraUtil.CameraTarget.m_SimpleCamera.SetDistance(1375f);
-            CameraUtil.CameraTarget.transform.position = vector3;
-            CameraUtil.TravelToPosition(vector3);
+            CameraUtil.CameraTarget.transform.position = gridCentre;
+            CameraUtil.TravelToPosition(gridCentre);
         }
         else
             CameraUtil.CameraTarget.m_SimpleCamera.Refresh();
@@ -231,15 +231,15 @@ public class LevelEditorGrid : MonoBehaviour
     /// <summary>
     /// Subscribed per drag; HandleOnTouchUp unsubscribes, so each press must hook it again.
     /// </summary>
-    public void HookClickRelease() => this.mInputManager.OnUp += new Action<TouchInfo>(this.HandleOnTouchUp);
+    public void HookClickRelease() => this.mInputManager.OnUp += this.HandleOnTouchUp;
 
     private void HandleOnTouchUp(TouchInfo aTouchInfo)
     {
         // During combat the release is ignored and the drag subscription stays in place.
         if (MonoSingleton<CombatModule>.Instance.IsInCombat)
             return;
-        this.mInputManager.OnUp -= new Action<TouchInfo>(this.HandleOnTouchUp);
-        this.mInputManager.OnMove -= new Action<TouchInfo>(this.HandleOnMouseMove);
+        this.mInputManager.OnUp -= this.HandleOnTouchUp;
+        this.mInputManager.OnMove -= this.HandleOnMouseMove;
         this.mClickedOnBooth = false;
         this.m_PreviousSelection = Vector2.zero;
         this.mSelectionOffset = (Vector2)Vector3.zero;
@@ -250,9 +250,9 @@ public class LevelEditorGrid : MonoBehaviour
     private void HandleOnMouseDown(TouchInfo aTouchInfo)
     {
         // Only a tap outside the selected object counts; a tap on it or on UI keeps the selection.
-        if (aTouchInfo.m_IsOverGUI || (UnityEngine.Object) this.mConventionEditorModule.SelectedObject == (UnityEngine.Object) null || aTouchInfo.HighestSelectionOrderObjects.Contains(this.mConventionEditorModule.SelectedObject.gameObject))
+        if (aTouchInfo.m_IsOverGUI || this.mConventionEditorModule.SelectedObject == null || aTouchInfo.HighestSelectionOrderObjects.Contains(this.mConventionEditorModule.SelectedObject.gameObject))
             return;
-        this.mInputManager.OnMove -= new Action<TouchInfo>(this.HandleOnMouseMove);
+        this.mInputManager.OnMove -= this.HandleOnMouseMove;
         // In buy mode nothing is confirmed; outside it, placement is valid only if the object has
         // stopped moving and overlaps nothing.
         if (this.mConventionEditorModule.CurrentEditorState != EditModeState.Buy)
@@ -263,9 +263,9 @@ public class LevelEditorGrid : MonoBehaviour
 
     private void HandleOnMouseDownOnBooth(TouchInfo aTouchInfo)
     {
-        if ((UnityEngine.Object)mConventionEditorModule.SelectedObject == (UnityEngine.Object)null || aTouchInfo.m_IsOverGUI)
+        if (mConventionEditorModule.SelectedObject == null || aTouchInfo.m_IsOverGUI)
             return;
-        this.mInputManager.OnMove += new Action<TouchInfo>(this.HandleOnMouseMove);
+        this.mInputManager.OnMove += this.HandleOnMouseMove;
         CameraUtil.DisableCameraControl();
         this.HookClickRelease();
         // A Ground hit is preferred, so the grab offset is measured on the floor rather than on
@@ -280,13 +280,13 @@ public class LevelEditorGrid : MonoBehaviour
             point = list[0].point;
         Vector2 gridPositionFromRaycastHit = this.GetGridPositionFromRaycastHit(point);
         Vector3 position = this.mConventionEditorModule.SelectedObject.gameObject.transform.position;
-        Vector2 vector2 = new Vector2(position.x, this.mConventionEditorModule.SelectedObject.gameObject.transform.position.z);
-        this.mSelectionOffset = vector2 - gridPositionFromRaycastHit;
+        Vector2 selectedGridPosition = new Vector2(position.x, this.mConventionEditorModule.SelectedObject.gameObject.transform.position.z);
+        this.mSelectionOffset = selectedGridPosition - gridPositionFromRaycastHit;
     }
 
     public void HookClickMove()
     {
-        this.mInputManager.OnMove += new Action<TouchInfo>(this.HandleOnMouseMove);
+        this.mInputManager.OnMove += this.HandleOnMouseMove;
         CameraUtil.DisableCameraControl();
         this.mClickedOnBooth = true;
     }
@@ -295,7 +295,7 @@ public class LevelEditorGrid : MonoBehaviour
     {
         // A drag that began over UI is ignored unless it is the first drag of a newly placed
         // object.
-        if (aTouchInfo.m_HasStartedOverGUI && !MonoSingleton<ConventionEditorModule>.Instance.FirstDragOnConventionForObject || !(bool)(UnityEngine.Object)aTouchInfo.m_ObjectHit.collider)
+        if (aTouchInfo.m_HasStartedOverGUI && !MonoSingleton<ConventionEditorModule>.Instance.FirstDragOnConventionForObject || !aTouchInfo.m_ObjectHit.collider)
             return;
         var list = aTouchInfo.m_ObjectsHit.Where((RaycastHit r) => { return r.collider != null && r.collider.gameObject.layer == LayerMask.NameToLayer("Ground"); }).ToList();
 
@@ -304,7 +304,7 @@ public class LevelEditorGrid : MonoBehaviour
             point = list[0].point;
         Vector2 gridPositionFromRaycastHit = this.GetGridPositionFromRaycastHit(point) + this.mSelectionOffset;
         ConventionFloorObject selectedObject = this.mConventionEditorModule.SelectedObject;
-        if ((UnityEngine.Object)selectedObject == (UnityEngine.Object)null || !this.mClickedOnBooth || !aTouchInfo.m_IsMove)
+        if (selectedObject == null || !this.mClickedOnBooth || !aTouchInfo.m_IsMove)
             return;
         float magnitude = (gridPositionFromRaycastHit - selectedObject.GridPosition).magnitude;
         // A move that stays on the same cell does nothing, except during the first drag of a new
@@ -486,7 +486,7 @@ public class LevelEditorGrid : MonoBehaviour
     {
         this.GridExpandContainer.SetActive(true);
         this.mConventionEditorModule.PrepareFloorExpansion();
-        if ((bool) (UnityEngine.Object) this.LeftWallExpansionTile)
+        if (this.LeftWallExpansionTile)
         {
             // The left strip runs along the wall: its length is the current size plus the outer
             // safe zone plus the increment, and its depth is the increment.
@@ -495,7 +495,7 @@ public class LevelEditorGrid : MonoBehaviour
             // increment 5 give scale x 37 and position (16.5, 0, 32.5).
             this.LeftWallExpansionTile.transform.localPosition = new Vector3((float)this.mConventionEditorModule.CurrentGridSize - this.LeftWallExpansionTile.transform.localScale.x / 2f + (float)this.mConventionEditorModule.m_ExpandIncrease, 0.0f, (float)this.mConventionEditorModule.CurrentGridSize + this.LeftWallExpansionTile.transform.localScale.z / 2f);
         }
-        if (!((UnityEngine.Object) this.FrontWallExpansionTile != (UnityEngine.Object) null))
+        if (this.FrontWallExpansionTile == null)
             return;
         this.FrontWallExpansionTile.transform.localScale = new Vector3((float)this.mConventionEditorModule.m_ExpandIncrease, 0.01f, (float)(this.mConventionEditorModule.CurrentGridSize + this.mConventionEditorModule.OuterSafeZoneDepth + this.mConventionEditorModule.m_ExpandIncrease));
         this.FrontWallExpansionTile.transform.localPosition = new Vector3((float)this.mConventionEditorModule.CurrentGridSize + this.FrontWallExpansionTile.transform.localScale.x / 2f, 0.0f, (float)this.mConventionEditorModule.CurrentGridSize - this.FrontWallExpansionTile.transform.localScale.z / 2f + (float)this.mConventionEditorModule.m_ExpandIncrease);

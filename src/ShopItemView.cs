@@ -133,11 +133,11 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 	{
 		get
 		{
-			double num = MonoSingleton<TimeModule>.Instance.ToTimestamp(mEntryData.Item.availabilityStart);
-			double num2 = MonoSingleton<TimeModule>.Instance.ToTimestamp(mEntryData.Item.availabilityEnd);
+			double availabilityStart = MonoSingleton<TimeModule>.Instance.ToTimestamp(mEntryData.Item.availabilityStart);
+			double availabilityEnd = MonoSingleton<TimeModule>.Instance.ToTimestamp(mEntryData.Item.availabilityEnd);
 			// An item counts as timed only when both the start and the end convert to a nonzero
 			// timestamp. If either is missing, the item is treated as always available.
-			return !num.ApproximatesToDouble(0.0, 0.0) && !num2.ApproximatesToDouble(0.0, 0.0);
+			return !availabilityStart.ApproximatesToDouble(0.0, 0.0) && !availabilityEnd.ApproximatesToDouble(0.0, 0.0);
 		}
 	}
 
@@ -178,10 +178,7 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 			ProductMetadata inAppPurchasePrice = MonoSingleton<ShopModule>.Instance.GetInAppPurchasePrice(inAppShopItem.inAppSku);
 			if (m_BundlePriceText != null)
 			{
-				string localizedPriceString = inAppPurchasePrice.localizedPriceString;
-				Text obj = m_BundlePriceText;
-				string text = m_BundleConfirmPriceText.text = localizedPriceString;
-				obj.text = text;
+				m_BundlePriceText.text = m_BundleConfirmPriceText.text = inAppPurchasePrice.localizedPriceString;
 			}
 			SetBuyButtonCurrencyIcon(ECurrencyType.Real);
 			if (!string.IsNullOrEmpty(inAppShopItem.fullPriceInAppSku))
@@ -214,9 +211,7 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 			UpdateCurrencyStatus();
 			if (m_BundlePriceText != null)
 			{
-				Text obj2 = m_BundlePriceText;
-				string text2 = m_BundleConfirmPriceText.text = LocalizationUtil.Format(mPrice);
-				obj2.text = text2;
+				m_BundlePriceText.text = m_BundleConfirmPriceText.text = LocalizationUtil.Format(mPrice);
 			}
 			SetBuyButtonCurrencyIcon((ECurrencyType)shopItem.currencyType);
 			if (shopBundle != null)
@@ -304,23 +299,23 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 	private void SetLootPrice(string id)
 	{
 		GenericSaveState.LootStoreItemInfo lootStoreItem = MonoSingleton<SaveModule>.Instance.ActiveSaveState.GetLootStoreItem(id);
-		string text = string.Empty;
+		string price = string.Empty;
 		switch ((GenericSaveState.LootStoreItemType)lootStoreItem.Type)
 		{
 		case GenericSaveState.LootStoreItemType.Superfan:
-			text = "200";
+			price = "200";
 			break;
 		case GenericSaveState.LootStoreItemType.Collectible:
 		{
 			AbstractCollectible collectibleTemplate = MonoSingleton<CollectibleModule>.Instance.TemplateById[lootStoreItem.ID];
-			text = GetCollectiblePrice(collectibleTemplate, (ECollectibleCondition)lootStoreItem.Condition).ToString();
+			price = GetCollectiblePrice(collectibleTemplate, (ECollectibleCondition)lootStoreItem.Condition).ToString();
 			break;
 		}
 		}
 		ShopItem shopItem = (ShopItem)mEntryData.Item;
 		// This writes into the shared item object, so the loot price stays on that item after this
 		// view is pooled.
-		shopItem.priceFormula = text;
+		shopItem.priceFormula = price;
 	}
 
 	private void SetLoot(string id)
@@ -333,21 +328,21 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 			m_SuperfanBackgroundContainer.SetActive(true);
 			Superfan superfan = MonoSingleton<SuperfanModule>.Instance.GetSuperfan(lootStoreItem.ID);
 			// A locked superfan shows rank 0. An unlocked one shows Rank + 1.
-			int num = ((!superfan.Progression.IsUnlocked) ? 0 : (superfan.Progression.Rank + 1));
-			DisplaySuperfanAnim(superfan, num);
+			int displayedRank = ((!superfan.Progression.IsUnlocked) ? 0 : (superfan.Progression.Rank + 1));
+			DisplaySuperfanAnim(superfan, displayedRank);
 			switch (superfan.Rarity)
 			{
 			case ESuperfanRarity.Common:
 				m_CommonSuperfanBG.gameObject.SetActive(true);
-				m_SuperfanInfoPanel.Show(superfan, num);
+				m_SuperfanInfoPanel.Show(superfan, displayedRank);
 				break;
 			case ESuperfanRarity.Rare:
 				m_RareSuperfanBG.gameObject.SetActive(true);
-				m_SuperfanInfoPanel.Show(superfan, num);
+				m_SuperfanInfoPanel.Show(superfan, displayedRank);
 				break;
 			case ESuperfanRarity.Legendary:
 				m_LegendarySuperfanBG.gameObject.SetActive(true);
-				m_SuperfanInfoPanel.Show(superfan, num);
+				m_SuperfanInfoPanel.Show(superfan, displayedRank);
 				break;
 			}
 			break;
@@ -593,8 +588,8 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 			{
 				m_BundleConfirmIconContainer.GetChild(0).gameObject.Destroy();
 			}
-			GameObject gameObject2 = Object.Instantiate(mEntryData.BuyButtonIconRData.target as GameObject);
-			gameObject2.transform.SetParent(m_BundleConfirmIconContainer, false);
+			GameObject buyButtonIcon = Object.Instantiate(mEntryData.BuyButtonIconRData.target as GameObject);
+			buyButtonIcon.transform.SetParent(m_BundleConfirmIconContainer, false);
 		}
 	}
 
@@ -632,10 +627,8 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 			mEnoughCashToBuy = mPlayerCurrency.Quantity >= mPrice;
 			if (m_BundlePriceText != null)
 			{
-				Text obj = m_BundlePriceText;
 				// The price turns red while the player cannot afford it.
-				Color color = (m_BundleConfirmPriceText.color = ((!mEnoughCashToBuy) ? Color.red : Color.white));
-				obj.color = color;
+				m_BundlePriceText.color = m_BundleConfirmPriceText.color = (!mEnoughCashToBuy) ? Color.red : Color.white;
 			}
 			if (LimitedTimeSaleDiscountPrice != null)
 			{
@@ -784,10 +777,10 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 
 	private string GetSpecialConBagTimer()
 	{
-		double num = MonoSingleton<TimeModule>.Instance.ToTimestamp(mEntryData.Item.availabilityEnd);
+		double availabilityEnd = MonoSingleton<TimeModule>.Instance.ToTimestamp(mEntryData.Item.availabilityEnd);
 		// Timestamps are in milliseconds, so they are converted to seconds before formatting. For
 		// example, 90000 ms becomes 90 s.
-		return TimeFormatUtil.FormatTimeFromValue((num - MonoSingleton<TimeModule>.Instance.ServerTimestamp) / 1000.0);
+		return TimeFormatUtil.FormatTimeFromValue((availabilityEnd - MonoSingleton<TimeModule>.Instance.ServerTimestamp) / 1000.0);
 	}
 
 	public void OnBuyButtonClicked()
@@ -874,12 +867,12 @@ public class ShopItemView : VirtualScrollItem, IUpdatable
 			}
 			// While the view shows the discounted price, the request carries the price modifier
 			// multiplied by promotionRatio. For example, 1.0 × 0.8 sends 0.8.
-			double num = mEntryData.PriceModifier;
+			double priceModifier = mEntryData.PriceModifier;
 			if (mEntryData.Item is ShopItem && mPrice != mOriginalPrice)
 			{
-				num *= ((ShopItem)mEntryData.Item).promotionRatio;
+				priceModifier *= ((ShopItem)mEntryData.Item).promotionRatio;
 			}
-			MonoSingleton<ShopModule>.Instance.RequestTransaction(mEntryData.Item, (float)num, shopBundle);
+			MonoSingleton<ShopModule>.Instance.RequestTransaction(mEntryData.Item, (float)priceModifier, shopBundle);
 			UnselectItem();
 			UpdateCurrencyStatus();
 			if (mEntryData.ItemPurchaseSuccessful != null)

@@ -304,10 +304,10 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 	{
 		// Runs every frame through OnUpdate, so the office button unlocks as soon as the level
 		// requirement is reached.
-		bool flag = MonoSingleton<InventoryModule>.Instance.UserLevel >= MonoSingleton<CollectibleModule>.Instance.Configuration.levelRequirement;
-		CollectibleOfficeButton.gameObject.SetActive(flag);
-		CollectibleOfficeLockedButton.gameObject.SetActive(!flag);
-		if (!flag)
+		bool isOfficeUnlocked = MonoSingleton<InventoryModule>.Instance.UserLevel >= MonoSingleton<CollectibleModule>.Instance.Configuration.levelRequirement;
+		CollectibleOfficeButton.gameObject.SetActive(isOfficeUnlocked);
+		CollectibleOfficeLockedButton.gameObject.SetActive(!isOfficeUnlocked);
+		if (!isOfficeUnlocked)
 		{
 			CollectibleOfficeLevelRequirementLabel.text = LocalizationUtil.ReplaceStringInString(EUiStringId.GetString(EUiStringId.General_Unlock_Requirement_Level_Label), LocalizationUtil.Format(MonoSingleton<CollectibleModule>.Instance.Configuration.levelRequirement));
 		}
@@ -420,11 +420,11 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 
 	private void UpdateTweetNotification()
 	{
-		bool flag = mModel.TweetNotificationAmount > 0;
-		TweetNotificationIcon.SetActive(flag);
+		bool hasTweetNotifications = mModel.TweetNotificationAmount > 0;
+		TweetNotificationIcon.SetActive(hasTweetNotifications);
 		// At zero only the icon hides; the cached count is kept, so the label is rewritten only
 		// when a different count comes back.
-		if (flag && mModel.TweetNotificationAmount != mCachedTweetsAmount)
+		if (hasTweetNotifications && mModel.TweetNotificationAmount != mCachedTweetsAmount)
 		{
 			mCachedTweetsAmount = mModel.TweetNotificationAmount;
 			TweetNotificationLabel.text = mCachedTweetsAmount.ToString();
@@ -467,25 +467,25 @@ public class ShowdownHUDView : BaseView<ShowdownHUDController>, IUpdatable
 			StartCoroutine(WaitForStoppedLevelingUp());
 			return;
 		}
-		bool flag = MonoSingleton<InventoryModule>.Instance.UserLevel > mCurrentLevel;
+		bool hasLeveledUp = MonoSingleton<InventoryModule>.Instance.UserLevel > mCurrentLevel;
 		// Compares the cached level, not the live one, so the ParaCon branch is used only once the
 		// HUD has finished showing the highest level.
-		bool flag2 = mCurrentLevel == MonoSingleton<InventoryModule>.Instance.ExperienceTable.HighestLevel;
-		if (flag2)
+		bool isAtHighestLevel = mCurrentLevel == MonoSingleton<InventoryModule>.Instance.ExperienceTable.HighestLevel;
+		if (isAtHighestLevel)
 		{
-			flag = (MonoSingleton<InventoryModule>.Instance.ParaConLevel > mCurrentParaConLevel);
+			hasLeveledUp = (MonoSingleton<InventoryModule>.Instance.ParaConLevel > mCurrentParaConLevel);
 		}
-		float num = (!flag2) ? MonoSingleton<InventoryModule>.Instance.CurrentLevelProgression : MonoSingleton<InventoryModule>.Instance.CurrentParaConProgression;
+		float progression = (!isAtHighestLevel) ? MonoSingleton<InventoryModule>.Instance.CurrentLevelProgression : MonoSingleton<InventoryModule>.Instance.CurrentParaConProgression;
 		// Caps the target at the threshold. For example, progression 1.0 becomes 0.99 with the
 		// default setting.
-		if (num > FullExperienceThreshold)
+		if (progression > FullExperienceThreshold)
 		{
-			num = FullExperienceThreshold;
+			progression = FullExperienceThreshold;
 		}
 		// Stopping by name only affects coroutines started by name, and StartCoroutine here is
 		// called with an IEnumerator.
 		StopCoroutine("FillExpSlider");
-		StartCoroutine(FillExpSlider(num, flag));
+		StartCoroutine(FillExpSlider(progression, hasLeveledUp));
 	}
 
 	private IEnumerator WaitForStoppedLevelingUp()

@@ -109,15 +109,13 @@ public class SickGuyCompleteMenuView : BaseView
 	private void UpdateMedicationCount()
 	{
 		MedicationCountText.text = string.Format("{0}/{1}", MedicationValue, GameEvent.RequiredMedication);
-		Text text = CompletePrice;
 		// The same cost text goes to both the main price label and the confirmation price label.
-		string text2 = (CompletePriceConfirmation.text = CompleteEventCost.ToString());
-		text.text = text2;
+		CompletePrice.text = CompletePriceConfirmation.text = CompleteEventCost.ToString();
 		// Rechecked whenever medication is collected. If the cost becomes unaffordable while
 		// confirming, the menu goes back to the main view.
-		bool flag = CompleteEventCost > BelmeZa.MonoSingleton<InventoryModule>.Instance.HardCurrency.Quantity;
-		CompletePrice.color = ((!flag) ? Color.white : Color.red);
-		if (flag && RushEventConfirmationMenu.activeSelf)
+		bool isUnaffordable = CompleteEventCost > BelmeZa.MonoSingleton<InventoryModule>.Instance.HardCurrency.Quantity;
+		CompletePrice.color = ((!isUnaffordable) ? Color.white : Color.red);
+		if (isUnaffordable && RushEventConfirmationMenu.activeSelf)
 		{
 			RushEventConfirmationMenu.SetActive(false);
 			MainMenu.SetActive(true);

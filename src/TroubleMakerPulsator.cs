@@ -23,8 +23,8 @@ public class TroubleMakerPulsator : AbstractAttendantPulsator
 		{
 			// An assigned troublemaker uses its own chance; for example 0.3 disturbs about 30% of
 			// attendants per pulse.
-			float num = ((!mTroubleMaker.IsTaskTarget) ? mTroubleMaker.NormalizedChanceToDisturb : mTroubleMaker.NormalizedAssignedChanceToDisturb);
-			if (Random.value <= num)
+			float chanceToDisturb = ((!mTroubleMaker.IsTaskTarget) ? mTroubleMaker.NormalizedChanceToDisturb : mTroubleMaker.NormalizedAssignedChanceToDisturb);
+			if (Random.value <= chanceToDisturb)
 			{
 				aAttendant.GetDisturbed(mTroubleMaker);
 			}

@@ -257,11 +257,11 @@ public class VIPController : AbstractVIPController
 	{
 		// Any other VIP gets an empty voice-over name.
 		string result = string.Empty;
-		int num = UnityEngine.Random.Range(0, 2);
+		int voiceIndex = UnityEngine.Random.Range(0, 2);
 		EVip referenceIdentifier = ReferenceIdentifier;
 		if (referenceIdentifier == EVip.JackMoore)
 		{
-			result = ((num == 0) ? "generic_male_cheer_jack" : "generic_female_cheer_jack");
+			result = ((voiceIndex == 0) ? "generic_male_cheer_jack" : "generic_female_cheer_jack");
 		}
 		return result;
 	}
