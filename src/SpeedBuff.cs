@@ -4,8 +4,6 @@ public class SpeedBuff : AbstractCombatBuff
     public float Duration;
     public float AddedMultiplier;
 
-    private float mOriginalMultiplier;
-
     public override void Refresh(float aDeltaTime)
     {
         if (!IsActive)
@@ -26,7 +24,6 @@ public class SpeedBuff : AbstractCombatBuff
     protected override void OnActivate()
     {
         var aCombatActorSpeedController = Host.GetComponent<CombatActorSpeedController>();
-        mOriginalMultiplier = aCombatActorSpeedController.Multiplier;
         // Example: a multiplier of 1 with AddedMultiplier 0.5 becomes 1.5 for Duration seconds.
         aCombatActorSpeedController.Multiplier += AddedMultiplier;
     }
