@@ -53,6 +53,12 @@ public class LoggingTests
         ConsolePlusEvent evt = History("tagged-warning").Single();
         Assert.Equal("Combat", evt.LoggerName);
         Assert.Equal(LevelIndices.Warn, evt.LevelIndex);
+
+        // Braces in a message are printed as they are, through the tagged logger and the engine's.
+        BelmeZa.Logging.Debug.logger.LogWarning("Combat", "tagged {braces}");
+        UnityEngine.Debug.LogWarning("engine {braces}");
+        Assert.Single(History("tagged {braces}"));
+        Assert.Single(History("engine {braces}"));
     }
 
     [Fact]

@@ -10,8 +10,7 @@ namespace BelmeZa.Logging
     {
         #region Data
         /// <summary>
-        /// Every message, after the icon is prefixed or braces are escaped, is forwarded to this
-        /// inner handler.
+        /// Every message, after the icon is prefixed, is forwarded to this inner handler.
         /// </summary>
         protected readonly ILogHandler m_UnityLogHandler;
         #endregion // Data
@@ -43,10 +42,7 @@ namespace BelmeZa.Logging
             }
             else
             {
-                // Any other call has each non-null argument replaced in place by its escaped
-                // ToString text, which changes the caller's array and turns every argument into a
-                // string.
-                EscapeString(aArgs); // Escape for ALL formatted string to prevent logger crash!
+                // The arguments are not parsed as format text, so they are passed on unescaped.
                 formatStr = aFormat;
             }
             m_UnityLogHandler.LogFormat(aLogType, aContext, formatStr, aArgs);

@@ -35,7 +35,6 @@ namespace BelmeZa.Log4Net.L4N.Core {
                     log = string.IsNullOrEmpty(myLogItem.Tag)
                         ? m_DefaultLogger
                         : LogManager.GetLogger(myLogItem.Tag).Logger;
-                    EscapeString(myLogItem.Args);
                     // With a context, the text is wrapped so the context object travels with the
                     // event; the formatted text is the same either way.
                     if (aContext != null)
@@ -48,7 +47,6 @@ namespace BelmeZa.Log4Net.L4N.Core {
                     level = ALLALOR_TO_LOG4NET_LEVEL[myLogItem.Level];
                 } else {
                     log = m_DefaultLogger;
-                    EscapeString(aArgs);
                     if (aContext != null)
                         msg = new LogMessageWithContext(
                             string.Format(aFormat, aArgs),
@@ -59,7 +57,6 @@ namespace BelmeZa.Log4Net.L4N.Core {
                 }
             } else {
                 log = m_DefaultLogger;
-                EscapeString(aArgs);
                 if (aContext != null)
                     msg = new LogMessageWithContext(
                         string.Format(aFormat, aArgs),
