@@ -134,4 +134,43 @@ public class TutorialTests : IDisposable
         Assert.False(tutorials.IsTutorialIncoming(1));
         Assert.False(GameRun.Until(() => tutorials.IsTutorialActive(), 30));
     }
+
+    /// <summary>
+    /// Tutorial 1, launched on a new game's convention and ended for now (not completed), gives multi-touch back
+    /// and goes back at the head of the tutorials still to launch.
+    /// </summary>
+    [Fact]
+    public void ATutorialEndedForNowGivesMultiTouchBackAndWaitsToLaunchAgain()
+    {
+        TutorialModule tutorials = StartWithTutorials(false);
+        Assert.True(GameRun.Until(() => tutorials.IsTutorialActive(1), 100));
+        Assert.False(Input.multiTouchEnabled);
+
+        tutorials.EndTutorialTemporarily();
+
+        Assert.False(tutorials.IsTutorialActive());
+        Assert.False(tutorials.IsTutorialCompleted(1));
+        Assert.True(Input.multiTouchEnabled);
+        Assert.True(tutorials.IsTutorialIncoming(1));
+    }
+
+    /// <summary>
+    /// A level-2 player, past tutorial 1's level (not retroactive), has it started by reference (as the collectible
+    /// office starts its own) and ended for now: it is not put in the list of tutorials to launch, which stays readable.
+    /// </summary>
+    [Fact]
+    public void ATutorialStartedByReferenceAndEndedForNowIsNotQueuedToLaunch()
+    {
+        GameRun.StartConvention();
+        InventoryModule.Instance.SetExperience(InventoryModule.Instance.ExperienceTable.GetLevelLowerLimit(2));
+        SaveModule.Instance.SaveCurrentState(true);
+        TutorialModule tutorials = StartWithTutorials(true);
+        Assert.False(GameRun.Until(() => tutorials.IsTutorialActive(), 30));
+
+        Assert.True(tutorials.StartTutorialIfRequirementsMet(1));
+        tutorials.EndTutorialTemporarily();
+
+        Assert.False(tutorials.IsTutorialActive());
+        Assert.False(tutorials.IsTutorialIncoming(1));
+    }
 }

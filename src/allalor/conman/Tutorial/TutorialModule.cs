@@ -374,7 +374,7 @@ namespace Allalor.ConMan.Tutorial
                 TutorialStarted(CurrentTutorialId);
             }
 
-            // Multi-touch and saving are suspended for the tutorial and restored in EndTutorial.
+            // Multi-touch and saving are suspended for the tutorial and restored when it ends.
             Input.multiTouchEnabled = false;
             MonoSingleton<SaveModule>.Instance.PauseSaveProcess();
             ScriptedTutorialAsset.StartTutorial();
@@ -425,8 +425,8 @@ namespace Allalor.ConMan.Tutorial
         }
         
         /// <summary>
-        /// Stops without marking completion and puts the tutorial back at the head so it relaunches
-        /// later.
+        /// Stops without marking completion and puts a tutorial launched from the incomplete list
+        /// back at its head so it relaunches later.
         /// </summary>
         public void EndTutorialTemporarily()
         {
@@ -437,13 +437,20 @@ namespace Allalor.ConMan.Tutorial
 
             ScriptedTutorialAsset.QuitTutorial();
 
+            Input.multiTouchEnabled = true;
+
             MonoSingleton<SaveModule>.Instance.ResumeSaveProcess();
+
+            // Only a tutorial launched from the incomplete list goes back to its head; one started
+            // directly by reference is left to its caller to start again.
+            if (mActiveTutorial != null && mActiveTutorial.reference == CurrentTutorialId)
+            {
+                mIncompleteTutorialList.Insert(0, mActiveTutorial);
+            }
             
             // Cleared before the event, so TutorialEnded receives zero here, unlike in
             // EndTutorial.
             CurrentTutorialId = 0;
-
-            mIncompleteTutorialList.Insert(0, mActiveTutorial);
             
             if (TutorialEnded != null)
             {
