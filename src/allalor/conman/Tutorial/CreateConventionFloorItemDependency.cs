@@ -23,12 +23,10 @@ namespace Allalor.ConMan.Tutorial
 		protected override void Initialize()
 		{
 			BoothIsCreated = false;
-			// Subscribed before the null check below, so a missing module would throw here rather
-			// than reach the else branch.
-			MonoSingleton<ConventionEditorModule>.Instance.ConventionFloorItemCreated += ConventionFloorItemCreated;
 
 			if ((bool)MonoSingleton<ConventionEditorModule>.Instance)
 			{
+				MonoSingleton<ConventionEditorModule>.Instance.ConventionFloorItemCreated += ConventionFloorItemCreated;
 				MonoSingleton<ConventionEditorModule>.Instance.ConventionFloorItemCreated += OnStopDraggingInventoryItem;
 			}
 			else
