@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Allalor.ConMan.Tutorial;
 using BelmeZa;
 using UnityEngine;
@@ -172,5 +173,24 @@ public class TutorialTests : IDisposable
 
         Assert.False(tutorials.IsTutorialActive());
         Assert.False(tutorials.IsTutorialIncoming(1));
+    }
+
+    /// <summary>
+    /// A tutorial step that sends a notification with Wray as its target puts the alert on Wray's booth and waits
+    /// until the player taps it.
+    /// </summary>
+    [Fact]
+    public void ANotificationStepOnWrayAlertsHisBoothUntilTapped()
+    {
+        GameRun.StartConvention();
+        BoothController wrayBooth = ConventionComponent.Instance.Booths.Find(x => x.Template.referenceId == BoothController.WrayBoothReferenceId);
+        SendNotificationDependency dependency = ScriptableObject.CreateInstance<SendNotificationDependency>();
+        dependency.TargetType = SendNotificationDependency.ESND_TargetType.Wray;
+
+        dependency.Init();
+
+        Assert.False(dependency.Verify());
+        ConventionNotificationManager.Instance.ActiveNotifications.First(alert => alert.Info.NotificationTarget == wrayBooth.gameObject).m_NotificationButton.onClick.Invoke();
+        Assert.True(dependency.Verify());
     }
 }

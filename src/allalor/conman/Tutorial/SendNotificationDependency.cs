@@ -60,6 +60,13 @@ namespace Allalor.ConMan.Tutorial
                             alertTarget = MonoSingleton<TutorialModule>.Instance.ScriptedTutorialAsset.TargetTroubleMaker.gameObject;
                         }
                         break;
+                    case ESND_TargetType.Wray:
+                        BoothController wrayBooth = ConventionComponent.Instance.Booths.Find(x => x.Template.referenceId == BoothController.WrayBoothReferenceId);
+                        if (wrayBooth)
+                        {
+                            alertTarget = wrayBooth.gameObject;
+                        }
+                        break;
                     case ESND_TargetType.Jerry:
                         if (CrowdComponent.Instance.Jerry)
                         {
