@@ -147,9 +147,10 @@ public class Tweet
             TotalPlayTimeAtTweetStart = TimeModule.Instance.TotalPlayTime
         };
 
-        SetAuthorName(aAuthorNameLocalizationId);
-        // Set after the author name, so the default branch sees HypeValue as 0 if it falls back.
+        // HypeValue is set before SetAuthorName because the default branch there reads it.
         HypeValue = Template.hypeValue;
+
+        SetAuthorName(aAuthorNameLocalizationId);
     }
 
     private void SetAuthorName(LocalizationId aLocalizationId)

@@ -84,6 +84,8 @@ public class FeedTests : IDisposable
         TweetModule tweets = TweetModule.Instance;
         // The convention never counts as full here (its tweet is the crowd's test).
         ConventionModule.Instance.Configuration.fullConventionThreshold = 1000;
+        // Its template of positive hype: the attendant's tweet (no author name of its own) comes from the feed account.
+        tweets.GetTweetTemplate(2).hypeValue = 1;
         Assert.True(GameRun.Until(() => CrowdComponent.Instance.Attendees.Count > 0 && CrowdComponent.Instance.Attendees[0].StateMachine.Graph != null, 600));
         CrowdComponent.Instance.Attendees[0].BodyMonitor.ForceHungry();
         // A second of convention time a frame: starving comes 30 s after hunger.
@@ -92,6 +94,7 @@ public class FeedTests : IDisposable
         EngineLoop.FrameDeltaTime = 1f / 30f;
         Tweet hunger = Assert.Single(tweets.CurrentTweetList);
         Assert.Equal("tweet_02_message", hunger.Message);
+        Assert.Equal(EUiStringId.Conmunity_Feed_Reply__Name, hunger.AuthorName);
 
         FloorTests.BuildStand(new Vector2(8, 14), 2, EInventoryTrayTab.Food);
         Tweet reply = Assert.Single(tweets.CurrentTweetList, aTweet => aTweet.ParentTweet == hunger);
