@@ -247,6 +247,16 @@ public class CollectibleCollectionView : BaseView<CollectibleCollectionControlle
 
     private void PopulateScrollList(List<AbstractCollectible> aTemplateList, List<RData> aRDataList, List<Collectible> aUnlockedList, AbstractCollectible aSelectedCollectible)
     {
+        // A second Ready (another SetTargetSeries) rebuilds the grid, so the previous rows and
+        // their selection are removed first.
+        while (CollectibleRowScrollList.Count > 0)
+        {
+            CollectibleRowScrollList.RemoveItemAt(0);
+        }
+
+        mSelectedCollectible = null;
+        mCurrentTab = ECollectibleCondition.None;
+
         for (int i = 0, endi = aTemplateList.Count; i < endi; i += CollectiblePerRow)
         {
             int rowCollectibleCount = Mathf.Min(CollectiblePerRow, endi - i);

@@ -114,6 +114,7 @@ public static partial class GameBoot
         { "FinalAnchorVfxRData", new[] { typeof(ParticleSystem) } },
         { "SickGuyCounter", new[] { typeof(RectTransform), typeof(SickGuyCounter) } },
         { "m_TaskAssigmentMenuItemRData", new[] { typeof(RectTransform), typeof(TaskAssigmentMenuItem) } },
+        { "CollectibleRowRData", new[] { typeof(RectTransform), typeof(CollectibleRow) } },
         { "vip_booth", new[] { typeof(VipBoothProperties) } },
         { "VipPrefabRData", new[] { typeof(VIPController), typeof(SimpleTimer) } },
         { "FairyGuyReward", new[] { typeof(RectTransform), typeof(FairyGuyRewardData) } },

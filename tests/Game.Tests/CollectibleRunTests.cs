@@ -35,6 +35,11 @@ public class CollectibleRunTests : IDisposable
         lOffice.OnCollectibleSeriesButtonClicked(1);
         CollectibleCollectionView lCollection = RewardTests.Shown(EScreen.CollectibleCollection).GetComponent<CollectibleCollectionView>();
         Assert.Equal("2/2", lCollection.SeriesCollectionProgress.text);
+        // The series' two collectibles make one row; the series set again (a second Ready) rebuilds it.
+        Assert.True(GameRun.Until(() => lCollection.CollectibleRowScrollList.Count == 1, 300));
+        ((CollectibleCollectionController)RewardTests.Shown(EScreen.CollectibleCollection)).Model.SetTargetSeries(1, 2);
+        GameRun.Until(() => false, 30);
+        Assert.Equal(1, lCollection.CollectibleRowScrollList.Count);
 
         lCollection.ExecuteBackButton();
         Assert.True(GameRun.Until(() => ConManScreenManager.Instance.GetScreen(EScreen.CollectibleCollection) == null, 300));
