@@ -318,6 +318,28 @@ public class AttendantTests : IDisposable
     }
 
     /// <summary>
+    /// An attendant visiting a stand near the starter booth is drawn off by fever mode: the stand is
+    /// told once that it left.
+    /// </summary>
+    [Fact]
+    public void AnAttendantDrawnOffAVisitByFeverModeLeavesTheStandOnce()
+    {
+        BoothController lStand = RestartWithBooth(ComicStand, 14, 17);
+        WrayBoothController lStarter = ConventionEditorModule.Instance.WrayBooth;
+        AttendantController lFan = null;
+        Assert.True(GameRun.Until(() => (lFan = Crowd.Attendees.FirstOrDefault(attendant => StateOf(attendant) is AttendantVisitingPointOfInterestState && attendant.Visitor.VisitingBooth == lStand
+            && Vector3.Distance(attendant.transform.position, lStarter.transform.position) < lStarter.InterestRadius)) != null, 1800));
+        int lLeft = 0;
+        lStand.VisitorsSystem.VisitorRemoved += aVisitor => lLeft += aVisitor == lFan.Visitor ? 1 : 0;
+
+        FeverModeActivator lActivator = MonoSingleton<BuffModule>.Instance.WrayBoothFeverModeActivator;
+        lActivator.SetReady();
+        lActivator.ActivateFeverMode();
+        Assert.True(GameRun.Until(() => StateOf(lFan) is AttendantFeverModeState, 10));
+        Assert.Equal(1, lLeft);
+    }
+
+    /// <summary>
     /// The surprise guest (his event launched as the random draw and the cheat console launch it)
     /// pulses around him: attendants nearby stop to take his picture, which the event counts, once
     /// each, then go back to looking around.

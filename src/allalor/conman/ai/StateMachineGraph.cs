@@ -176,10 +176,8 @@ namespace allalor.conman.ai
                     continue;
                 }
 
-                CurrentState.End();
-
-                // If the current state refuses the change it has still been ended, and true is
-                // returned so no other transition is tried this frame.
+                // ChangeState ends the current state; one that refuses the change is not ended and
+                // goes on, and true is returned so no other transition is tried this frame.
                 if (CurrentState.CanChangeState(transition))
                 {
                     ChangeState(transition.TargetState, CurrentState);
