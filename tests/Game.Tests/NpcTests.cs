@@ -77,6 +77,27 @@ public class NpcTests : IDisposable
     }
 
     /// <summary>
+    /// His behaviour paused and resumed while he chases a guest: he takes up a chase again with a
+    /// single guest targeted, the one he was chasing let go.
+    /// </summary>
+    [Fact]
+    public void TheSickGuyPausedAndResumedChasesASingleGuest()
+    {
+        GameRun.StartConvention();
+        // Every attendant on the floor is in his range, not only those within 3 units.
+        TemplateManager.Instance.GetFirstTemplate<RegurgitatorGameEvent>().sickGuyTargetingRange = 100;
+        GameEvent5 lEvent = Launch<GameEvent5>(EGameEvent.GameEvent5);
+        Assert.True(GameRun.Until(() => lEvent.SickGuyController != null && lEvent.SickGuyController.TargettedAttendantList.Count > 0, 60));
+        SickGuyController lSickGuy = lEvent.SickGuyController;
+        Assert.IsType<SickGuyTargetState>(lSickGuy.StateMachine.Graph.CurrentState);
+        Assert.Single(lSickGuy.TargettedAttendantList);
+
+        lSickGuy.StateMachine.Pause();
+        lSickGuy.StateMachine.Resume();
+        Assert.Single(lSickGuy.TargettedAttendantList);
+    }
+
+    /// <summary>
     /// The troublemaker spawned by his event chases attendants and disturbs them: a disturbed one
     /// loses patience and walks out; when the event's time is up he is kicked out and the event
     /// completes.

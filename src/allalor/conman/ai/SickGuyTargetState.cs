@@ -116,6 +116,18 @@ namespace allalor.conman.ai
                 mTarget.AttendantLeftConvention -= OnAttendantLeftConvention;
             }
             mController.ConventionMover.DestinationNotReached -= OnDestinationNotReached;
+            mTarget = null;
+        }
+
+        /// <summary>
+        /// Resuming re-runs Enter, which takes a new target: the one taken before, and its
+        /// handlers, are let go first.
+        /// </summary>
+        public override void Resume()
+        {
+            mController.TargettedAttendantList.Remove(mTarget);
+            Exit();
+            base.Resume();
         }
         
         public override void Reset()
