@@ -56,7 +56,7 @@ public class EnemyGroup : Group
 
     private void Awake()
     {
-        // Any combat ending in Victory defeats this group, whichever group was fought.
+        // A combat ending in Victory defeats this group if it was the group fought.
         CombatModule.Instance.CombatEnded += OnCombatEnded;
     }
 
@@ -249,7 +249,11 @@ public class EnemyGroup : Group
 
     public void OnCombatEnded(CombatOutcome outcome)
     {
-        if(outcome.OutcomeType == ECombatOutcomeType.Victory)
+        // Only a group not yet defeated is defeated, and only if fought: its members engaged by the
+        // combat, or any group in a scripted combat (the tutorial's), which names no enemy.
+        CombatParameters parameters = CombatModule.Instance.CurrentCombat.CombatParameters;
+        if(outcome.OutcomeType == ECombatOutcomeType.Victory && !mGroupIsDefeated
+            && (parameters.ScriptedCombatData != null || parameters.EnemyTeamMemberList.Contains(Leader)))
         {
             GroupIsDefeated = true;
         }

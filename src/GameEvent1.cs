@@ -276,6 +276,11 @@ public class GameEvent1 : AbstractGameEvent<AliensInvasionGameEvent> {
 
     // CombatManager methods
     private void OnCombatEnded(CombatOutcome aOutcome) {
+        // A combat against other aliens than this event's leaves the event as it is.
+        if (!MonoSingleton<CombatModule>.Instance.CurrentCombat.CombatParameters.EnemyTeamMemberList.Contains(EnemyGroup.Leader)) {
+            return;
+        }
+
         if (aOutcome.OutcomeType == ECombatOutcomeType.Victory) {
             MonoSingleton<CombatModule>.Instance.CombatEnded -= OnCombatEnded;
             CompleteGameEventWithVictory();

@@ -396,6 +396,35 @@ public class CombatRunTests : IDisposable
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Doober>());
     }
 
+    /// <summary>
+    /// Two alien invasions in the convention: the victory over one group ends its invasion with one loot;
+    /// the other group stays and its invasion goes on, until its own combat's victory ends it with its loot.
+    /// </summary>
+    [Fact]
+    public void VictoryDefeatsOnlyTheGroupFought()
+    {
+        GameRun.StartConvention();
+        Unlock(101, 102, 103);
+        var other = (GameEvent1)GameEventModule.Instance.LaunchGameEvent(EGameEvent.GameEvent1);
+        Assert.True(GameRun.Until(() => other.EnemyGroup != null && other.EnemyGroup.Notification != null, 300));
+        Win(InvasionCombat(out EnemyGroup group, 101, 102, 103));
+        Assert.True(Outcome(600));
+        GameRun.Until(() => false, 5);
+
+        Assert.True(group == null);
+        Assert.False(other.EnemyGroup.GroupIsDefeated);
+        Assert.Equal(2, other.EnemyGroup.MemberList.Count(m => m != null));
+        Assert.True(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent1));
+        // One victory's loot: a doober.
+        int loot = UnityEngine.Object.FindObjectsOfType<Doober>().Single().UniqueId;
+
+        Win(Assign(TapAlert(other.EnemyGroup), 101, 102, 103));
+        Assert.True(Outcome(600));
+        Assert.Equal(ECombatOutcomeType.Victory, mOutcome.OutcomeType);
+        Assert.False(GameEventModule.Instance.IsEventActive(EGameEvent.GameEvent1));
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Doober>(), d => d.UniqueId > loot);
+    }
+
     /// <summary>The player sends each ready superfan at an alien until the aliens are knocked out.</summary>
     private static void Win(Combat aCombat)
     {
