@@ -81,6 +81,7 @@ public class GameEventModule : ConfigurableModule<GameEventModule, GameEventConf
 
 		mActiveGameEventList.Clear();
 		mActiveGameEventMap.Clear();
+		CurrentDifficulty = 0;
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BelmeZa;
 using com.garrarel.conman.gameevent.group;
 using UnityEngine;
@@ -159,6 +160,20 @@ public class GameEventTests : IDisposable
         Assert.Null(CrowdComponent.Instance.Jerry);
         Assert.IsNotType<GameEvent14>(lStarted[0]);
         Assert.True(Ends(lStarted[0]));
+    }
+
+    /// <summary>
+    /// The game loaded again from its slot (as the title loads it) while an event runs: the running events
+    /// go with the game unloaded, and the module's difficulty is that of the events resumed from the save.
+    /// </summary>
+    [Fact]
+    public void ALoadedGameCountsOnlyTheDifficultyOfItsEvents()
+    {
+        Launch<GameEvent2>(EGameEvent.GameEvent2);
+        Assert.NotEqual(0, GameEventModule.Instance.CurrentDifficulty);
+        SaveModule.Instance.SelectSaveState(0);
+        SaveModule.Instance.LoadSaveState(0);
+        Assert.Equal(GameEventModule.Instance.GetGameEventList<AbstractGameEvent>().Sum(e => e.Difficulty), GameEventModule.Instance.CurrentDifficulty);
     }
 
     /// <summary>
