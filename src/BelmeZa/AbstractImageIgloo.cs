@@ -97,8 +97,8 @@ namespace BelmeZa
 				}
 				sprite = null;
 			}
-			// Clearing also forgets the name, so a later Refresh has nothing to reload.
-			m_SpriteName = null;
+			// The name is kept, so a later Refresh shows the sprite again once an atlas holding it
+			// is loaded.
 			m_SpriteData = null;
 		}
 

@@ -108,9 +108,7 @@ namespace BelmeZa
                 }
                 RefreshSprite(InvisibleSprite);
             }
-            // Clearing also forgets the name, so a missing or unknown sprite name is not retried
-            // on the next Refresh.
-            m_SpriteName = null;
+            // The name is kept, so the sprite shows again once an atlas holding it is loaded.
             m_SpriteData = null;
         }
         #endregion

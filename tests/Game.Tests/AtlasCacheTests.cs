@@ -18,6 +18,12 @@ public class AtlasCacheTests
         public override TestAtlas Atlas { get; protected set; }
     }
 
+    /// <summary>The UI image's concrete form over the same test atlas.</summary>
+    public class TestImageIgloo : AbstractImageIgloo<TestAtlas>
+    {
+        public override TestAtlas Atlas { get; protected set; }
+    }
+
     private static SpriteData Sprite(string aName, int aX, int aBorderLeft = 0, int aBorderRight = 0)
     {
         SpriteData data = new SpriteData { m_Name = aName };
@@ -143,5 +149,41 @@ public class AtlasCacheTests
         EngineLoop.Step();
         Assert.True(panel == null);
         Assert.Equal(0, RDataDictionary.GetRDataInstanceCount(atlasRData));
+    }
+
+    [Fact]
+    public void SpriteNameSetBeforeTheAtlasOrAcrossAnAtlasSwapIsShownOnceTheAtlasLoads()
+    {
+        EngineLoop.Reset();
+        Assert.NotNull(AtlasMakerCacheManager.Instance);
+        RData atlasRData;
+        TestAtlas atlas = MakeAtlas("LateAtlas", out atlasRData);
+
+        // As a prefab comes in: the serialized name is there when the component is enabled, the
+        // atlas is given afterwards.
+        GameObject go = new GameObject("Renderer");
+        go.SetActive(false);
+        go.AddComponent<SpriteRenderer>();
+        TestSpriteRendererIgloo renderer = go.AddComponent<TestSpriteRendererIgloo>();
+        renderer.m_SpriteName = "hero";
+        go.SetActive(true);
+        renderer.SetAtlas(atlas);
+        EngineLoop.Run(10, () => ShowsAtlasSprite(renderer));
+        Assert.Equal("hero (from Atlas)", Shown(renderer).name);
+
+        renderer.SetAtlas(null);
+        Assert.False(ShowsAtlasSprite(renderer));
+        renderer.SetAtlas(atlas);
+        EngineLoop.Run(10, () => ShowsAtlasSprite(renderer));
+        Assert.Equal("hero (from Atlas)", Shown(renderer).name);
+
+        TestImageIgloo image = new GameObject("Image").AddComponent<TestImageIgloo>();
+        image.ChangeAtlasAndSprite(atlas, "villain");
+        EngineLoop.Run(10, () => image.sprite != null);
+        image.SetAtlas(null);
+        Assert.Null(image.sprite);
+        image.SetAtlas(atlas);
+        EngineLoop.Run(10, () => image.sprite != null);
+        Assert.Equal("villain (from Atlas)", image.sprite?.name);
     }
 }
