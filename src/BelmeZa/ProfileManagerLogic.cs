@@ -279,9 +279,9 @@ namespace BelmeZa
 
 		public void LoadProfileList()
 		{
-			// The scan uses "@CurUser" appended to the path with no separator, not the "/User/"
-			// folder that DestroyProfile deletes from.
-			string sPathUser = m_LogicInitArguments.m_PersistentDataPath + USER_DIRECTORY ;
+			// Scans the "/User/" folder where the user files are saved and that DestroyProfile
+			// deletes from.
+			string sPathUser = m_PersistentUser ;
 
 			// The web player has no directory scan, so there only the list loaded from the save
 			// file is used.

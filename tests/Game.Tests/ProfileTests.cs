@@ -54,6 +54,18 @@ public class ProfileTests : IDisposable
     }
 
     [Fact]
+    public void ProfileFoldersOnDiskAreListedWhenTheGlobalFileIsLost()
+    {
+        StartProfiles().SelectProfile("Alice");
+        SaveMethodAdvanced saves = ProfileManager.InstanceAdvanced;
+        saves.Register(new SaveMethodGlobal.RegistrationInfo("/", "Progress", "Level", (r, v) => { }, w => w.Write(3), () => { }, 0, true, false));
+        Assert.Equal(ESaveResult.Success, saves.SaveDataToFile("/", "Progress", true));
+        File.Delete(GlobalFile);
+
+        Assert.Equal(new[] { "Alice" }, StartProfiles().GetProfiles);
+    }
+
+    [Fact]
     public void CorruptFileIsReportedAndTheProfileStartsFromDefaults()
     {
         StartProfiles().SelectProfile("Alice");
