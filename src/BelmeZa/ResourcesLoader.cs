@@ -925,9 +925,9 @@ namespace BelmeZa
                     string bundleName = _resourcesInfos[data];
                     if (bundleName.EndsWith(s_StreamedSceneTag))
                     {
-                        // String.Remove returns a new string, and the result is not assigned here,
-                        // so bundleName keeps the tag.
-                        bundleName.Remove(bundleName.Length - s_StreamedSceneTag.Length);
+                        // A streamed-scene entry is queued through its main bundle, which
+                        // downloads the scene file too.
+                        bundleName = bundleName.Remove(bundleName.Length - s_StreamedSceneTag.Length);
                     }
                     BundleInfos bundleData = _bundlesInfo[bundleName];
 
