@@ -1200,6 +1200,11 @@ namespace BelmeZa
         {
             // Opens the "_StreamedScene" entry, but with the version of the main bundle.
             var bundle = OpenBundle(_resourcesInfos[a_StreamedName] + s_StreamedSceneTag, _bundlesInfo[_resourcesInfos[a_StreamedName]].m_Version);
+            // A scene file not yet downloaded gives no request; OpenBundle has logged it.
+            if (bundle == null)
+            {
+                yield break;
+            }
             yield return bundle;
 
             if (!(String.IsNullOrEmpty(bundle.error) && bundle.isDone))

@@ -177,4 +177,52 @@ public class RDataTests : IDisposable
         Assert.True(loader.IsBundleAvailable("ui_menu"));
         Assert.Equal(7, loader.AssetBundleVersion);
     }
+
+    [Fact]
+    public void StreamedLevelWhoseSceneIsNotDownloadedYetEndsWithoutACrash()
+    {
+        string server = Path.Combine(m_DataPath, "server", "current");
+        Directory.CreateDirectory(server);
+        RDataDictionary.AddValue("RDataTests.Arena", new RDataValue("Scenes", "Arena", typeof(GameObject).AssemblyQualifiedName, RDataValueType.AssetBundle));
+        BundleInfos arenaBundle = new BundleInfos("arena.assetbundle", 1, 4, "md5", true, 4, "scene-md5");
+        arenaBundle.m_BundleData.Add(new BundleData { m_RData = new RData("RDataTests.Arena") });
+        using (var stream = new MemoryStream())
+        using (var writer = new BinaryWriter(stream))
+        {
+            OptzSerializerClass<AssetBundleData>.Write(writer, new AssetBundleData { m_BundleVersion = 1, m_AssetBundleInfos = { arenaBundle } });
+            File.WriteAllBytes(Path.Combine(server, "config.bin"), stream.ToArray());
+        }
+        AssetBundleSettings settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
+        settings.m_AssetsBundleRoot = new Uri(server + "/").AbsoluteUri;
+        settings.m_AssetsBundleName = "config.bin";
+        new GameObject("ProfileManager").AddComponent<ProfileManager>();
+        ResourcesLoader.Instance.LoadConfig();
+        bool checkDone = false;
+        Action onCheck = () => checkDone = true;
+        ResourcesLoader.OnCheckForUpdatesDone += onCheck;
+        try
+        {
+            // The index takes the config at once; the arena's files are not downloaded.
+            ResourcesLoader.Instance.UpdateRData(settings);
+            Assert.True(RunUntil(() => checkDone));
+        }
+        finally
+        {
+            ResourcesLoader.OnCheckForUpdatesDone -= onCheck;
+        }
+
+        Exception crash = null;
+        EventHandler<System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs> onException = (sender, e) => crash = crash ?? (e.Exception as NullReferenceException);
+        AppDomain.CurrentDomain.FirstChanceException += onException;
+        try
+        {
+            Coroutine load = Data.LoadLevel(new RData("RDataTests.Arena"));
+            Assert.True(RunUntil(() => load.IsDone));
+        }
+        finally
+        {
+            AppDomain.CurrentDomain.FirstChanceException -= onException;
+        }
+        Assert.Null(crash);
+    }
 }
