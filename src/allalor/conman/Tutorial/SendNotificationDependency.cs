@@ -61,10 +61,9 @@ namespace Allalor.ConMan.Tutorial
                         }
                         break;
                     case ESND_TargetType.Wray:
-                        BoothController wrayBooth = ConventionComponent.Instance.Booths.Find(x => x.Template.referenceId == BoothController.WrayBoothReferenceId);
-                        if (wrayBooth)
+                        if (MonoSingleton<ConventionEditorModule>.Instance.WrayBooth)
                         {
-                            alertTarget = wrayBooth.gameObject;
+                            alertTarget = MonoSingleton<ConventionEditorModule>.Instance.WrayBooth.gameObject;
                         }
                         break;
                     case ESND_TargetType.Jerry:
