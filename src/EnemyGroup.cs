@@ -249,8 +249,8 @@ public class EnemyGroup : Group
 
     public void OnCombatEnded(CombatOutcome outcome)
     {
-        // Only a group not yet defeated is defeated, and only if fought: its members engaged by the
-        // combat, or any group in a scripted combat (the tutorial's), which names no enemy.
+        // Only a group not yet defeated is defeated, and only if fought: its leader among the combat's
+        // enemies, or any group in a scripted combat (the tutorial's), which names no enemy.
         CombatParameters parameters = CombatModule.Instance.CurrentCombat.CombatParameters;
         if(outcome.OutcomeType == ECombatOutcomeType.Victory && !mGroupIsDefeated
             && (parameters.ScriptedCombatData != null || parameters.EnemyTeamMemberList.Contains(Leader)))
