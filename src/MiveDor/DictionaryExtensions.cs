@@ -464,7 +464,7 @@ public static class DictionaryExtensions
     {
         if (json != null && json.Length > 0)
         {
-            System.Object deserializedObject = JsonUtility.FromJson(json, typeof(Dictionary<string, object>));
+            System.Object deserializedObject = MiniJSON.jsonDecode(json);
             if (deserializedObject != null)
             {
                 return deserializedObject as Dictionary<string, object>;

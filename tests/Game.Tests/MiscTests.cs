@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BelmeZa;
+using MiveDor;
 using com.garrarel.conman.reward.loot;
 using Xunit;
 
@@ -25,6 +26,14 @@ public class MiscTests
             Assert.Equal(10, lReward.Quantity);
         }
         Assert.Null(RewardUtil.GetRewardFromProbabilityList(new List<RewardProbability>()));
+    }
+
+    [Fact]
+    public void JsonObjectTextGivesItsDictionary()
+    {
+        Dictionary<string, object> lData = MiveDor.DictionaryExtensions.getDictionaryFromJSON("{\"code\":\"GIFT\",\"gift\":{\"gems\":5}}");
+        Assert.Equal("GIFT", lData.getString("code"));
+        Assert.Equal(5.0, lData.getDictionary("gift")["gems"]);
     }
 
     [Fact]
