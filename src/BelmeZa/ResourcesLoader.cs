@@ -1267,9 +1267,9 @@ namespace BelmeZa
                         {
                             if (!Application.isWebPlayer)
                             {
-                                // This indexer throws for a bundle listed remotely but not in the
-                                // local index.
-                                if (_bundlesInfo[lCurrentbundleKey].m_Version == infos.m_Version)
+                                // A bundle listed remotely but not yet in the local index has no
+                                // main file to check.
+                                if (_bundlesInfo.ContainsKey(lCurrentbundleKey) && _bundlesInfo[lCurrentbundleKey].m_Version == infos.m_Version)
                                 {
                                     if (!string.IsNullOrEmpty(infos.m_MD5))
                                     {

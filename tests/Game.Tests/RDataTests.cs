@@ -154,6 +154,10 @@ public class RDataTests : IDisposable
             loader.CheckForUpdates(settings);
             Assert.True(RunUntil(() => checkDone));
             Assert.Equal(bundle.Length, loader.UpdateSize);
+            // The server lists the menu bundle, which the local index doesn't hold yet.
+            var integrity = loader.CheckFileIntegrity();
+            Assert.True(RunUntil(() => integrity.isDone));
+            Assert.Empty(integrity.Value);
             loader.UpdateAllBundle();
             Assert.True(RunUntil(() => updateDone));
         }
