@@ -514,8 +514,9 @@ namespace BelmeZa
                 iDownloadProgress = a_AssetbundleUpdate.m_DownloadProgress;
 
                 // A temp file whose MD5 matches needs no new download; FinalizeUpdate moves it
-                // into place like a freshly downloaded file.
-                if (!Application.isWebPlayer && AllalorTools.IO.File.Exists(lAssetBundleTempDiskPosition) && MD5Hash.CompareHashToFile(kvp.Value.m_MD5, lAssetBundleTempDiskPosition))
+                // into place like a freshly downloaded file. A bundle linked to a streamed scene
+                // goes on, so that its scene file is downloaded too.
+                if (!Application.isWebPlayer && !kvp.Value.m_LinkedToStreamedScene && AllalorTools.IO.File.Exists(lAssetBundleTempDiskPosition) && MD5Hash.CompareHashToFile(kvp.Value.m_MD5, lAssetBundleTempDiskPosition))
                 {
                     continue;
                 }

@@ -183,6 +183,49 @@ public class RDataTests : IDisposable
     }
 
     [Fact]
+    public void StreamedSceneBundleWhoseMainFileAPreviousRunFetchedGetsItsSceneFileToo()
+    {
+        string server = Path.Combine(m_DataPath, "server");
+        Directory.CreateDirectory(Path.Combine(server, "current"));
+        Directory.CreateDirectory(Path.Combine(server, "V1"));
+        byte[] scene = { 5, 6, 7 };
+        File.WriteAllBytes(Path.Combine(server, "V1", "arena.unity3d"), scene);
+        BundleInfos arenaBundle = new BundleInfos("arena.assetbundle", 1, scene.Length, MD5Hash.GetHash(scene), true, scene.Length, MD5Hash.GetHash(scene));
+        using (var stream = new MemoryStream())
+        using (var writer = new BinaryWriter(stream))
+        {
+            OptzSerializerClass<AssetBundleData>.Write(writer, new AssetBundleData { m_BundleVersion = 1, m_AssetBundleInfos = { arenaBundle } });
+            File.WriteAllBytes(Path.Combine(server, "current", "config.bin"), stream.ToArray());
+        }
+        // An earlier update fetched the bundle's main file, then stopped before the scene file.
+        Directory.CreateDirectory(Path.Combine(m_DataPath, "SavedAssets", "Temp"));
+        File.WriteAllBytes(Path.Combine(m_DataPath, "SavedAssets", "Temp", "arena.assetbundle"), scene);
+        AssetBundleSettings settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
+        settings.m_AssetsBundleRoot = new Uri(Path.Combine(server, "current") + "/").AbsoluteUri;
+        settings.m_AssetsBundleName = "config.bin";
+        new GameObject("ProfileManager").AddComponent<ProfileManager>();
+        ResourcesLoader loader = ResourcesLoader.Instance;
+        loader.LoadConfig();
+        bool checkDone = false, updateDone = false;
+        Action onCheck = () => checkDone = true, onUpdate = () => updateDone = true;
+        ResourcesLoader.OnCheckForUpdatesDone += onCheck;
+        ResourcesLoader.OnBundleUpdateEnd += onUpdate;
+        try
+        {
+            loader.CheckForUpdates(settings);
+            Assert.True(RunUntil(() => checkDone));
+            loader.UpdateAllBundle();
+            Assert.True(RunUntil(() => updateDone));
+        }
+        finally
+        {
+            ResourcesLoader.OnCheckForUpdatesDone -= onCheck;
+            ResourcesLoader.OnBundleUpdateEnd -= onUpdate;
+        }
+        Assert.Equal(scene, File.ReadAllBytes(Path.Combine(m_DataPath, "SavedAssets", "arena.unity3d")));
+    }
+
+    [Fact]
     public void StreamedLevelWhoseSceneIsNotDownloadedYetEndsWithoutACrash()
     {
         string server = Path.Combine(m_DataPath, "server", "current");
