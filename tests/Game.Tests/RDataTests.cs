@@ -117,6 +117,28 @@ public class RDataTests : IDisposable
         return aDone();
     }
 
+    /// <summary>Checks the server for updates, runs aAfterCheck, then downloads every update and waits for the end.</summary>
+    private static void CheckAndUpdate(ResourcesLoader aLoader, AssetBundleSettings aSettings, Action aAfterCheck)
+    {
+        bool checkDone = false, updateDone = false;
+        Action onCheck = () => checkDone = true, onUpdate = () => updateDone = true;
+        ResourcesLoader.OnCheckForUpdatesDone += onCheck;
+        ResourcesLoader.OnBundleUpdateEnd += onUpdate;
+        try
+        {
+            aLoader.CheckForUpdates(aSettings);
+            Assert.True(RunUntil(() => checkDone));
+            aAfterCheck();
+            aLoader.UpdateAllBundle();
+            Assert.True(RunUntil(() => updateDone));
+        }
+        finally
+        {
+            ResourcesLoader.OnCheckForUpdatesDone -= onCheck;
+            ResourcesLoader.OnBundleUpdateEnd -= onUpdate;
+        }
+    }
+
     [Fact]
     public void BundleUpdateDownloadsFromTheServerLoadsItsAssetsAndIsKeptInTheProfile()
     {
@@ -145,27 +167,14 @@ public class RDataTests : IDisposable
         new GameObject("ProfileManager").AddComponent<ProfileManager>();
         ResourcesLoader loader = ResourcesLoader.Instance;
         loader.LoadConfig();
-        bool checkDone = false, updateDone = false;
-        Action onCheck = () => checkDone = true, onUpdate = () => updateDone = true;
-        ResourcesLoader.OnCheckForUpdatesDone += onCheck;
-        ResourcesLoader.OnBundleUpdateEnd += onUpdate;
-        try
+        CheckAndUpdate(loader, settings, () =>
         {
-            loader.CheckForUpdates(settings);
-            Assert.True(RunUntil(() => checkDone));
             Assert.Equal(bundle.Length, loader.UpdateSize);
             // The server lists the menu bundle, which the local index doesn't hold yet.
             var integrity = loader.CheckFileIntegrity();
             Assert.True(RunUntil(() => integrity.isDone));
             Assert.Empty(integrity.Value);
-            loader.UpdateAllBundle();
-            Assert.True(RunUntil(() => updateDone));
-        }
-        finally
-        {
-            ResourcesLoader.OnCheckForUpdatesDone -= onCheck;
-            ResourcesLoader.OnBundleUpdateEnd -= onUpdate;
-        }
+        });
         Assert.True(loader.IsBundleAvailable("ui_menu"));
         RData data = new RData("RDataTests.Menu");
         data.Load();
@@ -206,22 +215,7 @@ public class RDataTests : IDisposable
         new GameObject("ProfileManager").AddComponent<ProfileManager>();
         ResourcesLoader loader = ResourcesLoader.Instance;
         loader.LoadConfig();
-        bool checkDone = false, updateDone = false;
-        Action onCheck = () => checkDone = true, onUpdate = () => updateDone = true;
-        ResourcesLoader.OnCheckForUpdatesDone += onCheck;
-        ResourcesLoader.OnBundleUpdateEnd += onUpdate;
-        try
-        {
-            loader.CheckForUpdates(settings);
-            Assert.True(RunUntil(() => checkDone));
-            loader.UpdateAllBundle();
-            Assert.True(RunUntil(() => updateDone));
-        }
-        finally
-        {
-            ResourcesLoader.OnCheckForUpdatesDone -= onCheck;
-            ResourcesLoader.OnBundleUpdateEnd -= onUpdate;
-        }
+        CheckAndUpdate(loader, settings, () => { });
         Assert.Equal(scene, File.ReadAllBytes(Path.Combine(m_DataPath, "SavedAssets", "arena.unity3d")));
     }
 
